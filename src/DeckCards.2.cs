@@ -1,0 +1,63 @@
+/// <summary>
+/// Each suit runs 2 to Ace in 13 consecutive values: Clubs2 is 0, Diamonds2 is 13, Hearts2 is 26,
+/// Spades2 is 39. Reordering shifts every later card.
+/// </summary>
+public enum DeckCards
+{
+    // Clubs / Tréfle
+    Clubs2,
+    Clubs3,
+    Clubs4,
+    Clubs5,
+    Clubs6,
+    Clubs7,
+    Clubs8,
+    Clubs9,
+    Clubs10,
+    ClubsJack,
+    ClubsQueen,
+    ClubsKing,
+    ClubsAce,
+    // Diamonds / Carreau
+    Diamonds2,
+    Diamonds3,
+    Diamonds4,
+    Diamonds5,
+    Diamonds6,
+    Diamonds7,
+    Diamonds8,
+    Diamonds9,
+    Diamonds10,
+    DiamondsJack,
+    DiamondsQueen,
+    DiamondsKing,
+    DiamondsAce,
+    // Hearts / Coeur
+    Hearts2,
+    Hearts3,
+    Hearts4,
+    Hearts5,
+    Hearts6,
+    Hearts7,
+    Hearts8,
+    Hearts9,
+    Hearts10,
+    HeartsJack,
+    HeartsQueen,
+    HeartsKing,
+    HeartsAce,
+    // Spades / Pique
+    Spades2,
+    Spades3,
+    Spades4,
+    Spades5,
+    Spades6,
+    Spades7,
+    Spades8,
+    Spades9,
+    Spades10,
+    SpadesJack,
+    SpadesQueen,
+    SpadesKing,
+    SpadesAce
+}

@@ -1,0 +1,8 @@
+public enum InjuryBodyParts
+{
+    None,
+    Hand,
+    Leg,
+    Torso,
+    Head
+}

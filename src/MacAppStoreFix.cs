@@ -1,0 +1,11 @@
+using ICSharpCode.SharpZipLib.Zip;
+
+public class MacAppStoreFix
+{
+    /// <summary>
+    /// Same signature as GoGMacFix.FixBuild: build folder and executable name.
+    /// </summary>
+    public static void FixBuild(string buildFolder, string executableName)
+    {
+    }
+}

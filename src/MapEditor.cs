@@ -1,0 +1,9 @@
+using UnityEngine;
+
+/// <summary>
+/// Runs in edit mode but holds no logic.
+/// </summary>
+[ExecuteInEditMode]
+public class MapEditor : MonoBehaviour
+{
+}

@@ -1,0 +1,162 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+/// <summary>
+/// A* search over BattleGrid cells; distances are in world units where one cell step is treated as
+/// 1.4, so cell counts are scaled by 1.4 throughout.
+/// </summary>
+public class PathFinder
+{
+	private readonly BattleGrid graph;
+	private readonly PriorityQueue frontier = new PriorityQueue();
+	private readonly Dictionary<CellData, float> costSoFar = new Dictionary<CellData, float>();
+	private readonly Dictionary<CellData, CellData> cameFrom = new Dictionary<CellData, CellData>();
+
+	public PathFinder(BattleGrid graph)
+	{
+		this.graph = graph;
+	}
+
+	/// <summary>
+	/// Searches with no distance limit, then trims the path to the longest prefix whose length fits
+	/// maxDistance cells and returns that length rounded up to cells. With maxDistance 3 the budget
+	/// is 4.2, so steps of 1.4, 1.4, 1.4 fit and 3 is returned.
+	/// </summary>
+	public int SearchLimitedPath(int startX, int startY, int goalX, int goalY, int maxDistance, List<CellData> path)
+	{
+		CellData cellBy2DCoords = this.graph.GetCellBy2DCoords(startX, startY);
+		CellData cellBy2DCoords2 = this.graph.GetCellBy2DCoords(goalX, goalY);
+		// An impassable goal is searched as an occupied target, so the path stops next to it.
+		this.Search(cellBy2DCoords, cellBy2DCoords2, int.MaxValue, !cellBy2DCoords2.IsPassable, path);
+		float num = (float)maxDistance * 1.4f;
+		float num2 = 0f;
+		int i = 1;
+		for (; i < path.Count; i++)
+		{
+			float num3 = Vector2.Distance(path[i].PositionWorldSpace2D, path[i - 1].PositionWorldSpace2D);
+			if (num2 + num3 <= num)
+			{
+				num2 += num3;
+				continue;
+			}
+			break;
+		}
+		if (i < path.Count)
+		{
+			path.RemoveRange(i, path.Count - i);
+		}
+		// Converts the kept length back to cells; 2.8 / 1.4 gives 2.
+		return Mathf.CeilToInt(num2 / 1.4f);
+	}
+
+	public float Search(int startX, int startY, int goalX, int goalY, int maxDistanceInCells, bool pathToOccupiedCell, List<CellData> path)
+	{
+		CellData cellBy2DCoords = this.graph.GetCellBy2DCoords(startX, startY);
+		CellData cellBy2DCoords2 = this.graph.GetCellBy2DCoords(goalX, goalY);
+		return this.Search(cellBy2DCoords, cellBy2DCoords2, maxDistanceInCells, pathToOccupiedCell, path);
+	}
+
+	/// <summary>
+	/// Clears path first, so on failure or an out-of-range goal it is empty and 0 is returned.
+	/// </summary>
+	public float Search(CellData start, CellData goal, int maxDistanceInCells, bool pathToOccupiedCell, List<CellData> path)
+	{
+		path.Clear();
+		float num = (float)maxDistanceInCells * 1.4f;
+		// Early out when even the straight line exceeds the budget; the search could not succeed.
+		if (Vector2.Distance(start.PositionWorldSpace2D, goal.PositionWorldSpace2D) > num)
+		{
+			return 0f;
+		}
+		this.frontier.Clear();
+		this.cameFrom.Clear();
+		this.costSoFar.Clear();
+		this.frontier.Enqueue(start, 0f);
+		this.cameFrom[start] = start;
+		this.costSoFar[start] = 0f;
+		bool flag = false;
+		while (this.frontier.Count > 0)
+		{
+			CellData cellData = this.frontier.Dequeue();
+			if (cellData == goal)
+			{
+				flag = true;
+				break;
+			}
+			List<CellData> neighbors = this.graph.GetNeighbors(cellData);
+			for (int i = 0; i < neighbors.Count; i++)
+			{
+				CellData cellData2 = neighbors[i];
+				this.CheckNode(goal, num, cellData, cellData2);
+			}
+			// An occupied goal is not among the neighbours, so it is reached through an explicit
+			// connectivity check instead.
+			if (pathToOccupiedCell)
+			{
+				if (this.graph.AreConnected(cellData.PositionX, cellData.PositionY, goal.PositionX, goal.PositionY))
+				{
+					this.CheckNode(goal, num, cellData, goal);
+				}
+			}
+		}
+		float result = 0f;
+		if (flag)
+		{
+			result = this.costSoFar[goal];
+			this.GetResultPath(start, goal, path);
+			if (pathToOccupiedCell)
+			{
+				// Drops the occupied goal cell itself, leaving the cell adjacent to it as the
+				// final step.
+				path.RemoveAt(path.Count - 1);
+			}
+		}
+		return result;
+	}
+
+	/// <summary>
+	/// Returns 1 action point when the path fits one move of maxMoveDistance cells, otherwise 2;
+	/// the 0.001 absorbs float rounding on exact-length paths.
+	/// </summary>
+	public static int GetActionPoints(float pathLength, int maxMoveDistance)
+	{
+		return (!(pathLength > (float)maxMoveDistance * 1.4f + 0.001f)) ? 1 : 2;
+	}
+
+	/// <summary>
+	/// Relaxes the edge only when the new cost stays within maxDistance, so cells beyond the budget
+	/// are never queued.
+	/// </summary>
+	private void CheckNode(CellData goal, float maxDistance, CellData current, CellData next)
+	{
+		float num = this.costSoFar[current] + this.graph.Cost(current, next);
+		if (num <= maxDistance)
+		{
+			float value = float.MaxValue;
+			if (!this.costSoFar.TryGetValue(next, out value) || num < value)
+			{
+				this.costSoFar[next] = num;
+				float priority = num + this.Heuristic(next, goal);
+				this.frontier.Enqueue(next, priority);
+				this.cameFrom[next] = current;
+			}
+		}
+	}
+
+	private float Heuristic(CellData a, CellData b)
+	{
+		return Vector2.Distance(a.PositionWorldSpace2D, b.PositionWorldSpace2D);
+	}
+
+	private void GetResultPath(CellData start, CellData goal, List<CellData> path)
+	{
+		CellData cellData = goal;
+		path.Add(goal);
+		while (cellData != start)
+		{
+			cellData = this.cameFrom[cellData];
+			path.Add(cellData);
+		}
+		path.Reverse();
+	}
+}

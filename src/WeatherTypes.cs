@@ -1,0 +1,9 @@
+public enum WeatherTypes
+{
+    /// <summary>
+    /// None comes first, so an unset field means clear weather.
+    /// </summary>
+    None,
+    Rain,
+    Snow
+}

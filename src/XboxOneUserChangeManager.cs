@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Empty component with no state or behaviour.
+/// </summary>
+public class XboxOneUserChangeManager : MonoBehaviour
+{
+}
