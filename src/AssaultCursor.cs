@@ -1,9 +1,6 @@
 using TMPro;
-using Rewired;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
-using I2.Loc;
-using Rewired.Integration.UnityUI;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;

@@ -1,6 +1,3 @@
-using Rewired;
-using Rewired.UI.ControlMapper;
-using Rewired.UI.ListBoxExtension;
 using TMPro;
 using UnityEngine;
 using UnityEngine.EventSystems;

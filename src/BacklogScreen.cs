@@ -1,5 +1,4 @@
 using System.Runtime.CompilerServices;
-using Rewired;
 using TMPro;
 using UnityEngine;
 using UnityEngine.EventSystems;

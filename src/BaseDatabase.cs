@@ -243,6 +243,33 @@ public abstract class BaseData
         return false;
     }
 
+    /// <summary>
+    /// Reads an HTML-style hex colour as the game writes them in rich text, "#RRGGBB" or
+    /// "#RRGGBBAA" (the "#" may be left out), e.g. "#AC2B2B" or "#AC2B2BFF".
+    /// </summary>
+    protected static bool TryParseColor( JsonData data, string key, out Color value )
+    {
+        value = default(Color);
+        string text;
+        if( !data.TryGetValue(key, out text) )
+            return false;
+
+        string hex = text.Trim().TrimStart('#');
+        uint rgba;
+        if( (hex.Length != 6 && hex.Length != 8)
+            || !uint.TryParse(hex, System.Globalization.NumberStyles.HexNumber, System.Globalization.CultureInfo.InvariantCulture, out rgba) )
+        {
+            Debug.LogWarning("Invalid color string: "+ text);
+            return false;
+        }
+
+        if( hex.Length == 6 )
+            rgba = (rgba << 8) | 0xFF;
+
+        value = new Color( ((rgba >> 24) & 0xFF) / 255f, ((rgba >> 16) & 0xFF) / 255f, ((rgba >> 8) & 0xFF) / 255f, (rgba & 0xFF) / 255f );
+        return true;
+    }
+
     protected static string CleanupText( string text )
     {
         // Typographic quotes are mapped to ASCII, and both em dashes and "--" become en dashes.

@@ -1,5 +1,3 @@
-using Rewired;
-using Rewired.Integration.UnityUI;
 using System;
 using System.Collections;
 using System.Collections.Generic;

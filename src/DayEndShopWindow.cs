@@ -1,4 +1,3 @@
-using Rewired;
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -2,7 +2,6 @@ using System;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
-using Rewired;
 
 /// <summary>
 /// Use this script in the picture/UI object that represents a cop, to initiate a small hint that we can request a more detailed info about the cop

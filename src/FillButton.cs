@@ -1,6 +1,5 @@
 using UnityEngine;
 using TMPro;
-using Rewired;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using UnityEngine.Events;

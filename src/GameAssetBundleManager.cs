@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Collections;
 using UnityEngine.SceneManagement;
-using AssetBundles;
 
 // Loads AssetBundles
 // Uses a single AssetBundleLoadAssetOperation at once

@@ -1,4 +1,3 @@
-using Game.DispatchRoom;
 using System;
 using UnityEngine;
 using UnityEngine.UI;

@@ -1,6 +1,3 @@
-using Data;
-using Handlers;
-using ModAPI;
 using System;
 using System.Collections.Generic;
 using System.Linq;

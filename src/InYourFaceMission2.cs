@@ -1,8 +1,4 @@
 using System;
-using Assets.Scripts.Map;
-using Handlers;
-using ModAPI;
-using PhoneGame;
 
 /// <summary>
 /// Starts: immediately.

@@ -1,11 +1,6 @@
-using Data;
-using Handlers;
-using ModAPI;
 using System;
 using System.Collections.Generic;
-using Assets.Scripts.Characters;
 using UnityEngine;
-using Resources.ModAPI;
 
 /// <summary>
 /// Starts: immediately.

@@ -1,13 +1,6 @@
-using Assets.Scripts.Characters;
-using Assets.Scripts.Static;
-using Map.Character;
-using Map.Resources;
-using Resources;
-using ModAPI;
 using System;
 using System.Collections.Generic;
 using System.Xml.Serialization;
-using Assets.Scripts.Characters.Cops;
 
 /// <summary>
 /// Starts after Best blend B, day 10 or later.
@@ -55,7 +48,7 @@ public class InYourFaceMission21 : InYourFaceBase
     {
         base.Accept();
         var locationId = "LOCATION0043";
-        var location = new Data.Location(locationId);
+        var location = new Location(locationId);
         var assignment = new FakeAssignment(location, () =>
         {
             IsDone = true;

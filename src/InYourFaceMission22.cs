@@ -1,12 +1,7 @@
-using Assets.Scripts.Characters;
-using Data;
-using Handlers;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Xml.Serialization;
-using Map.Resources;
-using Resources;
 
 /// <summary>
 /// Starts after "No cop left behind", day 11 or later.
@@ -53,7 +48,7 @@ public class InYourFaceMission22 : InYourFaceBase
     {
         base.Accept();
         var locationId = "LOCATION0029";
-        var location = new Data.Location(locationId);
+        var location = new Location(locationId);
         var assignment = new FakeAssignment(location, () =>
         {
             DayOffCop.Stats.ChangeHappiness(2);

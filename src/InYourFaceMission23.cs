@@ -1,11 +1,5 @@
-using Assets.Scripts.Characters;
-using Data;
 using System;
-using Assets.Scripts.Static;
-using Map.Resources;
-using Resources;
 using UnityEngine;
-using Handlers;
 using System.Collections.Generic;
 using System.Linq;
 using System.Xml.Serialization;
@@ -117,7 +111,7 @@ public class InYourFaceMission23 : InYourFaceBase
         {
             case 1:
                 var locationId = "LOCATION0043";
-                var location = new Data.Location(locationId);
+                var location = new Location(locationId);
                 var assignment = new FakeAssignment(location, () =>
                 {
                     DayOffCop.Stats.MakeHappyForever();

@@ -1,7 +1,4 @@
-using Data;
-using Handlers;
 using System;
-using Lean.Localization;
 
 /// <summary>
 /// Starts 10AM, new day

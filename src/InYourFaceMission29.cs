@@ -1,5 +1,3 @@
-using Assets.Scripts.Characters;
-using Handlers;
 using System;
 using System.Collections.Generic;
 

@@ -1,5 +1,3 @@
-using Assets.Scripts.Characters;
-using Data;
 using System;
 using System.Collections.Generic;
 using System.Xml.Serialization;

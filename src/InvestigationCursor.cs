@@ -1,4 +1,3 @@
-using Rewired;
 using System.Collections.Generic;
 using TMPro;
 using UnityEngine;

@@ -1,5 +1,4 @@
 using TMPro;
-using Rewired;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1,4 +1,3 @@
-using Rewired;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;

@@ -1,5 +1,4 @@
 using TMPro;
-using Rewired;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
-using Rewired;
 
 /// <summary>
 /// Lists the inventory item buttons and moves items between the shared inventory and the shown

@@ -1,4 +1,3 @@
-using ICSharpCode.SharpZipLib.Zip;
 
 public class MacAppStoreFix
 {

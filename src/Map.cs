@@ -1,9 +1,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using Assets.Scripts.Map;
-using com.spacepuppy;
-using com.spacepuppy.Collections;
 using UnityEngine;
 
 public class Map : MonoBehaviour

@@ -1,4 +1,3 @@
-using Doozy.Engine.UI;
 using UnityEngine;
 
 /// <summary>

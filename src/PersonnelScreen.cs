@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
-using Rewired;
 using TMPro;
 using UnityEngine;
 using UnityEngine.EventSystems;

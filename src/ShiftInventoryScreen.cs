@@ -5,7 +5,6 @@ using UnityEngine.SceneManagement;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Rewired;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
 

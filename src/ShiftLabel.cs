@@ -1,4 +1,3 @@
-using Rewired;
 using System.Collections;
 using TMPro;
 using UnityEngine;

@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.Events;
-using XInputDotNetPure;
 
 /// <summary>
 /// Pause overlay driven by the animator's IsVisible bool. It counts unscaled time, so it keeps

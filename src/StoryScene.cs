@@ -1,14 +1,7 @@
-using DentedPixel;
-using DG.Tweening;
-using Doozy.Engine.Audio;
-using Doozy.Engine.UI;
-using Doozy.Engine.UI.Animation;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;
-using I2.Loc;
-using Rewired;
 using UnityEngine.Video;
 
 /// <summary>

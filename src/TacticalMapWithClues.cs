@@ -6,7 +6,6 @@ using System.Collections.Generic;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using UnityEngine.Playables;
-using Rewired;
 using Object = UnityEngine.Object;
 
 public class TacticalMapWithClues : MonoBehaviour

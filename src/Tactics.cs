@@ -3,7 +3,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using TMPro;
-using Rewired;
 using UnityEngine.EventSystems;
 using UnityEngine.Assertions;
 using UnityEngine.UI;

@@ -1,8 +1,3 @@
-using Doozy.Engine.Audio;
-using Doozy.Engine.UI;
-using Doozy.Engine.UI.Animation;
-using I2.Loc;
-using Rewired;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;

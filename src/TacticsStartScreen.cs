@@ -5,7 +5,6 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using TMPro;
 using System.Linq;
-using Rewired;
 
 /// <summary>
 /// Pre-mission skill picker. Each cop holds at most four skills; a cop's locked skill comes from

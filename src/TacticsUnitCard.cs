@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using Rewired;
 
 /// <summary>
 /// Card with cop info in the tactics battle.

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Rewired;
 
 /// <summary>
 /// Hosts the merchant, buy, sell and storage pages; only the pages started here become visible, the

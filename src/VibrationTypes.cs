@@ -1,5 +1,4 @@
 using UnityEngine;
-using Rewired;
 
 /// <summary>
 /// Base vibration types

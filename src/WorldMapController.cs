@@ -1,8 +1,3 @@
-using Chronos;
-using DentedPixel;
-using Doozy.Engine.UI;
-using Doozy.Engine.UI.Animation;
-using I2.Loc;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
