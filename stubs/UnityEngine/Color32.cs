@@ -1,0 +1,30 @@
+// Stand-in for UnityEngine.Color32 (Unity engine): RGBA colour in bytes.
+using System.Globalization;
+
+namespace UnityEngine
+{
+    public struct Color32
+    {
+        public byte r;
+        public byte g;
+        public byte b;
+        public byte a;
+
+        public Color32(byte r, byte g, byte b, byte a)
+        {
+            this.r = r;
+            this.g = g;
+            this.b = b;
+            this.a = a;
+        }
+
+        public static implicit operator Color32(Color c) => new Color32(
+            (byte)System.Math.Round(Mathf.Clamp01(c.r) * 255f), (byte)System.Math.Round(Mathf.Clamp01(c.g) * 255f),
+            (byte)System.Math.Round(Mathf.Clamp01(c.b) * 255f), (byte)System.Math.Round(Mathf.Clamp01(c.a) * 255f));
+
+        public static implicit operator Color(Color32 c) => new Color(c.r / 255f, c.g / 255f, c.b / 255f, c.a / 255f);
+
+        public override string ToString() =>
+            string.Format(CultureInfo.InvariantCulture, "RGBA({0}, {1}, {2}, {3})", r, g, b, a);
+    }
+}
