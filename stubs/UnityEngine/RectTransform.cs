@@ -22,23 +22,23 @@ namespace UnityEngine
 
         public Vector2 offsetMin
         {
-            get { return anchoredPosition - Vector2.Scale(sizeDelta, pivot); }
+            get { return new Vector2(anchoredPosition.x - sizeDelta.x * pivot.x, anchoredPosition.y - sizeDelta.y * pivot.y); }
             set
             {
                 Vector2 change = value - offsetMin;
                 sizeDelta -= change;
-                anchoredPosition += Vector2.Scale(change, Vector2.one - pivot);
+                anchoredPosition += new Vector2(change.x * (1f - pivot.x), change.y * (1f - pivot.y));
             }
         }
 
         public Vector2 offsetMax
         {
-            get { return anchoredPosition + Vector2.Scale(sizeDelta, Vector2.one - pivot); }
+            get { return new Vector2(anchoredPosition.x + sizeDelta.x * (1f - pivot.x), anchoredPosition.y + sizeDelta.y * (1f - pivot.y)); }
             set
             {
                 Vector2 change = value - offsetMax;
                 sizeDelta += change;
-                anchoredPosition += Vector2.Scale(change, pivot);
+                anchoredPosition += new Vector2(change.x * pivot.x, change.y * pivot.y);
             }
         }
 

@@ -240,7 +240,13 @@ namespace UnityEngine
 
         public Matrix4x4 worldToLocalMatrix
         {
-            get { return localToWorldMatrix.inverse; }
+            get
+            {
+                Vector3 s = lossyScale;
+                Matrix4x4 unscale = Matrix4x4.TRS(Vector3.zero, Quaternion.identity, new Vector3(Divide(1f, s.x), Divide(1f, s.y), Divide(1f, s.z)));
+                Matrix4x4 unrotate = Matrix4x4.TRS(Vector3.zero, Quaternion.Inverse(rotation), Vector3.one);
+                return unscale * unrotate * Matrix4x4.TRS(-position, Quaternion.identity, Vector3.one);
+            }
         }
 
         public void Translate(Vector3 translation)
