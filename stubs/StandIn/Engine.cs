@@ -31,6 +31,7 @@ namespace StandIn
         private static readonly List<KeyValuePair<Object, float>> destroyQueue = new List<KeyValuePair<Object, float>>();
         private static readonly Queue<KeyValuePair<int, AsyncOperation>> sceneQueue = new Queue<KeyValuePair<int, AsyncOperation>>();
         private static readonly Dictionary<string, MethodInfo> methods = new Dictionary<string, MethodInfo>();
+        private static readonly List<KeyValuePair<AsyncOperation, Action>> nextFrame = new List<KeyValuePair<AsyncOperation, Action>>();
         private static int suspended;
 
         /// <summary>The build order: index 0 is the first scene the player loads.</summary>
@@ -398,6 +399,12 @@ namespace StandIn
             SceneManager.RaiseSceneLoaded(scene, LoadSceneMode.Single);
         }
 
+        /// <summary>The operation's work is done, and the operation completes, at the start of the next frame.</summary>
+        public static void NextFrame(AsyncOperation operation, Action work)
+        {
+            nextFrame.Add(new KeyValuePair<AsyncOperation, Action>(operation, work));
+        }
+
         /// <summary>Runs one frame: scene loads, Start, Update, coroutines, LateUpdate, end of frame, destruction.</summary>
         public static void Frame()
         {
@@ -414,6 +421,13 @@ namespace StandIn
                 {
                     load.Value.progress = 0.9f;
                 }
+            }
+
+            foreach (KeyValuePair<AsyncOperation, Action> pending in nextFrame.ToArray())
+            {
+                nextFrame.Remove(pending);
+                pending.Value();
+                pending.Key.Complete();
             }
 
             Time.frameCount++;
@@ -499,6 +513,7 @@ namespace StandIn
             }
             destroyQueue.Clear();
             sceneQueue.Clear();
+            nextFrame.Clear();
             CurrentScene = null;
             QuitRequested = false;
             Time.timeScale = 1f;
