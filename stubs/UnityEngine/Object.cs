@@ -81,6 +81,11 @@ namespace UnityEngine
             Engine.ScheduleDestroy(obj, t);
         }
 
+        public static void DestroyObject(Object obj)
+        {
+            Destroy(obj);
+        }
+
         public static void DestroyImmediate(Object obj, bool allowDestroyingAssets = false)
         {
             if (!IsNull(obj))

@@ -14,7 +14,7 @@ namespace UnityEngine
         public static ScriptableObject CreateInstance(Type type)
         {
             ScriptableObject asset = (ScriptableObject)Activator.CreateInstance(type, true);
-            Serialization.FillEmpty(asset);
+            StandIn.Serialization.FillEmpty(asset);
             asset.name = string.Empty;
             asset.Enable();
             return asset;

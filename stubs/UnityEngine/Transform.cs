@@ -254,6 +254,11 @@ namespace UnityEngine
             localPosition += translation;
         }
 
+        public void Translate(Vector3 translation, Space relativeTo)
+        {
+            position += relativeTo == Space.World ? translation : TransformDirection(translation);
+        }
+
         public void Translate(float x, float y, float z)
         {
             Translate(new Vector3(x, y, z));

@@ -1,0 +1,14 @@
+// Stand-in for UnityEngine.Cursor (Unity engine): holds its state.
+namespace UnityEngine
+{
+    public static class Cursor
+    {
+        public static bool visible { get; set; } = true;
+
+        public static CursorLockMode lockState { get; set; }
+
+        public static void SetCursor(Texture2D texture, Vector2 hotspot, CursorMode cursorMode)
+        {
+        }
+    }
+}

@@ -1,0 +1,79 @@
+// Stand-in for UnityEngine.Input and Touch (Unity engine): no input device is used: keys and buttons are up, axes 0, no touches.
+namespace UnityEngine
+{
+    public static class Input
+    {
+        public static Vector3 mousePosition
+        {
+            get { return Vector3.zero; }
+        }
+
+        public static bool mousePresent
+        {
+            get { return true; }
+        }
+
+        public static bool anyKey
+        {
+            get { return false; }
+        }
+
+        public static bool anyKeyDown
+        {
+            get { return false; }
+        }
+
+        public static Touch[] touches
+        {
+            get { return new Touch[0]; }
+        }
+
+        public static bool GetKey(KeyCode key)
+        {
+            return false;
+        }
+
+        public static bool GetKeyDown(KeyCode key)
+        {
+            return false;
+        }
+
+        public static bool GetKeyDown(string name)
+        {
+            return false;
+        }
+
+        public static bool GetKeyUp(KeyCode key)
+        {
+            return false;
+        }
+
+        public static bool GetMouseButton(int button)
+        {
+            return false;
+        }
+
+        public static bool GetMouseButtonDown(int button)
+        {
+            return false;
+        }
+
+        public static float GetAxis(string axisName)
+        {
+            return 0f;
+        }
+
+        public static float GetAxisRaw(string axisName)
+        {
+            return 0f;
+        }
+    }
+
+    public struct Touch
+    {
+        public int fingerId { get; }
+        public Vector2 position { get; }
+        public Vector2 deltaPosition { get; }
+        public TouchPhase phase { get; }
+    }
+}
