@@ -1,0 +1,14 @@
+// Stand-in for UnityEngine.UI.RawImage (Unity UI): its texture as plain state.
+namespace UnityEngine.UI
+{
+    public class RawImage : MaskableGraphic
+    {
+        [SerializeField] private Texture m_Texture;
+
+        public Texture texture
+        {
+            get { return m_Texture; }
+            set { m_Texture = value; }
+        }
+    }
+}
