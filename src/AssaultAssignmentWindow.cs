@@ -154,7 +154,7 @@ public class AssaultAssignmentWindow : BaseCopSelectionWindowSingleton<AssaultAs
 	{
 		// First filter hides cops already on a mission or in this raid; second marks those
 		// qualifying for any entry, idle in investigations and loyal.
-		OverlayCardList.Instance.FilterCards((Resource r) => r is Employee && !(r as Employee).IsOnAMission && !this.assaultEntry.Assault.IsCopAssigned(r as Employee), (Resource r) => r is Employee && this.assaultEntry.CopQualifiedForAny(r as Employee) && (r as Employee).InvestigationAction == InvestigationAction.None && (r as Employee).Stats.IsLoyal);
+		OverlayCardList.Instance.FilterCards((Resource r) => r is Employee && !(r as Employee).IsOnAMission && !this.assaultEntry.Assault.IsCopAssigned(r as Employee), (Resource r) => r is Employee && this.assaultEntry.CopQualifiedForAny(r as Employee) && (r as Employee).InvestigationAction == InvestigationActions.None && (r as Employee).Stats.IsLoyal);
 	}
 
 	public override void Close()

@@ -291,7 +291,7 @@ public class Assignment
     {
         foreach (var resource in AllocatedResources)
         {
-            if (resource.Type != ResourceTypes.Employee) continue;
+            if (resource.Type != ResourceTypes.Officer) continue;
             
             var cop = resource as Employee;
             cop.AssignmentsToday++;
@@ -299,7 +299,7 @@ public class Assignment
 
         foreach (var resource in AllocatedResources)
         {
-            if (resource.Type != ResourceTypes.Employee) continue;
+            if (resource.Type != ResourceTypes.Officer) continue;
             
             var cop = resource as Employee;
             if (cop.CharacterPreset == (int)CharacterPresets.Mumbler)

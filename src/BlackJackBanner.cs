@@ -34,7 +34,7 @@ public class BlackJackBanner : BaseWindowSingleton<BlackJackBanner>
         Open();
 
         CopPortrait.sprite = GameAssetBundleManager.Load<Sprite>(
-            AssetCategory.BlackJack, blackJack.Opponent.Gender == EmployeeGender.Male ? "MaleCopThinking" : "FemaleCopThinking");
+            AssetCategory.BlackJack, blackJack.Opponent.Gender == GenderTypes.Male ? "MaleCopThinking" : "FemaleCopThinking");
         CopName.gameObject.SetActive(true);
         CopName.text = blackJack.Opponent.Surname;
         // A score of 0 shows no image. Other scores load the sprite "Score" plus the number, so
@@ -72,11 +72,11 @@ public class BlackJackBanner : BaseWindowSingleton<BlackJackBanner>
         string copSpriteName = string.Empty;
         if (playerWon)
         {
-            copSpriteName = blackJack.Opponent.Gender == EmployeeGender.Male ? "MaleCopLost" : "FemaleCopLost";
+            copSpriteName = blackJack.Opponent.Gender == GenderTypes.Male ? "MaleCopLost" : "FemaleCopLost";
         }
         else
         {
-            copSpriteName = blackJack.Opponent.Gender == EmployeeGender.Male ? "MaleCopWon" : "FemaleCopWon";
+            copSpriteName = blackJack.Opponent.Gender == GenderTypes.Male ? "MaleCopWon" : "FemaleCopWon";
         }
 
         CopPortrait.sprite = GameAssetBundleManager.Load<Sprite>(

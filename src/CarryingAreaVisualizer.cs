@@ -10,7 +10,7 @@ public class CarryingAreaVisualizer : MonoBehaviour {
     private bool[,] cells;
 
     public void Show(int x, int y) {
-        Visualizer.Generate(cells, x, y, 1, new GridVisulizer.AreConnected(this.AreConnected));
+        Visualizer.Generate(cells, x, y, 1, new AreConnected(this.AreConnected));
     }
 
     public void Hide() {

@@ -127,7 +127,7 @@ public class CrimeReportWindow : BaseWindowSingleton<CrimeReportWindow>
 
             // Only living officers with CharacterPreset 3 on a failed crime are picked; each of
             // them is shown in a message and then made to stay.
-            if (cop.CharacterPreset == 3 && !CrimeResultExtensions.IsSuccess(result.Result))
+            if (cop.CharacterPreset == 3 && !CrimeResultsExtensions.IsSuccess(result.Result))
             {
                 copsWithFeministSkills.Add(resource as Employee);
             }

@@ -491,7 +491,7 @@ public struct ProfessionalismChange
 				}
 				// Gender is checked on dead cops too, but the preset-12 cop and the head count use
 				// living cops only.
-				if (cop != null && cop.Gender == Genders.Female)
+				if (cop != null && cop.Gender == GenderTypes.Female)
 				{
 					allGentlemen = false;
 				}

@@ -75,7 +75,7 @@ public class DayStats
         // calculate tabs earned
         int tabsEarned = 0;
         // Relies on DayStatTypes values running from 0 up to NumTypes without gaps.
-        for (int i = 0; i < (int)DayStatTypes.NumTypes; i++)
+        for (int i = 0; i < (int)DayStatTypes.NumStats; i++)
         {
             tabsEarned += GetTabs((DayStatTypes)i);
         }

@@ -252,7 +252,7 @@ public class DispatchWindow : BaseWindow
 
         foreach (var res in this.resources)
         {
-            if (res.Type != ResourceTypes.Employee)
+            if (res.Type != ResourceTypes.Officer)
             {
                 continue;
             }
@@ -278,7 +278,7 @@ public class DispatchWindow : BaseWindow
         employee.Clear();
         foreach (var res in this.resources)
         {
-            if (res.Type != ResourceTypes.Employee)
+            if (res.Type != ResourceTypes.Officer)
             {
                 continue;
             }
@@ -304,7 +304,7 @@ public class DispatchWindow : BaseWindow
         employee.Clear();
         foreach (var res in this.resources)
         {
-            if (res.Type != ResourceTypes.Employee)
+            if (res.Type != ResourceTypes.Officer)
             {
                 continue;
             }
@@ -333,7 +333,7 @@ public class DispatchWindow : BaseWindow
         employee.Clear();
         foreach (var res in this.resources)
         {
-            if (res.Type != ResourceTypes.Employee)
+            if (res.Type != ResourceTypes.Officer)
             {
                 continue;
             }
@@ -356,7 +356,7 @@ public class DispatchWindow : BaseWindow
         employee.Clear();
         foreach (var res in this.resources)
         {
-            if (res.Type != ResourceTypes.Employee)
+            if (res.Type != ResourceTypes.Officer)
             {
                 continue;
             }
@@ -397,7 +397,7 @@ public class DispatchWindow : BaseWindow
         Employee badCop = null;
         foreach (var res in this.resources)
         {
-            if (res.Type != ResourceTypes.Employee)
+            if (res.Type != ResourceTypes.Officer)
             {
                 continue;
             }
@@ -429,7 +429,7 @@ public class DispatchWindow : BaseWindow
         int professionalismOfIsabel = 0;
         foreach (var res in this.resources)
         {
-            if (res.Type != ResourceTypes.Employee)
+            if (res.Type != ResourceTypes.Officer)
             {
                 continue;
             }
@@ -443,7 +443,7 @@ public class DispatchWindow : BaseWindow
         }
         foreach (var res in this.resources)
         {
-            if (res.Type != ResourceTypes.Employee)
+            if (res.Type != ResourceTypes.Officer)
             {
                 continue;
             }
@@ -469,7 +469,7 @@ public class DispatchWindow : BaseWindow
         bool hasMale = false;
         foreach (var res in this.resources)
         {
-            if (res.Type != ResourceTypes.Employee)
+            if (res.Type != ResourceTypes.Officer)
             {
                 continue;
             }
@@ -642,7 +642,7 @@ public class DispatchWindow : BaseWindow
                 allComplete = false;
                 break;
             }
-            if (Slots[i].SlotType == ResourceTypes.Employee && Slots[i].Card != null)
+            if (Slots[i].SlotType == ResourceTypes.Officer && Slots[i].Card != null)
             {
                 canComplete = true;
             }

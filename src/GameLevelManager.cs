@@ -133,7 +133,7 @@ public class GameLevelManager
         GameManager.SaveGame(dayZeroSave, isRetry, (StorageResults result) =>
         {
             ScreenFade.HideSaveMessage();
-            if (result == StorageResults.Successful)
+            if (result == StorageResults.Success)
             {
                 callback();
             }

@@ -151,7 +151,7 @@ public class GangTortureScreen : BaseWindowSingleton<GangTortureScreen>
 		SoundOutput.PlayOneShot(torture.Sound);
 		VibrationManager.PlayVibration(VibrationTypes.HighFrequency);
 		yield return new WaitForSeconds(1f);
-		if (gangMember.Gender == Genders.Male)
+		if (gangMember.Gender == GenderTypes.Male)
 		{
 			SoundEffectManager.PlaySound("Tortures_MaleScreaming", loop: true, deletePrevious: true);
 		}

@@ -38,7 +38,7 @@ public class GunshotTacticsAction : TacticsAction
     public override TacticsActions ActionType
     {
         // Aimed takes priority over multiple; with neither set it is the plain Gun action.
-        get { return isAimed ? TacticsActions.AimedShot : (isMultiple ? TacticsActions.MultipleGun : TacticsActions.Gun); }
+        get { return isAimed ? TacticsActions.AimedShot : (isMultiple ? TacticsActions.MultipleGunshots : TacticsActions.Gun); }
     }
 
     public override int ActionPointCost

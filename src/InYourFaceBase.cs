@@ -177,7 +177,7 @@ public class InYourFaceBase
 		{
 			if (!employee.IsDead && !employee.IsFired && !employee.IsOnAMission && !employee.IsReservedForAssult)
 			{
-				if (employee.InvestigationAction == EmployeeInvestigationActions.None)
+				if (employee.InvestigationAction == InvestigationActions.None)
 				{
 					this.CurrentShiftCops.Add(employee);
 				}
@@ -196,7 +196,7 @@ public class InYourFaceBase
 			Employee employee = GameManager.State.Employees.CurrentShift[i];
 			if (!employee.IsDead && !employee.Injured && !employee.IsOnAMission && !employee.IsReservedForAssult)
 			{
-				if (employee.InvestigationAction == EmployeeInvestigationActions.None)
+				if (employee.InvestigationAction == InvestigationActions.None)
 				{
 					this.availableCops.Add(employee);
 				}
@@ -216,7 +216,7 @@ public class InYourFaceBase
 			Employee employee = GameManager.State.Employees.Employees[i];
 			if (!employee.IsDead && !employee.IsFired)
 			{
-				if (employee.InvestigationAction == EmployeeInvestigationActions.None)
+				if (employee.InvestigationAction == InvestigationActions.None)
 				{
 					list.Add(employee);
 				}

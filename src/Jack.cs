@@ -88,7 +88,7 @@ public class Jack
 		}
 		// Fewer than two living cops on the current shift forces an arrest. This overrides any
 		// ArrestReason already set.
-		if (GameManager.State.Employees.CurrentShift.FindAll((Employee c) => c.Type == EmployeeTypes.Cop && !c.IsDead).Count < 2)
+		if (GameManager.State.Employees.CurrentShift.FindAll((Employee c) => c.Type == ResourceTypes.Officer && !c.IsDead).Count < 2)
 		{
 			this.ArrestReason = ArrestReasons.TooFewCops;
 		}

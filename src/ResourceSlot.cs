@@ -105,7 +105,7 @@ public class ResourceSlot : MonoBehaviour, IDropHandler
             if (!AcceptInjuredEmployee && employee.Injured) return false;
             if (!AcceptDisloyalEmployee && !employee.Stats.IsLoyal) return false;
             if (employee.IsDead) return false;
-            if (!AcceptOccupiedEmployee && employee.InvestigationAction != Employee.InvestigationActions.NONE) return false;
+            if (!AcceptOccupiedEmployee && employee.InvestigationAction != InvestigationActions.None) return false;
             if (!AcceptFiredEmployee && employee.IsFired) return false;
         }
 

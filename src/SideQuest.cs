@@ -185,7 +185,7 @@ public class SideQuest : TimedAssignment
             }
         }
 
-        if(data.Item != TacticsItems.Undefined)
+        if(data.Item != TacticsItems.None)
         {
             if(data.AllShouldHaveItem)
             {
@@ -310,7 +310,7 @@ public class SideQuest : TimedAssignment
             {
                 // The first result in order wins if any officer matches its condition; resultNum
                 // is that result's 1-based position.
-                if ((cop.Gender == GenderTypes.Man && result.Condition == SideQuestConditions.Man) ||
+                if ((cop.Gender == GenderTypes.Male && result.Condition == SideQuestConditions.Man) ||
                    (cop.Gender == GenderTypes.Female && result.Condition == SideQuestConditions.Woman) ||
                    (cop.Age == AgeGroups.Young && result.Condition == SideQuestConditions.Young) ||
                    (cop.Age == AgeGroups.Old && result.Condition == SideQuestConditions.Old) ||

@@ -82,7 +82,7 @@ public class TacticsLootBox : TacticsObject
             battle.PhaseController.PlayerPhase.CollectedLoot.Add(lootData.LootId);
         }
 
-        if (lootData.Item != global::Item.None)
+        if (lootData.Item != TacticsItems.None)
         {
             battle.PhaseController.PlayerPhase.CollectedItems.Add(lootData.Item);
         }

@@ -311,7 +311,7 @@ public class TacticsSniperControl : MonoBehaviour
         while (true)
         {
             bool pressingKey = InputManager.GetButton(InputActions.Submit);
-            if(InputManager.CurrentDevice == InputDevice.Mouse) {
+            if(InputManager.CurrentDevice == InputDevices.MouseAndKeyboard) {
                 pressingKey = InputManager.GetMouseButton(0);
             }
             if (pressingKey)

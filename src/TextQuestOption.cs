@@ -171,7 +171,7 @@ public class TextQuestOption
     {
         // Some quest options don't need a characteristic check, e.g. SWAT can choose 'Kick door in without notice' option
         // Characteristic none means success chance is 100%
-        if (data.Characteristic == CrimeResultCharacteristic.None)
+        if (data.Characteristic == Characteristics.None)
         {
             return 100f;
         }
