@@ -57,9 +57,9 @@ public class CrimeDatabase : BaseDatabase<CrimeDatabase, CrimeData>
         List<CrimeData> list = new List<CrimeData>();
         foreach( CrimeData data in Items )
         {
-            // Only rows with Day 0 form the weekly random pool. Crimes with TimeRange Any are left
+            // Only rows with Day 0 form the weekly random pool. Crimes with TimeRange NotRandom are left
             // out of it.
-            if( data.Day == 0 && data.WeekPool == week && data.TimeRange != TimeRanges.Any )
+            if( data.Day == 0 && data.WeekPool == week && data.TimeRange != TimeRanges.NotRandom )
                 list.Add( data );
         }
         return list;

@@ -490,7 +490,7 @@ public class Enemy : TacticsUnit
 
     private void UpdateIdleAnimation()
     {
-        if (!CanShowIdleAnimations || Injury != InjuryBodyParts.Healthy)
+        if (!CanShowIdleAnimations || Injury != InjuryBodyParts.None)
             return;
 
         if (!IsConscious)
@@ -985,7 +985,7 @@ public class Enemy : TacticsUnit
                 if (enemy.Disappeared)
                     continue;
 
-                if (enemy.IsDead || enemy.IsArrested || enemy.Injury != InjuryBodyParts.Healthy || enemy.RemainingStunnedTurns > 0 || enemy.FreezeTurns > 0)
+                if (enemy.IsDead || enemy.IsArrested || enemy.Injury != InjuryBodyParts.None || enemy.RemainingStunnedTurns > 0 || enemy.FreezeTurns > 0)
                 {
                     Debug.Log("Saw a dead/stunned/arrested/injured enemy");
                     if (shortDistance)

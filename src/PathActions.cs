@@ -5,5 +5,6 @@ public enum PathActions
 	/// </summary>
 	Continue = 0,
 	AbruptStop = 1,
-	Stop = 2
+	Stop = 2,
+	Interrupt = 3
 }

@@ -8,5 +8,6 @@ public enum PresetTypes
     InitialBoss,
     Hire,
     HireBoss,
-    ColdOpen
+    ColdOpen,
+    New
 }

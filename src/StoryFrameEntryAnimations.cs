@@ -5,5 +5,6 @@ public enum StoryFrameEntryAnimations
 	/// </summary>
 	Fade,
 	Vertical,
-	Horizontal
+	Horizontal,
+	Dissolve
 }

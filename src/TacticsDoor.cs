@@ -27,9 +27,9 @@ public class TacticsDoor : MonoBehaviour
         EdgeIndex = edgeIndex;
         edge = grid.GetEdgeByIndex(edgeIndex);
         this.transform.position = edge.GetWorldPosition3D();
-        // NorthWest edges run along grid x; the edge one step lower in x decides whether the door
+        // S edges run along grid x; the edge one step lower in x decides whether the door
         // turns 180 degrees.
-        if (edge.Direction == EdgeDirection.NorthWest)
+        if (edge.Direction == EdgeDirection.S)
         {
             //left side left edge (grid co-ord x-axis)
             //check type for to left as height-wise edges stick to "+x" axis
@@ -79,7 +79,7 @@ public class TacticsDoor : MonoBehaviour
             return unitX == openX && unitY == openY;
         }
 
-        if (edge.Direction == EdgeDirection.NorthWest)
+        if (edge.Direction == EdgeDirection.S)
         {
             return unitX == edge.X && (unitY == edge.Y || unitY == edge.Y - 1);
         }
@@ -187,7 +187,7 @@ public class TacticsDoor : MonoBehaviour
     private CellData GetCellToLeft()
     {
         var forward = transform.forward;
-        if (edge.Direction == EdgeDirection.NorthWest)
+        if (edge.Direction == EdgeDirection.S)
         {
             if (forward.z > 0)
             {
@@ -214,7 +214,7 @@ public class TacticsDoor : MonoBehaviour
     private CellData GetCellToRight()
     {
         var forward = transform.forward;
-        if (edge.Direction == EdgeDirection.NorthWest)
+        if (edge.Direction == EdgeDirection.S)
         {
             if (forward.z > 0)
             {
@@ -274,7 +274,7 @@ public class TacticsDoor : MonoBehaviour
     {
         return left == EdgeTypes.DoorClosed
             || left == EdgeTypes.DoorOpen
-            || left == EdgeTypes.Edge
+            || left == EdgeTypes.None
             || left == EdgeTypes.LowBlockage
             || left == EdgeTypes.LowFence
             || left == EdgeTypes.LowWall;

@@ -16,7 +16,7 @@ public class TacticsDoorWindow : MonoBehaviour
     {
         var edge = grid.GetEdgeByIndex(edgeIndex);
         transform.position = edge.GetWorldPosition3D();
-        transform.rotation = (edge.Direction == EdgeDirection.NorthWest) ? Quaternion.identity : Quaternion.Euler(0, 90, 0);
+        transform.rotation = (edge.Direction == EdgeDirection.S) ? Quaternion.identity : Quaternion.Euler(0, 90, 0);
         var type = grid.Edges[edgeIndex];
         // Open doors and windows skip the animation and jump to the open state.
         if (type == EdgeTypes.DoorOpen || type == EdgeTypes.WindowOpen)

@@ -194,10 +194,10 @@ public class UnitCover
         {
             return;
         }
-        // N edges run along x, so the openings for them lie left and right; any other edge lies
+        // S edges run along x, so the openings for them lie left and right; any other edge lies
         // along y, so the openings lie front and back.
         EdgePosition edge = battle.Battleground.Grid.GetEdgeByIndex(coverEdgeIndex);
-        if (edge.Direction == EdgeDirection.N)
+        if (edge.Direction == EdgeDirection.S)
         {
             if (!leftBlocked && GetCover(edge, -1, 0) != CoverTypes.Full)
             {
@@ -233,7 +233,7 @@ public class UnitCover
             return;
         }
         EdgePosition edge = battle.Battleground.Grid.GetEdgeByIndex(coverEdgeIndex);
-        if (edge.Direction == EdgeDirection.N)
+        if (edge.Direction == EdgeDirection.S)
         {
             if (!leftBlocked && IsCellEmpty(-1, 0) && GetCover(edge, -1, 0) != CoverTypes.Full)
             {
@@ -272,7 +272,7 @@ public class UnitCover
         for (int i = 0; i < edges.Count; i++)
         {
             EdgePosition edge = edges[i];
-            if (edge.Direction == EdgeDirection.N)
+            if (edge.Direction == EdgeDirection.S)
             {
                 if (!leftBlocked && IsCellEmpty(-1, 0) && GetCover(edge, -1, 0) != CoverTypes.Full && !OpeningsContains(openings, gridX - 1, gridY))
                 {
@@ -308,9 +308,9 @@ public class UnitCover
         }
 
         EdgePosition edge = battle.grid.GetEdgeByIndex(coverEdgeIndex);
-        if (edge.Direction == EdgeDirection.N)
+        if (edge.Direction == EdgeDirection.S)
         {
-            // For an N edge at the unit's own Y the result is back, and a larger Y is forward; W
+            // For an S edge at the unit's own Y the result is back, and a larger Y is forward; W
             // edges are compared on X the same way.
             return edge.Y > gridY ? Vector3.forward : Vector3.back;
         }
@@ -355,7 +355,7 @@ public class UnitCover
     private Vector3 GetBestDirectionForCover(int coverEdges)
     {
         EdgePosition edge = battle.Battleground.Grid.GetEdgeByIndex(coverEdges);
-        if (edge.Direction == EdgeDirection.N)
+        if (edge.Direction == EdgeDirection.S)
         {
             if (!leftCover && GetCover(edge, -1, 0) == CoverTypes.None)
             {
@@ -379,7 +379,7 @@ public class UnitCover
         }
 
         // Fallback when both sides along the edge are covered or already offer cover.
-        return edge.Direction == EdgeDirection.N ? Vector3.left : Vector3.forward;
+        return edge.Direction == EdgeDirection.S ? Vector3.left : Vector3.forward;
     }
 
     /// <summary>
@@ -420,7 +420,7 @@ public class UnitCover
         var edgeType = battle.Battleground.Grid.Edges[edgeIndex];
         // An edge without a wall, or with an open door, does not block movement; every other edge
         // type does, even when it has no cover.
-        blocked = edgeType != EdgeTypes.NoWallDoorChance && edgeType != EdgeTypes.DoorOpen;
+        blocked = edgeType != EdgeTypes.None && edgeType != EdgeTypes.DoorOpen;
 
         var cv = battle.Battleground.Grid.GetCoverOnEdge(edgeIndex);
 
@@ -476,7 +476,7 @@ public class UnitCover
         for (int i = 0; i < edges.Count; i++)
         {
             EdgePosition edge = edges[i];
-            if (edge.Direction == EdgeDirection.N)
+            if (edge.Direction == EdgeDirection.S)
             {
                 if (!leftCover && GetCover(edge, -1, 0) == CoverTypes.None)
                 {
@@ -512,7 +512,7 @@ public class UnitCover
 
         for (int i = 0; i < edges.Count; i++)
         {
-            if (edges[i].Direction == EdgeDirection.N)
+            if (edges[i].Direction == EdgeDirection.S)
             {
                 if (!leftCover)
                 {

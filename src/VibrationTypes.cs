@@ -20,5 +20,12 @@ public enum VibrationTypes
     SmallHit2,
     LightNotice,
     HardNotice,
-    PerkUsed
+    PerkUsed,
+    Shot,
+    Miss,
+    LightHit,
+    ExtremeHit,
+    LargeHit,
+    LargeHit2,
+    UIConfirm
 }
