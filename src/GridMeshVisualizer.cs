@@ -111,12 +111,12 @@ public class GridMeshVisualizer : MonoBehaviour
     private void AddCellQuad(int offsetX, int offsetY)
     {
         // The quad is shifted half a cell so its center falls on the corner between four cells.
-        float posX = (centerX + offsetX - 0.5f) * CellData.CELL_SIZE;
-        float posZ = (centerY + offsetY - 0.5f) * CellData.CELL_SIZE;
+        float posX = (centerX + offsetX - 0.5f) * CellData.CellSize;
+        float posZ = (centerY + offsetY - 0.5f) * CellData.CellSize;
         
-        vertices.Add(new Vector3(posX, 0, posZ + CellData.CELL_SIZE));
-        vertices.Add(new Vector3(posX + CellData.CELL_SIZE, 0, posZ + CellData.CELL_SIZE));
-        vertices.Add(new Vector3(posX + CellData.CELL_SIZE, 0, posZ));
+        vertices.Add(new Vector3(posX, 0, posZ + CellData.CellSize));
+        vertices.Add(new Vector3(posX + CellData.CellSize, 0, posZ + CellData.CellSize));
+        vertices.Add(new Vector3(posX + CellData.CellSize, 0, posZ));
         vertices.Add(new Vector3(posX, 0, posZ));
 
         triangles.Add(quadStartIndex);

@@ -104,7 +104,7 @@ public class GridVisulizer : MonoBehaviour
             spriteRenderer.material = materialInstance;
             spriteRenderer.transform.SetParent(transform);
             // Scaled to the cell size, so each sprite is expected to be one unit across.
-            spriteRenderer.transform.localScale = new Vector3(CellData.CELL_SIZE, CellData.CELL_SIZE, CellData.CELL_SIZE);
+            spriteRenderer.transform.localScale = new Vector3(CellData.CellSize, CellData.CellSize, CellData.CellSize);
             sprites.Add(spriteRenderer);
         }
 
@@ -113,7 +113,7 @@ public class GridVisulizer : MonoBehaviour
 
         var cellWorldPos3D = CellData.GetCellWorldPos3D(centerX + offsetX, centerY + offsetY);
         // Moves the sprite back half a cell so it is centered on the grid corner, not the cell.
-        var adjustOffset = new Vector3(0.5f * CellData.CELL_SIZE, 0, 0.5f * CellData.CELL_SIZE);
+        var adjustOffset = new Vector3(0.5f * CellData.CellSize, 0, 0.5f * CellData.CellSize);
 
         spriteRenderer.transform.localPosition = cellWorldPos3D - adjustOffset;
         spriteRenderer.gameObject.SetActive(true);

@@ -52,8 +52,8 @@ public class GridWalkableArea : MonoBehaviour
 
         // Costs are in world units, so ranges are scaled by cell size; minRange is excluded and
         // maxRange included.
-        float costMin = minRange * CellData.CELL_SIZE;
-        float costMax = maxRange * CellData.CELL_SIZE;
+        float costMin = minRange * CellData.CellSize;
+        float costMax = maxRange * CellData.CellSize;
 
         for (int y = -maxRange; y <= maxRange; y++)
         {

@@ -12,9 +12,9 @@ public class SIDE04 : SideQuest
         // The injury is applied before the stats are wiped, and both happen before the base fail
         // result is built.
         cops[0].GetInjured(2);
-        // Every characteristic except Loyalty is set to zero for the first officer only.
+        // Every characteristic except None and Loyalty is set to zero for the first officer only.
         foreach (Characteristics characteristics in Enum.GetValues(typeof(Characteristics))) {
-            if (characteristics != Characteristics.Loyalty) {
+            if (characteristics != Characteristics.None && characteristics != Characteristics.Loyalty) {
                 cops[0].Stats[characteristics] = 0;
             }
         }

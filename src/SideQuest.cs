@@ -169,8 +169,8 @@ public class SideQuest : TimedAssignment
         int expectedLevel;
         Characteristics characteristic = data.Characteristics.GetCopCharacteristic(out expectedLevel);
 
-        // Undefined means there is no stat requirement, so the check stays true.
-        if (characteristic != Characteristics.Undefined)
+        // None means there is no stat requirement, so the check stays true.
+        if (characteristic != Characteristics.None)
         {
             // The stat threshold must be met by every officer or by any one; the same choice
             // applies to the item below.

@@ -9,6 +9,16 @@ using UnityEngine.UI;
 /// </summary>
 public class UIGroupNavigation : MonoBehaviour
 {
+    /// <summary>
+    /// Why the list asks for a rebuild: items appeared or were removed, or items were shown or
+    /// hidden.
+    /// </summary>
+    public enum Cause
+    {
+        VisibilityChanged,
+        ActiveChanged
+    }
+
     [SerializeField] private UIFocusGroup FocusGroup;
     [SerializeField] bool SupportKeyboardInput;
     /// <summary>
@@ -148,6 +158,14 @@ public class UIGroupNavigation : MonoBehaviour
     {
         this.waitFrames = waitFrames;
         isDirty = true;
+    }
+
+    /// <summary>
+    /// Either cause changes the layout, so the links are rebuilt after the default wait.
+    /// </summary>
+    public void SetDirty(Cause cause)
+    {
+        SetDirty();
     }
 
     void Update()

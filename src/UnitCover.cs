@@ -318,6 +318,34 @@ public class UnitCover
         return edge.X > gridX ? Vector3.right : Vector3.left;
     }
 
+    /// <summary>
+    /// How the unit uses the cover edge to act from cell (x, y): over it from its own cell
+    /// (Straight), or leaning out to the side cell (Left or Right, as seen facing the cover). The
+    /// direction is the facing that the animation starts from, toward the cover. An edge of -1 means
+    /// no cover is used: None, and the caller picks the facing.
+    /// </summary>
+    public CoverDirections GetCoverDirection(int x, int y, int coverEdgeIndex, out Vector3 direction)
+    {
+        if (coverEdgeIndex == -1)
+        {
+            direction = Vector3.zero;
+            return CoverDirections.None;
+        }
+
+        // Also refreshes gridX and gridY from the unit.
+        direction = GetUnitToCoverDirection(coverEdgeIndex);
+
+        if (x == gridX && y == gridY)
+        {
+            return CoverDirections.Straight;
+        }
+
+        // Facing forward (+z), the right side is +x: the cross product of the facing and the offset
+        // to the side cell points up for a cell on the right.
+        var side = new Vector3(x - gridX, 0, y - gridY);
+        return Vector3.Cross(direction, side).y > 0 ? CoverDirections.Right : CoverDirections.Left;
+    }
+
     public bool BlocksVision(int observerX, int observerY)
     {
         if (!IsInCover)
