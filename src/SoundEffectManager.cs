@@ -21,19 +21,32 @@ public class SoundEffectManager : MonoBehaviour
     private List<AudioSource> fadingSources = new List<AudioSource>();
     private List<AudioSource> poolSources = new List<AudioSource>();
 
+    // Sources that fade on unscaled time, so they still fade out while the game is paused.
+    private List<AudioSource> unscaledSources = new List<AudioSource>();
+
     private List<AudioSource> playingSources3D = new List<AudioSource>();
     private List<AudioSource> poolSources3D = new List<AudioSource>();
 
     private static SoundEffectManager instance;
 
-    public static AudioSource PlaySound(string soundName, bool isUI, bool randomizeVolume = true)
+    /// <summary>
+    /// deletePrevious stops the sources still playing the same sound first.
+    /// </summary>
+    public static AudioSource PlaySound(string soundName, bool isUI = true, bool randomizeVolume = true, bool loop = false, bool unscaledTime = false, bool deletePrevious = false)
     {
         // Every static entry point returns null or does nothing before Awake or after OnDestroy,
         // so callers must accept a null source.
         if (instance == null) { return null; }
         
         AudioClip clip = GameAssetBundleManager.Load<AudioClip>(AssetCategory.Sounds, soundName);
-        return instance.PlaySoundInternal(clip, isUI, randomizeVolume);
+        if (deletePrevious)
+        {
+            instance.playingSources.FindAll(s => s.clip == clip).ForEach(s => s.Stop());
+        }
+        AudioSource source = instance.PlaySoundInternal(clip, isUI, randomizeVolume);
+        source.loop = loop;
+        if (unscaledTime) { instance.unscaledSources.Add(source); }
+        return source;
     }
 
     public static AudioSource PlaySound(AudioClip clip, bool isUI, bool randomizeVolume = true)
@@ -71,6 +84,7 @@ public class SoundEffectManager : MonoBehaviour
     private AudioSource PlaySoundInternal(AudioClip clip, bool isUI, bool randomize)
     {
         AudioSource source = GetAudioSource();
+        unscaledSources.Remove(source);
         source.outputAudioMixerGroup = isUI ? UIChannel : FXChannel;
         source.spatialBlend = 0f;
         source.clip = clip;
@@ -149,7 +163,7 @@ public class SoundEffectManager : MonoBehaviour
 
             // Fades at one volume unit per second whatever the start volume, so 0.85 takes about
             // 0.85 s.
-            source.volume -= Time.deltaTime;
+            source.volume -= unscaledSources.Contains(source) ? Time.unscaledDeltaTime : Time.deltaTime;
             if (source.volume <= 0f)
             {
                 source.Stop();
