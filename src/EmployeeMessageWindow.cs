@@ -19,17 +19,17 @@ public class EmployeeMessageWindow : BaseWindowSingleton<EmployeeMessageWindow>
 
 	private Action closeCallback;
 
-	public void Show(Employee employee, string message, bool zoomAnimation, Action callback)
+	public void Show(Employee employee, string message, bool isReply = true, Action callback = null)
 	{
 		UnitInfo.Initialize(employee);
 		Message.text = message;
 		closeCallback = callback;
 
 		Open();
-		Animator.SetBool(ZoomHash, zoomAnimation);
+		Animator.SetBool(ZoomHash, isReply);
 	}
 
-	public void Show(List<Employee> employees, string overrideMessage, bool zoomAnimation, Action callback)
+	public void Show(List<Employee> employees, string overrideMessage, bool zoomAnimation = true, Action callback = null)
 	{
 		ShowCopListRecursive(employees, 0, overrideMessage, zoomAnimation, callback);
 	}

@@ -287,7 +287,7 @@ public class TextQuestWindow : BaseWindowSingleton<TextQuestWindow>
 		// exists to send instead and an option is chosen.
 		if (!card.Employee.Stats.IsLoyal && atLeastOneCopIsLoyal && optionButton != null && optionButton.Option.GetSuccessChance(card.Employee) < 80f)
 		{
-			BaseWindowSingleton<EmployeeMessageWindow>.Instance.Show(card.Employee, TextDatabase.Localize("DisloyalTextQuestMessage"), closeWhenFinished: true, null);
+			BaseWindowSingleton<EmployeeMessageWindow>.Instance.Show(card.Employee, TextDatabase.Localize("DisloyalTextQuestMessage"), true, null);
 			return false;
 		}
 		return true;
