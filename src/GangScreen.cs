@@ -93,7 +93,7 @@ public class GangScreen : BaseWindowSingleton<GangScreen>
             return;
         }
 
-        BaseWindowSingleton<TutorialMessageWindow>.Instance.Show(fadeToBlack: true, callback: null);
+        BaseWindowSingleton<TutorialMessageWindow>.Instance.Show(darkenScreen: true, openCallback: null);
         BaseWindowSingleton<TutorialMessageWindow>.Instance.ShowMessage(TextDatabase.Localize("InterrogationFailTutorial"), TutorialArrows.None, new Vector2(0f, 0f), fadeImmediately: false, onHidden: () =>
         {
             GameSettings.Current.Tutorial.InterrogationFailTutorial = true;

@@ -80,7 +80,7 @@ public class InvestigationMorningScreen : BaseCopSelectionWindowSingleton<Invest
 			return;
 		}
 
-		TutorialMessageWindow.Instance.Show(overlayAWindow: true);
+		TutorialMessageWindow.Instance.Show(darkenScreen: true);
 		TutorialMessageWindow.Instance.ShowIcon(TutorialIcons.Investigation);
 		TutorialMessageWindow.Instance.ShowMessage(TextDatabase.Localize("InvestigationMorningTutorial"), TutorialArrows.None, new Vector2(0, -150), false, () =>
 		{

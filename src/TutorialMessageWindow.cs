@@ -81,7 +81,7 @@ public class TutorialMessageWindow : BaseWindowSingleton<TutorialMessageWindow> 
 		}
 	}
 
-	public void Show(bool darkenScreen, bool thinSlides, Action openCallback = null) {
+	public void Show(bool darkenScreen = true, bool thinSlides = false, Action openCallback = null) {
 		this.openCallback = openCallback;
 		var slides = thinSlides ? ThinSlides : NormalSlides;
 		DarkScreen.SetActive(darkenScreen);
