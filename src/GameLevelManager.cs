@@ -34,7 +34,7 @@ public class GameLevelManager
     /// Only one load runs at a time; a second call while loading is logged and dropped without a
     /// callback.
     /// </summary>
-    public static void LoadLevel(string levelName, bool checkpoint, System.Action beforeLoadCallback = null)
+    public static void LoadLevel(string levelName, bool checkpoint = false, System.Action beforeLoadCallback = null)
     {
         if (IsLoading)
         {
