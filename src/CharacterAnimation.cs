@@ -505,7 +505,7 @@ public class CharacterAnimation : MonoBehaviour
     /// <param name="isLow">if set to <c>true</c> the character is changing to a low cover.</param>
     /// <param name="finalDirection">The new direction the character will be facing.</param>
     /// <param name="callback">The callback.</param>
-    public void ChangeCover(bool isLow, Vector3? finalDirection, Action callback)
+    public void ChangeCover(bool isLow = true, Vector3? finalDirection = null, Action callback = null)
     {
         // The cover target is stored for LateUpdate, which rotates toward it over several frames
         // to avoid a snap. The counter is reset so a new change waits its full count again.
@@ -527,7 +527,7 @@ public class CharacterAnimation : MonoBehaviour
     /// <param name="value">if set to <c>true</c> the character is carrying a body.</param>
     /// <param name="actionCallback">The action callback.</param>
     /// <param name="endCallback">The end callback.</param>
-    public void SetCarryingBody(bool value, Action actionCallback, Action endCallback)
+    public void SetCarryingBody(bool value, Action actionCallback = null, Action endCallback = null)
     {
         this.actionCallback.Set(actionCallback, 1);
         actionEndCallback.Set(endCallback, 1);
@@ -549,7 +549,7 @@ public class CharacterAnimation : MonoBehaviour
     /// Performs the animation of throwing a body.
     /// </summary>
     /// <param name="callback">The callback.</param>
-    public void ThrowBody(Action callback)
+    public void ThrowBody(Action callback = null)
     {
         actionEndCallback.Set(callback, 1);
         Animator.SetTrigger(MecanimParameters.ThrowBody);
@@ -559,7 +559,7 @@ public class CharacterAnimation : MonoBehaviour
     /// Performs the animation of throwing a body down on the floor.
     /// </summary>
     /// <param name="callback">The callback.</param>
-    public void ThrowBodyInPlace(Action callback)
+    public void ThrowBodyInPlace(Action callback = null)
     {
         actionEndCallback.Set(callback, 1);
         Animator.SetTrigger(MecanimParameters.ThrowBodyInPlace);
@@ -570,7 +570,7 @@ public class CharacterAnimation : MonoBehaviour
     /// </summary>
     /// <param name="callback">The callback.</param>
     /// <param name="endCallback">The end callback.</param>
-    public void Interact(Action callback, Action endCallback)
+    public void Interact(Action callback, Action endCallback = null)
     {
         actionCallback.Set(callback, 1);
         actionEndCallback.Set(endCallback, 1);

@@ -730,7 +730,7 @@ public abstract class TacticsUnit : TacticsObject {
         else {
             CarryingUnit.AnimationLibrary.SetBeingCarried(false);
             AnimationLibrary.SetCarryingBody(false,
-                onCallback: () => {
+                actionCallback: () => {
                     CarryingUnit.AnimationLibrary.WaitForStateWithoutTag("putdown", () => {
                         CarryingUnit.transform.position = CellData.GetCellWorldPos3D(x, y);
                         battle.Battleground.AddObject(CarryingUnit);
