@@ -79,9 +79,9 @@ public class TextQuestOptionsPanel : MonoBehaviour
         DarkenButtons();
     }
 
-    public void ToggleConfirmationButton(bool enabled)
+    public void ToggleConfirmationButton(bool isActive)
     {
-        ConfirmButton.interactable = enabled;
+        ConfirmButton.interactable = isActive;
     }
 
     public void ClearButtons()
