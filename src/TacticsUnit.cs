@@ -598,7 +598,7 @@ public abstract class TacticsUnit : TacticsObject {
         }
     }
 
-    public void GetStunned(int turns, bool isTaser) {
+    public void GetStunned(int turns, bool isTaser = false) {
         // A new stun never shortens an existing one; the total becomes the new maximum.
         RemainingStunnedTurns = Mathf.Max(RemainingStunnedTurns, turns);
         StunnedTurns = RemainingStunnedTurns;
@@ -627,7 +627,7 @@ public abstract class TacticsUnit : TacticsObject {
         }
     }
 
-    public void EndExecutingAction(int points) {
+    public void EndExecutingAction(int points = 1) {
         ActionPoints -= points;
         IsExecutingAction = false;
         OnActionDone();

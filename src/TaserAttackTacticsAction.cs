@@ -61,7 +61,7 @@ public class TaserAttackTacticsAction : TacticsAction
       if (success)
       {
         UnitOverlayInfoManager.AddMarker((TacticsObject) enemy, OverlayMarkers.Taser, 0);
-        enemy.GetStunned(4);
+        enemy.GetStunned(4, true);
       }
       else
       {
