@@ -61,13 +61,13 @@ public class TradeBuyPage : TradeWindowPage {
         }
         // Checks the page's card list, not the grid, so pooled cards don't count.
         NoItemsMessage.SetActive(items.Count == 0);
-        yield return FadeIn(setInteractable: false);
+        yield return FadeIn(comesFromRight: false);
         Navigation.SetDirty();
     }
 
     public override void GoBack() {
-        StartCoroutine(FadeOut(setInteractable: false));
-        Window.ShowMain(main: true);
+        StartCoroutine(FadeOut(goesToRight: false));
+        Window.ShowMain(comesFromRigth: true);
     }
 
     /// <summary>

@@ -55,7 +55,7 @@ public class TradeMainPage : TradeWindowPage {
     /// </summary>
     private void OnSell(Merchant merchant) {
         CoroutineScheduler.Invoke(delegate {
-            StartCoroutine(FadeOut(setInteractable: false));
+            StartCoroutine(FadeOut(goesToRight: false));
         }, 0f);
         CoroutineScheduler.Invoke(delegate {
             Window.ShowSell(merchant);
@@ -64,7 +64,7 @@ public class TradeMainPage : TradeWindowPage {
 
     private void OnBuy(Merchant merchant) {
         CoroutineScheduler.Invoke(delegate {
-            StartCoroutine(FadeOut(setInteractable: true));
+            StartCoroutine(FadeOut(goesToRight: true));
         }, 0f);
         CoroutineScheduler.Invoke(delegate {
             Window.ShowBuy(merchant);
@@ -72,7 +72,7 @@ public class TradeMainPage : TradeWindowPage {
     }
 
     public void OnStorage() {
-        StartCoroutine(FadeOut(setInteractable: true));
+        StartCoroutine(FadeOut(goesToRight: true));
         Window.ShowStorage();
     }
 }

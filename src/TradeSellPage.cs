@@ -55,13 +55,13 @@ public class TradeSellPage : TradeWindowPage {
             Grid.AddItem(itemInstance2);
         }
         NoItemsMessage.SetActive(this.items.Count == 0);
-        yield return FadeIn(setInteractable: true);
+        yield return FadeIn(comesFromRight: true);
         Navigation.SetDirty();
     }
 
     public override void GoBack() {
-        StartCoroutine(FadeOut(setInteractable: true));
-        Window.ShowMain(main: false);
+        StartCoroutine(FadeOut(goesToRight: true));
+        Window.ShowMain(comesFromRigth: false);
     }
 
     private void CleanupPlayerStuff() {
