@@ -45,7 +45,7 @@ public class GenericMessageWindow : BaseWindowSingleton<GenericMessageWindow>
 
 	private InputActions[] submitCloseActions = new InputActions[] { InputActions.Submit, InputActions.Cancel };
 
-	public int Show(string title, string from, string message, AssetCategory imageCategory, string imagePath, string audioPath, MessageItemTypes backlogCategory, Action callback, string closeText = null)
+	public int Show(string title, string from, string message, AssetCategory imageCategory, string imagePath, string audioPath = null, MessageItemTypes backlogCategory = MessageItemTypes.None, Action callback = null, string closeText = null)
 	{
 		// A pending callback means a message is still open. The new request is chained after that
 		// callback, so it opens only once the current one closes.

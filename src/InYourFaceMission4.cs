@@ -105,7 +105,7 @@ public class InYourFaceMission4 : InYourFaceBase
 	{
 		string text = "LOOT_ANTIBIOTICS";
 		GameManager.State.Loot.Add(text);
-		BaseWindowSingleton<GenericMessageWindow>.Instance.ShowReceivedLoot(text, imageLootId: null, base.Sender, null, delegate
+		BaseWindowSingleton<GenericMessageWindow>.Instance.ShowReceivedLoot(text, title: null, base.Sender, null, delegate
 		{
 		}, true);
 	}

@@ -90,7 +90,7 @@ public class InYourFaceMission5 : InYourFaceBase
 		// Removing the item from the pool prevents duplicates within one call, but the removal
 		// persists on this instance.
 		PossibleLoot.Remove(randomItem);
-		BaseWindowSingleton<GenericMessageWindow>.Instance.ShowReceivedLoot(randomItem, imageLootId: null, base.Sender, null, delegate
+		BaseWindowSingleton<GenericMessageWindow>.Instance.ShowReceivedLoot(randomItem, title: null, base.Sender, null, delegate
 		{
 			ReceiveRandomLoot(count - 1, callback);
 		}, true);

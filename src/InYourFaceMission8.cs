@@ -66,11 +66,11 @@ public class InYourFaceMission8 : InYourFaceBase
 		// closed.
 		string LootToReceive = "LOOT_CASSETTESBLANK";
 		GameManager.State.Loot.Add(LootToReceive);
-		BaseWindowSingleton<GenericMessageWindow>.Instance.ShowReceivedLoot(LootToReceive, imageLootId: null, base.Sender, null, delegate
+		BaseWindowSingleton<GenericMessageWindow>.Instance.ShowReceivedLoot(LootToReceive, title: null, base.Sender, null, delegate
 		{
 			LootToReceive = "LOOT_CASSETTESMUSIC";
 			GameManager.State.Loot.Add(LootToReceive);
-			BaseWindowSingleton<GenericMessageWindow>.Instance.ShowReceivedLoot(LootToReceive, imageLootId: null, base.Sender, null, delegate
+			BaseWindowSingleton<GenericMessageWindow>.Instance.ShowReceivedLoot(LootToReceive, title: null, base.Sender, null, delegate
 			{
 			}, true);
 		}, true);

@@ -139,7 +139,7 @@ public class MapCardList : CardList
                         TextDatabase.Localize("SniperName"),
                         TextDatabase.Localize("SniperStartMessage"),
                         AssetCategory.Messages, "Sniper",
-                        close: () =>
+                        callback: () =>
                         {
                             waiting = false;
                         });
