@@ -94,7 +94,7 @@ public abstract class CardList : SimpleFocusGroup
 		SetDirty();
 	}
 
-	public void PutBack(ResourceCard card, bool withAnimation)
+	public void PutBack(ResourceCard card, bool withAnimation = true)
 	{
 		cards.Add(card);
 		card.OnAddedToList();

@@ -111,7 +111,7 @@ public class OldResourceCard : ListUIItem, IBeginDragHandler, IDragHandler, IEnd
         set;
     }
 
-    public void PutBackToList(bool withAnimation)
+    public void PutBackToList(bool withAnimation = true)
     {
         OnAddedToList();
         OldMapCardList.Instance.PutBack(this, withAnimation);

@@ -149,7 +149,7 @@ public class ResourceCard : ListUIItem, IBeginDragHandler, IDragHandler, IEndDra
             this.EmployeeCard.UpdateAssaultIcons(entry, setActive);
     }
 
-    public void PutBackToList(bool withAnimation)
+    public void PutBackToList(bool withAnimation = true)
     {
         OnAddedToList();
         cardList.PutBack(this, withAnimation);
