@@ -75,6 +75,8 @@ public class OutlineEffect : MonoBehaviour
         get { return outlinedObjects.Count == 0; }
     }
     public bool IsHandledManually { get; set; }
+    // An outline that does not allow fading keeps its full color while the manager fades the rest.
+    public bool AllowFade { get; set; } = true;
 
     public void Initialize(OutlineEffectManager manager)
     {
@@ -128,7 +130,7 @@ public class OutlineEffect : MonoBehaviour
 
     public void UpdateColor()
     {
-        material.color = new Color(color.r, color.g, color.b, color.a * OutlineEffectManager.Alpha);
+        material.color = new Color(color.r, color.g, color.b, color.a * (AllowFade ? OutlineEffectManager.Alpha : 1f));
     }
 
     private void GetRenderers()

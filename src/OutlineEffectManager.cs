@@ -29,7 +29,7 @@ public class OutlineEffectManager : MonoBehaviour
 
     public static float Alpha { get; private set; }
 
-    public static OutlineEffect SetOutline(GameObject obj, GameObject additional, Color color, bool handledManually = false)
+    public static OutlineEffect SetOutline(GameObject obj, GameObject additional, Color color, bool handledManually = false, bool allowFade = true)
     {
         if (instance == null)
             return null;
@@ -38,6 +38,7 @@ public class OutlineEffectManager : MonoBehaviour
         if (!handledManually && outlinesDic.ContainsKey(obj))
         {
             var exitedEffect = outlinesDic[obj];
+            exitedEffect.AllowFade = allowFade;
             exitedEffect.Color = color;
             return exitedEffect;
         }
@@ -54,6 +55,7 @@ public class OutlineEffectManager : MonoBehaviour
             // given.
             effect.Initialize(instance);
         }
+        effect.AllowFade = allowFade;
         effect.SetOutlineObject(obj, additional, color);
         effect.IsHandledManually = handledManually;
         // Manual effects stay out of the dictionary, so ClearOutline(obj) and ClearAllAutoOutlines
