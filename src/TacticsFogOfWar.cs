@@ -212,7 +212,7 @@ public class TacticsFogOfWar : MonoBehaviour
         return battleground.UpdateObjectVisibility(cop);
     }
 
-    public List<TacticsObject> UpdateForCop(Cop cop, int additionalRange)
+    public List<TacticsObject> UpdateForCop(Cop cop, int additionalRange = 0)
     {
         // Start and apply immediately instead
         StartUpdatingForCop(cop, cop.GridX, cop.GridY, additionalRange, false);
