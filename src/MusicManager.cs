@@ -88,7 +88,7 @@ public class MusicManager : MonoBehaviour
         PlayNextRadioTrack();
     }
 
-    public void PauseMusic(float fadeDuration)
+    public void PauseMusic(float fadeDuration = 1f)
     {
         StopAllCoroutines();
 
@@ -106,7 +106,7 @@ public class MusicManager : MonoBehaviour
         StartCoroutine(FadeOutCoroutine(fadeDuration, false));
     }
 
-    public void ResumeMusic(float fadeDuration)
+    public void ResumeMusic(float fadeDuration = 1f)
     {
         StopAllCoroutines();
 
@@ -115,7 +115,7 @@ public class MusicManager : MonoBehaviour
         StartCoroutine(FadeInCoroutine(fadeDuration));
     }
 
-    public void StopMusic(float fadeDuration)
+    public void StopMusic(float fadeDuration = 1f)
     {
         CancelRadioMusic();
         StopAllCoroutines();
