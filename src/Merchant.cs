@@ -134,13 +134,13 @@ public class Merchant
 	/// <summary>
 	/// The index is not checked. An unknown lootId gives -1 and the list indexer throws.
 	/// </summary>
-	public void BuyLoot(string lootId, int count)
+	public void BuyLoot(string lootId, int count = 1)
 	{
 		int lootIndex = this.GetLootIndex(lootId);
 		this.ItemsAmount[lootIndex] -= count;
 	}
 
-	public void SellLoot(string lootId, int count)
+	public void SellLoot(string lootId, int count = 1)
 	{
 		int lootIndex = this.GetLootIndex(lootId);
 		this.ItemsAmount[lootIndex] += count;
@@ -162,13 +162,13 @@ public class Merchant
 		return (itemIndex == -1) ? 0 : this.ItemsAmount[itemIndex];
 	}
 
-	public void BuyItem(TacticsItems item, int count)
+	public void BuyItem(TacticsItems item, int count = 1)
 	{
 		int itemIndex = this.GetItemIndex(item);
 		this.ItemsAmount[itemIndex] -= count;
 	}
 
-	public void SellItem(TacticsItems item, int count)
+	public void SellItem(TacticsItems item, int count = 1)
 	{
 		int itemIndex = this.GetItemIndex(item);
 		this.ItemsAmount[itemIndex] += count;
