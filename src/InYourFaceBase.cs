@@ -141,7 +141,7 @@ public class InYourFaceBase
 		}, acceptable);
 	}
 
-	public virtual void ShowWindow(string sender, string message, int imageIndex, Action callback, string closeText = null, bool shouldGoToBacklog = false)
+	public virtual void ShowWindow(string sender, string message, int imageIndex, Action callback = null, string closeText = null, bool shouldGoToBacklog = false)
 	{
 		MessageItemTypes backlogItem = (!shouldGoToBacklog) ? MessageItemTypes.None : MessageItemTypes.Investigation;
 		BaseWindowSingleton<GenericMessageWindow>.Instance.Show(this.Title, sender, message, AssetCategory.InYourFace, InYourFaceDatabase.GetImagePath(this.Id, imageIndex), string.Empty, backlogItem, callback, closeText);

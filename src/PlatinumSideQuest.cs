@@ -103,7 +103,7 @@ public class PlatinumSideQuest : SideQuest
 	{
 	}
 
-	protected void ShowReportMessage(Action afterReportCallback, bool overrideSuccess = false)
+	protected void ShowReportMessage(Action afterReportCallback = null, bool overrideSuccess = false)
 	{
 		FinishCall();
 		finishCallback(IsSuccessfull || overrideSuccess);
