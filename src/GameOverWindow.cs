@@ -9,7 +9,7 @@ public class GameOverWindow : BaseWindowSingleton<GameOverWindow>
     [SerializeField]
     private TextMeshProUGUI Description;
 
-    public void Show(string message, string description, bool withCutscene)
+    public void Show(string message, string description, bool withCutscene = false)
     {
         ShowCutscene(withCutscene, () =>
         {
