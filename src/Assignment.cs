@@ -437,7 +437,7 @@ public class Assignment
         }
         
         routePlanner = MapRoutePlanner.GetRoutePlanner(this);
-        routePlanner.SetGoal(Location.Position, isPermanent: false);
+        routePlanner.SetGoal(Location.Position, onCanvas: false);
         TravelDuration = routePlanner.TravelDuration;
     }
 }
