@@ -515,7 +515,7 @@ public class EmployeeCollection
             {
                 if (!employee.IsReservedForAssult)
                 {
-                    employee.ConsumeEnergy();
+                    employee.ConsumeEnergy(1, true);
                 }
                 employee.EarnMoney();
             }

@@ -28,7 +28,7 @@ public class InputIcon : MonoBehaviour
         this.action = action;
         device = InputManager.CurrentDevice;
 
-        Image.sprite = action.GetIcon(InputManager.CurrentDevice);
+        Image.sprite = InputIconsDatabase.GetIcon(action, InputManager.CurrentDevice);
 
         // The icon is hidden on mouse/keyboard and touch unless ShowForMouseAndKeyboard is set,
         // and always hidden when no sprite is found.
