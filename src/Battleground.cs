@@ -694,7 +694,7 @@ public class Battleground
         return door;
     }
 
-    public void OpenDoorOrWindow(int edgeIndex, int unitX, int unitY, Action<List<TacticsObject>> callback)
+    public void OpenDoorOrWindow(int edgeIndex, int unitX, int unitY, Action<List<TacticsObject>> callback = null)
     {
         EdgeTypes edge = this.Grid.Edges[edgeIndex];
         // The grid edge is opened at once; the door or window animation and the fog update follow

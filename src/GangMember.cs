@@ -270,7 +270,7 @@ public class GangMember
     /// Fake members have no Gang or data. Members that read Gang or data must check
     /// IsFakeGangMember first.
     /// </summary>
-    public void InitializeFakeMember(string fakeGangId, int index)
+    public void InitializeFakeMember(string fakeGangId, int index = 1)
     {
         this.fakeId = fakeGangId;
         this.HierarchyIndex = index;
