@@ -73,7 +73,7 @@ public class RadialMenu : MonoBehaviour
     /// Body-part selection lists go to the body-part menu instead; only the first action's type is
     /// checked for this.
     /// </summary>
-    public void Show(List<TacticsAction> copActions, TacticsAction originalAction, System.Action closeCallback, System.Action cancelCallback, System.Action executionStartCallback, System.Action executionCallback, bool fakeExecution = false)
+    public void Show(List<TacticsAction> copActions, TacticsAction originalAction, System.Action closeCallback, System.Action cancelCallback, System.Action executionStartCallback = null, System.Action executionCallback = null, bool fakeExecution = false)
     {
         CompletelyOpen = false;
         if (copActions[0].ActionType.IsBodyPartSelection())

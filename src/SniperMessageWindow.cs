@@ -17,7 +17,7 @@ public class SniperMessageWindow : BaseWindowSingleton<SniperMessageWindow>
     /// <summary>
     /// Energy indexes SniperEnergyColors as Energy - 1, so it must be from 1 to the array length.
     /// </summary>
-    public void Show(Sniper sniper, string message, bool zoomAnimation, Action callback)
+    public void Show(Sniper sniper, string message, bool zoomAnimation = false, Action callback = null)
     {
         Message.text = message;
         EnergyBar.color = EmployeeDatabase.Instance.SniperEnergyColors[sniper.Energy - 1];
