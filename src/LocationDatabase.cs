@@ -24,7 +24,7 @@ public class LocationDatabase : BaseDatabase<LocationDatabase, LocationData>
 		return Instance.SnowOverlays[num];
 	}
 
-	public static Sprite GetLocationImage(string id, bool isDay, int variation)
+	public static Sprite GetLocationImage(string id, bool isDay, int variation = 1)
 	{
 		string assetID = id + (isDay ? "DAY" : "NIGHT");
 		// Only these two locations have numbered image variations; all others ignore variation.

@@ -243,7 +243,7 @@ public class TacticsScreenUI : MonoBehaviour
     /// <summary>
     /// Fades to white screen and calls callback.
     /// </summary>
-    public void FadeToWhite(Action callback)
+    public void FadeToWhite(Action callback = null)
     {
         StartCoroutine(FadeToWhiteCoroutine(callback));
     }
