@@ -59,12 +59,12 @@ public class InYourFaceMission32 : InYourFaceBase
 		{
 			foreach (Employee item in GameManager.State.Employees.CurrentShift)
 			{
-				item.FatigueMultiplier = 2f;
+				item.FatigueMultiplier = 2;
 			}
 		}
 		else if (!string.IsNullOrEmpty(RefusedCopId) && GameManager.State.Employees[RefusedCopId] != null)
 		{
-			GameManager.State.Employees[RefusedCopId].FatigueMultiplier = 2f;
+			GameManager.State.Employees[RefusedCopId].FatigueMultiplier = 2;
 		}
 	}
 

@@ -69,8 +69,8 @@ public class TacticsClueBuyWindow : BaseWindowSingleton<TacticsClueBuyWindow>
     private void SetName(string fullNameId)
     {
         var completeName = TextDatabase.Localize(fullNameId, true);
-        char seperator = TextDatabase.GetNameSeperator();
-        var splitName = completeName.Split(new[] { seperator }, 2);
+        char[] seperator = TextDatabase.GetNameSeperator();
+        var splitName = completeName.Split(seperator, 2);
 
         Name.text = splitName[0];
         Surname.text = splitName[1];

@@ -87,8 +87,8 @@ public class TacticsClueWindow : BaseWindowSingleton<TacticsClueWindow>
         Surname.gameObject.SetActive(true);
 
         var completeName = TextDatabase.Localize(fullNameId, true);
-        char seperator = TextDatabase.GetNameSeperator();
-        var splitName = completeName.Split(new[] { seperator }, 2);
+        char[] seperator = TextDatabase.GetNameSeperator();
+        var splitName = completeName.Split(seperator, 2);
 
         Name.text = splitName[0];
         Surname.text = splitName[1];
