@@ -94,7 +94,7 @@ public class GangScreen : BaseWindowSingleton<GangScreen>
         }
 
         BaseWindowSingleton<TutorialMessageWindow>.Instance.Show(darkenScreen: true, openCallback: null);
-        BaseWindowSingleton<TutorialMessageWindow>.Instance.ShowMessage(TextDatabase.Localize("InterrogationFailTutorial"), TutorialArrows.None, new Vector2(0f, 0f), fadeImmediately: false, onHidden: () =>
+        BaseWindowSingleton<TutorialMessageWindow>.Instance.ShowMessage(TextDatabase.Localize("InterrogationFailTutorial"), TutorialArrows.None, new Vector2(0f, 0f), keepPosition: false, callback: () =>
         {
             GameSettings.Current.Tutorial.InterrogationFailTutorial = true;
             GameSettings.Current.Save();

@@ -316,11 +316,11 @@ public class TextQuestWindow : BaseWindowSingleton<TextQuestWindow>
 		{
 			BaseWindowSingleton<TutorialMessageWindow>.Instance.Show();
 			BaseWindowSingleton<TutorialMessageWindow>.Instance.FocusObject(currentPanel.gameObject);
-			BaseWindowSingleton<TutorialMessageWindow>.Instance.ShowMessage(TextDatabase.Localize("TextQuestTutorial1"), TutorialArrows.None, new Vector2(0f, -200f), waitForInput: false, delegate
+			BaseWindowSingleton<TutorialMessageWindow>.Instance.ShowMessage(TextDatabase.Localize("TextQuestTutorial1"), TutorialArrows.None, new Vector2(0f, -200f), keepPosition: false, delegate
 			{
 				BaseWindowSingleton<TutorialMessageWindow>.Instance.FadeOutFocusObject();
 				BaseWindowSingleton<TutorialMessageWindow>.Instance.FocusObject(CardsRoot.gameObject);
-				BaseWindowSingleton<TutorialMessageWindow>.Instance.ShowMessage(TextDatabase.Localize("TextQuestTutorial2"), TutorialArrows.None, new Vector2(0f, 200f), waitForInput: false, delegate
+				BaseWindowSingleton<TutorialMessageWindow>.Instance.ShowMessage(TextDatabase.Localize("TextQuestTutorial2"), TutorialArrows.None, new Vector2(0f, 200f), keepPosition: false, delegate
 				{
 					GameSettings.Current.Tutorial.TextQuestTutorial = true;
 					GameSettings.Current.Save();
