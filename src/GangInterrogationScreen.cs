@@ -126,16 +126,16 @@ public class GangInterrogationScreen : BaseWindowSingleton<GangInterrogationScre
         {
             interrogation.Success();
             BaseWindowSingleton<InterrogationResultWindow>.Instance.Show(
-                successful: true,
-                resultMessage: TextDatabase.Localize("InterrogationSuccessMessage"),
+                success: true,
+                description: TextDatabase.Localize("InterrogationSuccessMessage"),
                 callback: () => StartCoroutine(ShowGangScreenCoroutine(true)));
         }
         else
         {
             interrogation.Fail();
             BaseWindowSingleton<InterrogationResultWindow>.Instance.Show(
-                successful: false,
-                resultMessage: TextDatabase.Localize("InterrogationFailMessage"),
+                success: false,
+                description: TextDatabase.Localize("InterrogationFailMessage"),
                 callback: () => StartCoroutine(ShowGangScreenCoroutine(false)));
         }
     }

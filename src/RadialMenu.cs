@@ -80,7 +80,7 @@ public class RadialMenu : MonoBehaviour
         {
             isVisible = false;
             BodyPartMenu.Show(copActions, 
-                onShot: shot =>
+                closeCallback: shot =>
                 {
                     if (shot)
                     {
@@ -90,7 +90,7 @@ public class RadialMenu : MonoBehaviour
                         closeCallback?.Invoke();
                     }
                 },
-                onCancel: () =>
+                cancelCallback: () =>
                 {
                     // Cancelling the body-part menu goes back one level if a parent list exists,
                     // otherwise it cancels the whole menu.

@@ -174,7 +174,7 @@ public class TacticsCamera : MonoBehaviour
 		ResetKeepInViewTarget();
 	}
 
-	public void SetTarget(Transform target, Vector2 offsetScreenSpace, bool autoReset, System.Action callback = null, float smoothTimeOverride = 0f)
+	public void SetTarget(Transform target, Vector2 offsetScreenSpace, bool autoReset = false, System.Action callback = null, float smoothTimeOverride = 0f)
 	{
 		additionalTarget = null;
 		targetFollow = target;

@@ -52,7 +52,7 @@ public class TaserAttackTacticsAction : TacticsAction
     // whichever runs second calls Finish, so Finish runs exactly once.
     bool stunDone = false;
     bool animationDone = false;
-    this.Cop.DoAction(this.ActionType, (TacticsObject) enemy, (Func<bool, float>) (success =>
+    this.Cop.DoAction(this.ActionType, (TacticsUnit) enemy, (Func<bool, float>) (success =>
     {
       VibrationManager.PlayVibration(VibrationTypes.HighFrequency, false);
       // The cartridge is used up on a hit and on a miss, so IsActive turns false until another

@@ -69,7 +69,7 @@ public class TriangulationTacticsAction : TacticsAction
     }
     if ((UnityEngine.Object) hiddenEnemy != (UnityEngine.Object) null)
     {
-      this.outlines.Add(OutlineEffectManager.SetOutline(hiddenEnemy.gameObject, (Action) null, Enemy.OutlineColor, true));
+      this.outlines.Add(OutlineEffectManager.SetOutline(hiddenEnemy.gameObject, (GameObject) null, Enemy.OutlineColor, true));
       this.battle.CameraController.SetTarget(hiddenEnemy.transform, Vector2.zero, false, (Action) (() => this.ShowEnemy(index + 1, callback)), 0.0f);
     }
     else
