@@ -597,7 +597,7 @@ public abstract class TacticsUnit : TacticsObject {
         }
     }
 
-    public void GetStunned(int turns, bool isTaser) {
+    public void GetStunned(int turns, bool isTaser = false) {
         // A new stun never shortens an existing one; the total becomes the new maximum.
         RemainingStunnedTurns = Mathf.Max(RemainingStunnedTurns, turns);
         StunnedTurns = RemainingStunnedTurns;
@@ -626,7 +626,7 @@ public abstract class TacticsUnit : TacticsObject {
         }
     }
 
-    public void EndExecutingAction(int points) {
+    public void EndExecutingAction(int points = 1) {
         ActionPoints -= points;
         IsExecutingAction = false;
         OnActionDone();
@@ -729,7 +729,7 @@ public abstract class TacticsUnit : TacticsObject {
         else {
             CarryingUnit.AnimationLibrary.SetBeingCarried(false);
             AnimationLibrary.SetCarryingBody(false,
-                onCallback: () => {
+                actionCallback: () => {
                     CarryingUnit.AnimationLibrary.WaitForStateWithoutTag("putdown", () => {
                         CarryingUnit.transform.position = CellData.GetCellWorldPos3D(x, y);
                         battle.Battleground.AddObject(CarryingUnit);

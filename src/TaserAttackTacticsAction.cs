@@ -52,7 +52,7 @@ public class TaserAttackTacticsAction : TacticsAction
     // whichever runs second calls Finish, so Finish runs exactly once.
     bool stunDone = false;
     bool animationDone = false;
-    this.Cop.DoAction(this.ActionType, (TacticsObject) enemy, (Func<bool, float>) (success =>
+    this.Cop.DoAction(this.ActionType, (TacticsUnit) enemy, (Func<bool, float>) (success =>
     {
       VibrationManager.PlayVibration(VibrationTypes.HighFrequency, false);
       // The cartridge is used up on a hit and on a miss, so IsActive turns false until another
@@ -61,7 +61,7 @@ public class TaserAttackTacticsAction : TacticsAction
       if (success)
       {
         UnitOverlayInfoManager.AddMarker((TacticsObject) enemy, OverlayMarkers.Taser, 0);
-        enemy.GetStunned(4);
+        enemy.GetStunned(4, true);
       }
       else
       {
