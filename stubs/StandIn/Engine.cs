@@ -76,6 +76,12 @@ namespace StandIn
             Application.RaiseLog(text, string.Empty, type);
         }
 
+        /// <summary>What the player itself reports (scene and bundle loads), beside the game's log.</summary>
+        public static void Trace(string line)
+        {
+            LogWriter?.WriteLine("-- " + line);
+        }
+
         public static void RequestQuit()
         {
             QuitRequested = true;
@@ -386,7 +392,7 @@ namespace StandIn
             Scene scene = new Scene(index);
             CurrentScene = scene;
             Time.timeSinceLevelLoad = 0f;
-            WriteLog(LogType.Log, "Loading scene " + index + ": " + Scenes[index].Name);
+            Trace("Loading scene " + index + ": " + Scenes[index].Name);
             HashSet<GameObject> before = new HashSet<GameObject>(AllGameObjects());
             Suspend();
             Scenes[index].Build();

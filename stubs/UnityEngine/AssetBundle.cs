@@ -27,6 +27,8 @@ namespace UnityEngine
                     }
                 }
             }
+            string[] names = entries.Keys.Select(System.IO.Path.GetFileNameWithoutExtension).ToArray();
+            Engine.Trace("Loaded asset bundle " + bundleName + " (" + names.Length + " assets: " + string.Join(", ", names.Take(4)) + (names.Length > 4 ? ", ..." : "") + ")");
         }
 
         /// <summary>Null when the file is missing or not a bundle, as in Unity.</summary>
@@ -42,7 +44,7 @@ namespace UnityEngine
 
         public static AssetBundle LoadFromMemory(byte[] binary)
         {
-            return LoadFromMemory(binary, "bundle");
+            return LoadFromMemory(binary, "from memory");
         }
 
         private static AssetBundle LoadFromMemory(byte[] binary, string bundleName)

@@ -1,0 +1,99 @@
+// The start (Unity player): loads scene 0 and runs frames until Application.Quit or --frames N.
+// A typed line "Type.Method" calls that public method on the active component of that type, as a button wired to it would.
+using System;
+using System.Collections.Concurrent;
+using System.Diagnostics;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using StandIn;
+using UnityEngine;
+
+namespace Player
+{
+    public static class Program
+    {
+        public static int Main(string[] args)
+        {
+            int frames = -1;
+            for (int i = 0; i < args.Length; i++)
+            {
+                if (args[i] == "--frames" && i + 1 < args.Length)
+                {
+                    frames = int.Parse(args[++i]);
+                }
+            }
+
+            ConcurrentQueue<string> input = new ConcurrentQueue<string>();
+            Thread reader = new Thread(() =>
+            {
+                string line;
+                while ((line = Console.ReadLine()) != null)
+                {
+                    input.Enqueue(line.Trim());
+                }
+            });
+            reader.IsBackground = true;
+            reader.Start();
+
+            SceneTable.Install();
+            Engine.LoadScene(0);
+            Stopwatch clock = Stopwatch.StartNew();
+            Engine.Run(frames, () =>
+            {
+                string command;
+                if (input.TryDequeue(out command) && command.Length > 0)
+                {
+                    Call(command);
+                }
+                if (frames < 0)
+                {
+                    int wait = (int)(Time.frameCount * Engine.FrameTime * 1000 - clock.ElapsedMilliseconds);
+                    if (wait > 0)
+                    {
+                        Thread.Sleep(wait);
+                    }
+                }
+            });
+            return 0;
+        }
+
+        /// <summary>Calls Type.Method on the active component of that type.</summary>
+        public static void Call(string command)
+        {
+            int dot = command.LastIndexOf('.');
+            if (dot <= 0)
+            {
+                Console.WriteLine("Type.Method expected: " + command);
+                return;
+            }
+            Type type;
+            try
+            {
+                type = AssetReader.FindType(command.Substring(0, dot));
+            }
+            catch (Exception e)
+            {
+                Console.WriteLine(e.Message);
+                return;
+            }
+            UnityEngine.Object target = UnityEngine.Object.FindObjectOfType(type);
+            MethodInfo method = type.GetMethods(BindingFlags.Instance | BindingFlags.Public)
+                .FirstOrDefault(m => m.Name == command.Substring(dot + 1) && m.GetParameters().All(p => p.IsOptional));
+            if (target == null || method == null)
+            {
+                Console.WriteLine("No active " + command);
+                return;
+            }
+            Console.WriteLine("> " + command);
+            try
+            {
+                method.Invoke(target, method.GetParameters().Select(p => p.DefaultValue).ToArray());
+            }
+            catch (TargetInvocationException e)
+            {
+                UnityEngine.Debug.LogException(e.InnerException);
+            }
+        }
+    }
+}
