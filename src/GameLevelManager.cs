@@ -34,7 +34,7 @@ public class GameLevelManager
     /// Only one load runs at a time; a second call while loading is logged and dropped without a
     /// callback.
     /// </summary>
-    public static void LoadLevel(string levelName, bool checkpoint, System.Action beforeLoadCallback = null)
+    public static void LoadLevel(string levelName, bool checkpoint = false, System.Action beforeLoadCallback = null)
     {
         if (IsLoading)
         {
@@ -133,7 +133,7 @@ public class GameLevelManager
         GameManager.SaveGame(dayZeroSave, isRetry, (StorageResults result) =>
         {
             ScreenFade.HideSaveMessage();
-            if (result == StorageResults.Successful)
+            if (result == StorageResults.Success)
             {
                 callback();
             }
