@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.IO;
-using UnityEditor;
 
 /// <summary>
 /// Copies plugin dylibs into the app bundle and maps each one in the bundled Mono config, so native

@@ -2,7 +2,6 @@ using TMPro;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
-using UnityEngine.XR;
 
 /// <summary>
 /// The large case image that zooms in through animator triggers; the animation calls ZoomInFinished

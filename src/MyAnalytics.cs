@@ -1,7 +1,5 @@
 using System.Collections.Generic;
 
-using UnityEngine.Analytics;
-
 public class MyAnalytics
 {
 #if UNITY_ANALYTICS && !UNITY_ANALYTICS_DISABLED

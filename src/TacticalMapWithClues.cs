@@ -5,7 +5,6 @@ using System;
 using System.Collections.Generic;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
-using UnityEngine.Playables;
 using Object = UnityEngine.Object;
 
 public class TacticalMapWithClues : MonoBehaviour
