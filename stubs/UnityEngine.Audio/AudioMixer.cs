@@ -6,7 +6,7 @@ namespace UnityEngine.Audio
     public sealed class AudioMixer : Object
     {
         [System.NonSerialized] private readonly Dictionary<AudioMixerSnapshot, float> weights = new Dictionary<AudioMixerSnapshot, float>();
-        private readonly Dictionary<string, float> parameters = new Dictionary<string, float>();
+        [System.NonSerialized] private readonly Dictionary<string, float> parameters = new Dictionary<string, float>();
 
         /// <summary>Sets an exposed parameter; every name is taken as exposed.</summary>
         public bool SetFloat(string name, float value)

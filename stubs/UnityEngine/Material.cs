@@ -36,6 +36,7 @@ namespace UnityEngine
 
         [System.NonSerialized] private ShaderProperties properties = new ShaderProperties();
         [System.NonSerialized] private readonly HashSet<string> keywords = new HashSet<string>();
+        private Shader shader;
         private int queue = -1;
 
         public Material(Shader shader)
@@ -56,8 +57,6 @@ namespace UnityEngine
         private Material()
         {
         }
-
-        public Shader shader { get; set; }
 
         public Color color
         {
