@@ -13,13 +13,6 @@ namespace UnityEngine.EventSystems
         public GameObject selectedObject
         {
             get { return eventSystem != null ? eventSystem.currentSelectedGameObject : null; }
-            set
-            {
-                if (eventSystem != null)
-                {
-                    eventSystem.SetSelectedGameObject(value, this);
-                }
-            }
         }
     }
 
@@ -39,15 +32,16 @@ namespace UnityEngine.EventSystems
         public Vector2 position { get; set; }
 
         public InputButton button { get; set; }
-    }
 
-    public enum MoveDirection
-    {
-        Left,
-        Up,
-        Right,
-        Down,
-        None
+        public Vector2 scrollDelta { get; set; }
+
+        public RaycastResult pointerCurrentRaycast { get; set; }
+
+        public GameObject pointerDrag { get; set; }
+
+        public Camera enterEventCamera { get; set; }
+
+        public Camera pressEventCamera { get; set; }
     }
 
     public class AxisEventData : BaseEventData
@@ -55,8 +49,6 @@ namespace UnityEngine.EventSystems
         public AxisEventData(EventSystem eventSystem) : base(eventSystem)
         {
         }
-
-        public MoveDirection moveDir { get; set; }
     }
 
     public struct RaycastResult

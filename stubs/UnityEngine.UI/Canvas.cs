@@ -3,6 +3,14 @@ namespace UnityEngine
 {
     public sealed class Canvas : Behaviour
     {
+        public Camera worldCamera { get; set; }
+
+        public float scaleFactor { get; set; } = 1f;
+
+        /// <summary>Nothing waits to be laid out or drawn.</summary>
+        public static void ForceUpdateCanvases()
+        {
+        }
     }
 
     public sealed class CanvasGroup : Behaviour
@@ -12,7 +20,5 @@ namespace UnityEngine
         public bool interactable { get; set; } = true;
 
         public bool blocksRaycasts { get; set; } = true;
-
-        public bool ignoreParentGroups { get; set; }
     }
 }

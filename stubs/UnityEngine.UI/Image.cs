@@ -5,6 +5,7 @@ namespace UnityEngine.UI
     {
         [SerializeField] private Sprite m_Sprite;
         [SerializeField] private float m_FillAmount = 1f;
+        [SerializeField] private int m_FillOrigin;
 
         public Sprite sprite
         {
@@ -16,6 +17,23 @@ namespace UnityEngine.UI
         {
             get { return m_FillAmount; }
             set { m_FillAmount = Mathf.Clamp01(value); }
+        }
+
+        public int fillOrigin
+        {
+            get { return m_FillOrigin; }
+            set { m_FillOrigin = value; }
+        }
+
+        /// <summary>The sprite's size in pixels; 0 without a sprite.</summary>
+        public virtual float preferredWidth
+        {
+            get { return sprite != null && sprite.texture != null ? sprite.texture.width : 0f; }
+        }
+
+        public virtual float preferredHeight
+        {
+            get { return sprite != null && sprite.texture != null ? sprite.texture.height : 0f; }
         }
     }
 }

@@ -18,10 +18,5 @@ namespace UnityEngine.UI
         public Selectable selectOnDown { get; set; }
         public Selectable selectOnLeft { get; set; }
         public Selectable selectOnRight { get; set; }
-
-        public static Navigation defaultNavigation
-        {
-            get { return new Navigation { mode = Mode.Automatic }; }
-        }
     }
 }

@@ -1,12 +1,23 @@
-// Stand-in for UnityEngine.UI.ScrollRect (Unity UI): content, viewport and scroll position as plain state.
+// Stand-in for UnityEngine.UI.ScrollRect and Scrollbar (Unity UI): content, viewport and scroll position as plain state;
+// a change of position raises onValueChanged.
+using System;
+using UnityEngine.Events;
 using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
 {
     public class ScrollRect : UIBehaviour
     {
+        [Serializable]
+        public class ScrollRectEvent : UnityEvent<Vector2>
+        {
+        }
+
         [SerializeField] private RectTransform m_Content;
         [SerializeField] private RectTransform m_Viewport;
+        [SerializeField] private Scrollbar m_VerticalScrollbar;
+        [SerializeField] private Vector2 m_NormalizedPosition;
+        [SerializeField] private ScrollRectEvent m_OnValueChanged = new ScrollRectEvent();
 
         public RectTransform content
         {
@@ -20,20 +31,34 @@ namespace UnityEngine.UI
             set { m_Viewport = value; }
         }
 
-        public Vector2 normalizedPosition { get; set; }
+        public Scrollbar verticalScrollbar
+        {
+            get { return m_VerticalScrollbar; }
+            set { m_VerticalScrollbar = value; }
+        }
+
+        public ScrollRectEvent onValueChanged
+        {
+            get { return m_OnValueChanged; }
+            set { m_OnValueChanged = value; }
+        }
 
         public float verticalNormalizedPosition
         {
-            get { return normalizedPosition.y; }
-            set { normalizedPosition = new Vector2(normalizedPosition.x, value); }
+            get { return m_NormalizedPosition.y; }
+            set
+            {
+                if (m_NormalizedPosition.y == value)
+                {
+                    return;
+                }
+                m_NormalizedPosition.y = value;
+                m_OnValueChanged.Invoke(m_NormalizedPosition);
+            }
         }
+    }
 
-        public float horizontalNormalizedPosition
-        {
-            get { return normalizedPosition.x; }
-            set { normalizedPosition = new Vector2(value, normalizedPosition.y); }
-        }
-
-        public Vector2 velocity { get; set; }
+    public class Scrollbar : Selectable
+    {
     }
 }

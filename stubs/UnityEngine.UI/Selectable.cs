@@ -5,7 +5,7 @@ using UnityEngine.EventSystems;
 namespace UnityEngine.UI
 {
     public class Selectable : UIBehaviour, IPointerEnterHandler, IPointerExitHandler, IPointerDownHandler, IPointerUpHandler,
-        ISelectHandler, IDeselectHandler, IMoveHandler
+        ISelectHandler, IDeselectHandler
     {
         protected enum SelectionState
         {
@@ -18,8 +18,9 @@ namespace UnityEngine.UI
 
         private static readonly List<Selectable> selectables = new List<Selectable>();
 
-        [SerializeField] private Navigation m_Navigation = Navigation.defaultNavigation;
+        [SerializeField] private Navigation m_Navigation = new Navigation { mode = Navigation.Mode.Automatic };
         [SerializeField] private bool m_Interactable = true;
+        [SerializeField] private AnimationTriggers m_AnimationTriggers = new AnimationTriggers();
         [System.NonSerialized] private bool isPointerInside, isPointerDown, hasSelection;
 
         public bool interactable
@@ -46,7 +47,18 @@ namespace UnityEngine.UI
             set { m_Navigation = value; }
         }
 
-        /// <summary>Interactable, and no enclosing CanvasGroup forbids interaction.</summary>
+        public AnimationTriggers animationTriggers
+        {
+            get { return m_AnimationTriggers; }
+            set { m_AnimationTriggers = value; }
+        }
+
+        public Animator animator
+        {
+            get { return GetComponent<Animator>(); }
+        }
+
+        /// <summary>Interactable, and no enabled CanvasGroup on it or above it forbids interaction.</summary>
         public virtual bool IsInteractable()
         {
             if (!m_Interactable)
@@ -61,16 +73,12 @@ namespace UnityEngine.UI
                     {
                         return false;
                     }
-                    if (group.enabled && group.ignoreParentGroups)
-                    {
-                        return true;
-                    }
                 }
             }
             return true;
         }
 
-        protected SelectionState currentSelectionState
+        private SelectionState currentSelectionState
         {
             get
             {
@@ -180,49 +188,6 @@ namespace UnityEngine.UI
         {
             hasSelection = false;
             EvaluateAndTransition(false);
-        }
-
-        /// <summary>Moves the selection to the neighbour in that direction.</summary>
-        public virtual void OnMove(AxisEventData eventData)
-        {
-            Selectable next = null;
-            switch (eventData.moveDir)
-            {
-                case MoveDirection.Left:
-                    next = FindSelectableOnLeft();
-                    break;
-                case MoveDirection.Right:
-                    next = FindSelectableOnRight();
-                    break;
-                case MoveDirection.Up:
-                    next = FindSelectableOnUp();
-                    break;
-                case MoveDirection.Down:
-                    next = FindSelectableOnDown();
-                    break;
-            }
-            if (next != null && next.IsActive())
-            {
-                next.Select();
-            }
-        }
-
-        public virtual Selectable FindSelectableOnLeft()
-        {
-            if (m_Navigation.mode == Navigation.Mode.Explicit)
-            {
-                return m_Navigation.selectOnLeft;
-            }
-            return (m_Navigation.mode & Navigation.Mode.Horizontal) != 0 ? FindSelectable(Vector3.left) : null;
-        }
-
-        public virtual Selectable FindSelectableOnRight()
-        {
-            if (m_Navigation.mode == Navigation.Mode.Explicit)
-            {
-                return m_Navigation.selectOnRight;
-            }
-            return (m_Navigation.mode & Navigation.Mode.Horizontal) != 0 ? FindSelectable(Vector3.right) : null;
         }
 
         public virtual Selectable FindSelectableOnUp()

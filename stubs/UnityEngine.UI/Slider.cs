@@ -19,13 +19,11 @@ namespace UnityEngine.UI
         public float minValue
         {
             get { return m_MinValue; }
-            set { m_MinValue = value; Set(m_Value); }
         }
 
         public float maxValue
         {
             get { return m_MaxValue; }
-            set { m_MaxValue = value; Set(m_Value); }
         }
 
         public float value

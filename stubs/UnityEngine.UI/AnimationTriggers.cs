@@ -1,0 +1,24 @@
+// Stand-in for UnityEngine.UI.AnimationTriggers (Unity UI): the animator triggers a selectable's states use.
+using System;
+
+namespace UnityEngine.UI
+{
+    [Serializable]
+    public class AnimationTriggers
+    {
+        [SerializeField] private string m_NormalTrigger = "Normal";
+        [SerializeField] private string m_PressedTrigger = "Pressed";
+
+        public string normalTrigger
+        {
+            get { return m_NormalTrigger; }
+            set { m_NormalTrigger = value; }
+        }
+
+        public string pressedTrigger
+        {
+            get { return m_PressedTrigger; }
+            set { m_PressedTrigger = value; }
+        }
+    }
+}
