@@ -18,6 +18,17 @@ namespace UnityEngine
             this.a = a;
         }
 
+        public static implicit operator Color32(Color c)
+        {
+            return new Color32((byte)System.MathF.Round(Mathf.Clamp01(c.r) * 255f), (byte)System.MathF.Round(Mathf.Clamp01(c.g) * 255f),
+                (byte)System.MathF.Round(Mathf.Clamp01(c.b) * 255f), (byte)System.MathF.Round(Mathf.Clamp01(c.a) * 255f));
+        }
+
+        public static implicit operator Color(Color32 c)
+        {
+            return new Color(c.r / 255f, c.g / 255f, c.b / 255f, c.a / 255f);
+        }
+
         public override string ToString() =>
             string.Format(CultureInfo.InvariantCulture, "RGBA({0}, {1}, {2}, {3})", r, g, b, a);
     }
