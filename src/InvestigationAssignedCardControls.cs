@@ -24,7 +24,7 @@ public class InvestigationAssignedCardControls : MonoBehaviour {
     private void Update() {
         // Arrows appear only for mouse users and only when there is more than one action to cycle
         // through; gamepad users get hints instead.
-        bool showsActionControls = InputManager.CurrentDevice == DeviceType.Mouse && possibleActions >= 2;
+        bool showsActionControls = InputManager.CurrentDevice == InputDevices.MouseAndKeyboard && possibleActions >= 2;
         ControlsPrevious.SetActive(showsActionControls);
         ControlsNext.SetActive(showsActionControls);
 
