@@ -23,6 +23,7 @@ namespace Player
 
         public static void Install()
         {
+            System.Reflection.Assembly.Load("Game");
             Engine.Scenes.Clear();
             foreach (string[][] scene in Table)
             {
