@@ -195,10 +195,12 @@ namespace TMPro
                 info.lineInfo[l] = lineInfo;
             }
             info.characterCount = plain.Length;
+            Color tint = color;
+            Color32 vertexColor = new Color32(ToByte(tint.r), ToByte(tint.g), ToByte(tint.b), ToByte(tint.a));
             Color32[] colors = new Color32[vertices.Count];
             for (int i = 0; i < colors.Length; i++)
             {
-                colors[i] = color;
+                colors[i] = vertexColor;
             }
             info.meshInfo = new[] { new TMP_MeshInfo { vertices = vertices.ToArray(), colors32 = colors } };
             m_textInfo = info;
@@ -208,6 +210,11 @@ namespace TMPro
             }
             m_mesh.SetVertices(vertices);
             m_mesh.RecalculateBounds();
+        }
+
+        private static byte ToByte(float channel)
+        {
+            return (byte)(Mathf.Clamp01(channel) * 255f + 0.5f);
         }
     }
 
