@@ -34,7 +34,6 @@ namespace TMPro
         public OnChangeEvent onValueChanged
         {
             get { return m_OnValueChanged; }
-            set { m_OnValueChanged = value; }
         }
     }
 }

@@ -31,17 +31,17 @@ namespace UnityEngine.EventSystems
 
         public Vector2 position { get; set; }
 
-        public InputButton button { get; set; }
+        public InputButton button { get; internal set; }
 
-        public Vector2 scrollDelta { get; set; }
+        public Vector2 scrollDelta { get; internal set; }
 
-        public RaycastResult pointerCurrentRaycast { get; set; }
+        public RaycastResult pointerCurrentRaycast { get; internal set; }
 
-        public GameObject pointerDrag { get; set; }
+        public GameObject pointerDrag { get; internal set; }
 
-        public Camera enterEventCamera { get; set; }
+        public Camera enterEventCamera { get; internal set; }
 
-        public Camera pressEventCamera { get; set; }
+        public Camera pressEventCamera { get; internal set; }
     }
 
     public class AxisEventData : BaseEventData
@@ -53,6 +53,6 @@ namespace UnityEngine.EventSystems
 
     public struct RaycastResult
     {
-        public GameObject gameObject { get; set; }
+        public GameObject gameObject { get; internal set; }
     }
 }

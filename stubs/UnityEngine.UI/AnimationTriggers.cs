@@ -12,13 +12,11 @@ namespace UnityEngine.UI
         public string normalTrigger
         {
             get { return m_NormalTrigger; }
-            set { m_NormalTrigger = value; }
         }
 
         public string pressedTrigger
         {
             get { return m_PressedTrigger; }
-            set { m_PressedTrigger = value; }
         }
     }
 }

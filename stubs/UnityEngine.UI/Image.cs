@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.UI.Image (Unity UI): sprite, fill and type as plain state.
+// Stand-in for UnityEngine.UI.Image (Unity UI): sprite and fill as plain state; its preferred size is the sprite's.
 namespace UnityEngine.UI
 {
     public class Image : MaskableGraphic

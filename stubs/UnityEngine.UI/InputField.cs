@@ -33,7 +33,6 @@ namespace UnityEngine.UI
         public OnChangeEvent onValueChanged
         {
             get { return m_OnValueChanged; }
-            set { m_OnValueChanged = value; }
         }
 
         /// <summary>Starts editing; the stand-in takes no keyboard input.</summary>

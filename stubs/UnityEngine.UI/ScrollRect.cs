@@ -22,25 +22,21 @@ namespace UnityEngine.UI
         public RectTransform content
         {
             get { return m_Content; }
-            set { m_Content = value; }
         }
 
         public RectTransform viewport
         {
             get { return m_Viewport; }
-            set { m_Viewport = value; }
         }
 
         public Scrollbar verticalScrollbar
         {
             get { return m_VerticalScrollbar; }
-            set { m_VerticalScrollbar = value; }
         }
 
         public ScrollRectEvent onValueChanged
         {
             get { return m_OnValueChanged; }
-            set { m_OnValueChanged = value; }
         }
 
         public float verticalNormalizedPosition

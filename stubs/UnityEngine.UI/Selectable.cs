@@ -50,7 +50,6 @@ namespace UnityEngine.UI
         public AnimationTriggers animationTriggers
         {
             get { return m_AnimationTriggers; }
-            set { m_AnimationTriggers = value; }
         }
 
         public Animator animator
