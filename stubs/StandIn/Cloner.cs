@@ -34,7 +34,7 @@ namespace StandIn
             Engine.Suspend();
             GameObject root = CopyTree(sourceRoot, map);
             root.name = sourceRoot.name + "(Clone)";
-            foreach (KeyValuePair<object, object> pair in map)
+            foreach (KeyValuePair<object, object> pair in new List<KeyValuePair<object, object>>(map))
             {
                 if (pair.Key is Component c && !(c is Transform))
                 {
