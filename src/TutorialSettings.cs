@@ -21,9 +21,9 @@ public class TutorialSettings
 
     public bool CIPTutorial { get; set; }
 
-    public bool TextQuestTutorial { get; internal set; }
+    public bool TextQuestTutorial { get; set; }
 
-    public bool DayZeroAssault { get; internal set; }
+    public bool DayZeroAssault { get; set; }
 
     public bool TacticsPinTutorial { get; set; }
 
@@ -55,13 +55,13 @@ public class TutorialSettings
 
     public bool LootBoxTutorial { get; set; }
 
-    public bool DisloyalTacticsTutorial { get; internal set; }
+    public bool DisloyalTacticsTutorial { get; set; }
 
-    public bool FirstAssault { get; internal set; }
+    public bool FirstAssault { get; set; }
 
-    public bool FirstInvestigation { get; internal set; }
+    public bool FirstInvestigation { get; set; }
 
-    public bool CarterInvestigation { get; internal set; }
+    public bool CarterInvestigation { get; set; }
 
     /// <summary>
     /// Every flag must be listed here; a new property left out would survive a reset.

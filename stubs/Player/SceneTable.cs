@@ -8,13 +8,16 @@ namespace Player
 {
     public static class SceneTable
     {
-        /// <summary>Scene name, then its root objects: each a list of component class names; a name after '>' is an inactive child.</summary>
+        /// <summary>
+        /// Scene name, then its root objects: each a list of component class names. An entry starting with '>' is an
+        /// inactive child; '+' joins the components of one object.
+        /// </summary>
         private static readonly string[][][] Table =
         {
             new[]
             {
                 new[] { "Startup" },
-                new[] { "ManagersObject", ">InputManager", ">MusicManager", ">SoundEffectManager", ">ScreenFade", ">CustomCursor", ">VibrationManager", ">BugReportUploader" },
+                new[] { "ManagersObject", ">InputManager", ">MusicManager", ">SoundEffectManager", ">ScreenFade+Animator", ">CustomCursor", ">EventSystem+RewiredStandaloneInputModule", ">VibrationManager", ">BugReportUploader" },
                 new[] { "GameStartup" },
             },
             new[] { new[] { "SplashScreen" }, new[] { "GameSplashScreen" } },
@@ -39,16 +42,16 @@ namespace Player
                 GameObject go = new GameObject(root[0]);
                 foreach (string name in root)
                 {
+                    GameObject target = go;
                     if (name.StartsWith(">"))
                     {
-                        GameObject child = new GameObject(name.Substring(1));
-                        child.SetActive(false);
-                        child.transform.SetParent(go.transform, false);
-                        Add(child, name.Substring(1));
+                        target = new GameObject(name.Substring(1).Split('+')[0]);
+                        target.SetActive(false);
+                        target.transform.SetParent(go.transform, false);
                     }
-                    else
+                    foreach (string className in name.TrimStart('>').Split('+'))
                     {
-                        Add(go, name);
+                        Add(target, className);
                     }
                 }
             }

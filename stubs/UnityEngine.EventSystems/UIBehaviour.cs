@@ -1,6 +1,7 @@
 // Stand-in for UnityEngine.EventSystems.UIBehaviour (Unity UI): the base of the UI components, with overridable life-cycle methods.
 namespace UnityEngine.EventSystems
 {
+    [RequireComponent(typeof(RectTransform))]
     public abstract class UIBehaviour : MonoBehaviour
     {
         protected virtual void OnEnable()

@@ -1,6 +1,7 @@
 // Stand-in for UnityEngine.Canvas and UnityEngine.CanvasGroup (Unity UI): plain state; nothing is drawn.
 namespace UnityEngine
 {
+    [RequireComponent(typeof(RectTransform))]
     public sealed class Canvas : Behaviour
     {
         public Camera worldCamera { get; set; }

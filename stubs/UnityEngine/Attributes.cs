@@ -43,8 +43,16 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
     public sealed class RequireComponent : Attribute
     {
+        public readonly Type[] Types;
+
         public RequireComponent(Type requiredComponent)
         {
+            Types = new[] { requiredComponent };
+        }
+
+        public RequireComponent(Type requiredComponent, Type requiredComponent2)
+        {
+            Types = new[] { requiredComponent, requiredComponent2 };
         }
     }
 

@@ -107,6 +107,16 @@ namespace UnityEngine
                 }
                 return transform;
             }
+            foreach (RequireComponent require in componentType.GetCustomAttributes(typeof(RequireComponent), true))
+            {
+                foreach (Type required in require.Types)
+                {
+                    if (GetComponent(required) == null)
+                    {
+                        AddComponent(required);
+                    }
+                }
+            }
             Component c = (Component)Activator.CreateInstance(componentType, true);
             c.gameObject = this;
             components.Add(c);
