@@ -1,6 +1,8 @@
 // Stand-in for the game's Unity scenes (Unity player): each scene in the build order, with its root objects and their components.
 using System;
+using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using StandIn;
 using UnityEngine;
 
@@ -17,11 +19,40 @@ namespace Player
             new[]
             {
                 new[] { "Startup" },
-                new[] { "ManagersObject", ">InputManager", ">MusicManager", ">SoundEffectManager", ">ScreenFade+Animator", ">CustomCursor", ">EventSystem+RewiredStandaloneInputModule", ">VibrationManager", ">BugReportUploader" },
+                new[] { "ManagersObject", ">InputManager", ">MusicManager", ">SoundEffectManager", ">ScreenFade+Animator", ">CustomCursor", ">EventSystem+RewiredStandaloneInputModule", ">VibrationManager", ">BugReportUploader", ">PauseMenuActivator" },
                 new[] { "GameStartup" },
             },
             new[] { new[] { "SplashScreen" }, new[] { "GameSplashScreen" } },
-            new[] { new[] { "MainMenu" }, new[] { "MainMenu" } },
+            new[] { new[] { "MainMenu" }, new[] { "MainMenu" }, new[] { "MapWindowManager" } },
+            new[] { new[] { "ColdOpen" }, new[] { "Battle" }, new[] { "MapWindowManager" } },
+            new[] { new[] { "DayStart" }, new[] { "DayStartScreen" }, new[] { "MapWindowManager" } },
+            new[] { new[] { "ShiftStart" }, new[] { "ShiftStartScreen" }, new[] { "MapWindowManager" } },
+            new[] { new[] { "InvestigationMorning" }, new[] { "InvestigationMorningUI" }, new[] { "OverlayCardList" }, new[] { "MapWindowManager" } },
+            new[] { new[] { "FoodDelivery" }, new[] { "FoodDeliveryScreen" }, new[] { "OverlayCardList" }, new[] { "MapWindowManager" } },
+            new[] { new[] { "RadioRoom" }, new[] { "RadioRoom" }, new[] { "MapWindowManager" } },
+            new[] { new[] { "VinylRoom" }, new[] { "VinylRoom" }, new[] { "MapWindowManager" } },
+            new[]
+            {
+                new[] { "Map" },
+                new[] { "DayManager" }, new[] { "Map" }, new[] { "MapUIManager" }, new[] { "MapCameraController" }, new[] { "MapRoutePlanner" },
+                new[] { "MapSoundManager" }, new[] { "MapCardList" }, new[] { "OverlayCardList" }, new[] { "CameraBlurController" }, new[] { "MapWindowManager" },
+            },
+            new[] { new[] { "MapOld" }, new[] { "OldMapManager" }, new[] { "MapWindowManager" } },
+            new[] { new[] { "ShiftEnd" }, new[] { "DayEndScreen" }, new[] { "OverlayCardList" }, new[] { "MapWindowManager" } },
+            new[] { new[] { "BlackJack" }, new[] { "BlackJackGame" }, new[] { "MapWindowManager" } },
+            new[] { new[] { "PoliceStation" }, new[] { "Battle" }, new[] { "MapWindowManager" } },
+            new[] { new[] { "Credits" }, new[] { "CreditsScreen" } },
+            new[] { new[] { "Tactics0001" }, new[] { "Battle" }, new[] { "MapWindowManager" } },
+            new[] { new[] { "Tactics0002" }, new[] { "Battle" }, new[] { "MapWindowManager" } },
+            new[] { new[] { "Tactics0003" }, new[] { "Battle" }, new[] { "MapWindowManager" } },
+            new[] { new[] { "Tactics0004" }, new[] { "Battle" }, new[] { "MapWindowManager" } },
+            new[] { new[] { "Tactics0005" }, new[] { "Battle" }, new[] { "MapWindowManager" } },
+            new[] { new[] { "Tactics0006" }, new[] { "Battle" }, new[] { "MapWindowManager" } },
+            new[] { new[] { "Tactics0007" }, new[] { "Battle" }, new[] { "MapWindowManager" } },
+            new[] { new[] { "TieAssault" }, new[] { "Battle" }, new[] { "MapWindowManager" } },
+            new[] { new[] { "SpinachBerserks" }, new[] { "Battle" }, new[] { "MapWindowManager" } },
+            new[] { new[] { "WinterNights" }, new[] { "Battle" }, new[] { "MapWindowManager" } },
+            new[] { new[] { "Woodsmen" }, new[] { "Battle" }, new[] { "MapWindowManager" } },
         };
 
         public static void Install()
@@ -37,9 +68,11 @@ namespace Player
 
         private static void Build(string[][] roots)
         {
+            List<GameObject> built = new List<GameObject>();
             foreach (string[] root in roots)
             {
                 GameObject go = new GameObject(root[0]);
+                built.Add(go);
                 foreach (string name in root)
                 {
                     GameObject target = go;
@@ -52,6 +85,31 @@ namespace Player
                     foreach (string className in name.TrimStart('>').Split('+'))
                     {
                         Add(target, className);
+                    }
+                }
+            }
+            Wire(built);
+        }
+
+        /// <summary>
+        /// An empty reference of a game component to a game component type that the scene holds is set to that one, as the
+        /// scene's wiring would; what stays empty gets a placeholder.
+        /// </summary>
+        private static void Wire(List<GameObject> roots)
+        {
+            Component[] components = roots.SelectMany(r => r.GetComponentsInChildren<Component>(true)).ToArray();
+            foreach (Component component in components.Where(c => !Serialization.IsEngineType(c.GetType())))
+            {
+                foreach (FieldInfo f in Serialization.Fields(component.GetType()))
+                {
+                    if (!typeof(Component).IsAssignableFrom(f.FieldType) || Serialization.IsEngineType(f.FieldType) || f.GetValue(component) as UnityEngine.Object != null)
+                    {
+                        continue;
+                    }
+                    Component target = components.FirstOrDefault(c => f.FieldType.IsInstanceOfType(c) && c.gameObject != component.gameObject);
+                    if (target != null)
+                    {
+                        f.SetValue(component, target);
                     }
                 }
             }

@@ -70,6 +70,11 @@ namespace StandIn
                     return child;
                 }
                 Component c = child.AddComponent(type);
+                if (c is Canvas canvas)
+                {
+                    // The game's canvases render through a camera: the cursors map the mouse through it.
+                    canvas.worldCamera = child.AddComponent<Camera>();
+                }
                 if (!Serialization.IsEngineType(type))
                 {
                     Fill(child, depth + 1);
