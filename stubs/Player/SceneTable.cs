@@ -12,7 +12,8 @@ namespace Player
     {
         /// <summary>
         /// Scene name, then its root objects: each a list of component class names. An entry starting with '>' is an
-        /// inactive child; '+' joins the components of one object.
+        /// inactive child, one starting with '/' an active child; '+' joins the components of one object; "(Field=value)"
+        /// after a class name is a value the scene sets on that component.
         /// </summary>
         private static readonly string[][][] Table =
         {
@@ -24,7 +25,7 @@ namespace Player
             },
             new[] { new[] { "SplashScreen" }, new[] { "GameSplashScreen" } },
             new[] { new[] { "MainMenu" }, new[] { "MainMenu" }, new[] { "MapWindowManager" } },
-            new[] { new[] { "ColdOpen" }, new[] { "Battle" }, new[] { "MapWindowManager" } },
+            new[] { new[] { "ColdOpen" }, new[] { "Battle(IsTutorialLevel=true)" }, new[] { "MapWindowManager" } },
             new[] { new[] { "DayStart" }, new[] { "DayStartScreen" }, new[] { "MapWindowManager" } },
             new[] { new[] { "ShiftStart" }, new[] { "ShiftStartScreen" }, new[] { "MapWindowManager" } },
             new[] { new[] { "InvestigationMorning" }, new[] { "InvestigationMorningUI" }, new[] { "OverlayCardList" }, new[] { "MapWindowManager" } },
@@ -34,10 +35,11 @@ namespace Player
             new[]
             {
                 new[] { "Map" },
-                new[] { "DayManager" }, new[] { "Map" }, new[] { "MapUIManager" }, new[] { "MapCameraController" }, new[] { "MapRoutePlanner" },
-                new[] { "MapSoundManager" }, new[] { "MapCardList" }, new[] { "OverlayCardList" }, new[] { "CameraBlurController" }, new[] { "MapWindowManager" },
+                new[] { "DayManager" }, new[] { "Map", ">MapPin+Button" }, new[] { "MapCameraController" }, new[] { "MapRoutePlanner" },
+                new[] { "MapSoundManager" }, new[] { "CameraBlurController" }, new[] { "MapWindowManager" },
+                new[] { "Canvas", "/MapUIManager", "/MapTopPanel", "/TopButtonsBase+Button", "/CallList", ">CallListItem+Button", "/MessageList", ">MessageListItem+Button", "/MapCardList", "/OverlayCardList" },
             },
-            new[] { new[] { "MapOld" }, new[] { "OldMapManager" }, new[] { "MapWindowManager" } },
+            new[] { new[] { "MapOld" }, new[] { "OldMapManager", ">OldMapPin+Button" }, new[] { "Canvas", "/OldMapCardList", "/OldDispatchWindow" }, new[] { "MapWindowManager" } },
             new[] { new[] { "ShiftEnd" }, new[] { "DayEndScreen" }, new[] { "OverlayCardList" }, new[] { "MapWindowManager" } },
             new[] { new[] { "BlackJack" }, new[] { "BlackJackGame" }, new[] { "MapWindowManager" } },
             new[] { new[] { "PoliceStation" }, new[] { "Battle" }, new[] { "MapWindowManager" } },
@@ -71,18 +73,23 @@ namespace Player
             List<GameObject> built = new List<GameObject>();
             foreach (string[] root in roots)
             {
-                GameObject go = new GameObject(root[0]);
+                GameObject go = new GameObject(root[0].Split('+', '(')[0]);
                 built.Add(go);
                 foreach (string name in root)
                 {
                     GameObject target = go;
-                    if (name.StartsWith(">"))
+                    if (name.StartsWith(">") || name.StartsWith("/"))
                     {
-                        target = new GameObject(name.Substring(1).Split('+')[0]);
-                        target.SetActive(false);
+                        target = new GameObject(name.Substring(1).Split('+', '(')[0]);
+                        if (go.transform is RectTransform)
+                        {
+                            // A UI object's parts are UI objects.
+                            target.AddComponent<RectTransform>();
+                        }
+                        target.SetActive(name.StartsWith("/"));
                         target.transform.SetParent(go.transform, false);
                     }
-                    foreach (string className in name.TrimStart('>').Split('+'))
+                    foreach (string className in name.TrimStart('>', '/').Split('+'))
                     {
                         Add(target, className);
                     }
@@ -115,11 +122,18 @@ namespace Player
             }
         }
 
-        private static void Add(GameObject go, string className)
+        private static void Add(GameObject go, string entry)
         {
+            string[] parts = entry.TrimEnd(')').Split('(');
             try
             {
-                go.AddComponent(AssetReader.FindType(className));
+                Component component = go.AddComponent(AssetReader.FindType(parts[0]));
+                if (parts.Length > 1)
+                {
+                    string[] setting = parts[1].Split('=');
+                    FieldInfo field = component.GetType().GetField(setting[0], BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+                    field.SetValue(component, Convert.ChangeType(setting[1], field.FieldType, System.Globalization.CultureInfo.InvariantCulture));
+                }
             }
             catch (System.IO.InvalidDataException e)
             {

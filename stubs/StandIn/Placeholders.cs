@@ -30,6 +30,22 @@ namespace StandIn
 
         private static void FillComponent(Component component, int depth)
         {
+            FieldInfo[] arrays = Serialization.Fields(component.GetType())
+                .Where(f => !Serialization.IsEngineType(f.DeclaringType) && f.FieldType.IsArray && typeof(Object).IsAssignableFrom(f.FieldType.GetElementType()))
+                .ToArray();
+            foreach (FieldInfo f in arrays)
+            {
+                // An array of references the scene would hold gets a placeholder in each empty slot, and one slot if it has none.
+                Array array = (Array)f.GetValue(component) ?? Array.CreateInstance(f.FieldType.GetElementType(), 1);
+                for (int i = 0; i < array.Length; i++)
+                {
+                    if (array.GetValue(i) as Object == null)
+                    {
+                        array.SetValue(Create(f.FieldType.GetElementType(), f.Name, component.gameObject, depth), i);
+                    }
+                }
+                f.SetValue(component, array);
+            }
             Serialization.FillEmpty(component);
             foreach (FieldInfo f in Serialization.Fields(component.GetType()))
             {
@@ -42,12 +58,30 @@ namespace StandIn
                 {
                     continue;
                 }
-                Object placeholder = Create(f.FieldType, f.Name, component.gameObject, depth);
+                Object placeholder = Owner(component, f.FieldType) ?? Create(f.FieldType, f.Name, component.gameObject, depth);
                 if (placeholder != null)
                 {
                     f.SetValue(component, placeholder);
                 }
             }
+        }
+
+        /// <summary>A reference back to a game component that holds this one (as a placeholder refers to its owner) gets that owner.</summary>
+        private static Component Owner(Component component, Type type)
+        {
+            if (!typeof(Component).IsAssignableFrom(type) || Serialization.IsEngineType(type))
+            {
+                return null;
+            }
+            for (Transform t = component.transform.parent; t != null; t = t.parent)
+            {
+                Component owner = t.GetComponent(type);
+                if (owner != null)
+                {
+                    return owner;
+                }
+            }
+            return null;
         }
 
         /// <summary>A new child object holding the component, or a blank asset of that type.</summary>
@@ -64,6 +98,11 @@ namespace StandIn
                     return null;
                 }
                 GameObject child = new GameObject(name, owner.isAsset);
+                if (owner.transform is RectTransform)
+                {
+                    // A UI object's parts are UI objects.
+                    child.AddComponent<RectTransform>();
+                }
                 child.transform.SetParent(owner.transform, false);
                 if (type == typeof(GameObject))
                 {
