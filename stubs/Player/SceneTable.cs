@@ -28,8 +28,8 @@ namespace Player
             new[] { new[] { "ColdOpen" }, new[] { "Battle(IsTutorialLevel=true)" }, new[] { "MapWindowManager" } },
             new[] { new[] { "DayStart" }, new[] { "DayStartScreen" }, new[] { "MapWindowManager" } },
             new[] { new[] { "ShiftStart" }, new[] { "ShiftStartScreen" }, new[] { "MapWindowManager" } },
-            new[] { new[] { "InvestigationMorning" }, new[] { "InvestigationMorningUI" }, new[] { "OverlayCardList" }, new[] { "MapWindowManager" } },
-            new[] { new[] { "FoodDelivery" }, new[] { "FoodDeliveryScreen" }, new[] { "OverlayCardList" }, new[] { "MapWindowManager" } },
+            new[] { new[] { "InvestigationMorning" }, new[] { "Canvas", "/InvestigationMorningUI", "/MapTopPanel", "/TopButtonsBase+Button", "/OverlayCardList" }, new[] { "MapWindowManager" } },
+            new[] { new[] { "FoodDelivery" }, new[] { "Canvas", "/FoodDeliveryScreen", "/OverlayCardList" }, new[] { "MapWindowManager" } },
             new[] { new[] { "RadioRoom" }, new[] { "RadioRoom" }, new[] { "MapWindowManager" } },
             new[] { new[] { "VinylRoom" }, new[] { "VinylRoom" }, new[] { "MapWindowManager" } },
             new[]
@@ -40,7 +40,7 @@ namespace Player
                 new[] { "Canvas", "/MapUIManager", "/MapTopPanel", "/TopButtonsBase+Button", "/CallList", ">CallListItem+Button", "/MessageList", ">MessageListItem+Button", "/MapCardList", "/OverlayCardList" },
             },
             new[] { new[] { "MapOld" }, new[] { "OldMapManager", ">OldMapPin+Button" }, new[] { "Canvas", "/OldMapCardList", "/OldDispatchWindow" }, new[] { "MapWindowManager" } },
-            new[] { new[] { "ShiftEnd" }, new[] { "DayEndScreen" }, new[] { "OverlayCardList" }, new[] { "MapWindowManager" } },
+            new[] { new[] { "ShiftEnd" }, new[] { "DayEndScreen" }, new[] { "Canvas", "/OverlayCardList" }, new[] { "MapWindowManager" } },
             new[] { new[] { "BlackJack" }, new[] { "BlackJackGame" }, new[] { "MapWindowManager" } },
             new[] { new[] { "PoliceStation" }, new[] { "Battle" }, new[] { "MapWindowManager" } },
             new[] { new[] { "Credits" }, new[] { "CreditsScreen" } },
@@ -99,8 +99,8 @@ namespace Player
         }
 
         /// <summary>
-        /// An empty reference of a game component to a game component type that the scene holds is set to that one, as the
-        /// scene's wiring would; what stays empty gets a placeholder.
+        /// An empty reference of a game component to a game component type that the scene holds is set to that one (an
+        /// array to all of them), as the scene's wiring would; what stays empty gets a placeholder.
         /// </summary>
         private static void Wire(List<GameObject> roots)
         {
@@ -109,6 +109,18 @@ namespace Player
             {
                 foreach (FieldInfo f in Serialization.Fields(component.GetType()))
                 {
+                    Type element = f.FieldType.GetElementType();
+                    if (f.FieldType.IsArray && typeof(Component).IsAssignableFrom(element) && !Serialization.IsEngineType(element) && f.GetValue(component) == null)
+                    {
+                        Component[] held = components.Where(c => element.IsInstanceOfType(c) && c.gameObject != component.gameObject).ToArray();
+                        if (held.Length > 0)
+                        {
+                            Array array = Array.CreateInstance(element, held.Length);
+                            Array.Copy(held, array, held.Length);
+                            f.SetValue(component, array);
+                        }
+                        continue;
+                    }
                     if (!typeof(Component).IsAssignableFrom(f.FieldType) || Serialization.IsEngineType(f.FieldType) || f.GetValue(component) as UnityEngine.Object != null)
                     {
                         continue;
