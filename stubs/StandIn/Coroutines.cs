@@ -176,6 +176,11 @@ namespace StandIn
                     if (r.Stack.Count == 0)
                     {
                         Finish(r);
+                        // A coroutine waiting on this one goes on at once, in the same frame.
+                        foreach (Running waiter in running.Where(w => w.WaitFor == r.Handle).ToArray())
+                        {
+                            Advance(waiter);
+                        }
                         return;
                     }
                     continue;

@@ -21,19 +21,18 @@ namespace StandIn
         {
             foreach (Component c in root.GetComponentsInChildren<Component>(true))
             {
-                if (!Serialization.IsEngineType(c.GetType()))
-                {
-                    FillComponent(c, depth);
-                }
+                FillComponent(c, depth);
             }
         }
 
+        /// <summary>The game's kept references, and those a stand-in marks [SerializeField] as a scene's wiring.</summary>
         private static void FillComponent(Component component, int depth)
         {
             Serialization.FillEmpty(component);
             foreach (FieldInfo f in Serialization.Fields(component.GetType()))
             {
-                if (Serialization.IsEngineType(f.DeclaringType) || !typeof(Object).IsAssignableFrom(f.FieldType))
+                if (!typeof(Object).IsAssignableFrom(f.FieldType)
+                    || (Serialization.IsEngineType(f.DeclaringType) && !f.IsDefined(typeof(SerializeField), true)))
                 {
                     continue;
                 }
@@ -59,7 +58,7 @@ namespace StandIn
             }
             if (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))
             {
-                if (depth >= MaxDepth && !Serialization.IsEngineType(type))
+                if (depth >= (Serialization.IsEngineType(type) ? MaxDepth + 2 : MaxDepth))
                 {
                     return null;
                 }
@@ -70,10 +69,7 @@ namespace StandIn
                     return child;
                 }
                 Component c = child.AddComponent(type);
-                if (!Serialization.IsEngineType(type))
-                {
-                    Fill(child, depth + 1);
-                }
+                Fill(child, depth + 1);
                 return c;
             }
             return Blank(type, name);

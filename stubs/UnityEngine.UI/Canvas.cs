@@ -4,7 +4,13 @@ namespace UnityEngine
     [RequireComponent(typeof(RectTransform))]
     public sealed class Canvas : Behaviour
     {
-        public Camera worldCamera { get; set; }
+        [SerializeField] private Camera m_WorldCamera;
+
+        public Camera worldCamera
+        {
+            get { return m_WorldCamera; }
+            set { m_WorldCamera = value; }
+        }
 
         public float scaleFactor { get; set; } = 1f;
 
