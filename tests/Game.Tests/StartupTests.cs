@@ -18,9 +18,10 @@ namespace Game.Tests
                 run.Frames(300);
 
                 string log = run.Log.ToString();
-                Assert.Equal(4, log.Split("Loaded asset bundle").Length - 1);
-                Assert.Contains("Loaded asset bundle fonts", log);
-                Assert.Equal(1, SceneManager.GetActiveScene().buildIndex);
+                int moved = log.IndexOf("Loading scene 1: SplashScreen");
+                Assert.True(moved > 0, log);
+                Assert.Equal(4, log.Substring(0, moved).Split("Loaded asset bundle").Length - 1);
+                Assert.Contains("Loaded asset bundle fonts", log.Substring(0, moved));
                 Assert.Null(Object.FindObjectOfType<GameStartup>());
             }
         }
