@@ -1,29 +1,29 @@
-using StandIn;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
 
 namespace Game.Tests
 {
+    [Collection("Game")]
     public class StartupTests
     {
+        private readonly GameSession session;
+
+        public StartupTests(GameSession session)
+        {
+            this.session = session;
+        }
+
         [Fact]
         public void StartupLoadsItsFourBundlesThenMovesToTheNextScene()
         {
-            using (GameRun run = new GameRun())
-            {
-                Assert.Equal("Startup", SceneManager.GetActiveScene().name);
-                Assert.NotNull(Object.FindObjectOfType<GameStartup>());
-
-                run.Frames(300);
-
-                string log = run.Log.ToString();
-                int moved = log.IndexOf("Loading scene 1: SplashScreen");
-                Assert.True(moved > 0, log);
-                Assert.Equal(4, log.Substring(0, moved).Split("Loaded asset bundle").Length - 1);
-                Assert.Contains("Loaded asset bundle fonts", log.Substring(0, moved));
-                Assert.Null(Object.FindObjectOfType<GameStartup>());
-            }
+            string log = session.StartLog;
+            Assert.StartsWith("-- Loading scene 0: Startup", log);
+            int moved = log.IndexOf("Loading scene 1: SplashScreen");
+            Assert.True(moved > 0, log);
+            Assert.Equal(4, log.Substring(0, moved).Split("Loaded asset bundle").Length - 1);
+            Assert.Contains("Loaded asset bundle fonts", log.Substring(0, moved));
+            Assert.Null(Object.FindObjectOfType<GameStartup>());
         }
     }
 }
