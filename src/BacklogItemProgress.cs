@@ -1,7 +1,8 @@
 /// <summary>
-/// Progress of a backlog message. No progress value is set anywhere yet, so a message keeps the
-/// default 0.
+/// Progress of a backlog message. No progress is set anywhere yet, so a message keeps None, which
+/// the save stores by name.
 /// </summary>
 public enum BacklogItemProgress
 {
+    None
 }

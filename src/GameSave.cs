@@ -66,7 +66,7 @@ public class GameSave
     /// Progress in Day Zero if it hasn't being finished
     /// </summary>
     /// <value>The day zero.</value>
-    public DayZeroProgress DayZero { get; private set; }
+    public DayZeroProgress DayZero { get; set; }
 
     /// <summary>
     /// Gets or sets the finished days.

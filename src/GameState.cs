@@ -130,7 +130,7 @@ public class GameState
 
     public GangCollection Gangs { get; set; }
 
-    public AssaultManager Assaults { get; private set; }
+    public AssaultManager Assaults { get; set; }
 
     public Backlog Backlog { get; set; }
 

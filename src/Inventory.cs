@@ -23,7 +23,7 @@ public class Inventory
     [XmlIgnore]
     public List<TacticsItems> UnavailableInShiftShop { get; private set; }
 
-    public float PriceMultiplier { get; private set; }
+    public float PriceMultiplier { get; set; }
 
     public int GetItemCount(TacticsItems item)
     {

@@ -120,7 +120,7 @@ public class InvestigationWorkItem
         }
     }
 
-    public bool FoundSomthing { get; private set; }
+    public bool FoundSomthing { get; set; }
 
     public void Initialize(Investigation investigation)
     {

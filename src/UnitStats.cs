@@ -50,7 +50,7 @@ public class UnitStats
     [XmlIgnore]
     public bool IsDrunk { get; set; }
 
-    public bool IsAlcoholic { get; private set; }
+    public bool IsAlcoholic { get; set; }
     public int DayBecameAlcoholic { get; set;}
     public int DaysBeingAnAlcoholic
     {

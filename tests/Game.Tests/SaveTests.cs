@@ -1,0 +1,37 @@
+using Xunit;
+
+namespace Game.Tests
+{
+    [Collection("Game")]
+    public class SaveTests
+    {
+        private readonly GameSession session;
+
+        public SaveTests(GameSession session)
+        {
+            this.session = session;
+        }
+
+        [Fact]
+        public void AFinishedDayIsSavedAndLoadedBack()
+        {
+            GameManager.NewGame();
+            GameManager.InitializeNewDay();
+            GameManager.StartTheDay();
+            GameManager.State.Jack.EarnMoney(123);
+            int money = GameManager.State.Jack.Money;
+
+            StorageResults saved = StorageResults.OtherError;
+            GameManager.SaveGame(false, false, result => saved = result);
+            Assert.True(saved == StorageResults.Success, session.Log.ToString());
+
+            StorageResults loaded = StorageResults.OtherError;
+            GameManager.TryLoadingProgress(result => loaded = result);
+            Assert.Equal(StorageResults.Success, loaded);
+            Assert.True(GameManager.CanLoadDays);
+            GameState day = GameManager.GameSave.FinishedDays[GameManager.GameSave.FinishedDays.Count - 1];
+            Assert.Equal(1, day.Day);
+            Assert.Equal(money, day.Jack.Money);
+        }
+    }
+}
