@@ -54,6 +54,8 @@ namespace Player
                         Add(target, className);
                     }
                 }
+                Placeholders.Fill(go);
+                SceneAnimators.Wire(go);
             }
         }
 

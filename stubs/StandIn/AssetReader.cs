@@ -3,7 +3,8 @@
 // An entry "Name.json" holds either a scriptable object, {"$type": "ClassName", "field": value, ...}, with its kept
 // fields (enums by name, vectors and colours as objects, references to art by name), or a prefab,
 // {"$prefab": {"name": "...", "active": true, "components": [{"$type": "ClassName", ...}], "children": [...]}},
-// where a field naming a component or object takes the child at that path ("" for the root).
+// where a field naming a component or object takes the child at that path ("" for the root), and a field naming another
+// asset (an animator controller ...) takes the asset of that name in the same bundle when the bundle holds it as JSON.
 // Any other entry is art: loading it gives a blank placeholder of the requested type with the entry's name.
 using System;
 using System.Collections;
@@ -20,6 +21,9 @@ namespace StandIn
     public static class AssetReader
     {
         private static readonly Dictionary<string, Type> types = new Dictionary<string, Type>();
+
+        /// <summary>While a bundle's entry is read: finds another of its JSON assets by name, or null.</summary>
+        [ThreadStatic] private static Func<string, Type, Object> bundleAsset;
 
         /// <summary>Art and other assets that the stand-in only holds by name.</summary>
         public static bool IsArt(Type type)
@@ -52,7 +56,21 @@ namespace StandIn
             return ext.Length > 0 && ext.Length <= 8 && !ext.Contains(" ") ? path.Substring(0, path.Length - ext.Length) : path;
         }
 
-        public static Object Read(string entry, byte[] content, Type requested)
+        public static Object Read(string entry, byte[] content, Type requested, Func<string, Type, Object> inBundle = null)
+        {
+            Func<string, Type, Object> outer = bundleAsset;
+            bundleAsset = inBundle;
+            try
+            {
+                return ReadEntry(entry, content, requested);
+            }
+            finally
+            {
+                bundleAsset = outer;
+            }
+        }
+
+        private static Object ReadEntry(string entry, byte[] content, Type requested)
         {
             string assetName = Path.GetFileNameWithoutExtension(entry);
             if (!entry.EndsWith(".json", StringComparison.OrdinalIgnoreCase))
@@ -70,11 +88,11 @@ namespace StandIn
                     return requested == typeof(GameObject) || requested == typeof(Object) ? go : go.GetComponent(requested);
                 }
                 Type soType = FindType(root.GetProperty("$type").GetString());
-                ScriptableObject asset = (ScriptableObject)Activator.CreateInstance(soType, true);
+                Object asset = (Object)Activator.CreateInstance(soType, true);
                 asset.name = assetName;
                 Populate(asset, root, null);
                 Serialization.FillEmpty(asset);
-                asset.Enable();
+                (asset as ScriptableObject)?.Enable();
                 return asset;
             }
         }
@@ -253,7 +271,7 @@ namespace StandIn
             }
         }
 
-        /// <summary>In a prefab, a path to a child ("" is the root); otherwise a blank asset of that name.</summary>
+        /// <summary>In a prefab, a path to a child ("" is the root) or an asset of the same bundle; otherwise a blank asset of that name.</summary>
         private static Object Reference(string name, Type type, Transform prefabRoot)
         {
             if (prefabRoot != null && (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type)))
@@ -265,7 +283,8 @@ namespace StandIn
                 }
                 return type == typeof(GameObject) ? (Object)t.gameObject : t.GetComponent(type);
             }
-            return Placeholders.Blank(type, name);
+            Object asset = prefabRoot != null && bundleAsset != null ? bundleAsset(name, type) : null;
+            return asset ?? Placeholders.Blank(type, name);
         }
     }
 }

@@ -1,4 +1,4 @@
-// Stand-in for the Unity player loop (Unity engine): frames, the MonoBehaviour life cycle, scene loading and the log.
+// Stand-in for the Unity player loop (Unity engine): frames, the MonoBehaviour life cycle, animators, scene loading and the log.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -411,7 +411,7 @@ namespace StandIn
             nextFrame.Add(new KeyValuePair<AsyncOperation, Action>(operation, work));
         }
 
-        /// <summary>Runs one frame: scene loads, Start, Update, coroutines, LateUpdate, end of frame, destruction.</summary>
+        /// <summary>Runs one frame: scene loads, Start, Update, coroutines, animators, LateUpdate, end of frame, destruction.</summary>
         public static void Frame()
         {
             if (sceneQueue.Count > 0)
@@ -463,6 +463,13 @@ namespace StandIn
                 }
             }
             Coroutines.Step(false);
+            foreach (Animator animator in AllGameObjects().SelectMany(g => g.components.OfType<Animator>()).ToArray())
+            {
+                if (!animator.destroyed)
+                {
+                    animator.Advance();
+                }
+            }
             foreach (MonoBehaviour mb in Running().ToArray())
             {
                 if (mb.started && mb.isActiveAndEnabled && !mb.destroyed)

@@ -103,10 +103,18 @@ namespace UnityEngine
             Object asset;
             if (!loaded.TryGetValue(key, out asset) || asset == null)
             {
-                asset = AssetReader.Read(entry, entries[entry], type);
+                asset = AssetReader.Read(entry, entries[entry], type, InBundle);
                 loaded[key] = asset;
             }
             return asset;
+        }
+
+        /// <summary>Another asset of this bundle that a prefab names, when the bundle holds it as JSON (not art).</summary>
+        private Object InBundle(string assetName, Type type)
+        {
+            string entry = Find(assetName);
+            Object asset = entry != null && entry.EndsWith(".json", StringComparison.OrdinalIgnoreCase) ? LoadAsset(assetName, type) : null;
+            return type.IsInstanceOfType(asset) ? asset : null;
         }
 
         public AssetBundleRequest LoadAssetAsync<T>(string name) where T : Object
