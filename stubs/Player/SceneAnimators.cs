@@ -2,6 +2,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.IO.Compression;
 using System.Linq;
 using System.Reflection;
 using StandIn;
@@ -12,19 +13,32 @@ namespace Player
     public static class SceneAnimators
     {
         /// <summary>
-        /// Component class (or a base class), the field in which it keeps the Animator it drives ("" for the Animator on its
-        /// own object), the controller asset in the ui bundle; a controller name starting with '~' plays on unscaled time.
+        /// Component class (or a base class), the field in which it keeps the Animator it drives ("" when it looks the
+        /// Animator up itself), the controller asset in the ui bundle; a controller name starting with '~' plays on
+        /// unscaled time. The first row that fits a component counts.
         /// </summary>
         private static readonly string[][] Controllers =
         {
             new[] { "ScreenFade", "", "~ScreenFadeController" },
+            new[] { "InvestigationClueWindow", "Animator", "InvestigationClueWindowController" },
+            new[] { "EmployeeInfoWindow", "Animator", "EmployeeInfoWindowController" },
             new[] { "BaseWindow", "Animator", "WindowController" },
+            new[] { "DayCounter", "Animator", "DayCounterController" },
+            new[] { "CardList", "Animator", "CardListController" },
+            new[] { "ResourceCard", "Animator", "ResourceCardController" },
+            new[] { "TacticsBanner", "Animator", "TacticsBannerController" },
+            new[] { "UnitMarker", "", "UnitMarkerController" },
+            new[] { "FriendList", "ListAnimator", "FriendListController" },
+            new[] { "InvestigationAssignedCopCard", "SlidingAnimator", "SlideController" },
         };
 
         private static readonly Dictionary<string, RuntimeAnimatorController> loaded = new Dictionary<string, RuntimeAnimatorController>();
-        private static AssetBundle bundle;
 
-        /// <summary>Gives the Animator that each listed component under root drives, when it has no controller yet, the listed one.</summary>
+        /// <summary>
+        /// The Animator a listed component drives sits on the component's own object, as its animation events need (one
+        /// is added when the object has none, and the component's field points at it); it gets the listed controller
+        /// when it has none yet.
+        /// </summary>
         public static void Wire(GameObject root)
         {
             foreach (Component component in root.GetComponentsInChildren<Component>(true))
@@ -34,9 +48,13 @@ namespace Player
                 {
                     continue;
                 }
-                FieldInfo field = row[1].Length == 0 ? null : Serialization.Fields(component.GetType()).FirstOrDefault(f => f.Name == row[1]);
-                Animator animator = (field == null ? null : field.GetValue(component) as Animator) ?? component.GetComponent<Animator>();
-                if (animator == null || animator.runtimeAnimatorController != null)
+                Animator animator = component.GetComponent<Animator>() ?? component.gameObject.AddComponent<Animator>();
+                FieldInfo field = Serialization.Fields(component.GetType()).FirstOrDefault(f => f.Name == row[1]);
+                if (field != null && !(field.GetValue(component) is Animator wired && wired.runtimeAnimatorController != null))
+                {
+                    field.SetValue(component, animator);
+                }
+                if (animator.runtimeAnimatorController != null)
                 {
                     continue;
                 }
@@ -60,16 +78,21 @@ namespace Player
             return false;
         }
 
+        /// <summary>Read from the ui bundle file's entry of that name, once.</summary>
         private static RuntimeAnimatorController Load(string name)
         {
             RuntimeAnimatorController controller;
             if (!loaded.TryGetValue(name, out controller))
             {
-                if (bundle == null)
+                using (ZipArchive zip = ZipFile.OpenRead(Path.Combine(Application.streamingAssetsPath, "AssetBundles", "ui")))
                 {
-                    bundle = AssetBundle.LoadFromFile(Path.Combine(Application.streamingAssetsPath, "AssetBundles", "ui"));
+                    string entry = AssetReader.FindEntry(zip.Entries.Select(e => e.FullName), name);
+                    using (MemoryStream content = new MemoryStream())
+                    {
+                        zip.GetEntry(entry).Open().CopyTo(content);
+                        controller = (RuntimeAnimatorController)AssetReader.Read(entry, content.ToArray(), typeof(RuntimeAnimatorController));
+                    }
                 }
-                controller = bundle == null ? null : bundle.LoadAsset<RuntimeAnimatorController>(name);
                 loaded[name] = controller;
             }
             return controller;
