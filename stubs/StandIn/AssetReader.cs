@@ -97,6 +97,14 @@ namespace StandIn
             }
         }
 
+        public static bool IsPrefab(byte[] json)
+        {
+            using (JsonDocument doc = JsonDocument.Parse(json, new JsonDocumentOptions { CommentHandling = JsonCommentHandling.Skip, AllowTrailingCommas = true }))
+            {
+                return doc.RootElement.ValueKind == JsonValueKind.Object && doc.RootElement.TryGetProperty("$prefab", out _);
+            }
+        }
+
         public static Type FindType(string name)
         {
             Type type;

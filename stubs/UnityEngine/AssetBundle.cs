@@ -109,11 +109,12 @@ namespace UnityEngine
             return asset;
         }
 
-        /// <summary>Another asset of this bundle that a prefab names, when the bundle holds it as JSON (not art).</summary>
+        /// <summary>Another asset of this bundle that a prefab names, when the bundle holds it as JSON (not art, not a prefab).</summary>
         private Object InBundle(string assetName, Type type)
         {
             string entry = Find(assetName);
-            Object asset = entry != null && entry.EndsWith(".json", StringComparison.OrdinalIgnoreCase) ? LoadAsset(assetName, type) : null;
+            bool data = entry != null && entry.EndsWith(".json", StringComparison.OrdinalIgnoreCase) && !AssetReader.IsPrefab(entries[entry]);
+            Object asset = data ? LoadAsset(assetName, type) : null;
             return type.IsInstanceOfType(asset) ? asset : null;
         }
 
