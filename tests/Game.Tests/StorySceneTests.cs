@@ -13,10 +13,10 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void AStorySceneGivenByIdPlaysToItsEndAndCallsBack()
+        public void StoryScenesGivenByIdPlayToTheirEndAndCallBack()
         {
             bool finished = false;
-            StorySceneObjectPlayer.Show("S01", () => finished = true);
+            StorySceneVideoPlayer.Show("S01", () => StorySceneObjectPlayer.Show("S02", () => finished = true));
 
             Assert.True(session.RunUntil(() => finished, 20000), session.Log.ToString());
             Assert.DoesNotContain("Could not load story scene", session.Log.ToString());
