@@ -32,6 +32,27 @@ public class GenericStoryScene<T> : BaseStoryScene where T : GenericStoryScene<T
         instance.ShowScene(assetCategory, callback);
     }
 
+    /// <summary>
+    /// Loads the story scene with this id from its bundle and hands it to loaded; the game goes on
+    /// without the scene, calling back at once, when it can't be loaded.
+    /// </summary>
+    protected static IEnumerator LoadStoryScene(string sceneId, Action callback, Action<GameObject> loaded)
+    {
+        // Only one bundle request may run at a time.
+        yield return GameAssetBundleManager.WaitWhileLoading();
+
+        var request = GameAssetBundleManager.LoadStorySceneAsync<GameObject>(sceneId);
+        if (request == null)
+        {
+            Debug.LogError("Could not load story scene " + sceneId);
+            callback?.Invoke();
+            yield break;
+        }
+
+        yield return request;
+        loaded(request.asset as GameObject);
+    }
+
     protected void TestInEditor()
     {
         // Runs the scene on an existing instance in the editor, without loading a bundle and with

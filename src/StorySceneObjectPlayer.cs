@@ -23,28 +23,12 @@ public class StorySceneObjectPlayer : GenericStoryScene<StorySceneObjectPlayer>
 
 	public static void Show(string sceneId, Action callback)
 	{
-		CoroutineScheduler.RunCoroutine(LoadAndShow(sceneId, callback));
-	}
-
-	private static IEnumerator LoadAndShow(string sceneId, Action callback)
-	{
-		// Only one bundle request may run at a time.
-		yield return GameAssetBundleManager.WaitWhileLoading();
-
-		var request = GameAssetBundleManager.LoadStorySceneAsync<GameObject>(sceneId);
-		if (request == null)
+		CoroutineScheduler.RunCoroutine(LoadStoryScene(sceneId, callback, prefab =>
 		{
-			// The game goes on without the scene.
-			Debug.LogError("Could not load story scene " + sceneId);
-			callback?.Invoke();
-			yield break;
-		}
-
-		yield return request;
-
-		nextSceneId = sceneId;
-		nextScenePrefab = request.asset as GameObject;
-		Show(AssetCategory.StoryPlayers, callback);
+			nextSceneId = sceneId;
+			nextScenePrefab = prefab;
+			Show(AssetCategory.StoryPlayers, callback);
+		}));
 	}
 
 	protected override void OnSceneOpened()

@@ -32,7 +32,12 @@ public class StorySceneVideoPlayer : GenericStoryScene<StorySceneVideoPlayer>
 
 	public static void Show(string sceneId, Action callback)
 	{
-		CoroutineScheduler.RunCoroutine(LoadAndShow(sceneId, callback));
+		CoroutineScheduler.RunCoroutine(LoadStoryScene(sceneId, callback, prefab =>
+		{
+			nextSceneId = sceneId;
+			nextScene = prefab.GetComponent<StorySceneVideoObject>();
+			Show(AssetCategory.StoryPlayers, callback);
+		}));
 	}
 
 	/// <summary>
@@ -43,27 +48,6 @@ public class StorySceneVideoPlayer : GenericStoryScene<StorySceneVideoPlayer>
 	{
 		nextSceneId = null;
 		nextScene = scene;
-		Show(AssetCategory.StoryPlayers, callback);
-	}
-
-	private static IEnumerator LoadAndShow(string sceneId, Action callback)
-	{
-		// Only one bundle request may run at a time.
-		yield return GameAssetBundleManager.WaitWhileLoading();
-
-		var request = GameAssetBundleManager.LoadStorySceneAsync<GameObject>(sceneId);
-		if (request == null)
-		{
-			// The game goes on without the scene.
-			Debug.LogError("Could not load story scene " + sceneId);
-			callback?.Invoke();
-			yield break;
-		}
-
-		yield return request;
-
-		nextSceneId = sceneId;
-		nextScene = (request.asset as GameObject).GetComponent<StorySceneVideoObject>();
 		Show(AssetCategory.StoryPlayers, callback);
 	}
 
