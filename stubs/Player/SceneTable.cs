@@ -94,6 +94,8 @@ namespace Player
                         Add(target, className);
                     }
                 }
+                Placeholders.Fill(go);
+                SceneAnimators.Wire(go);
             }
             Wire(built);
         }
