@@ -94,10 +94,13 @@ namespace Player
                         Add(target, className);
                     }
                 }
+            }
+            Wire(built);
+            foreach (GameObject go in built)
+            {
                 Placeholders.Fill(go);
                 SceneAnimators.Wire(go);
             }
-            Wire(built);
         }
 
         /// <summary>
