@@ -103,6 +103,11 @@ namespace StandIn
                     child.AddComponent<RectTransform>();
                 }
                 child.transform.SetParent(owner.transform, false);
+                if (name.Contains("Template") || name.Contains("Prefab"))
+                {
+                    // A template or prefab waits, inactive, to be copied.
+                    child.SetActive(false);
+                }
                 if (type == typeof(GameObject))
                 {
                     return child;
