@@ -1,4 +1,4 @@
-// The start (Unity player): loads scene 0 and runs frames until Application.Quit or --frames N.
+// The start (Unity player): loads scene 0 and runs frames, 60 a second, until Application.Quit or --frames N.
 // A typed line "Type.Method" calls that public method on the active component of that type, as a button wired to it would.
 using System;
 using System.Collections.Concurrent;
@@ -46,13 +46,10 @@ namespace Player
                 {
                     Call(command);
                 }
-                if (frames < 0)
+                int wait = (int)(Time.frameCount * Engine.FrameTime * 1000 - clock.ElapsedMilliseconds);
+                if (wait > 0)
                 {
-                    int wait = (int)(Time.frameCount * Engine.FrameTime * 1000 - clock.ElapsedMilliseconds);
-                    if (wait > 0)
-                    {
-                        Thread.Sleep(wait);
-                    }
+                    Thread.Sleep(wait);
                 }
             });
             return 0;
