@@ -582,7 +582,7 @@ public class Battle : UnityEngine.MonoBehaviour {
                     string prefabName = null;
                     if (employee.Body == BodyTypes.Skinny) {
                         prefabName = (int)employee.Gender == 0 ? "CopMaleThin" : "CopFemaleThin";
-                    } else if ((int)employee.Body == 0) {
+                    } else if (employee.Body == BodyTypes.Average) {
                         prefabName = (int)employee.Gender == 0 ? "CopMale" : "CopFemale";
                     } else if (employee.Body == BodyTypes.Fat) {
                         prefabName = (int)employee.Gender == 0 ? "CopMaleFat" : "CopFemaleFat";

@@ -1,6 +1,8 @@
 // Stand-in for the game's Unity scenes (Unity player): each scene in the build order, with its root objects and their components.
 using System;
 using System.Collections.Generic;
+using System.IO;
+using System.IO.Compression;
 using System.Linq;
 using System.Reflection;
 using StandIn;
@@ -13,7 +15,9 @@ namespace Player
         /// <summary>
         /// Scene name, then its root objects: each a list of component class names. An entry starting with '>' is an
         /// inactive child, one starting with '/' an active child; '+' joins the components of one object; "(Field=value)"
-        /// after a class name is a value the scene sets on that component.
+        /// after a class name is a value the scene sets on that component. A root "@Bundle/Path/Asset" is the prefab of that
+        /// name in that bundle file (the scene's own map data), copied into the scene; "(Field=value)" after it sets that field
+        /// on the copy's root component that has it.
         /// </summary>
         private static readonly string[][][] Table =
         {
@@ -25,7 +29,7 @@ namespace Player
             },
             new[] { new[] { "SplashScreen" }, new[] { "GameSplashScreen" } },
             new[] { new[] { "MainMenu" }, new[] { "MainMenu" }, new[] { "MapWindowManager" } },
-            new[] { new[] { "ColdOpen" }, new[] { "Battle(IsTutorialLevel=true)" }, new[] { "MapWindowManager" } },
+            new[] { new[] { "ColdOpen" }, new[] { "@Scenes/tactics0001/TacticsMap(IsTutorialLevel=true)" }, new[] { "MapWindowManager" } },
             new[] { new[] { "DayStart" }, new[] { "DayStartScreen" }, new[] { "MapWindowManager" } },
             new[] { new[] { "ShiftStart" }, new[] { "ShiftStartScreen" }, new[] { "MapWindowManager" } },
             new[] { new[] { "InvestigationMorning" }, new[] { "Canvas", "/InvestigationMorningUI", "/MapTopPanel", "/TopButtonsBase+Button", "/OverlayCardList" }, new[] { "MapWindowManager" } },
@@ -44,7 +48,7 @@ namespace Player
             new[] { new[] { "BlackJack" }, new[] { "BlackJackGame" }, new[] { "MapWindowManager" } },
             new[] { new[] { "PoliceStation" }, new[] { "Battle" }, new[] { "MapWindowManager" } },
             new[] { new[] { "Credits" }, new[] { "CreditsScreen" } },
-            new[] { new[] { "Tactics0001" }, new[] { "Battle" }, new[] { "MapWindowManager" } },
+            new[] { new[] { "Tactics0001" }, new[] { "@Scenes/tactics0001/TacticsMap" }, new[] { "MapWindowManager" } },
             new[] { new[] { "Tactics0002" }, new[] { "Battle" }, new[] { "MapWindowManager" } },
             new[] { new[] { "Tactics0003" }, new[] { "Battle" }, new[] { "MapWindowManager" } },
             new[] { new[] { "Tactics0004" }, new[] { "Battle" }, new[] { "MapWindowManager" } },
@@ -73,6 +77,11 @@ namespace Player
             List<GameObject> built = new List<GameObject>();
             foreach (string[] root in roots)
             {
+                if (root[0].StartsWith("@"))
+                {
+                    built.Add(Copy(root[0].Substring(1)));
+                    continue;
+                }
                 GameObject go = new GameObject(root[0].Split('+', '(')[0]);
                 built.Add(go);
                 foreach (string name in root)
@@ -137,6 +146,38 @@ namespace Player
                     }
                 }
             }
+        }
+
+        /// <summary>A copy of the prefab "Bundle/Path/Asset(Field=value)" read from that bundle file, with the value set.</summary>
+        private static GameObject Copy(string entry)
+        {
+            string[] parts = entry.TrimEnd(')').Split('(');
+            int slash = parts[0].LastIndexOf('/');
+            GameObject prefab;
+            using (ZipArchive zip = ZipFile.OpenRead(Path.Combine(Application.streamingAssetsPath, "AssetBundles", parts[0].Substring(0, slash))))
+            {
+                string name = AssetReader.FindEntry(zip.Entries.Select(e => e.FullName), parts[0].Substring(slash + 1));
+                using (MemoryStream content = new MemoryStream())
+                {
+                    zip.GetEntry(name).Open().CopyTo(content);
+                    prefab = (GameObject)AssetReader.Read(name, content.ToArray(), typeof(GameObject));
+                }
+            }
+            GameObject go = UnityEngine.Object.Instantiate(prefab);
+            go.name = prefab.name;
+            if (parts.Length > 1)
+            {
+                string[] setting = parts[1].Split('=');
+                foreach (Component component in go.GetComponents<Component>())
+                {
+                    FieldInfo field = component.GetType().GetField(setting[0], BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+                    if (field != null)
+                    {
+                        field.SetValue(component, Convert.ChangeType(setting[1], field.FieldType, System.Globalization.CultureInfo.InvariantCulture));
+                    }
+                }
+            }
+            return go;
         }
 
         private static void Add(GameObject go, string entry)

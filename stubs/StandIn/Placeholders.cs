@@ -113,6 +113,11 @@ namespace StandIn
                     return child;
                 }
                 Component c = child.AddComponent(type);
+                if (c is Renderer renderer)
+                {
+                    // A scene's renderer holds a material.
+                    renderer.sharedMaterial = (Material)Blank(typeof(Material), name);
+                }
                 Fill(child, depth + 1);
                 return c;
             }
