@@ -15,6 +15,13 @@ namespace Game.Tests
             this.session = session;
         }
 
+        private string Dbg(Battle b)
+        {
+            return session.Log.ToString() + "\nstarted=" + b.GameStarted + " intro=" + b.CameraController.DoingIntro + " side=" + b.PhaseController?.CurrentSide
+                + " pActive=" + b.PhaseController?.PlayerPhase.IsActive + " prep=" + b.PhaseController?.PlayerPhase.IsPrepairing + " sel=" + b.PhaseController?.PlayerPhase.SelectedUnit
+                + " banner=" + b.TacticsUI?.Banner.IsVisible + " modal=" + b.TacticsUI?.ModalUIVisible + " win=" + WindowManager.AnyWindowOpen + " zoomed=" + b.CameraController.IsZoomedOut;
+        }
+
         [Fact]
         public void ATacticsMissionLoadsPlaysATurnOfEachSideAndHandsItsResultBack()
         {
@@ -28,6 +35,15 @@ namespace Game.Tests
 
             Battle battle = null;
             Assert.True(session.RunUntil(() => (battle = Object.FindObjectOfType<Battle>()) != null && battle.Initialized, 3000), session.Log.ToString());
+            Assert.Equal(2, battle.Battleground.Cops.Count);
+            Assert.Equal(2, battle.Battleground.Enemies.Count);
+
+            // The start screen's continue button closes it; the intro runs and the first player turn starts.
+            Assert.True(session.RunUntil(() => BaseWindowSingleton<TacticsStartScreen>.Instance.CompletelyOpen, 600), session.Log.ToString());
+            BaseWindowSingleton<TacticsStartScreen>.Instance.Close();
+            PlayerBattlePhase players = null;
+            Assert.True(session.RunUntil(() => battle.GameStarted && (players = battle.PhaseController.PlayerPhase).IsActive && !players.IsPrepairing && players.SelectedUnit != null, 3000), Dbg(battle));
+            Assert.True(false, session.Log.ToString());
         }
     }
 }
