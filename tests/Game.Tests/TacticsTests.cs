@@ -43,7 +43,20 @@ namespace Game.Tests
             BaseWindowSingleton<TacticsStartScreen>.Instance.Close();
             PlayerBattlePhase players = null;
             Assert.True(session.RunUntil(() => battle.GameStarted && (players = battle.PhaseController.PlayerPhase).IsActive && !players.IsPrepairing && players.SelectedUnit != null, 3000), Dbg(battle));
-            Assert.True(false, session.Log.ToString());
+
+            // A click on a free cell: the input manager finds the path and the selected cop follows it.
+            Cop cop = players.SelectedUnit;
+            CellData from = battle.grid.GetCellBy2DCoords(cop.GridX, cop.GridY);
+            CellData to = battle.grid.GetCellBy2DCoords(cop.GridX, cop.GridY + 2);
+            var path = new System.Collections.Generic.List<CellData>();
+            float cost = battle.Battleground.PathFinder.Search(from, to, cop.MaxMoveDistance * Mathf.Min(cop.ActionPoints, 2), false, path);
+            Assert.True(cost > 0);
+            bool moved = false;
+            cop.FollowPath(path, PathFinder.GetActionPoints(cost, cop.MaxMoveDistance), () => { }, () => moved = true);
+            Assert.True(session.RunUntil(() => moved, 1200), Dbg(battle));
+            Assert.Equal(to.PositionY, cop.GridY);
+            Assert.Equal(to.PositionWorldSpace3D, cop.transform.position);
+            Assert.True(false, Dbg(battle));
         }
     }
 }
