@@ -29,11 +29,8 @@ namespace UnityEngine
         /// <summary>Without one the Animator only keeps its parameters and what Play was told.</summary>
         public RuntimeAnimatorController runtimeAnimatorController { get; set; }
 
-        /// <summary>Nothing moves the root: no motion.</summary>
-        public Vector3 deltaPosition
-        {
-            get { return Vector3.zero; }
-        }
+        /// <summary>The root's motion in the last frame: forward at the speed a root-motion state names, otherwise none.</summary>
+        public Vector3 deltaPosition { get; private set; }
 
         public Quaternion deltaRotation
         {
@@ -213,6 +210,22 @@ namespace UnityEngine
                 return;
             }
             float delta = (updateMode == AnimatorUpdateMode.UnscaledTime ? Time.unscaledDeltaTime : Time.deltaTime) * speed;
+            AnimatorStateData moving = layers[0].Current;
+            deltaPosition = moving != null && !string.IsNullOrEmpty(moving.rootMotionSpeed)
+                ? transform.forward * (Get<float>(StringToHash(moving.rootMotionSpeed)) * delta * moving.speed)
+                : Vector3.zero;
+            if (deltaPosition != Vector3.zero)
+            {
+                // A behaviour's OnAnimatorMove takes the root motion over, as in Unity.
+                foreach (MonoBehaviour mb in gameObject.GetComponents<MonoBehaviour>())
+                {
+                    MethodInfo method = FindEventMethod(mb.GetType(), "OnAnimatorMove");
+                    if (method != null && method.GetParameters().Length == 0)
+                    {
+                        method.Invoke(mb, null);
+                    }
+                }
+            }
             foreach (LayerPlayback layer in layers)
             {
                 if (layer.Current == null)

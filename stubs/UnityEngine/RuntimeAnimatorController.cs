@@ -34,6 +34,8 @@ namespace StandIn
         public float length;
         public bool loop;
         public float speed = 1f;
+        /// <summary>A float parameter naming the speed (units a second) at which the state's clip moves the root forward, as a locomotion blend tree does; empty for none.</summary>
+        public string rootMotionSpeed;
         public AnimationEventData[] events = new AnimationEventData[0];
         public AnimatorTransitionData[] transitions = new AnimatorTransitionData[0];
     }

@@ -19,7 +19,7 @@ namespace Game.Tests
         {
             return session.Log.ToString() + "\nstarted=" + b.GameStarted + " intro=" + b.CameraController.DoingIntro + " side=" + b.PhaseController?.CurrentSide
                 + " pActive=" + b.PhaseController?.PlayerPhase.IsActive + " prep=" + b.PhaseController?.PlayerPhase.IsPrepairing + " sel=" + b.PhaseController?.PlayerPhase.SelectedUnit
-                + " banner=" + b.TacticsUI?.Banner.IsVisible + " modal=" + b.TacticsUI?.ModalUIVisible + " win=" + WindowManager.AnyWindowOpen + " zoomed=" + b.CameraController.IsZoomedOut;
+                + " banner=" + b.TacticsUI?.Banner.IsVisible + " modal=" + b.TacticsUI?.ModalUIVisible + " win=" + WindowManager.AnyWindowOpen + " zoomed=" + b.CameraController.IsZoomedOut + " exec=" + b.PhaseController?.PlayerPhase.AnyUnitExecutingAction + " endTurnPressed=" + b.TacticsUI?.EndTurn.IsPressed + " endTurnActive=" + b.TacticsUI?.EndTurn.isActiveAndEnabled + " " + string.Join(",", b.Battleground?.Units.Select(u => u.name + ":" + u.IsMoving + u.IsExecutingAction + u.ActionPoints) ?? new string[0]);
         }
 
         [Fact]
@@ -54,8 +54,17 @@ namespace Game.Tests
             bool moved = false;
             cop.FollowPath(path, PathFinder.GetActionPoints(cost, cop.MaxMoveDistance), () => { }, () => moved = true);
             Assert.True(session.RunUntil(() => moved, 1200), Dbg(battle));
+            string atEnd = cop.IsMoving + " " + cop.IsExecutingAction + " " + cop.GridX + "," + cop.GridY;
+            session.RunUntil(() => false, 60);
+            Assert.True(false, atEnd + " later " + cop.IsMoving + " " + cop.IsExecutingAction + " " + cop.GridX + "," + cop.GridY + Dbg(battle));
             Assert.Equal(to.PositionY, cop.GridY);
             Assert.Equal(to.PositionWorldSpace3D, cop.transform.position);
+
+            // Holding the end turn button ends the player's turn; the enemies' phase runs their AI, then the second turn starts.
+            battle.TacticsUI.EndTurn.OnButtonDown();
+            Assert.True(session.RunUntil(() => battle.PhaseController.EnemyPhase.IsActive, 600), Dbg(battle));
+            battle.TacticsUI.EndTurn.OnButtonUp();
+            Assert.True(session.RunUntil(() => battle.PhaseController.TurnNumber == 2 && players.IsActive && !players.IsPrepairing, 6000), Dbg(battle));
             Assert.True(false, Dbg(battle));
         }
     }
