@@ -1,11 +1,12 @@
-// Stand-in for UnityEngine.Input and Touch (Unity engine): no input device is used: keys and buttons are up, axes 0, no touches.
+// Stand-in for UnityEngine.Input and Touch (Unity engine): no input device is used: keys and buttons are up, axes 0, no touches;
+// the mouse rests at the middle of the screen.
 namespace UnityEngine
 {
     public static class Input
     {
         public static Vector3 mousePosition
         {
-            get { return Vector3.zero; }
+            get { return new Vector3(Screen.width / 2, Screen.height / 2, 0f); }
         }
 
         public static bool mousePresent

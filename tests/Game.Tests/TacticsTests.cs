@@ -54,9 +54,6 @@ namespace Game.Tests
             bool moved = false;
             cop.FollowPath(path, PathFinder.GetActionPoints(cost, cop.MaxMoveDistance), () => { }, () => moved = true);
             Assert.True(session.RunUntil(() => moved, 1200), Dbg(battle));
-            string atEnd = cop.IsMoving + " " + cop.IsExecutingAction + " " + cop.GridX + "," + cop.GridY;
-            session.RunUntil(() => false, 60);
-            Assert.True(false, atEnd + " later " + cop.IsMoving + " " + cop.IsExecutingAction + " " + cop.GridX + "," + cop.GridY + Dbg(battle));
             Assert.Equal(to.PositionY, cop.GridY);
             Assert.Equal(to.PositionWorldSpace3D, cop.transform.position);
 
