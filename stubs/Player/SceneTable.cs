@@ -15,7 +15,7 @@ namespace Player
         /// <summary>
         /// Scene name, then its root objects: each a list of component class names. An entry starting with '>' is an
         /// inactive child, one starting with '/' an active child; '+' joins the components of one object; "(Field=value)"
-        /// after a class name is a value the scene sets on that component. A root "@Bundle/Path/Asset" is the prefab of that
+        /// after a class name is a value the scene sets on that component (a JSON array or object for a list or record). A root "@Bundle/Path/Asset" is the prefab of that
         /// name in that bundle file (the scene's own map data), copied into the scene; "(Field=value)" after it sets that field
         /// on the copy's root component that has it.
         /// </summary>
@@ -24,7 +24,7 @@ namespace Player
             new[]
             {
                 new[] { "Startup" },
-                new[] { "ManagersObject", ">InputManager", ">MusicManager", ">SoundEffectManager", ">ScreenFade+Animator", ">CustomCursor", ">EventSystem+RewiredStandaloneInputModule", ">VibrationManager", ">BugReportUploader", ">PauseMenuActivator" },
+                new[] { "ManagersObject", ">InputManager", ">MusicManager", ">SoundEffectManager", ">ScreenFade+Animator", ">CustomCursor", ">EventSystem+RewiredStandaloneInputModule", ">VibrationManager(Vibrations=[{},{},{},{},{},{},{},{},{},{},{},{},{},{},{},{},{},{},{}])", ">BugReportUploader", ">PauseMenuActivator" },
                 new[] { "GameStartup" },
             },
             new[] { new[] { "SplashScreen" }, new[] { "GameSplashScreen" } },
@@ -189,6 +189,14 @@ namespace Player
                 if (parts.Length > 1)
                 {
                     string[] setting = parts[1].Split('=');
+                    if (setting[1].StartsWith("[") || setting[1].StartsWith("{"))
+                    {
+                        using (System.Text.Json.JsonDocument json = System.Text.Json.JsonDocument.Parse("{\"" + setting[0] + "\":" + setting[1] + "}"))
+                        {
+                            AssetReader.Populate(component, json.RootElement, null);
+                        }
+                        return;
+                    }
                     FieldInfo field = component.GetType().GetField(setting[0], BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
                     field.SetValue(component, Convert.ChangeType(setting[1], field.FieldType, System.Globalization.CultureInfo.InvariantCulture));
                 }

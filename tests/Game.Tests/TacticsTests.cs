@@ -62,7 +62,36 @@ namespace Game.Tests
             Assert.True(session.RunUntil(() => battle.PhaseController.EnemyPhase.IsActive, 600), Dbg(battle));
             battle.TacticsUI.EndTurn.OnButtonUp();
             Assert.True(session.RunUntil(() => battle.PhaseController.TurnNumber == 2 && players.IsActive && !players.IsPrepairing, 6000), Dbg(battle));
-            Assert.True(false, Dbg(battle));
+
+            // Each turn every cop that can shoot an enemy fires at its torso (the radial menu's gun, then the body part), then the
+            // turn ends; the mission ends with a result (at the latest when its turns run out).
+            for (int turn = 0; turn < 12 && !battle.GameEnded; turn++)
+            {
+                foreach (Cop shooter in battle.Battleground.Cops.Cast<Cop>().Where(c => c.CanShootAtAll && c.HasActionPoints).ToList())
+                {
+                    Enemy target = battle.Battleground.Enemies.Cast<Enemy>().FirstOrDefault(e => !e.IsDead && e.Injury != InjuryBodyParts.Torso && battle.Battleground.CanShoot(shooter, e, shooter.CurrentShotRange));
+                    TacticsAction gun = target == null ? null : shooter.GetActions(target).FirstOrDefault(a => a.ActionType == TacticsActions.Gun && a.IsEnabled);
+                    if (gun == null || battle.GameEnded)
+                    {
+                        continue;
+                    }
+                    players.SelectUnit(shooter);
+                    bool shot = false;
+                    gun.SubActions.First(a => a.ActionType == TacticsActions.ShootTorso).Execute(() => shot = true);
+                    Assert.True(session.RunUntil(() => shot && !players.AnyUnitExecutingAction, 1200), Dbg(battle));
+                }
+                if (battle.GameEnded)
+                {
+                    break;
+                }
+                int next = battle.PhaseController.TurnNumber + 1;
+                battle.TacticsUI.EndTurn.OnButtonDown();
+                Assert.True(session.RunUntil(() => battle.GameEnded || battle.PhaseController.EnemyPhase.IsActive, 600), Dbg(battle));
+                battle.TacticsUI.EndTurn.OnButtonUp();
+                Assert.True(session.RunUntil(() => battle.GameEnded || (battle.PhaseController.TurnNumber == next && players.IsActive && !players.IsPrepairing), 6000), Dbg(battle));
+            }
+            Assert.True(battle.GameEnded);
+            Assert.True(false, Dbg(battle) + " won=" + battle.MissionSuccessfull + " turn=" + battle.PhaseController.TurnNumber);
         }
     }
 }
