@@ -15,6 +15,15 @@ namespace Game.Tests
             this.session = session;
         }
 
+        private static string Chain()
+        {
+            var w = StandIn.Engine.AllGameObjects().SelectMany(g => g.GetComponents<ConfirmationWithImageWindow>()).ToArray();
+            string r = " windows=" + w.Length;
+            foreach (var x in w) { for (Transform t = x.transform; t != null; t = t.parent) r += " " + t.name + ":" + t.gameObject.activeSelf; r += " |"; }
+            var top = WindowManager.TopMostWindow;
+            return r + " top=" + (top == null ? "none" : top.name + " open=" + top.CompletelyOpen + " closing=" + top.Closing + " active=" + top.gameObject.activeInHierarchy);
+        }
+
         private string Dbg(Battle b)
         {
             return session.Log.ToString() + "\nstarted=" + b.GameStarted + " intro=" + b.CameraController.DoingIntro + " side=" + b.PhaseController?.CurrentSide
@@ -91,7 +100,25 @@ namespace Game.Tests
                 Assert.True(session.RunUntil(() => battle.GameEnded || (battle.PhaseController.TurnNumber == next && players.IsActive && !players.IsPrepairing), 6000), Dbg(battle));
             }
             Assert.True(battle.GameEnded);
-            Assert.True(false, Dbg(battle) + " won=" + battle.MissionSuccessfull + " turn=" + battle.PhaseController.TurnNumber);
+
+            // The result goes back to the game: after the banner (and, on a defeat, declining the retry) the results window and
+            // those after it are closed as their buttons do; the state holds the result and the map loads.
+            bool won = battle.MissionSuccessfull;
+            for (int i = 0; i < 10 && !GameManager.State.Tactics.IsFinished; i++)
+            {
+                Assert.True(session.RunUntil(() => GameManager.State.Tactics.IsFinished || (WindowManager.TopMostWindow != null && WindowManager.TopMostWindow.CompletelyOpen), 1800), Dbg(battle) + Chain());
+                if (WindowManager.TopMostWindow is ConfirmationWithImageWindow retry)
+                {
+                    retry.OnNo();
+                }
+                else if (WindowManager.TopMostWindow != null && WindowManager.TopMostWindow.CompletelyOpen)
+                {
+                    WindowManager.TopMostWindow.Close();
+                }
+            }
+            Assert.True(GameManager.State.Tactics.IsFinished, session.Log.ToString());
+            Assert.Equal(won, GameManager.State.Tactics.MissionSuccessful);
+            Assert.True(session.RunUntil(() => SceneManager.GetActiveScene().name == "Map", 600), session.Log.ToString());
         }
     }
 }
