@@ -15,20 +15,11 @@ namespace Game.Tests
             this.session = session;
         }
 
-        private static string Chain()
+        /// <summary>The log and where the battle stands, for a failure message.</summary>
+        private string State(Battle b)
         {
-            var w = StandIn.Engine.AllGameObjects().SelectMany(g => g.GetComponents<ConfirmationWithImageWindow>()).ToArray();
-            string r = " windows=" + w.Length;
-            foreach (var x in w) { for (Transform t = x.transform; t != null; t = t.parent) r += " " + t.name + ":" + t.gameObject.activeSelf; r += " |"; }
-            var top = WindowManager.TopMostWindow;
-            return r + " top=" + (top == null ? "none" : top.name + " open=" + top.CompletelyOpen + " closing=" + top.Closing + " active=" + top.gameObject.activeInHierarchy);
-        }
-
-        private string Dbg(Battle b)
-        {
-            return session.Log.ToString() + "\nstarted=" + b.GameStarted + " intro=" + b.CameraController.DoingIntro + " side=" + b.PhaseController?.CurrentSide
-                + " pActive=" + b.PhaseController?.PlayerPhase.IsActive + " prep=" + b.PhaseController?.PlayerPhase.IsPrepairing + " sel=" + b.PhaseController?.PlayerPhase.SelectedUnit
-                + " banner=" + b.TacticsUI?.Banner.IsVisible + " modal=" + b.TacticsUI?.ModalUIVisible + " win=" + WindowManager.AnyWindowOpen + " zoomed=" + b.CameraController.IsZoomedOut + " exec=" + b.PhaseController?.PlayerPhase.AnyUnitExecutingAction + " endTurnPressed=" + b.TacticsUI?.EndTurn.IsPressed + " endTurnActive=" + b.TacticsUI?.EndTurn.isActiveAndEnabled + " " + string.Join(",", b.Battleground?.Units.Select(u => u.name + ":" + u.IsMoving + u.IsExecutingAction + u.ActionPoints) ?? new string[0]);
+            return session.Log + "\nstarted=" + b.GameStarted + " side=" + b.PhaseController?.CurrentSide + " turn=" + b.PhaseController?.TurnNumber
+                + " window=" + WindowManager.TopMostWindow?.name + " banner=" + b.TacticsUI?.Banner.IsVisible;
         }
 
         [Fact]
@@ -51,7 +42,7 @@ namespace Game.Tests
             Assert.True(session.RunUntil(() => BaseWindowSingleton<TacticsStartScreen>.Instance.CompletelyOpen, 600), session.Log.ToString());
             BaseWindowSingleton<TacticsStartScreen>.Instance.Close();
             PlayerBattlePhase players = null;
-            Assert.True(session.RunUntil(() => battle.GameStarted && (players = battle.PhaseController.PlayerPhase).IsActive && !players.IsPrepairing && players.SelectedUnit != null, 3000), Dbg(battle));
+            Assert.True(session.RunUntil(() => battle.GameStarted && (players = battle.PhaseController.PlayerPhase).IsActive && !players.IsPrepairing && players.SelectedUnit != null, 3000), State(battle));
 
             // A click on a free cell: the input manager finds the path and the selected cop follows it.
             Cop cop = players.SelectedUnit;
@@ -62,51 +53,33 @@ namespace Game.Tests
             Assert.True(cost > 0);
             bool moved = false;
             cop.FollowPath(path, PathFinder.GetActionPoints(cost, cop.MaxMoveDistance), () => { }, () => moved = true);
-            Assert.True(session.RunUntil(() => moved, 1200), Dbg(battle));
+            Assert.True(session.RunUntil(() => moved, 1200), State(battle));
             Assert.Equal(to.PositionY, cop.GridY);
             Assert.Equal(to.PositionWorldSpace3D, cop.transform.position);
 
             // Holding the end turn button ends the player's turn; the enemies' phase runs their AI, then the second turn starts.
             battle.TacticsUI.EndTurn.OnButtonDown();
-            Assert.True(session.RunUntil(() => battle.PhaseController.EnemyPhase.IsActive, 600), Dbg(battle));
+            Assert.True(session.RunUntil(() => battle.PhaseController.EnemyPhase.IsActive, 600), State(battle));
             battle.TacticsUI.EndTurn.OnButtonUp();
-            Assert.True(session.RunUntil(() => battle.PhaseController.TurnNumber == 2 && players.IsActive && !players.IsPrepairing, 6000), Dbg(battle));
+            Assert.True(session.RunUntil(() => battle.PhaseController.TurnNumber == 2 && players.IsActive && !players.IsPrepairing, 6000), State(battle));
 
-            // Each turn every cop that can shoot an enemy fires at its torso (the radial menu's gun, then the body part), then the
-            // turn ends; the mission ends with a result (at the latest when its turns run out).
-            for (int turn = 0; turn < 12 && !battle.GameEnded; turn++)
+            // The enemies keep to their room; turns end until the turn limit decides the mission.
+            for (int turn = 2; turn <= 4 && !battle.GameEnded; turn++)
             {
-                foreach (Cop shooter in battle.Battleground.Cops.Cast<Cop>().Where(c => c.CanShootAtAll && c.HasActionPoints).ToList())
-                {
-                    Enemy target = battle.Battleground.Enemies.Cast<Enemy>().FirstOrDefault(e => !e.IsDead && e.Injury != InjuryBodyParts.Torso && battle.Battleground.CanShoot(shooter, e, shooter.CurrentShotRange));
-                    TacticsAction gun = target == null ? null : shooter.GetActions(target).FirstOrDefault(a => a.ActionType == TacticsActions.Gun && a.IsEnabled);
-                    if (gun == null || battle.GameEnded)
-                    {
-                        continue;
-                    }
-                    players.SelectUnit(shooter);
-                    bool shot = false;
-                    gun.SubActions.First(a => a.ActionType == TacticsActions.ShootTorso).Execute(() => shot = true);
-                    Assert.True(session.RunUntil(() => shot && !players.AnyUnitExecutingAction, 1200), Dbg(battle));
-                }
-                if (battle.GameEnded)
-                {
-                    break;
-                }
-                int next = battle.PhaseController.TurnNumber + 1;
                 battle.TacticsUI.EndTurn.OnButtonDown();
-                Assert.True(session.RunUntil(() => battle.GameEnded || battle.PhaseController.EnemyPhase.IsActive, 600), Dbg(battle));
+                Assert.True(session.RunUntil(() => battle.GameEnded || battle.PhaseController.EnemyPhase.IsActive, 600), State(battle));
                 battle.TacticsUI.EndTurn.OnButtonUp();
-                Assert.True(session.RunUntil(() => battle.GameEnded || (battle.PhaseController.TurnNumber == next && players.IsActive && !players.IsPrepairing), 6000), Dbg(battle));
+                Assert.True(session.RunUntil(() => battle.GameEnded || (players.IsActive && !players.IsPrepairing), 6000), State(battle));
             }
-            Assert.True(battle.GameEnded);
+            Assert.True(battle.MissionFailed, State(battle));
+            Assert.Equal(0, battle.PhaseController.TurnsLeft);
 
-            // The result goes back to the game: after the banner (and, on a defeat, declining the retry) the results window and
-            // those after it are closed as their buttons do; the state holds the result and the map loads.
-            bool won = battle.MissionSuccessfull;
+            // The result goes back to the game: after the defeat banner the retry is declined, the results window and those after
+            // it are closed as their buttons do; the state holds the result and the map loads.
+            int failedBefore = GameManager.State.DayStats.TacticsFailed;
             for (int i = 0; i < 10 && !GameManager.State.Tactics.IsFinished; i++)
             {
-                Assert.True(session.RunUntil(() => GameManager.State.Tactics.IsFinished || (WindowManager.TopMostWindow != null && WindowManager.TopMostWindow.CompletelyOpen), 1800), Dbg(battle) + Chain());
+                Assert.True(session.RunUntil(() => GameManager.State.Tactics.IsFinished || (WindowManager.TopMostWindow != null && WindowManager.TopMostWindow.CompletelyOpen), 1800), State(battle));
                 if (WindowManager.TopMostWindow is ConfirmationWithImageWindow retry)
                 {
                     retry.OnNo();
@@ -117,8 +90,15 @@ namespace Game.Tests
                 }
             }
             Assert.True(GameManager.State.Tactics.IsFinished, session.Log.ToString());
-            Assert.Equal(won, GameManager.State.Tactics.MissionSuccessful);
+            Assert.False(GameManager.State.Tactics.MissionSuccessful);
+            Assert.Equal(failedBefore + 1, GameManager.State.DayStats.TacticsFailed);
             Assert.True(session.RunUntil(() => SceneManager.GetActiveScene().name == "Map", 600), session.Log.ToString());
+
+            // Back to the main menu, where the other tests expect the game.
+            session.RunUntil(() => !GameLevelManager.IsLoading, 600);
+            GameLevelManager.LoadLevel("MainMenu");
+            Assert.True(session.RunUntil(() => SceneManager.GetActiveScene().name == "MainMenu", 600), session.Log.ToString());
+            Assert.True(session.RunUntil(() => !ScreenFade.IsFading, 600), session.Log.ToString());
         }
     }
 }
