@@ -1,0 +1,31 @@
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    [Collection("Game")]
+    public class TextTests
+    {
+        public TextTests(GameSession session)
+        {
+        }
+
+        [Fact]
+        public void TextsMissingInTheChosenLanguageFallBackToTheFirstOne()
+        {
+            Assert.Equal("New Game", TextDatabase.Localize("NewGame"));
+            Assert.Equal(string.Empty, TextDatabase.Localize("NoSuchTextId"));
+            try
+            {
+                TextDatabase.Instance.ApplyLanguageChange(SystemLanguage.German);
+                Assert.Equal(SystemLanguage.German, TextDatabase.Instance.CurrentLanguage);
+                Assert.Equal("New Game", TextDatabase.Localize("NewGame"));
+                Assert.Equal(string.Empty, TextDatabase.Localize("NewGame", false));
+            }
+            finally
+            {
+                TextDatabase.Instance.ApplyLanguageChange(SystemLanguage.English);
+            }
+        }
+    }
+}
