@@ -1,3 +1,5 @@
+using System.IO;
+using UnityEngine;
 using Xunit;
 
 namespace Game.Tests
@@ -32,6 +34,19 @@ namespace Game.Tests
             GameState day = GameManager.GameSave.FinishedDays[GameManager.GameSave.FinishedDays.Count - 1];
             Assert.Equal(1, day.Day);
             Assert.Equal(money, day.Jack.Money);
+        }
+
+        [Fact]
+        public void ADamagedSaveLoadsAsNoSave()
+        {
+            File.WriteAllText(Path.Combine(Application.persistentDataPath, "Save.xml"), "not a save");
+
+            StorageResults loaded = StorageResults.Success;
+            GameManager.TryLoadingProgress(result => loaded = result);
+
+            Assert.Equal(StorageResults.OtherError, loaded);
+            Assert.False(GameManager.CanContinueGame);
+            Assert.Contains("Error deserializing save file", session.Log.ToString());
         }
     }
 }
