@@ -29,6 +29,9 @@ namespace UnityEngine
         /// <summary>Without one the Animator only keeps its parameters and what Play was told.</summary>
         public RuntimeAnimatorController runtimeAnimatorController { get; set; }
 
+        /// <summary>Set in a prefab: turning the Animator or its object off keeps its states and parameters.</summary>
+        public bool keepAnimatorControllerStateOnDisable { get; set; }
+
         /// <summary>Nothing moves the root: no motion.</summary>
         public Vector3 deltaPosition
         {
@@ -181,14 +184,17 @@ namespace UnityEngine
         /// <summary>
         /// As in Unity, a controller plays only while the Animator is active and enabled; when it starts playing again
         /// (first use, or after its object or itself was turned off) every layer is back in its default state and the
-        /// parameters at their defaults.
+        /// parameters at their defaults (unless keepAnimatorControllerStateOnDisable is set).
         /// </summary>
         private void Sync()
         {
             RuntimeAnimatorController controller = runtimeAnimatorController;
             if (controller == null || controller.layers == null || !isActiveAndEnabled)
             {
-                layers = null;
+                if (controller == null || !keepAnimatorControllerStateOnDisable)
+                {
+                    layers = null;
+                }
                 return;
             }
             if (layers != null && layers[0].Controller == controller)
@@ -208,7 +214,7 @@ namespace UnityEngine
         internal void Advance()
         {
             Sync();
-            if (layers == null)
+            if (layers == null || !isActiveAndEnabled)
             {
                 return;
             }
@@ -237,6 +243,17 @@ namespace UnityEngine
                         triggers.Remove(StringToHash(c.parameter));
                     }
                     layer.Enter(layer.Find(StringToHash(transition.to)), 0f);
+                }
+            }
+            if (layers == null)
+            {
+                return;
+            }
+            foreach (LayerPlayback layer in layers.Where(l => l.Current != null))
+            {
+                foreach (AnimatedActiveData curve in layer.Current.activeCurves)
+                {
+                    transform.Find(curve.path)?.gameObject.SetActive(curve.active);
                 }
             }
         }

@@ -1,5 +1,6 @@
 // Stand-in for UnityEngine.RuntimeAnimatorController (Unity engine): an animator controller asset as plain data: layers of
-// states (name, tag, length, loop, animation events) and the transitions between them; an Animator plays it without drawing.
+// states (name, tag, length, loop, animation events, curves on objects' active state) and the transitions between them;
+// an Animator plays it without drawing.
 using System;
 
 namespace UnityEngine
@@ -35,6 +36,7 @@ namespace StandIn
         public bool loop;
         public float speed = 1f;
         public AnimationEventData[] events = new AnimationEventData[0];
+        public AnimatedActiveData[] activeCurves = new AnimatedActiveData[0];
         public AnimatorTransitionData[] transitions = new AnimatorTransitionData[0];
     }
 
@@ -47,6 +49,14 @@ namespace StandIn
         public string stringParameter;
         public int intParameter;
         public float floatParameter;
+    }
+
+    /// <summary>A clip's curve on an object's active state: while the state plays, the object at path (below the Animator's object) is kept active or inactive.</summary>
+    [Serializable]
+    public class AnimatedActiveData
+    {
+        public string path;
+        public bool active;
     }
 
     /// <summary>Taken when every condition holds and, with hasExitTime, once the state has played to exitTime (normalized).</summary>
