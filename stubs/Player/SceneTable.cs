@@ -12,8 +12,9 @@ namespace Player
     {
         /// <summary>
         /// Scene name, then its root objects: each a list of component class names. An entry starting with '>' is an
-        /// inactive child, one starting with '/' an active child; '+' joins the components of one object; "(Field=value)"
-        /// after a class name is a value the scene sets on that component.
+        /// inactive child, one starting with '/' an active child, one starting with '*' a prefab the scene refers to (a
+        /// prefab asset, copied when used); '+' joins the components of one object; "(Field=value)"
+        /// after a class name is a value the scene sets on that component ("[...]" a list, as a prefab writes it).
         /// </summary>
         private static readonly string[][][] Table =
         {
@@ -35,9 +36,9 @@ namespace Player
             new[]
             {
                 new[] { "Map" },
-                new[] { "DayManager" }, new[] { "Map", ">MapPin+Button" }, new[] { "MapCameraController" }, new[] { "MapRoutePlanner" },
+                new[] { "DayManager" }, new[] { "Map", "*MapPin(Sprites=[\"PinCrime\",\"PinCrimeWarning\",\"PinCrimeCritical\"])+Button" }, new[] { "MapCameraController" }, new[] { "MapRoutePlanner" },
                 new[] { "MapSoundManager" }, new[] { "CameraBlurController" }, new[] { "MapWindowManager" },
-                new[] { "Canvas", "/MapUIManager", "/MapTopPanel", "/TopButtonsBase+Button", "/CallList", ">CallListItem+Button", "/MessageList", ">MessageListItem+Button", "/MapCardList", "/OverlayCardList" },
+                new[] { "Canvas", "/MapUIManager", "/MapTopPanel", "/TopButtonsBase+Button", "/CallList", "*CallListItem+Button", "/MessageList", ">MessageListItem+Button", "/MapCardList", "/OverlayCardList", "*ResourceCard+Button" },
             },
             new[] { new[] { "MapOld" }, new[] { "OldMapManager", ">OldMapPin+Button" }, new[] { "Canvas", "/OldMapCardList", "/OldDispatchWindow" }, new[] { "MapWindowManager" } },
             new[] { new[] { "ShiftEnd" }, new[] { "DayEndScreen" }, new[] { "Canvas", "/OverlayCardList" }, new[] { "MapWindowManager" } },
@@ -71,6 +72,7 @@ namespace Player
         private static void Build(string[][] roots)
         {
             List<GameObject> built = new List<GameObject>();
+            List<GameObject> prefabs = new List<GameObject>();
             foreach (string[] root in roots)
             {
                 GameObject go = new GameObject(root[0].Split('+', '(')[0]);
@@ -78,7 +80,12 @@ namespace Player
                 foreach (string name in root)
                 {
                     GameObject target = go;
-                    if (name.StartsWith(">") || name.StartsWith("/"))
+                    if (name.StartsWith("*"))
+                    {
+                        target = Placeholders.Prefab(name.Substring(1).Split('+', '(')[0], go.transform is RectTransform);
+                        prefabs.Add(target);
+                    }
+                    else if (name.StartsWith(">") || name.StartsWith("/"))
                     {
                         target = new GameObject(name.Substring(1).Split('+', '(')[0]);
                         if (go.transform is RectTransform)
@@ -89,14 +96,14 @@ namespace Player
                         target.SetActive(name.StartsWith("/"));
                         target.transform.SetParent(go.transform, false);
                     }
-                    foreach (string className in name.TrimStart('>', '/').Split('+'))
+                    foreach (string className in name.TrimStart('>', '/', '*').Split('+'))
                     {
                         Add(target, className);
                     }
                 }
             }
-            Wire(built);
-            foreach (GameObject go in built)
+            Wire(built.Concat(prefabs).ToList());
+            foreach (GameObject go in built.Concat(prefabs))
             {
                 Placeholders.Fill(go);
                 SceneAnimators.Wire(go);
@@ -149,6 +156,12 @@ namespace Player
                 {
                     string[] setting = parts[1].Split('=');
                     FieldInfo field = component.GetType().GetField(setting[0], BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+                    if (setting[1].StartsWith("["))
+                    {
+                        // A list, written as in a prefab (art by name).
+                        AssetReader.Populate(component, System.Text.Json.JsonDocument.Parse("{\"" + setting[0] + "\": " + setting[1] + "}").RootElement, null);
+                        return;
+                    }
                     field.SetValue(component, Convert.ChangeType(setting[1], field.FieldType, System.Globalization.CultureInfo.InvariantCulture));
                 }
             }

@@ -96,17 +96,21 @@ namespace StandIn
                 {
                     return null;
                 }
-                GameObject child = new GameObject(name, owner.isAsset);
-                if (owner.transform is RectTransform)
-                {
-                    // A UI object's parts are UI objects.
-                    child.AddComponent<RectTransform>();
-                }
-                child.transform.SetParent(owner.transform, false);
+                GameObject child;
                 if (name.Contains("Template") || name.Contains("Prefab"))
                 {
-                    // A template or prefab waits, inactive, to be copied.
-                    child.SetActive(false);
+                    // A template or prefab is a prefab asset: it waits outside the scene, and its copies are live.
+                    child = Prefab(name, owner.transform is RectTransform);
+                }
+                else
+                {
+                    child = new GameObject(name, owner.isAsset);
+                    if (owner.transform is RectTransform)
+                    {
+                        // A UI object's parts are UI objects.
+                        child.AddComponent<RectTransform>();
+                    }
+                    child.transform.SetParent(owner.transform, false);
                 }
                 if (type == typeof(GameObject))
                 {
@@ -117,6 +121,17 @@ namespace StandIn
                 return c;
             }
             return Blank(type, name);
+        }
+
+        /// <summary>A prefab asset, as a scene or a prefab refers to one: active, in no scene, never run; Instantiate makes live copies.</summary>
+        public static GameObject Prefab(string name, bool ui)
+        {
+            GameObject prefab = new GameObject(name, true);
+            if (ui)
+            {
+                prefab.AddComponent<RectTransform>();
+            }
+            return prefab;
         }
 
         /// <summary>A blank asset (sprite, clip, material, scriptable object ...) with the requested name.</summary>
