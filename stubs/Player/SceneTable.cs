@@ -12,9 +12,11 @@ namespace Player
     {
         /// <summary>
         /// Scene name, then its root objects: each a list of component class names. An entry starting with '>' is an
-        /// inactive child, one starting with '/' an active child, one starting with '*' a prefab the scene refers to (a
-        /// prefab asset, copied when used); '+' joins the components of one object; "(Field=value)"
-        /// after a class name is a value the scene sets on that component ("[...]" a list, as a prefab writes it).
+        /// inactive child, one starting with '/' an active child, one starting with '*' a prefab the scene refers to (a prefab
+        /// asset, copied when used); a name with a '/' in it is a path ("/Name/", "/Parent/Child" under an earlier child)
+        /// that only names the object; '+' joins the components of one object;
+        /// "(Field=value)" after a class name is a value the scene sets on that component, "({...})" its fields as a
+        /// prefab writes them (a reference to a scene object by its path below the root object).
         /// </summary>
         private static readonly string[][][] Table =
         {
@@ -36,7 +38,15 @@ namespace Player
             new[]
             {
                 new[] { "Map" },
-                new[] { "DayManager" }, new[] { "Map", "*MapPin(Sprites=[\"PinCrime\",\"PinCrimeWarning\",\"PinCrimeCritical\"])+Button" }, new[] { "MapCameraController" }, new[] { "MapRoutePlanner" },
+                new[] { "DayManager" }, new[] { "Map", "*MapPin({\"Sprites\": [\"PinCrime\", \"PinCrimeWarning\", \"PinCrimeCritical\"]})+Button+Animator" }, new[] { "MapCameraController" },
+                new[]
+                {
+                    "MapRoutePlanner({\"StartNode\": \"Nodes/Station\", \"NodesRoot\": \"Nodes\", \"RoutesRoot\": \"Routes\", \"Connections\": [{\"NodeIndex1\": 0, \"NodeIndex2\": 1}, {\"NodeIndex1\": 1, \"NodeIndex2\": 2}, {\"NodeIndex1\": 1, \"NodeIndex2\": 3}]})+RectTransform",
+                    "/Nodes/", "/Nodes/Station+RectTransform({\"localPosition\": {\"x\": -3}})+UnityEngine.UI.Image", "/Nodes/Crossing+UnityEngine.UI.Image",
+                    "/Nodes/East+RectTransform({\"localPosition\": {\"x\": 3}})+UnityEngine.UI.Image", "/Nodes/North+RectTransform({\"localPosition\": {\"y\": 3}})+UnityEngine.UI.Image",
+                    ">Head/+RouteHead({\"LightObject\": \"Head/Light\"})", "/Head/Light/+UnityEngine.UI.Image", "/Head/Light/Glow+UnityEngine.Light",
+                    "/Routes/", "/Routes/Road0+RouteEdgeObject({\"Lines\": [\"Routes/Road0\"]})+UnityEngine.UI.Image", "/Routes/Road1+RouteEdgeObject({\"Lines\": [\"Routes/Road1\"]})+UnityEngine.UI.Image", "/Routes/Road2+RouteEdgeObject({\"Lines\": [\"Routes/Road2\"]})+UnityEngine.UI.Image",
+                },
                 new[] { "MapSoundManager" }, new[] { "CameraBlurController" }, new[] { "MapWindowManager" },
                 new[] { "Canvas", "/MapUIManager", "/MapTopPanel", "/TopButtonsBase+Button", "/CallList", "*CallListItem+Button", "/MessageList", ">MessageListItem+Button", "/MapCardList", "/OverlayCardList", "*ResourceCard+Button" },
             },
@@ -73,6 +83,7 @@ namespace Player
         {
             List<GameObject> built = new List<GameObject>();
             List<GameObject> prefabs = new List<GameObject>();
+            List<Action> settings = new List<Action>();
             foreach (string[] root in roots)
             {
                 GameObject go = new GameObject(root[0].Split('+', '(')[0]);
@@ -80,6 +91,7 @@ namespace Player
                 foreach (string name in root)
                 {
                     GameObject target = go;
+                    bool named = false;
                     if (name.StartsWith("*"))
                     {
                         target = Placeholders.Prefab(name.Substring(1).Split('+', '(')[0], go.transform is RectTransform);
@@ -87,20 +99,27 @@ namespace Player
                     }
                     else if (name.StartsWith(">") || name.StartsWith("/"))
                     {
-                        target = new GameObject(name.Substring(1).Split('+', '(')[0]);
+                        string path = name.Substring(1).Split('+', '(')[0];
+                        named = path.Contains("/");
+                        path = path.TrimEnd('/');
+                        target = new GameObject(path.Substring(path.LastIndexOf('/') + 1));
                         if (go.transform is RectTransform)
                         {
                             // A UI object's parts are UI objects.
                             target.AddComponent<RectTransform>();
                         }
                         target.SetActive(name.StartsWith("/"));
-                        target.transform.SetParent(go.transform, false);
+                        target.transform.SetParent(path.Contains("/") ? go.transform.Find(path.Substring(0, path.LastIndexOf('/'))) : go.transform, false);
                     }
-                    foreach (string className in name.TrimStart('>', '/', '*').Split('+'))
+                    foreach (string className in name.TrimStart('>', '/', '*').Split('+').Skip(named ? 1 : 0))
                     {
-                        Add(target, className);
+                        Add(target, className, go, settings);
                     }
                 }
+            }
+            foreach (Action setting in settings)
+            {
+                setting();
             }
             Wire(built.Concat(prefabs).ToList());
             foreach (GameObject go in built.Concat(prefabs))
@@ -146,22 +165,21 @@ namespace Player
             }
         }
 
-        private static void Add(GameObject go, string entry)
+        private static void Add(GameObject go, string entry, GameObject root, List<Action> settings)
         {
             string[] parts = entry.TrimEnd(')').Split('(');
             try
             {
                 Component component = go.AddComponent(AssetReader.FindType(parts[0]));
-                if (parts.Length > 1)
+                if (parts.Length > 1 && parts[1].StartsWith("{"))
+                {
+                    // Set once the scene's objects are all there.
+                    settings.Add(() => AssetReader.Populate(component, System.Text.Json.JsonDocument.Parse(parts[1]).RootElement, root.transform));
+                }
+                else if (parts.Length > 1)
                 {
                     string[] setting = parts[1].Split('=');
                     FieldInfo field = component.GetType().GetField(setting[0], BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-                    if (setting[1].StartsWith("["))
-                    {
-                        // A list, written as in a prefab (art by name).
-                        AssetReader.Populate(component, System.Text.Json.JsonDocument.Parse("{\"" + setting[0] + "\": " + setting[1] + "}").RootElement, null);
-                        return;
-                    }
                     field.SetValue(component, Convert.ChangeType(setting[1], field.FieldType, System.Globalization.CultureInfo.InvariantCulture));
                 }
             }

@@ -75,7 +75,8 @@ namespace UnityEngine
             bool wasActive = gameObject.activeInHierarchy;
             if (parentTransform != null)
             {
-                parentTransform.children.Remove(this);
+                // By reference: a destroyed object leaves its parent too, though it then equals only null.
+                parentTransform.children.RemoveAll(c => ReferenceEquals(c, this));
             }
             parentTransform = newParent;
             if (newParent != null)
