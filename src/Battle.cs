@@ -582,7 +582,7 @@ public class Battle : UnityEngine.MonoBehaviour {
                     string prefabName = null;
                     if (employee.Body == BodyTypes.Skinny) {
                         prefabName = (int)employee.Gender == 0 ? "CopMaleThin" : "CopFemaleThin";
-                    } else if (employee.Body == BodyTypes.Average) {
+                    } else if ((int)employee.Body == 0) {
                         prefabName = (int)employee.Gender == 0 ? "CopMale" : "CopFemale";
                     } else if (employee.Body == BodyTypes.Fat) {
                         prefabName = (int)employee.Gender == 0 ? "CopMaleFat" : "CopFemaleFat";
