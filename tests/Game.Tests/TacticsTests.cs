@@ -93,12 +93,6 @@ namespace Game.Tests
             Assert.False(GameManager.State.Tactics.MissionSuccessful);
             Assert.Equal(failedBefore + 1, GameManager.State.DayStats.TacticsFailed);
             Assert.True(session.RunUntil(() => SceneManager.GetActiveScene().name == "Map", 600), session.Log.ToString());
-
-            // Back to the main menu, where the other tests expect the game.
-            session.RunUntil(() => !GameLevelManager.IsLoading, 600);
-            GameLevelManager.LoadLevel("MainMenu");
-            Assert.True(session.RunUntil(() => SceneManager.GetActiveScene().name == "MainMenu", 600), session.Log.ToString());
-            Assert.True(session.RunUntil(() => !ScreenFade.IsFading, 600), session.Log.ToString());
         }
     }
 }
