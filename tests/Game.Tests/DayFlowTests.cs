@@ -1,0 +1,139 @@
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Game.Tests
+{
+    [Collection("Game")]
+    public class DayFlowTests
+    {
+        private readonly GameSession session;
+
+        public DayFlowTests(GameSession session)
+        {
+            this.session = session;
+        }
+
+        private static string Scene => SceneManager.GetActiveScene().name;
+
+        private static T Open<T>() where T : BaseWindow
+        {
+            T window = Object.FindObjectOfType<T>();
+            return window != null && window.CompletelyOpen ? window : null;
+        }
+
+        /// <summary>A click on a list item: its button's wiring in the prefab calls OnClick.</summary>
+        private static void Click(UIListItem item)
+        {
+            typeof(UIListItem).GetMethod("OnClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(item, null);
+        }
+
+        /// <summary>What the player does about the windows in front of him: reads messages, follows tutorials, spends level-up points.</summary>
+        private static void Answer()
+        {
+            foreach (BaseWindow w in Object.FindObjectsOfType<BaseWindow>().Where(w => w.CompletelyOpen))
+            {
+                if (w is EmployeeMessageWindow || w is EmployeeMessageWithoutStatsWindow || w is PerkEarnedWindow || w is CrimeReportWindow)
+                {
+                    Player.Program.Call(w.GetType().Name + ".Close");
+                }
+            }
+            if (Open<TutorialMessageWindow>() != null)
+            {
+                Player.Program.Call("TutorialMessageWindow.Proceed");
+                return;
+            }
+            if (Open<ShiftInventoryScreen>() != null)
+            {
+                Player.Program.Call("ShiftInventoryScreen.OnButtonClicked");
+            }
+            CopLevelUpWindow levelUp = Open<CopLevelUpWindow>();
+            if (levelUp != null)
+            {
+                EmployeeStats stat = levelUp.GetComponentsInChildren<EmployeeStats>().FirstOrDefault(s => s.Points < 3);
+                if (stat != null && GameManager.State.Employees.Employees.Any(e => e.Stats.LevelUpPoints > 0))
+                {
+                    Click(stat);
+                }
+                else
+                {
+                    Player.Program.Call("CopLevelUpWindow.OnNextButton");
+                }
+            }
+        }
+
+        private bool Play(System.Func<bool> done, int maxFrames)
+        {
+            return session.RunUntil(() =>
+            {
+                if (Time.frameCount % 30 == 0)
+                {
+                    Answer();
+                }
+                return done();
+            }, maxFrames);
+        }
+
+        [Fact]
+        public void TheFirstDaysCallIsDispatchedAnsweredAndReported()
+        {
+            GameManager.NewGame();
+            GameLevelManager.LoadLevel("DayStart");
+            Assert.True(session.RunUntil(() => Scene == "DayStart" && Object.FindObjectOfType<DayStartScreen>() != null, 600));
+            Assert.Equal(1, GameManager.State.Day);
+            // The day counter waits for a click anywhere.
+            DayStartScreen dayStart = Object.FindObjectOfType<DayStartScreen>();
+            Assert.True(session.RunUntil(() => (bool)typeof(DayStartScreen).GetField("canContinue", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(dayStart), 600));
+            typeof(DayStartScreen).GetMethod("Continue", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(dayStart, null);
+
+            Assert.True(Play(() => Scene == "ShiftStart", 3000), session.Log.ToString());
+            Assert.True(Play(() => Scene == "Map" && GameManager.DayStarted, 12000), session.Log.ToString());
+
+            // The day's first call comes up on the call list; clicking it (after the map's tutorial) opens its dispatch window.
+            CallListItem item = null;
+            Assert.True(Play(() => (item = Object.FindObjectOfType<CallListItem>()) != null, 6000), session.Log.ToString());
+            Crime crime = (Crime)typeof(CallListItem).GetField("call", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(item);
+            Assert.True(CrimeDatabase.Instance.ContainsId(crime.Id));
+            Assert.True(Play(() =>
+            {
+                if (Object.FindObjectOfType<DispatchWindow>() == null && Open<TutorialMessageWindow>() == null)
+                {
+                    item.GetComponent<Button>().onClick.Invoke();
+                }
+                return Open<CrimeDispatchWindow>() != null;
+            }, 1200), session.Log.ToString());
+
+            // An officer's card goes into the window, and the window sends him.
+            ResourceCard card = MapCardList.Instance.GetComponentsInChildren<ResourceCard>().First();
+            Employee cop = (Employee)card.Resource;
+            card.GetComponent<Button>().onClick.Invoke();
+            Assert.Contains(cop, DispatchWindow.CurrentDispatch.Resources);
+            Player.Program.Call("CrimeDispatchWindow.Send");
+            Assert.True(crime.OfficersSent);
+            int professionalism = cop.Stats.Professionalism;
+
+            // He drives there; on arrival the text quest asks what he does.
+            Assert.True(Play(() => crime.OfficersArrived && Open<TextQuestWindow>() != null && Open<TutorialMessageWindow>() == null, 6000), session.Log.ToString());
+            while (Open<TextQuestWindow>() != null)
+            {
+                TextQuestWindow quest = Open<TextQuestWindow>();
+                Click(quest.GetComponentsInChildren<TextQuestOptionButton>().First(o => o.Interactable));
+                Click(quest.GetComponentsInChildren<UnitInfoCard>().First(c => c.Employee == cop));
+                Player.Program.Call("TextQuestWindow.Confirm");
+                session.RunUntil(() => false, 120);
+            }
+
+            // The report follows, and the call's result lands in the game state.
+            Assert.True(Play(() => crime.IsCallFinished && crime.Result != null && Open<CrimeReportWindow>() != null, 600), session.Log.ToString());
+            Assert.True(crime.Result.ProfessionalismChanges.ContainsKey(cop.Id));
+            Assert.Equal(professionalism + crime.Result.ProfessionalismChanges[cop.Id].Change, cop.Stats.Professionalism);
+            Assert.Equal(1, GameManager.State.Stats.CrimesSolved + GameManager.State.Stats.CrimesFailed);
+            DayStats day = GameManager.State.DayStats;
+            Assert.Equal(crime.Result.Result.Has(CrimeResults.SuspectArrested) ? 1 : 0, day.CriminalsArrested);
+            Assert.True(Play(() => !WindowManager.AnyWindowOpen, 3000), session.Log.ToString());
+        }
+    }
+}
