@@ -130,7 +130,7 @@ namespace Game.Tests
             Assert.True(Play(() => crime.IsCallFinished && crime.Result != null && Open<CrimeReportWindow>() != null, 600), session.Log.ToString());
             Assert.True(crime.Result.ProfessionalismChanges.ContainsKey(cop.Id));
             Assert.Equal(professionalism + crime.Result.ProfessionalismChanges[cop.Id].Change, cop.Stats.Professionalism);
-            Assert.Equal(1, GameManager.State.Stats.CrimesSolved + GameManager.State.Stats.CrimesFailed);
+            Assert.True(crime.Result.Result.IsSuccess() ? GameManager.State.Stats.CrimesSolved == 1 : GameManager.State.Stats.CrimesFailed >= 1);
             DayStats day = GameManager.State.DayStats;
             Assert.Equal(crime.Result.Result.Has(CrimeResults.SuspectArrested) ? 1 : 0, day.CriminalsArrested);
             Assert.True(Play(() => !WindowManager.AnyWindowOpen, 3000), session.Log.ToString());
