@@ -1,5 +1,5 @@
+using System.IO;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using Xunit;
 
 namespace Game.Tests
@@ -19,9 +19,14 @@ namespace Game.Tests
         {
             Assert.Contains("Loading scene 2: MainMenu", session.StartLog);
             Assert.DoesNotContain("[Exception]", session.StartLog);
-            MainMenu menu = Object.FindObjectOfType<MainMenu>();
-            Assert.NotNull(menu);
-            Assert.False(menu.transform.Find("ContinueButton").gameObject.activeSelf);
+
+            // Other tests may have saved or left the menu: back to it with no save, as on a fresh machine.
+            File.Delete(Path.Combine(Application.persistentDataPath, "Save.xml"));
+            MainMenu old = Object.FindObjectOfType<MainMenu>();
+            GameLevelManager.LoadLevel("MainMenu");
+            MainMenu menu = null;
+            Assert.True(session.RunUntil(() => (menu = Object.FindObjectOfType<MainMenu>()) != null && menu != old
+                && !menu.transform.Find("ContinueButton").gameObject.activeSelf, 1800));
             Assert.False(menu.transform.Find("LoadButton").gameObject.activeSelf);
         }
     }
