@@ -80,9 +80,11 @@ namespace Game.Tests
         [Fact]
         public void TheFirstDaysCallIsDispatchedAnsweredAndReported()
         {
+            // The player starts once the screen he is on has faded in.
+            Assert.True(session.RunUntil(() => !ScreenFade.IsFading && !GameLevelManager.IsLoading, 600));
             GameManager.NewGame();
             GameLevelManager.LoadLevel("DayStart");
-            Assert.True(session.RunUntil(() => Scene == "DayStart" && Object.FindObjectOfType<DayStartScreen>() != null, 600));
+            Assert.True(session.RunUntil(() => Scene == "DayStart" && Object.FindObjectOfType<DayStartScreen>() != null, 600), session.Log.ToString());
             Assert.Equal(1, GameManager.State.Day);
             // The day counter waits for a click anywhere.
             DayStartScreen dayStart = Object.FindObjectOfType<DayStartScreen>();
@@ -107,7 +109,9 @@ namespace Game.Tests
             }, 1200), session.Log.ToString());
 
             // An officer's card goes into the window, and the window sends him.
-            ResourceCard card = MapCardList.Instance.GetComponentsInChildren<ResourceCard>().First();
+            ResourceCard card = null;
+            Assert.True(Play(() => (card = MapCardList.Instance.GetComponentsInChildren<ResourceCard>().FirstOrDefault(c => DispatchWindow.CurrentDispatch.CanAcceptCard(c))) != null, 600),
+                string.Join(",", MapCardList.Instance.GetComponentsInChildren<ResourceCard>().Select(c => c.Resource + ":" + c.IsInteractable + ":" + (c.Resource as Employee)?.Stats.IsLoyal + ":" + c.Resource.IsOnAMission)));
             Employee cop = (Employee)card.Resource;
             card.GetComponent<Button>().onClick.Invoke();
             Assert.Contains(cop, DispatchWindow.CurrentDispatch.Resources);
