@@ -3,8 +3,9 @@
 // An entry "Name.json" holds either a scriptable object, {"$type": "ClassName", "field": value, ...}, with its kept
 // fields (enums by name, vectors and colours as objects, references to art by name), or a prefab,
 // {"$prefab": {"name": "...", "active": true, "components": [{"$type": "ClassName", ...}], "children": [...]}},
-// where a field naming a component or object takes the child at that path ("" for the root), and a field naming another
-// asset (an animator controller ...) takes the asset of that name in the same bundle when the bundle holds it as JSON.
+// where a field naming a component or object takes the child at that path ("" for the root), else the prefab of that name in
+// the same bundle (its component of that type), and a field naming another asset (an animator controller ...) takes the asset
+// of that name in the same bundle when the bundle holds it as JSON.
 // Any other entry is art: loading it gives a blank placeholder of the requested type with the entry's name.
 using System;
 using System.Collections;
@@ -279,12 +280,17 @@ namespace StandIn
             }
         }
 
-        /// <summary>In a prefab, a path to a child ("" is the root) or an asset of the same bundle; otherwise a blank asset of that name.</summary>
+        /// <summary>In a prefab, a path to a child ("" is the root) or an asset of the same bundle (another prefab too); otherwise a blank asset of that name.</summary>
         private static Object Reference(string name, Type type, Transform prefabRoot)
         {
             if (prefabRoot != null && (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type)))
             {
                 Transform t = name.Length == 0 ? prefabRoot : prefabRoot.Find(name);
+                Object other = t == null && bundleAsset != null ? bundleAsset(name, type) : null;
+                if (other != null)
+                {
+                    return other;
+                }
                 if (t == null)
                 {
                     throw new InvalidDataException("No child " + name + " in " + prefabRoot.name);

@@ -33,6 +33,8 @@ namespace StandIn
         private static readonly Dictionary<string, MethodInfo> methods = new Dictionary<string, MethodInfo>();
         private static readonly List<KeyValuePair<AsyncOperation, Action>> nextFrame = new List<KeyValuePair<AsyncOperation, Action>>();
         private static int suspended;
+        private static int clickFrame = -1;
+        private static int clickButton;
 
         /// <summary>The build order: index 0 is the first scene the player loads.</summary>
         public static List<SceneDefinition> Scenes { get; } = new List<SceneDefinition>();
@@ -403,6 +405,18 @@ namespace StandIn
             }
             Resume(roots);
             SceneManager.RaiseSceneLoaded(scene, LoadSceneMode.Single);
+        }
+
+        /// <summary>The player clicks a mouse button: it goes down in the next frame and is up again after it.</summary>
+        public static void Click(int button)
+        {
+            clickButton = button;
+            clickFrame = Time.frameCount + 1;
+        }
+
+        internal static bool MouseButtonDown(int button)
+        {
+            return clickFrame == Time.frameCount && clickButton == button;
         }
 
         /// <summary>The operation's work is done, and the operation completes, at the start of the next frame.</summary>

@@ -109,10 +109,16 @@ namespace UnityEngine
             return asset;
         }
 
-        /// <summary>Another asset of this bundle that a prefab names, when the bundle holds it as JSON (not art, not a prefab).</summary>
+        /// <summary>Another asset of this bundle that a prefab names, when the bundle holds it as JSON (not art); a prefab as its object or its component of that type.</summary>
         private Object InBundle(string assetName, Type type)
         {
             string entry = Find(assetName);
+            if (entry != null && entry.EndsWith(".json", StringComparison.OrdinalIgnoreCase) && AssetReader.IsPrefab(entries[entry])
+                && (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type)))
+            {
+                GameObject prefab = LoadAsset(assetName, typeof(GameObject)) as GameObject;
+                return type == typeof(GameObject) || prefab == null ? prefab : prefab.GetComponent(type);
+            }
             bool data = entry != null && entry.EndsWith(".json", StringComparison.OrdinalIgnoreCase) && !AssetReader.IsPrefab(entries[entry]);
             Object asset = data ? LoadAsset(assetName, type) : null;
             return type.IsInstanceOfType(asset) ? asset : null;

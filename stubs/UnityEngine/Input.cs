@@ -1,5 +1,5 @@
-// Stand-in for UnityEngine.Input and Touch (Unity engine): no input device is used: keys and buttons are up, axes 0, no touches;
-// the mouse rests at the middle of the screen.
+// Stand-in for UnityEngine.Input and Touch (Unity engine): no input device is used: keys are up, axes 0, no touches;
+// the mouse rests at the middle of the screen, its buttons down only in the frame of a click the player makes (StandIn.Engine.Click).
 namespace UnityEngine
 {
     public static class Input
@@ -51,12 +51,12 @@ namespace UnityEngine
 
         public static bool GetMouseButton(int button)
         {
-            return false;
+            return StandIn.Engine.MouseButtonDown(button);
         }
 
         public static bool GetMouseButtonDown(int button)
         {
-            return false;
+            return StandIn.Engine.MouseButtonDown(button);
         }
 
         public static float GetAxis(string axisName)
