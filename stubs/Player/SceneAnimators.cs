@@ -24,6 +24,7 @@ namespace Player
             new[] { "EmployeeInfoWindow", "Animator", "EmployeeInfoWindowController" },
             new[] { "BaseWindow", "Animator", "WindowController" },
             new[] { "DayCounter", "Animator", "DayCounterController" },
+            new[] { "RadioRoom", "", "RadioRoomController" },
             new[] { "CardList", "Animator", "CardListController" },
             new[] { "ResourceCard", "Animator", "ResourceCardController" },
             new[] { "TacticsBanner", "Animator", "TacticsBannerController" },

@@ -31,9 +31,22 @@ namespace Game.Tests
             {
                 if (Time.frameCount % 30 == 0)
                 {
-                    if (Open<TutorialMessageWindow>() != null)
+                    BaseWindow message = Object.FindObjectsOfType<BaseWindow>().FirstOrDefault(w => w.CompletelyOpen && (w is EmployeeMessageWindow || w is EmployeeMessageWithoutStatsWindow || w is PerkEarnedWindow));
+                    if (message != null)
+                    {
+                        Player.Program.Call(message.GetType().Name + ".Close");
+                    }
+                    else if (Open<TutorialMessageWindow>() != null)
                     {
                         Player.Program.Call("TutorialMessageWindow.Proceed");
+                    }
+                    else if (Open<CopLevelUpWindow>() != null)
+                    {
+                        Player.Program.Call("CopLevelUpWindow.OnNextButton");
+                    }
+                    else if (Open<ShiftInventoryScreen>() != null)
+                    {
+                        Player.Program.Call("ShiftInventoryScreen.OnButtonClicked");
                     }
                     else if (Open<DayEndShopWindow>() != null)
                     {
@@ -67,7 +80,7 @@ namespace Game.Tests
             Assert.True(session.RunUntil(() => MessageList.Instance.NumUnreadMessages == 0, 600), session.Log.ToString());
             Object.FindObjectOfType<EndTheDayButton>().GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
             Assert.True(session.RunUntil(() => Scene == "ShiftEnd", 600), session.Log.ToString());
-            Assert.True(Play(() => Open<TomorrowShiftSelectWindow>() != null && Object.FindObjectsOfType<UnitInfoCard>().Length > 0, 6000), session.Log.ToString());
+            Assert.True(Play(() => Open<TomorrowShiftSelectWindow>() != null && Object.FindObjectsOfType<UnitInfoCard>().Length > 0 && WindowManager.TopMostWindow is TomorrowShiftSelectWindow, 6000), session.Log.ToString());
             UnitInfoCard card = Object.FindObjectsOfType<UnitInfoCard>().First(c => c.Employee != null);
             typeof(UIListItem).GetMethod("OnClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(card, null);
             Assert.True(card.Employee.IsOrderedToWork);
@@ -75,7 +88,9 @@ namespace Game.Tests
             Assert.True(Play(() => Scene == "DayStart", 3000), session.Log.ToString());
             Assert.Equal(2, GameManager.State.Day);
             Assert.Equal(1, GameManager.GameSave.LastDay.Day);
-            Assert.True(false, session.Log.ToString());
+            Assert.True(Play(() => Scene == "ShiftStart", 6000), session.Log.ToString());
+            Assert.True(Play(() => Scene == "RadioRoom", 6000), session.Log.ToString());
+            Assert.True(Play(() => Scene == "Map", 6000), session.Log.ToString());
         }
     }
 }
