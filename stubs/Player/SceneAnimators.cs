@@ -25,6 +25,7 @@ namespace Player
             new[] { "BaseWindow", "Animator", "WindowController" },
             new[] { "DayCounter", "Animator", "DayCounterController" },
             new[] { "RadioRoom", "", "RadioRoomController" },
+            new[] { "VinylPlayer", "Animator", "VinylPlayerController" },
             new[] { "CardList", "Animator", "CardListController" },
             new[] { "ResourceCard", "Animator", "ResourceCardController" },
             new[] { "TacticsBanner", "Animator", "TacticsBannerController" },
