@@ -24,7 +24,7 @@ namespace Game.Tests
             return window != null && window.CompletelyOpen ? window : null;
         }
 
-        /// <summary>What the player does at the end of the day: follows tutorials, leaves the shop, clicks to go on.</summary>
+        /// <summary>What the player does between two days: reads messages, follows tutorials, leaves the shop and the shift's inventory, clicks to go on.</summary>
         private bool Play(System.Func<bool> done, int maxFrames)
         {
             return session.RunUntil(() =>
@@ -69,28 +69,47 @@ namespace Game.Tests
             {
                 GameManager.GameOver();
             }
-            // Day 1 on the map, its shift over.
+            // Day 1 on the map, its shift over, two arrests made.
             GameManager.NewGame();
             GameManager.InitializeNewDay();
             GameManager.StartTheDay();
+            GameManager.State.DayStats.CriminalsArrested = 2;
             GameManager.State.UpdateDay(GameManager.State.ActualDayLengthInSeconds);
             Assert.True(GameManager.State.ShiftFinished);
+            int tabs = GameManager.State.Jack.Tabs + GameManager.State.DayStats.GetTabs(DayStatTypes.CriminalsArrested);
             GameLevelManager.LoadLevel("Map");
-            Assert.True(session.RunUntil(() => Scene == "Map" && Object.FindObjectOfType<MapTopPanel>() != null && Object.FindObjectOfType<MapTopPanel>().EndTheDayVisible, 3000), session.Log.ToString());
-            Assert.True(session.RunUntil(() => MessageList.Instance.NumUnreadMessages == 0, 600), session.Log.ToString());
+
+            // The map offers to end the day; ShiftEnd counts the day's tabs, opens the shop, then tomorrow's shift.
+            MapTopPanel panel = null;
+            Assert.True(session.RunUntil(() => Scene == "Map" && (panel = Object.FindObjectOfType<MapTopPanel>()) != null && panel.EndTheDayVisible && MessageList.Instance.NumUnreadMessages == 0, 3000), session.Log.ToString());
             Object.FindObjectOfType<EndTheDayButton>().GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
             Assert.True(session.RunUntil(() => Scene == "ShiftEnd", 600), session.Log.ToString());
-            Assert.True(Play(() => Open<TomorrowShiftSelectWindow>() != null && Object.FindObjectsOfType<UnitInfoCard>().Length > 0 && WindowManager.TopMostWindow is TomorrowShiftSelectWindow, 6000), session.Log.ToString());
-            UnitInfoCard card = Object.FindObjectsOfType<UnitInfoCard>().First(c => c.Employee != null);
-            typeof(UIListItem).GetMethod("OnClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(card, null);
-            Assert.True(card.Employee.IsOrderedToWork);
+            Assert.True(Play(() => Open<TomorrowShiftSelectWindow>() != null && WindowManager.TopMostWindow is TomorrowShiftSelectWindow && Object.FindObjectsOfType<UnitInfoCard>().Length > 0, 6000), session.Log.ToString());
+            Assert.False(GameManager.DayStarted);
+            Assert.Equal(tabs, GameManager.State.Jack.Tabs);
+            Assert.Equal(0, GameManager.State.DayStats.CriminalsArrested);
+
+            // Two officers are picked for tomorrow; ending the day saves it at the checkpoint and starts day 2.
+            string[] picked = Object.FindObjectsOfType<UnitInfoCard>().Where(c => c.Employee != null).Take(2).Select(c =>
+            {
+                typeof(UIListItem).GetMethod("OnClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(c, null);
+                Assert.True(c.Employee.IsOrderedToWork);
+                return c.Employee.Id;
+            }).ToArray();
             Player.Program.Call("TomorrowShiftSelectWindow.EndDay");
             Assert.True(Play(() => Scene == "DayStart", 3000), session.Log.ToString());
-            Assert.Equal(2, GameManager.State.Day);
             Assert.Equal(1, GameManager.GameSave.LastDay.Day);
+            Assert.Equal(tabs, GameManager.GameSave.LastDay.Jack.Tabs);
+            Assert.Equal(2, GameManager.State.Day);
+
+            // The morning: the shift starts, the radio plays, the map opens on day 2.
             Assert.True(Play(() => Scene == "ShiftStart", 6000), session.Log.ToString());
+            // Who was picked comes to work or stays home; nobody else is called in.
+            EmployeeCollection employees = GameManager.State.Employees;
+            Assert.Equal(picked.OrderBy(id => id), employees.CurrentShift.Concat(employees.AbsentEmployees).Select(e => e.Id).OrderBy(id => id));
             Assert.True(Play(() => Scene == "RadioRoom", 6000), session.Log.ToString());
-            Assert.True(Play(() => Scene == "Map", 6000), session.Log.ToString());
+            Assert.True(Play(() => Scene == "Map" && GameManager.DayStarted, 6000), session.Log.ToString());
+            Assert.Equal(2, GameManager.State.Day);
         }
     }
 }
