@@ -32,7 +32,7 @@ namespace Player
             },
             new[] { new[] { "SplashScreen" }, new[] { "GameSplashScreen" } },
             new[] { new[] { "MainMenu" }, new[] { "MainMenu" }, new[] { "MapWindowManager" } },
-            new[] { new[] { "ColdOpen" }, new[] { "@Scenes/tactics0001/TacticsMap(IsTutorialLevel=true)" }, new[] { "MapWindowManager" } },
+            new[] { new[] { "ColdOpen" }, new[] { "@Scenes/coldopen/TacticsMap" }, new[] { "MapWindowManager" } },
             new[] { new[] { "DayStart" }, new[] { "DayStartScreen" }, new[] { "MapWindowManager" } },
             new[] { new[] { "ShiftStart" }, new[] { "ShiftStartScreen" }, new[] { "MapWindowManager" } },
             new[] { new[] { "InvestigationMorning" }, new[] { "Canvas", "/InvestigationMorningUI", "/MapTopPanel", "/TopButtonsBase+Button", "/OverlayCardList" }, new[] { "MapWindowManager" } },
