@@ -1,5 +1,6 @@
 // The start (Unity player): loads scene 0 and runs frames, 60 a second, until Application.Quit or --frames N.
-// A typed line "Type.Method" calls that public method on the active component of that type, as a button wired to it would.
+// A typed line "Type.Method" calls that public method on the active component of that type, as a button wired to it would;
+// "press Action" (an InputActions name, e.g. "press Submit") presses that action's key for a frame.
 using System;
 using System.Collections.Concurrent;
 using System.Diagnostics;
@@ -55,9 +56,23 @@ namespace Player
             return 0;
         }
 
-        /// <summary>Calls Type.Method on the active component of that type.</summary>
+        /// <summary>Calls Type.Method on the active component of that type; "press Action" presses that input action's key.</summary>
         public static void Call(string command)
         {
+            if (command.StartsWith("press "))
+            {
+                InputActions action;
+                if (Enum.TryParse(command.Substring(6).Trim(), out action))
+                {
+                    Console.WriteLine("> " + command);
+                    Rewired.ReInput.players.GetPlayer(0).Press((int)action);
+                }
+                else
+                {
+                    Console.WriteLine("No input action " + command.Substring(6));
+                }
+                return;
+            }
             int dot = command.LastIndexOf('.');
             if (dot <= 0)
             {

@@ -1,4 +1,5 @@
-// Stand-in for Rewired.Player (Rewired input plug-in): one player and the controllers assigned to it; every input read answers as with nothing pressed.
+// Stand-in for Rewired.Player (Rewired input plug-in): one player and the controllers assigned to it; input reads answer as with
+// nothing pressed, but for an action the player's keyboard presses (Press) for one frame.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -11,16 +12,25 @@ namespace Rewired
             controllers = new ControllerHelper();
         }
 
+        private readonly Dictionary<int, int> pressedOnFrame = new Dictionary<int, int>();
+
         public ControllerHelper controllers { get; }
+
+        /// <summary>The keyboard presses the action's key during the next frame (the player's typed "press Action").</summary>
+        public void Press(int actionId)
+        {
+            pressedOnFrame[actionId] = Time.frameCount + 1;
+        }
 
         public bool GetButton(int actionId)
         {
-            return false;
+            int frame;
+            return pressedOnFrame.TryGetValue(actionId, out frame) && frame == Time.frameCount;
         }
 
         public bool GetButtonDown(int actionId)
         {
-            return false;
+            return GetButton(actionId);
         }
 
         public bool GetNegativeButtonDown(int actionId)

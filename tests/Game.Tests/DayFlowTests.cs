@@ -86,12 +86,15 @@ namespace Game.Tests
             GameLevelManager.LoadLevel("DayStart");
             Assert.True(session.RunUntil(() => Scene == "DayStart" && Object.FindObjectOfType<DayStartScreen>() != null, 600), session.Log.ToString());
             Assert.Equal(1, GameManager.State.Day);
-            // The day counter waits for a click anywhere.
-            DayStartScreen dayStart = Object.FindObjectOfType<DayStartScreen>();
-            Assert.True(session.RunUntil(() => (bool)typeof(DayStartScreen).GetField("canContinue", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(dayStart), 600));
-            typeof(DayStartScreen).GetMethod("Continue", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(dayStart, null);
-
-            Assert.True(Play(() => Scene == "ShiftStart", 3000), session.Log.ToString());
+            // The day counter waits for the player to press Submit.
+            Assert.True(session.RunUntil(() =>
+            {
+                if (Time.frameCount % 60 == 0)
+                {
+                    Player.Program.Call("press Submit");
+                }
+                return Scene == "ShiftStart";
+            }, 3000), session.Log.ToString());
             Assert.True(Play(() => Scene == "Map" && GameManager.DayStarted, 12000), session.Log.ToString());
 
             // The day's first call comes up on the call list; clicking it (after the map's tutorial) opens its dispatch window.
