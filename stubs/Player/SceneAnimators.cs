@@ -1,8 +1,6 @@
 // Stand-in for the animator wiring of the game's Unity scenes (Unity player): a scene's Animators get the controller the scene gave them.
 using System;
 using System.Collections.Generic;
-using System.IO;
-using System.IO.Compression;
 using System.Linq;
 using System.Reflection;
 using StandIn;
@@ -84,15 +82,7 @@ namespace Player
             RuntimeAnimatorController controller;
             if (!loaded.TryGetValue(name, out controller))
             {
-                using (ZipArchive zip = ZipFile.OpenRead(Path.Combine(Application.streamingAssetsPath, "AssetBundles", "ui")))
-                {
-                    string entry = AssetReader.FindEntry(zip.Entries.Select(e => e.FullName), name);
-                    using (MemoryStream content = new MemoryStream())
-                    {
-                        zip.GetEntry(entry).Open().CopyTo(content);
-                        controller = (RuntimeAnimatorController)AssetReader.Read(entry, content.ToArray(), typeof(RuntimeAnimatorController));
-                    }
-                }
+                controller = (RuntimeAnimatorController)AssetReader.ReadFromBundle("ui", name, typeof(RuntimeAnimatorController));
                 loaded[name] = controller;
             }
             return controller;

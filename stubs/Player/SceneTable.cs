@@ -1,8 +1,6 @@
 // Stand-in for the game's Unity scenes (Unity player): each scene in the build order, with its root objects and their components.
 using System;
 using System.Collections.Generic;
-using System.IO;
-using System.IO.Compression;
 using System.Linq;
 using System.Reflection;
 using StandIn;
@@ -179,16 +177,7 @@ namespace Player
         {
             string[] parts = entry.TrimEnd(')').Split('(');
             int slash = parts[0].LastIndexOf('/');
-            GameObject prefab;
-            using (ZipArchive zip = ZipFile.OpenRead(Path.Combine(Application.streamingAssetsPath, "AssetBundles", parts[0].Substring(0, slash))))
-            {
-                string name = AssetReader.FindEntry(zip.Entries.Select(e => e.FullName), parts[0].Substring(slash + 1));
-                using (MemoryStream content = new MemoryStream())
-                {
-                    zip.GetEntry(name).Open().CopyTo(content);
-                    prefab = (GameObject)AssetReader.Read(name, content.ToArray(), typeof(GameObject));
-                }
-            }
+            GameObject prefab = (GameObject)AssetReader.ReadFromBundle(parts[0].Substring(0, slash), parts[0].Substring(slash + 1), typeof(GameObject));
             GameObject go = UnityEngine.Object.Instantiate(prefab);
             go.name = prefab.name;
             if (parts.Length > 1)

@@ -10,6 +10,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.IO;
+using System.IO.Compression;
 using System.Linq;
 using System.Reflection;
 using System.Text.Json;
@@ -102,6 +103,20 @@ namespace StandIn
             using (JsonDocument doc = JsonDocument.Parse(json, new JsonDocumentOptions { CommentHandling = JsonCommentHandling.Skip, AllowTrailingCommas = true }))
             {
                 return doc.RootElement.ValueKind == JsonValueKind.Object && doc.RootElement.TryGetProperty("$prefab", out _);
+            }
+        }
+
+        /// <summary>An asset read straight from a bundle file (relative to StreamingAssets/AssetBundles), as a scene refers to one.</summary>
+        public static Object ReadFromBundle(string bundle, string assetName, Type type)
+        {
+            using (ZipArchive zip = ZipFile.OpenRead(Path.Combine(Application.streamingAssetsPath, "AssetBundles", bundle)))
+            {
+                string entry = FindEntry(zip.Entries.Select(e => e.FullName), assetName);
+                using (MemoryStream content = new MemoryStream())
+                {
+                    zip.GetEntry(entry).Open().CopyTo(content);
+                    return Read(entry, content.ToArray(), type);
+                }
             }
         }
 
