@@ -65,6 +65,13 @@ namespace Game.Tests
         public void TheShiftEndsTheDayIsSavedAndTheNextDayStarts()
         {
             Assert.True(session.RunUntil(() => !ScreenFade.IsFading && !GameLevelManager.IsLoading, 600));
+            // The tutorials the player follows here are seen on a copy: the tests that follow see them as they were.
+            TutorialSettings seen = GameSettings.Current.Tutorial;
+            GameSettings.Current.Tutorial = new TutorialSettings();
+            foreach (PropertyInfo flag in typeof(TutorialSettings).GetProperties().Where(p => p.CanWrite))
+            {
+                flag.SetValue(GameSettings.Current.Tutorial, flag.GetValue(seen));
+            }
             if (GameManager.State != null)
             {
                 GameManager.GameOver();
@@ -77,11 +84,12 @@ namespace Game.Tests
             GameManager.State.UpdateDay(GameManager.State.ActualDayLengthInSeconds);
             Assert.True(GameManager.State.ShiftFinished);
             int tabs = GameManager.State.Jack.Tabs + GameManager.State.DayStats.GetTabs(DayStatTypes.CriminalsArrested);
+            MapTopPanel old = Object.FindObjectOfType<MapTopPanel>();
             GameLevelManager.LoadLevel("Map");
 
             // The map offers to end the day; ShiftEnd counts the day's tabs, opens the shop, then tomorrow's shift.
             MapTopPanel panel = null;
-            Assert.True(session.RunUntil(() => Scene == "Map" && (panel = Object.FindObjectOfType<MapTopPanel>()) != null && panel.EndTheDayVisible && MessageList.Instance.NumUnreadMessages == 0, 3000), session.Log.ToString());
+            Assert.True(session.RunUntil(() => Scene == "Map" && (panel = Object.FindObjectOfType<MapTopPanel>()) != null && panel != old && panel.EndTheDayVisible && MessageList.Instance.NumUnreadMessages == 0, 3000), session.Log.ToString());
             Object.FindObjectOfType<EndTheDayButton>().GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
             Assert.True(session.RunUntil(() => Scene == "ShiftEnd", 600), session.Log.ToString());
             Assert.True(Play(() => Open<TomorrowShiftSelectWindow>() != null && WindowManager.TopMostWindow is TomorrowShiftSelectWindow && Object.FindObjectsOfType<UnitInfoCard>().Length > 0, 6000), session.Log.ToString());
@@ -110,6 +118,12 @@ namespace Game.Tests
             Assert.True(Play(() => Scene == "RadioRoom", 6000), session.Log.ToString());
             Assert.True(Play(() => Scene == "Map" && GameManager.DayStarted, 6000), session.Log.ToString());
             Assert.Equal(2, GameManager.State.Day);
+
+            // Back to the main menu, as the pause menu goes there, for the tests that follow.
+            MainMenu menu = null;
+            GameLevelManager.LoadLevel("MainMenu", false, GameManager.GameOver);
+            Assert.True(session.RunUntil(() => !GameLevelManager.IsLoading && (menu = Object.FindObjectOfType<MainMenu>()) != null && !ScreenFade.IsFading, 1800), session.Log.ToString());
+            GameSettings.Current.Tutorial = seen;
         }
     }
 }
