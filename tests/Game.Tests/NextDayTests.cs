@@ -24,7 +24,7 @@ namespace Game.Tests
             return window != null && window.CompletelyOpen ? window : null;
         }
 
-        /// <summary>What the player does between two days: reads messages, follows tutorials, leaves the shop and the shift's inventory, clicks to go on.</summary>
+        /// <summary>What the player does between two days: reads messages, follows tutorials, keeps his officers at work, leaves the shop and the shift's inventory, clicks to go on.</summary>
         private bool Play(System.Func<bool> done, int maxFrames)
         {
             return session.RunUntil(() =>
@@ -39,6 +39,10 @@ namespace Game.Tests
                     else if (Open<TutorialMessageWindow>() != null)
                     {
                         Player.Program.Call("TutorialMessageWindow.Proceed");
+                    }
+                    else if (Open<DayOffWindow>() != null)
+                    {
+                        Player.Program.Call("DayOffWindow.Deny");
                     }
                     else if (Open<CopLevelUpWindow>() != null)
                     {
