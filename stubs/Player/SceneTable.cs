@@ -52,7 +52,7 @@ namespace Player
                     "/Routes/", "/Routes/Road0+RouteEdgeObject({\"Lines\": [\"Routes/Road0\"]})+UnityEngine.UI.Image", "/Routes/Road1+RouteEdgeObject({\"Lines\": [\"Routes/Road1\"]})+UnityEngine.UI.Image", "/Routes/Road2+RouteEdgeObject({\"Lines\": [\"Routes/Road2\"]})+UnityEngine.UI.Image",
                 },
                 new[] { "MapSoundManager" }, new[] { "CameraBlurController" }, new[] { "MapWindowManager" },
-                new[] { "Canvas", "/MapUIManager", "/MapTopPanel", "/TopButtonsBase+Button", "/CallList", "*CallListItem+Button", "/MessageList", ">MessageListItem+Button", "/MapCardList", "/OverlayCardList", "*ResourceCard+Button" },
+                new[] { "Canvas", "/MapUIManager", "/MapTopPanel", "/TopButtonsBase+Button", "/CallList", "*CallListItem+Button", "/MessageList", "*MessageListItem+Button", "/MapCardList", "/OverlayCardList", "*ResourceCard+Button" },
             },
             new[] { new[] { "MapOld" }, new[] { "OldMapManager", ">OldMapPin+Button" }, new[] { "Canvas", "/OldMapCardList", "/OldDispatchWindow" }, new[] { "MapWindowManager" } },
             new[] { new[] { "ShiftEnd" }, new[] { "DayEndScreen" }, new[] { "Canvas", "/OverlayCardList" }, new[] { "MapWindowManager" } },
