@@ -35,7 +35,7 @@ namespace Player
             new[] { new[] { "ColdOpen" }, new[] { "@Scenes/tactics0001/TacticsMap(IsTutorialLevel=true)" }, new[] { "MapWindowManager" } },
             new[] { new[] { "DayStart" }, new[] { "DayStartScreen" }, new[] { "MapWindowManager" } },
             new[] { new[] { "ShiftStart" }, new[] { "ShiftStartScreen" }, new[] { "MapWindowManager" } },
-            new[] { new[] { "InvestigationMorning" }, new[] { "Canvas", "/InvestigationMorningUI", "/MapTopPanel", "/TopButtonsBase+Button", "/OverlayCardList" }, new[] { "MapWindowManager" } },
+            new[] { new[] { "InvestigationMorning" }, new[] { "Canvas", "/InvestigationMorningUI", "/MapTopPanel", "/TopButtonsBase+Button", "/OverlayCardList", "*ResourceCard+Button" }, new[] { "MapWindowManager" } },
             new[] { new[] { "FoodDelivery" }, new[] { "Canvas", "/FoodDeliveryScreen", "/OverlayCardList" }, new[] { "MapWindowManager" } },
             new[] { new[] { "RadioRoom" }, new[] { "RadioRoom" }, new[] { "MapWindowManager" } },
             new[] { new[] { "VinylRoom" }, new[] { "VinylRoom" }, new[] { "MapWindowManager" } },

@@ -11,6 +11,7 @@ namespace Game.Tests
     public class InvestigationFlowTests
     {
         private readonly GameSession session;
+        private readonly System.Collections.Generic.List<string> read = new System.Collections.Generic.List<string>();
 
         public InvestigationFlowTests(GameSession session)
         {
@@ -35,14 +36,33 @@ namespace Game.Tests
             return (T)o.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(o);
         }
 
-        /// <summary>The player reads tutorials and messages that stand in the way.</summary>
+        private string Windows()
+        {
+            return string.Join(",", Object.FindObjectsOfType<BaseWindow>().Where(w => w.IsOpen).Select(w => w.name + (w is GenericMessageWindow ? ":" + Field<TMPro.TextMeshProUGUI>(w, "Title").text : ""))) + session.Log.ToString();
+        }
+
+        /// <summary>The player reads tutorials and messages that come up (their titles are kept) and closes reports.</summary>
         private bool Play(System.Func<bool> done, int maxFrames)
         {
             return session.RunUntil(() =>
             {
-                if (Time.frameCount % 30 == 0 && Open<TutorialMessageWindow>() != null)
+                if (Time.frameCount % 30 == 0)
                 {
-                    Player.Program.Call("TutorialMessageWindow.Proceed");
+                    foreach (BaseWindow w in Object.FindObjectsOfType<BaseWindow>().Where(w => w.CompletelyOpen))
+                    {
+                        if (w is GenericMessageWindow)
+                        {
+                            read.Add(Field<TMPro.TextMeshProUGUI>(w, "Title").text);
+                        }
+                        if (w is GenericMessageWindow || w is EmployeeMessageWindow || w is EmployeeMessageWithoutStatsWindow || w is PerkEarnedWindow || w is CrimeReportWindow || w is InvestigationResultsWindow)
+                        {
+                            Player.Program.Call(w.GetType().Name + ".Close");
+                        }
+                    }
+                    if (Open<TutorialMessageWindow>() != null)
+                    {
+                        Player.Program.Call("TutorialMessageWindow.Proceed");
+                    }
                 }
                 return done();
             }, maxFrames);
@@ -89,6 +109,33 @@ namespace Game.Tests
             Assert.True(Play(() => Open<InvestigationScreen>() != null && Field<bool>(Open<InvestigationScreen>(), "isActive"), 600), session.Log.ToString());
             Investigation investigation = GameManager.State.Investigations[data.Id];
             Assert.Contains(officer.Id, investigation.Cops.AllCopsIds);
+            InvestigationScreen screen = Open<InvestigationScreen>();
+            Assert.Equal(investigation.Clues.Count, screen.GetComponentsInChildren<InvestigationScreenClue>().Length);
+            Assert.NotEmpty(investigation.Clues);
+            Player.Program.Call("InvestigationScreen.Close");
+            Assert.True(Play(() => !WindowManager.AnyWindowOpen, 600), Windows());
+
+            // The next morning an officer is put on the case, to look for the guilty suspect's frames.
+            GameManager.EndTheDay();
+            GameManager.InitializeNewDay(data.Day + 1);
+            GameLevelManager.LoadLevel("InvestigationMorning");
+            Assert.True(Play(() => Scene == "InvestigationMorning" && Open<InvestigationMorningScreen>() != null && OverlayCardList.Instance.IsFullyOpen, 1200), session.Log.ToString());
+            Assert.True(Play(() => (card = OverlayCardList.Instance.GetComponentsInChildren<ResourceCard>().FirstOrDefault(c => c.Resource is Employee && c.IsInteractable)) != null, 600), string.Join(",", OverlayCardList.Instance.GetComponentsInChildren<ResourceCard>(true).Select(c => c.Resource + ":" + c.IsInteractable + ":" + c.gameObject.activeInHierarchy)) + Windows());
+            Employee detective = (Employee)card.Resource;
+            card.GetComponent<Button>().onClick.Invoke();
+            InvestigationWorkItem work = investigation.Cops[detective.Id];
+            Assert.NotNull(work);
+            SuspectInvestigation guilty = investigation.Suspects.Single(s => s.IsGuilty);
+            for (int i = 0; i < 5 && (int)work.Action != guilty.Version; i++)
+            {
+                Player.Program.Call("InvestigationMorningScreen.ChangeAction");
+            }
+            Assert.Equal(guilty.Version, (int)work.Action);
+            Player.Program.Call("InvestigationMorningScreen.StartTheDay");
+            // The radio room's tuning animation ends and the map follows.
+            Assert.True(Play(() => Scene == "RadioRoom", 1200), Windows());
+            Player.Program.Call("RadioRoom.OnAnimationEnded");
+            Assert.True(Play(() => Scene == "Map" && GameManager.DayStarted, 6000), session.Log.ToString());
         }
     }
 }
