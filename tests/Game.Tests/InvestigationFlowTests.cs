@@ -26,6 +26,7 @@ namespace Game.Tests
             return window != null && window.CompletelyOpen ? window : null;
         }
 
+        /// <summary>A click on a list item: its button's wiring in the prefab calls OnClick.</summary>
         private static void Click(UIListItem item)
         {
             typeof(UIListItem).GetMethod("OnClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(item, null);
@@ -36,9 +37,16 @@ namespace Game.Tests
             return (T)o.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(o);
         }
 
+        /// <summary>The windows open, and the log.</summary>
         private string Windows()
         {
             return string.Join(",", Object.FindObjectsOfType<BaseWindow>().Where(w => w.IsOpen).Select(w => w.name + (w is GenericMessageWindow ? ":" + Field<TMPro.TextMeshProUGUI>(w, "Title").text : ""))) + session.Log.ToString();
+        }
+
+        /// <summary>An officer who is not tired or drunk has no accident on the road.</summary>
+        private static bool Rested(ResourceCard card)
+        {
+            return card.Resource is Employee e && !e.Stats.IsTired && !e.Stats.IsDrunk;
         }
 
         /// <summary>The player reads tutorials and messages that come up (their titles are kept) and closes reports.</summary>
@@ -50,11 +58,8 @@ namespace Game.Tests
                 {
                     foreach (BaseWindow w in Object.FindObjectsOfType<BaseWindow>().Where(w => w.CompletelyOpen))
                     {
-                        if (w is GenericMessageWindow)
-                        {
-                            read.Add(Field<TMPro.TextMeshProUGUI>(w, "Title").text);
-                        }
-                        if (w is GenericMessageWindow || w is EmployeeMessageWindow || w is EmployeeMessageWithoutStatsWindow || w is PerkEarnedWindow || w is CrimeReportWindow || w is InvestigationResultsWindow)
+                        read.Add(w is GenericMessageWindow ? Field<TMPro.TextMeshProUGUI>(w, "Title").text : w.GetType().Name);
+                        if (w is GenericMessageWindow || w is EmployeeMessageWindow || w is EmployeeMessageWithoutStatsWindow || w is PerkEarnedWindow || w is CrimeReportWindow || w is EmployeeDiedOrInjuredWindow || w is InvestigationResultsWindow)
                         {
                             Player.Program.Call(w.GetType().Name + ".Close");
                         }
@@ -62,6 +67,19 @@ namespace Game.Tests
                     if (Open<TutorialMessageWindow>() != null)
                     {
                         Player.Program.Call("TutorialMessageWindow.Proceed");
+                    }
+                    CopLevelUpWindow levelUp = Open<CopLevelUpWindow>();
+                    if (levelUp != null)
+                    {
+                        EmployeeStats stat = levelUp.GetComponentsInChildren<EmployeeStats>().FirstOrDefault(s => s.Points < 3);
+                        if (stat != null && GameManager.State.Employees.Employees.Any(e => e.Stats.LevelUpPoints > 0))
+                        {
+                            Click(stat);
+                        }
+                        else
+                        {
+                            Player.Program.Call("CopLevelUpWindow.OnNextButton");
+                        }
                     }
                 }
                 return done();
@@ -72,6 +90,7 @@ namespace Game.Tests
         public void AnInvestigationIsDispatchedWorkedArrestedAndTried()
         {
             Assert.True(session.RunUntil(() => !ScreenFade.IsFading && !GameLevelManager.IsLoading, 600));
+            int logStart = session.Log.ToString().Length;
             InvestigationData data = InvestigationDatabase.Instance.Items.First(i => i.Day > 0 && string.IsNullOrEmpty(i.GangId));
             GameManager.GameOver();
             GameManager.NewGame();
@@ -80,7 +99,7 @@ namespace Game.Tests
 
             // The investigation's call comes up on the call list; its dispatch window sends an officer.
             CallListItem item = null;
-            Assert.True(Play(() => Scene == "Map" && (item = Object.FindObjectsOfType<CallListItem>().FirstOrDefault(i => Field<Assignment>(i, "call") is InvestigationAssignment)) != null, 12000), session.Log.ToString());
+            Assert.True(Play(() => Scene == "Map" && (item = Object.FindObjectsOfType<CallListItem>().FirstOrDefault(i => Field<Assignment>(i, "call") is InvestigationAssignment)) != null, 12000), Windows());
             InvestigationAssignment call = (InvestigationAssignment)Field<Assignment>(item, "call");
             Assert.Equal(data.Id, call.Id);
             Assert.True(Play(() =>
@@ -90,8 +109,8 @@ namespace Game.Tests
                     item.GetComponent<Button>().onClick.Invoke();
                 }
                 return Open<InvestigationDispatchWindow>() != null;
-            }, 1200), session.Log.ToString());
-            ResourceCard card = MapCardList.Instance.GetComponentsInChildren<ResourceCard>().First(c => DispatchWindow.CurrentDispatch.CanAcceptCard(c));
+            }, 1200), Windows());
+            ResourceCard card = MapCardList.Instance.GetComponentsInChildren<ResourceCard>().First(c => DispatchWindow.CurrentDispatch.CanAcceptCard(c) && Rested(c));
             Employee officer = (Employee)card.Resource;
             card.GetComponent<Button>().onClick.Invoke();
             Player.Program.Call("InvestigationDispatchWindow.Send");
@@ -99,14 +118,14 @@ namespace Game.Tests
 
             // On arrival the officer stays there; his report comes in as a message at the shift's end.
             MessageListItem message = null;
-            Assert.True(Play(() => (message = Object.FindObjectsOfType<MessageListItem>().FirstOrDefault(m => m.Title == TextDatabase.Localize("Investigation") && m.Message == officer.FullName)) != null, 12000), session.Log.ToString());
+            Assert.True(Play(() => (message = Object.FindObjectsOfType<MessageListItem>().FirstOrDefault(m => m.Title == TextDatabase.Localize("Investigation") && m.Message == officer.FullName)) != null, 12000), Windows());
             Assert.True(GameManager.State.ShiftFinished);
 
             // The report opens the investigation: its clues, its suspects and the frames the officer found.
             message.GetComponent<Button>().onClick.Invoke();
-            Assert.True(Play(() => Open<InvestigationPreliminaryReportWindow>() != null, 600), session.Log.ToString());
+            Assert.True(Play(() => Open<InvestigationPreliminaryReportWindow>() != null, 600), Windows());
             Player.Program.Call("InvestigationPreliminaryReportWindow.OpenInvestigation");
-            Assert.True(Play(() => Open<InvestigationScreen>() != null && Field<bool>(Open<InvestigationScreen>(), "isActive"), 600), session.Log.ToString());
+            Assert.True(Play(() => Open<InvestigationScreen>() != null && Field<bool>(Open<InvestigationScreen>(), "isActive"), 600), Windows());
             Investigation investigation = GameManager.State.Investigations[data.Id];
             Assert.Contains(officer.Id, investigation.Cops.AllCopsIds);
             InvestigationScreen screen = Open<InvestigationScreen>();
@@ -119,8 +138,8 @@ namespace Game.Tests
             GameManager.EndTheDay();
             GameManager.InitializeNewDay(data.Day + 1);
             GameLevelManager.LoadLevel("InvestigationMorning");
-            Assert.True(Play(() => Scene == "InvestigationMorning" && Open<InvestigationMorningScreen>() != null && OverlayCardList.Instance.IsFullyOpen, 1200), session.Log.ToString());
-            Assert.True(Play(() => (card = OverlayCardList.Instance.GetComponentsInChildren<ResourceCard>().FirstOrDefault(c => c.Resource is Employee && c.IsInteractable)) != null, 600), string.Join(",", OverlayCardList.Instance.GetComponentsInChildren<ResourceCard>(true).Select(c => c.Resource + ":" + c.IsInteractable + ":" + c.gameObject.activeInHierarchy)) + Windows());
+            Assert.True(Play(() => Scene == "InvestigationMorning" && Open<InvestigationMorningScreen>() != null && OverlayCardList.Instance.IsFullyOpen, 1200), Windows());
+            Assert.True(Play(() => (card = OverlayCardList.Instance.GetComponentsInChildren<ResourceCard>().FirstOrDefault(c => c.Resource is Employee && c.IsInteractable)) != null, 600), Windows());
             Employee detective = (Employee)card.Resource;
             card.GetComponent<Button>().onClick.Invoke();
             InvestigationWorkItem work = investigation.Cops[detective.Id];
@@ -135,7 +154,80 @@ namespace Game.Tests
             // The radio room's tuning animation ends and the map follows.
             Assert.True(Play(() => Scene == "RadioRoom", 1200), Windows());
             Player.Program.Call("RadioRoom.OnAnimationEnded");
-            Assert.True(Play(() => Scene == "Map" && GameManager.DayStarted, 6000), session.Log.ToString());
+            Assert.True(Play(() => Scene == "Map" && GameManager.DayStarted, 6000), Windows());
+
+            // Near the shift's end the officer's work is done and reported; the report opens the case.
+            Assert.True(Play(() => (message = Object.FindObjectsOfType<MessageListItem>().FirstOrDefault(m => m.Title == investigation.Title)) != null, 12000), Windows());
+            Assert.Contains(detective.Id, investigation.Cops.AllCopsIds);
+            Assert.Equal(guilty.Version, investigation.Cops.LastVersionWorkedOn);
+            // What the next days' work turns up besides: every frame of the guilty suspect's story.
+            for (int frame = 1; frame <= 5; frame++)
+            {
+                guilty.AddFrame(frame);
+            }
+            message.GetComponent<Button>().onClick.Invoke();
+            Assert.True(Play(() => Open<InvestigationProgressWindow>() != null, 600), Windows());
+            Player.Program.Call("InvestigationProgressWindow.OpenInvestigation");
+            Assert.True(Play(() => (screen = Open<InvestigationScreen>()) != null && Field<bool>(screen, "isActive") && !Field<InvestigationFramePanelManager>(screen, "FramesManager").DoingAnimation, 600), Windows());
+            InvestigationFramePanelManager frames = Field<InvestigationFramePanelManager>(screen, "FramesManager");
+            Assert.Same(guilty, frames.CurrentSuspect);
+
+            // The player puts the frames in their order; the completed story asks to indict the suspect.
+            for (int frame = 1; frame <= 5; frame++)
+            {
+                frames.CurrentPanel.GetComponentsInChildren<InvestigationFrameSlot>().First(f => f.Frame != null && f.Frame.FrameId == frame).SendFrameToOtherList();
+                session.RunUntil(() => false, 2);
+            }
+            Assert.True(Play(() => Open<SequenceCompletedPopup>() != null, 600), Windows());
+            Player.Program.Call("SequenceCompletedPopup.Indict");
+            Player.Program.Call("SequenceCompletedPopup.Indict");
+            Assert.True(Play(() => guilty.Indicted && !WindowManager.AnyWindowOpen, 600), Windows());
+            Assert.False(investigation.CanBeWorkedOn);
+
+            // The suspect is to be arrested, at his day place or at his night place: the calls come up at once.
+            Assert.True(Play(() => (item = Object.FindObjectsOfType<CallListItem>().FirstOrDefault(i => Field<Assignment>(i, "call") is InvestigationArrest a && Field<bool>(a, "isDayLocation"))) != null, 600), Windows());
+            InvestigationArrest arrest = (InvestigationArrest)Field<Assignment>(item, "call");
+            Assert.True(Play(() =>
+            {
+                if (Object.FindObjectOfType<DispatchWindow>() == null && Open<TutorialMessageWindow>() == null)
+                {
+                    item.GetComponent<Button>().onClick.Invoke();
+                }
+                return Open<ArrestDispatchWindow>() != null;
+            }, 1200), Windows());
+            // Rested, sober officers go until their professionalism reaches what the arrest asks.
+            int points = 0;
+            foreach (ResourceCard c in MapCardList.Instance.GetComponentsInChildren<ResourceCard>().Where(c => DispatchWindow.CurrentDispatch.CanAcceptCard(c) && Rested(c)).ToList())
+            {
+                if (points < arrest.Professionalism)
+                {
+                    points += ((Employee)c.Resource).Stats.Professionalism;
+                    c.GetComponent<Button>().onClick.Invoke();
+                }
+            }
+            Player.Program.Call("ArrestDispatchWindow.Send");
+            Assert.True(arrest.OfficersSent);
+
+            // He is there in daytime: the arrest is reported, and the court is told.
+            Assert.True(Play(() => (message = Object.FindObjectsOfType<MessageListItem>().FirstOrDefault(m => m.Title == arrest.Title)) != null, 12000), Windows());
+            Assert.True(guilty.IsArrested);
+            message.GetComponent<Button>().onClick.Invoke();
+            Assert.True(Play(() => read.Contains(TextDatabase.Localize("InvestigationTrialTitle")) && !WindowManager.AnyWindowOpen, 1200), Windows());
+
+            // The day after, the court's verdict comes: guilty; the case is closed.
+            GameManager.EndTheDay();
+            GameManager.InitializeNewDay(data.Day + 2);
+            GameLevelManager.LoadLevel("Map");
+            Assert.True(Play(() => investigation.CaseIsClosed, 15000), Windows());
+            Assert.True(guilty.IsConvicted);
+            Assert.Contains(TextDatabase.Localize("InvestigationGuiltyTitle"), read);
+            Assert.Equal(1, GameManager.State.DayStats.GuiltyVerdicts);
+            Assert.True(Play(() => !WindowManager.AnyWindowOpen, 1200), Windows());
+            Assert.Contains(nameof(InvestigationResultsWindow), read);
+            Assert.DoesNotContain("[Exception]", session.Log.ToString().Substring(logStart));
+
+            // The shift ends; the next test starts its own game.
+            GameManager.EndTheDay();
         }
     }
 }
