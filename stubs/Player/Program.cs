@@ -1,6 +1,6 @@
 // The start (Unity player): loads scene 0 and runs frames, 60 a second, until Application.Quit or --frames N.
 // A typed line "Type.Method" calls that public method on the active component of that type, as a button wired to it would;
-// "press Action" (an InputActions name, e.g. "press Submit") presses that action's key for a frame.
+// "press Action" (an InputActions name, e.g. "press Submit") presses that action's key for a frame; "click" clicks the mouse.
 using System;
 using System.Collections.Concurrent;
 using System.Diagnostics;
@@ -56,9 +56,15 @@ namespace Player
             return 0;
         }
 
-        /// <summary>Calls Type.Method on the active component of that type; "press Action" presses that input action's key.</summary>
+        /// <summary>Calls Type.Method on the active component of that type; "press Action" presses that input action's key, "click" the mouse.</summary>
         public static void Call(string command)
         {
+            if (command == "click")
+            {
+                Console.WriteLine("> click");
+                Engine.Click(0);
+                return;
+            }
             if (command.StartsWith("press "))
             {
                 InputActions action;
