@@ -26,6 +26,7 @@ namespace Player
             new[] { "VinylPlayer", "Animator", "VinylPlayerController" },
             new[] { "CardList", "Animator", "CardListController" },
             new[] { "ResourceCard", "Animator", "ResourceCardController" },
+            new[] { "BlackJackCard", "Animator", "BlackJackCardController" },
             new[] { "TacticsBanner", "Animator", "TacticsBannerController" },
             new[] { "UnitMarker", "", "UnitMarkerController" },
             new[] { "FriendList", "ListAnimator", "FriendListController" },

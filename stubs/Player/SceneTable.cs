@@ -54,7 +54,7 @@ namespace Player
             },
             new[] { new[] { "MapOld" }, new[] { "OldMapManager", ">OldMapPin+Button" }, new[] { "Canvas", "/OldMapCardList", "/OldDispatchWindow" }, new[] { "MapWindowManager" } },
             new[] { new[] { "ShiftEnd" }, new[] { "DayEndScreen" }, new[] { "Canvas", "/OverlayCardList" }, new[] { "MapWindowManager" } },
-            new[] { new[] { "BlackJack" }, new[] { "BlackJackGame" }, new[] { "MapWindowManager" } },
+            new[] { new[] { "BlackJack" }, new[] { "BlackJackGame({\"OpponentCards\": \"OpponentCards\", \"PlayerCards\": \"PlayerCards\"})", "/OpponentCards/+BlackJackCardList({\"ExitUp\": true})", "/PlayerCards/+BlackJackCardList", "*BlackJackCard" }, new[] { "MapWindowManager" } },
             new[] { new[] { "PoliceStation" }, new[] { "Battle" }, new[] { "MapWindowManager" } },
             new[] { new[] { "Credits" }, new[] { "CreditsScreen" } },
             new[] { new[] { "Tactics0001" }, new[] { "@Scenes/tactics0001/TacticsMap" }, new[] { "MapWindowManager" } },
