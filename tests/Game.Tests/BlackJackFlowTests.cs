@@ -3,6 +3,7 @@ using System.Reflection;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
+using static Game.Tests.Screens;
 
 namespace Game.Tests
 {
@@ -15,8 +16,6 @@ namespace Game.Tests
         {
             this.session = session;
         }
-
-        private static string Scene => SceneManager.GetActiveScene().name;
 
         private static T Field<T>(object owner, string name)
         {
@@ -40,7 +39,7 @@ namespace Game.Tests
             Employee cop = GameManager.State.Employees.Employees.First(e => e.IsAvailable && !e.IsSnitch);
             GameManager.State.BlackJackCopId = cop.Id;
             GameManager.State.LoadNextEndTheDayLevel();
-            Assert.True(session.RunUntil(() => Scene == "BlackJack" && !GameLevelManager.IsLoading, 600), session.Log.ToString());
+            Assert.True(session.RunUntil(() => SceneName == "BlackJack" && !GameLevelManager.IsLoading, 600), session.Log.ToString());
 
             // The player reads the rules, hits below 17, stands from 17, and clicks on after each round.
             BlackJackGame game = Object.FindObjectOfType<BlackJackGame>();
@@ -75,8 +74,8 @@ namespace Game.Tests
                         StandIn.Engine.Click(0);
                     }
                 }
-                return Scene == "ShiftEnd";
-            }, 20000), $"{Scene}, rounds won {playerScore}:{copScore}\n" + session.Log.ToString());
+                return SceneName == "ShiftEnd";
+            }, 20000), $"{SceneName}, rounds won {playerScore}:{copScore}\n" + session.Log.ToString());
             Assert.True(tutorial);
             Assert.Equal(5, System.Math.Max(playerScore, copScore));
             Assert.True(System.Math.Min(playerScore, copScore) < 5);

@@ -4,6 +4,7 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
+using static Game.Tests.Screens;
 
 namespace Game.Tests
 {
@@ -15,20 +16,6 @@ namespace Game.Tests
         public DayFlowTests(GameSession session)
         {
             this.session = session;
-        }
-
-        private static string Scene => SceneManager.GetActiveScene().name;
-
-        private static T Open<T>() where T : BaseWindow
-        {
-            T window = Object.FindObjectOfType<T>();
-            return window != null && window.CompletelyOpen ? window : null;
-        }
-
-        /// <summary>A click on a list item: its button's wiring in the prefab calls OnClick.</summary>
-        private static void Click(UIListItem item)
-        {
-            typeof(UIListItem).GetMethod("OnClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(item, null);
         }
 
         /// <summary>What the player does about the windows in front of him: reads messages, follows tutorials, spends level-up points.</summary>
@@ -84,7 +71,7 @@ namespace Game.Tests
             Assert.True(session.RunUntil(() => !ScreenFade.IsFading && !GameLevelManager.IsLoading, 600));
             GameManager.NewGame();
             GameLevelManager.LoadLevel("DayStart");
-            Assert.True(session.RunUntil(() => Scene == "DayStart" && Object.FindObjectOfType<DayStartScreen>() != null, 600), session.Log.ToString());
+            Assert.True(session.RunUntil(() => SceneName == "DayStart" && Object.FindObjectOfType<DayStartScreen>() != null, 600), session.Log.ToString());
             Assert.Equal(1, GameManager.State.Day);
             // The day counter waits for the player to press Submit.
             Assert.True(session.RunUntil(() =>
@@ -93,9 +80,9 @@ namespace Game.Tests
                 {
                     Player.Program.Call("press Submit");
                 }
-                return Scene == "ShiftStart";
+                return SceneName == "ShiftStart";
             }, 3000), session.Log.ToString());
-            Assert.True(Play(() => Scene == "Map" && GameManager.DayStarted, 12000), session.Log.ToString());
+            Assert.True(Play(() => SceneName == "Map" && GameManager.DayStarted, 12000), session.Log.ToString());
 
             // The day's first call comes up on the call list; clicking it (after the map's tutorial) opens its dispatch window.
             CallListItem item = null;

@@ -4,6 +4,7 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
+using static Game.Tests.Screens;
 
 namespace Game.Tests
 {
@@ -16,20 +17,6 @@ namespace Game.Tests
         public InvestigationFlowTests(GameSession session)
         {
             this.session = session;
-        }
-
-        private static string Scene => SceneManager.GetActiveScene().name;
-
-        private static T Open<T>() where T : BaseWindow
-        {
-            T window = Object.FindObjectOfType<T>();
-            return window != null && window.CompletelyOpen ? window : null;
-        }
-
-        /// <summary>A click on a list item: its button's wiring in the prefab calls OnClick.</summary>
-        private static void Click(UIListItem item)
-        {
-            typeof(UIListItem).GetMethod("OnClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(item, null);
         }
 
         private static T Field<T>(object o, string name)
@@ -99,7 +86,7 @@ namespace Game.Tests
 
             // The investigation's call comes up on the call list; its dispatch window sends an officer.
             CallListItem item = null;
-            Assert.True(Play(() => Scene == "Map" && (item = Object.FindObjectsOfType<CallListItem>().FirstOrDefault(i => Field<Assignment>(i, "call") is InvestigationAssignment)) != null, 12000), Windows());
+            Assert.True(Play(() => SceneName == "Map" && (item = Object.FindObjectsOfType<CallListItem>().FirstOrDefault(i => Field<Assignment>(i, "call") is InvestigationAssignment)) != null, 12000), Windows());
             InvestigationAssignment call = (InvestigationAssignment)Field<Assignment>(item, "call");
             Assert.Equal(data.Id, call.Id);
             Assert.True(Play(() =>
@@ -138,7 +125,7 @@ namespace Game.Tests
             GameManager.EndTheDay();
             GameManager.InitializeNewDay(data.Day + 1);
             GameLevelManager.LoadLevel("InvestigationMorning");
-            Assert.True(Play(() => Scene == "InvestigationMorning" && Open<InvestigationMorningScreen>() != null && OverlayCardList.Instance.IsFullyOpen, 1200), Windows());
+            Assert.True(Play(() => SceneName == "InvestigationMorning" && Open<InvestigationMorningScreen>() != null && OverlayCardList.Instance.IsFullyOpen, 1200), Windows());
             Assert.True(Play(() => (card = OverlayCardList.Instance.GetComponentsInChildren<ResourceCard>().FirstOrDefault(c => c.Resource is Employee && c.IsInteractable)) != null, 600), Windows());
             Employee detective = (Employee)card.Resource;
             card.GetComponent<Button>().onClick.Invoke();
@@ -152,9 +139,9 @@ namespace Game.Tests
             Assert.Equal(guilty.Version, (int)work.Action);
             Player.Program.Call("InvestigationMorningScreen.StartTheDay");
             // The radio room's tuning animation ends and the map follows.
-            Assert.True(Play(() => Scene == "RadioRoom", 1200), Windows());
+            Assert.True(Play(() => SceneName == "RadioRoom", 1200), Windows());
             Player.Program.Call("RadioRoom.OnAnimationEnded");
-            Assert.True(Play(() => Scene == "Map" && GameManager.DayStarted, 6000), Windows());
+            Assert.True(Play(() => SceneName == "Map" && GameManager.DayStarted, 6000), Windows());
 
             // Near the shift's end the officer's work is done and reported; the report opens the case.
             Assert.True(Play(() => (message = Object.FindObjectsOfType<MessageListItem>().FirstOrDefault(m => m.Title == investigation.Title)) != null, 12000), Windows());

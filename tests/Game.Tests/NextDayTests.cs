@@ -3,6 +3,7 @@ using System.Reflection;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
+using static Game.Tests.Screens;
 
 namespace Game.Tests
 {
@@ -14,14 +15,6 @@ namespace Game.Tests
         public NextDayTests(GameSession session)
         {
             this.session = session;
-        }
-
-        private static string Scene => SceneManager.GetActiveScene().name;
-
-        private static T Open<T>() where T : BaseWindow
-        {
-            T window = Object.FindObjectOfType<T>();
-            return window != null && window.CompletelyOpen ? window : null;
         }
 
         /// <summary>What the player does between two days: reads messages, follows tutorials, keeps his officers at work, leaves the shop and the shift's inventory, clicks to go on.</summary>
@@ -93,9 +86,9 @@ namespace Game.Tests
 
             // The map offers to end the day; ShiftEnd counts the day's tabs, opens the shop, then tomorrow's shift.
             MapTopPanel panel = null;
-            Assert.True(session.RunUntil(() => Scene == "Map" && (panel = Object.FindObjectOfType<MapTopPanel>()) != null && panel != old && panel.EndTheDayVisible && MessageList.Instance.NumUnreadMessages == 0, 3000), session.Log.ToString());
+            Assert.True(session.RunUntil(() => SceneName == "Map" && (panel = Object.FindObjectOfType<MapTopPanel>()) != null && panel != old && panel.EndTheDayVisible && MessageList.Instance.NumUnreadMessages == 0, 3000), session.Log.ToString());
             Object.FindObjectOfType<EndTheDayButton>().GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
-            Assert.True(session.RunUntil(() => Scene == "ShiftEnd", 600), session.Log.ToString());
+            Assert.True(session.RunUntil(() => SceneName == "ShiftEnd", 600), session.Log.ToString());
             Assert.True(Play(() => Open<TomorrowShiftSelectWindow>() != null && WindowManager.TopMostWindow is TomorrowShiftSelectWindow && Object.FindObjectsOfType<UnitInfoCard>().Length > 0, 6000), session.Log.ToString());
             Assert.False(GameManager.DayStarted);
             Assert.Equal(tabs, GameManager.State.Jack.Tabs);
@@ -109,18 +102,18 @@ namespace Game.Tests
                 return c.Employee.Id;
             }).ToArray();
             Player.Program.Call("TomorrowShiftSelectWindow.EndDay");
-            Assert.True(Play(() => Scene == "DayStart", 3000), session.Log.ToString());
+            Assert.True(Play(() => SceneName == "DayStart", 3000), session.Log.ToString());
             Assert.Equal(1, GameManager.GameSave.LastDay.Day);
             Assert.Equal(tabs, GameManager.GameSave.LastDay.Jack.Tabs);
             Assert.Equal(2, GameManager.State.Day);
 
             // The morning: the shift starts, the radio plays, the map opens on day 2.
-            Assert.True(Play(() => Scene == "ShiftStart", 6000), session.Log.ToString());
+            Assert.True(Play(() => SceneName == "ShiftStart", 6000), session.Log.ToString());
             // Who was picked comes to work or stays home; nobody else is called in.
             EmployeeCollection employees = GameManager.State.Employees;
             Assert.Equal(picked.OrderBy(id => id), employees.CurrentShift.Concat(employees.AbsentEmployees).Select(e => e.Id).OrderBy(id => id));
-            Assert.True(Play(() => Scene == "RadioRoom", 6000), session.Log.ToString());
-            Assert.True(Play(() => Scene == "Map" && GameManager.DayStarted, 6000), session.Log.ToString());
+            Assert.True(Play(() => SceneName == "RadioRoom", 6000), session.Log.ToString());
+            Assert.True(Play(() => SceneName == "Map" && GameManager.DayStarted, 6000), session.Log.ToString());
             Assert.Equal(2, GameManager.State.Day);
 
             // Back to the main menu, as the pause menu goes there, for the tests that follow.

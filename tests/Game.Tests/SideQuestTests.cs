@@ -3,6 +3,7 @@ using System.Reflection;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static Game.Tests.Screens;
 
 namespace Game.Tests
 {
@@ -14,12 +15,6 @@ namespace Game.Tests
         public SideQuestTests(GameSession session)
         {
             this.session = session;
-        }
-
-        private static T Open<T>() where T : BaseWindow
-        {
-            T window = Object.FindObjectOfType<T>();
-            return window != null && window.CompletelyOpen ? window : null;
         }
 
         /// <summary>What the player does about the windows that follow: closes messages, rewards and level-ups, follows tutorials.</summary>
