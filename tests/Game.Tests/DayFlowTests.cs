@@ -37,19 +37,7 @@ namespace Game.Tests
             {
                 Player.Program.Call("ShiftInventoryScreen.OnButtonClicked");
             }
-            CopLevelUpWindow levelUp = Open<CopLevelUpWindow>();
-            if (levelUp != null)
-            {
-                EmployeeStats stat = levelUp.GetComponentsInChildren<EmployeeStats>().FirstOrDefault(s => s.Points < 3);
-                if (stat != null && GameManager.State.Employees.Employees.Any(e => e.Stats.LevelUpPoints > 0))
-                {
-                    Click(stat);
-                }
-                else
-                {
-                    Player.Program.Call("CopLevelUpWindow.OnNextButton");
-                }
-            }
+            SpendLevelUpPoints();
         }
 
         private bool Play(System.Func<bool> done, int maxFrames)

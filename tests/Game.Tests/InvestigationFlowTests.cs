@@ -55,19 +55,7 @@ namespace Game.Tests
                     {
                         Player.Program.Call("TutorialMessageWindow.Proceed");
                     }
-                    CopLevelUpWindow levelUp = Open<CopLevelUpWindow>();
-                    if (levelUp != null)
-                    {
-                        EmployeeStats stat = levelUp.GetComponentsInChildren<EmployeeStats>().FirstOrDefault(s => s.Points < 3);
-                        if (stat != null && GameManager.State.Employees.Employees.Any(e => e.Stats.LevelUpPoints > 0))
-                        {
-                            Click(stat);
-                        }
-                        else
-                        {
-                            Player.Program.Call("CopLevelUpWindow.OnNextButton");
-                        }
-                    }
+                    SpendLevelUpPoints();
                 }
                 return done();
             }, maxFrames);

@@ -1,3 +1,4 @@
+using System.Linq;
 using System.Reflection;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -14,6 +15,24 @@ namespace Game.Tests
         {
             T window = Object.FindObjectOfType<T>();
             return window != null && window.CompletelyOpen ? window : null;
+        }
+
+        /// <summary>At an open level-up window, a click on a stat while an officer has points to spend, then its next button.</summary>
+        public static void SpendLevelUpPoints()
+        {
+            CopLevelUpWindow levelUp = Open<CopLevelUpWindow>();
+            if (levelUp != null)
+            {
+                EmployeeStats stat = levelUp.GetComponentsInChildren<EmployeeStats>().FirstOrDefault(s => s.Points < 3);
+                if (stat != null && GameManager.State.Employees.Employees.Any(e => e.Stats.LevelUpPoints > 0))
+                {
+                    Click(stat);
+                }
+                else
+                {
+                    Player.Program.Call("CopLevelUpWindow.OnNextButton");
+                }
+            }
         }
 
         /// <summary>A click on a list item: its button's wiring in the prefab calls OnClick.</summary>
