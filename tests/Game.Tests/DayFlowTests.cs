@@ -18,38 +18,9 @@ namespace Game.Tests
             this.session = session;
         }
 
-        /// <summary>What the player does about the windows in front of him: reads messages, follows tutorials, spends level-up points.</summary>
-        private static void Answer()
-        {
-            foreach (BaseWindow w in Object.FindObjectsOfType<BaseWindow>().Where(w => w.CompletelyOpen))
-            {
-                if (w is EmployeeMessageWindow || w is EmployeeMessageWithoutStatsWindow || w is PerkEarnedWindow || w is CrimeReportWindow)
-                {
-                    Player.Program.Call(w.GetType().Name + ".Close");
-                }
-            }
-            if (Open<TutorialMessageWindow>() != null)
-            {
-                Player.Program.Call("TutorialMessageWindow.Proceed");
-                return;
-            }
-            if (Open<ShiftInventoryScreen>() != null)
-            {
-                Player.Program.Call("ShiftInventoryScreen.OnButtonClicked");
-            }
-            SpendLevelUpPoints();
-        }
-
         private bool Play(System.Func<bool> done, int maxFrames)
         {
-            return session.RunUntil(() =>
-            {
-                if (Time.frameCount % 30 == 0)
-                {
-                    Answer();
-                }
-                return done();
-            }, maxFrames);
+            return Screens.Play(session, done, maxFrames);
         }
 
         [Fact]

@@ -36,29 +36,14 @@ namespace Game.Tests
             return card.Resource is Employee e && !e.Stats.IsTired && !e.Stats.IsDrunk;
         }
 
-        /// <summary>The player reads tutorials and messages that come up (their titles are kept) and closes reports.</summary>
+        /// <summary>The player reads the windows that come up (their titles are kept) and answers them.</summary>
         private bool Play(System.Func<bool> done, int maxFrames)
         {
-            return session.RunUntil(() =>
+            return Screens.Play(session, done, maxFrames, () =>
             {
-                if (Time.frameCount % 30 == 0)
-                {
-                    foreach (BaseWindow w in Object.FindObjectsOfType<BaseWindow>().Where(w => w.CompletelyOpen))
-                    {
-                        read.Add(w is GenericMessageWindow ? Field<TMPro.TextMeshProUGUI>(w, "Title").text : w.GetType().Name);
-                        if (w is GenericMessageWindow || w is EmployeeMessageWindow || w is EmployeeMessageWithoutStatsWindow || w is PerkEarnedWindow || w is CrimeReportWindow || w is EmployeeDiedOrInjuredWindow || w is InvestigationResultsWindow)
-                        {
-                            Player.Program.Call(w.GetType().Name + ".Close");
-                        }
-                    }
-                    if (Open<TutorialMessageWindow>() != null)
-                    {
-                        Player.Program.Call("TutorialMessageWindow.Proceed");
-                    }
-                    SpendLevelUpPoints();
-                }
-                return done();
-            }, maxFrames);
+                read.AddRange(Object.FindObjectsOfType<BaseWindow>().Where(w => w.CompletelyOpen).Select(w => w is GenericMessageWindow ? Field<TMPro.TextMeshProUGUI>(w, "Title").text : w.GetType().Name));
+                Answer();
+            });
         }
 
         [Fact]

@@ -17,45 +17,25 @@ namespace Game.Tests
             this.session = session;
         }
 
-        /// <summary>What the player does between two days: reads messages, follows tutorials, keeps his officers at work, leaves the shop and the shift's inventory, clicks to go on.</summary>
+        /// <summary>What the player does between two days besides answering windows: keeps his officers at work, leaves the shop, clicks to go on.</summary>
         private bool Play(System.Func<bool> done, int maxFrames)
         {
-            return session.RunUntil(() =>
+            return Screens.Play(session, done, maxFrames, () =>
             {
-                if (Time.frameCount % 30 == 0)
+                if (Open<DayOffWindow>() != null)
                 {
-                    BaseWindow message = Object.FindObjectsOfType<BaseWindow>().FirstOrDefault(w => w.CompletelyOpen && (w is EmployeeMessageWindow || w is EmployeeMessageWithoutStatsWindow || w is PerkEarnedWindow));
-                    if (message != null)
-                    {
-                        Player.Program.Call(message.GetType().Name + ".Close");
-                    }
-                    else if (Open<TutorialMessageWindow>() != null)
-                    {
-                        Player.Program.Call("TutorialMessageWindow.Proceed");
-                    }
-                    else if (Open<DayOffWindow>() != null)
-                    {
-                        Player.Program.Call("DayOffWindow.Deny");
-                    }
-                    else if (Open<CopLevelUpWindow>() != null)
-                    {
-                        Player.Program.Call("CopLevelUpWindow.OnNextButton");
-                    }
-                    else if (Open<ShiftInventoryScreen>() != null)
-                    {
-                        Player.Program.Call("ShiftInventoryScreen.OnButtonClicked");
-                    }
-                    else if (Open<DayEndShopWindow>() != null)
-                    {
-                        Player.Program.Call("DayEndShopWindow.Close");
-                    }
-                    else
-                    {
-                        StandIn.Engine.Click(0);
-                    }
+                    Player.Program.Call("DayOffWindow.Deny");
                 }
-                return done();
-            }, maxFrames);
+                else if (Open<DayEndShopWindow>() != null)
+                {
+                    Player.Program.Call("DayEndShopWindow.Close");
+                }
+                else if (!Object.FindObjectsOfType<BaseWindow>().Any(w => w.CompletelyOpen))
+                {
+                    StandIn.Engine.Click(0);
+                }
+                Answer();
+            });
         }
 
         [Fact]

@@ -17,31 +17,9 @@ namespace Game.Tests
             this.session = session;
         }
 
-        /// <summary>What the player does about the windows that follow: closes messages, rewards and level-ups, follows tutorials.</summary>
         private bool Play(System.Func<bool> done, int maxFrames)
         {
-            return session.RunUntil(() =>
-            {
-                if (Time.frameCount % 30 == 0)
-                {
-                    foreach (BaseWindow w in Object.FindObjectsOfType<BaseWindow>().Where(w => w.CompletelyOpen))
-                    {
-                        if (w is EmployeeMessageWindow || w is EmployeeMessageWithoutStatsWindow || w is PerkEarnedWindow || w is MoneyRecievedWindow || w is GenericMessageWindow)
-                        {
-                            Player.Program.Call(w.GetType().Name + ".Close");
-                        }
-                        else if (w is TutorialMessageWindow)
-                        {
-                            Player.Program.Call("TutorialMessageWindow.Proceed");
-                        }
-                        else if (w is CopLevelUpWindow)
-                        {
-                            Player.Program.Call("CopLevelUpWindow.OnNextButton");
-                        }
-                    }
-                }
-                return done();
-            }, maxFrames);
+            return Screens.Play(session, done, maxFrames);
         }
 
         [Fact]
