@@ -22,19 +22,6 @@ namespace Game.Tests
             return string.Join(",", Object.FindObjectsOfType<BaseWindow>().Where(w => w.IsOpen).Select(w => w.name)) + "\n" + session.Log;
         }
 
-        /// <summary>The player reads the tutorials that come up.</summary>
-        private bool Play(System.Func<bool> done, int maxFrames)
-        {
-            return session.RunUntil(() =>
-            {
-                if (Time.frameCount % 30 == 0 && Open<TutorialMessageWindow>() != null)
-                {
-                    Player.Program.Call("TutorialMessageWindow.Proceed");
-                }
-                return done();
-            }, maxFrames);
-        }
-
         [Fact]
         public void DayZerosCarWashIsPlannedOnTheAssaultScreenAndGoesToTheNextDay()
         {
@@ -52,7 +39,7 @@ namespace Game.Tests
             GameSettings.Current.Tutorial.FirstAssault = false;
             GameLevelManager.LoadLevel("Map");
             AssaultScreen screen = null;
-            Assert.True(Play(() => (screen = Open<AssaultScreen>()) != null && screen.HasFocus, 3000), Windows());
+            Assert.True(Play(session, () => (screen = Open<AssaultScreen>()) != null && screen.HasFocus, 3000), Windows());
 
             // Its tutorial has shown the checklist and both entries; the six officers of the day hold their slots with all intel.
             Assert.True(GameSettings.Current.Tutorial.FirstAssault);
@@ -69,9 +56,9 @@ namespace Game.Tests
             // An entry's intel and assignments open from its menu and close again.
             screen.Blueprint.Entries[1].ShowAssignments();
             Assert.True(session.RunUntil(() => Open<AssaultAssignmentWindow>() != null, 600), Windows());
-            Assert.True(Play(() => Open<TutorialMessageWindow>() == null && Open<AssaultAssignmentWindow>() != null, 600), Windows());
+            Assert.True(Play(session, () => Open<TutorialMessageWindow>() == null && Open<AssaultAssignmentWindow>() != null, 600), Windows());
             Player.Program.Call("AssaultAssignmentWindow.Close");
-            Assert.True(Play(() => screen.HasFocus, 600), Windows());
+            Assert.True(Play(session, () => screen.HasFocus, 600), Windows());
 
             // Go, once its bar is full, ends the assault screen: the raid's story plays and the next day starts.
             Button go = screen.transform.Find("Content/DayZeroButtons/Go").GetComponent<Button>();
@@ -80,6 +67,116 @@ namespace Game.Tests
             Assert.True(session.RunUntil(() => SceneName == "DayStart" && GameManager.State.Day == 1, 20000), Windows());
             Assert.DoesNotContain("[Exception]", session.Log.ToString().Substring(logStart));
             GameManager.GameSave.DayZero.ReachedAssault = false;
+        }
+
+        /// <summary>The player answers windows as usual and declines the offers that come with the day's messages.</summary>
+        private static void Decline()
+        {
+            if (Open<EmployeeConfirmationWindow>() != null)
+            {
+                Player.Program.Call("EmployeeConfirmationWindow.OnNo");
+            }
+            Answer();
+        }
+
+        [Fact]
+        public void TheCircusRaidIsPlannedOnTheAssaultScreenAndPlayedOnItsLastDay()
+        {
+            // The circus raid's last day, its special objective done on an earlier day; the shift is over, the player holds the
+            // batons its slots ask for, the loot and money its informants want.
+            session.RunUntil(() => !GameLevelManager.IsLoading && !ScreenFade.IsFading, 600);
+            int logStart = session.Log.ToString().Length;
+            StartNewGameOnDay(38);
+            var raid = new Assault("TIEASSAULT") { SpecialObjectiveCompleted = true };
+            GameManager.State.Assaults.Items.Add(raid);
+            GameManager.State.Assaults.WiretapUnlocked = true;
+            // The map scene's card list has no sniper card template of its own yet (its one card prefab has no sniper part): the
+            // sniper, out from day 10, is kept off the map here.
+            GameManager.State.Sniper.Arrested = true;
+            GameManager.State.Inventory.Items.AddRange(Enumerable.Repeat(TacticsItems.Baton, 6));
+            GameManager.State.Loot.AddRange(new[] { "LOOT_TOBACCO", "LOOT_TOBACCO" });
+            GameManager.State.Jack.EarnMoney(5000);
+            GameManager.State.UpdateDay(GameManager.State.ActualDayLengthInSeconds);
+            GameLevelManager.LoadLevel("Map");
+            // The day's messages are read: a click on each in the message list opens it, and it is closed (an offer declined).
+            Assert.True(Play(session, () =>
+            {
+                MessageListItem unread = Object.FindObjectsOfType<MessageListItem>().FirstOrDefault();
+                if (unread != null && Time.frameCount % 30 == 15 && !Object.FindObjectsOfType<BaseWindow>().Any(w => w.IsOpen))
+                {
+                    typeof(MessageListItem).GetMethod("OnClick", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(unread, null);
+                }
+                return SceneName == "Map" && Object.FindObjectOfType<MapTopPanel>() is MapTopPanel panel && panel.EndTheDayVisible && MessageList.Instance.NumUnreadMessages == 0;
+            }, 3000, Decline), Windows());
+
+            // Ending the day opens the raid on the assault screen: the deadline is today.
+            Object.FindObjectOfType<EndTheDayButton>().GetComponent<Button>().onClick.Invoke();
+            AssaultScreen screen = null;
+            Assert.True(Play(session, () => (screen = Open<AssaultScreen>()) != null && screen.HasFocus, 1200, Decline), Windows());
+            Assert.Equal(TextDatabase.Localize("FinalAssaultDayTitle"), screen.transform.Find("Content/Deadline").GetComponent<TMPro.TextMeshProUGUI>().text.Split('>').Last());
+
+            foreach (AssaultEntryButton entryButton in screen.Blueprint.Entries)
+            {
+                // Each entry's three informants are paid, from its intel window.
+                AssaultEntry entry = (AssaultEntry)typeof(AssaultEntryButton).GetField("entry", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(entryButton);
+                entryButton.ShowIntel();
+                AssaultIntelWindow intel = null;
+                Assert.True(Play(session, () => (intel = Open<AssaultIntelWindow>()) != null, 600, Decline), Windows());
+                // After the shift the wiretap's dispatch opens from there too (it is left unsent).
+                Assert.True(intel.transform.Find("Content/Wiretap").gameObject.activeSelf);
+                Player.Program.Call("AssaultIntelWindow.ShowWiretap");
+                Assert.True(Play(session, () => Open<AssaultWiretapDispatchWindow>() != null, 600, Decline), Windows());
+                Player.Program.Call("AssaultWiretapDispatchWindow.Close");
+                Assert.True(Play(session, () => Open<AssaultIntelWindow>() != null && intel.HasFocus, 600, Decline), Windows());
+                foreach (AssaultInformantCard card in intel.GetComponentsInChildren<AssaultInformantCard>())
+                {
+                    Click(card);
+                    Assert.True(Play(session, () => Open<TacticsClueBuyWindow>() != null, 600, Decline), Windows());
+                    Player.Program.Call("TacticsClueBuyWindow.Buy");
+                    Assert.True(Play(session, () => Open<TacticsClueWindow>() != null, 600, Decline), Windows());
+                    Player.Program.Call("TacticsClueWindow.Close");
+                    Assert.True(Play(session, () => Open<AssaultIntelWindow>() != null && intel.HasFocus, 600, Decline), Windows());
+                }
+                Assert.Equal(3, entry.NumIntel);
+                Player.Program.Call("AssaultIntelWindow.Close");
+
+                // Then three qualified officers are picked from the card list for its slots.
+                entryButton.ShowAssignments();
+                Assert.True(Play(session, () => Open<AssaultAssignmentWindow>() != null, 600, Decline), Windows());
+                for (int i = 0; i < 3; i++)
+                {
+                    ResourceCard card = OverlayCardList.Instance.GetComponentsInChildren<ResourceCard>()
+                        .First(c => c.Resource is Employee e && e.Stats.IsLoyal && !raid.IsCopAssigned(e) && entry.CopQualifiedForAny(e));
+                    card.GetComponent<Button>().onClick.Invoke();
+                    Assert.True(Play(session, () => Open<TutorialMessageWindow>() == null, 600, Decline), Windows());
+                }
+                Assert.Equal(3, entry.NumCops);
+                Player.Program.Call("AssaultAssignmentWindow.Close");
+                Assert.True(Play(session, () => screen.HasFocus, 600, Decline), Windows());
+            }
+
+            // The inventory shows the six officers with their gear.
+            Player.Program.Call("AssaultScreen.ShowInventory");
+            Assert.True(Play(session, () => Open<AssaultInventoryWindow>() != null, 600, Decline), Windows());
+            Assert.Equal(6, Open<AssaultInventoryWindow>().GetComponentsInChildren<UnitInfoCard>().Length);
+            Player.Program.Call("AssaultInventoryWindow.Close");
+
+            // With the checklist done Go opens: the raid is played with its six officers, until the circus mission's rules end it.
+            Button go = screen.transform.Find("Content/NormalButtons/Go").GetComponent<Button>();
+            Assert.True(Play(session, () => screen.HasFocus && go.interactable, 600, Decline), Windows());
+            Player.Program.Call("AssaultScreen.Go");
+            Battle battle = null;
+            Assert.True(session.RunUntil(() => SceneName == "TieAssault" && (battle = Object.FindObjectOfType<Battle>()) != null && battle.Initialized
+                && Open<TacticsStartScreen>() != null, 3000), Windows());
+            Assert.Equal(6, battle.Battleground.Cops.Count);
+            Assert.NotNull(battle.CircusMission);
+            Player.Program.Call("TacticsStartScreen.Close");
+            Assert.True(session.RunUntil(() => battle.GameStarted && battle.PhaseController.PlayerPhase.IsActive && !battle.PhaseController.PlayerPhase.IsPrepairing, 3000), Windows());
+            EndTurns(session, battle, 5, Windows);
+            Assert.True(battle.GameEnded, Windows());
+            Assert.DoesNotContain("[Exception]", session.Log.ToString().Substring(logStart));
+            GameLevelManager.LoadLevel("MainMenu", false, GameManager.GameOver);
+            Assert.True(session.RunUntil(() => SceneName == "MainMenu" && !GameLevelManager.IsLoading && !ScreenFade.IsFading, 1200), session.Log.ToString());
         }
     }
 }

@@ -48,10 +48,7 @@ namespace Game.Tests
             {
                 session.RunUntil(() => !GameLevelManager.IsLoading && !ScreenFade.IsFading, 600);
                 int logStart = session.Log.ToString().Length;
-                GameManager.GameOver();
-                GameManager.NewGame();
-                GameManager.InitializeNewDay(10);
-                GameManager.StartTheDay();
+                Screens.StartNewGameOnDay(10);
                 GameManager.State.Tactics.Clear();
                 GameManager.State.Tactics.Id = mission.Id;
                 List<Employee> cops = GameManager.State.Employees.Employees.Where(e => !e.IsDead && !e.Injured).Take(mission.Cops).ToList();
@@ -62,14 +59,22 @@ namespace Game.Tests
                 Assert.Equal(mission.Cops, battle.Battleground.Cops.Count);
                 Assert.NotEmpty(battle.Battleground.Enemies);
 
-                PlayerBattlePhase players = battle.PhaseController.PlayerPhase;
-                for (int turn = 1; turn <= 5 && !battle.GameEnded; turn++)
+                TacticsBomb bomb = battle.Battleground.Bombs.FirstOrDefault();
+                if (bomb != null)
                 {
-                    battle.TacticsUI.EndTurn.OnButtonDown();
-                    Assert.True(session.RunUntil(() => battle.GameEnded || battle.PhaseController.EnemyPhase.IsActive, 600), State(battle, logStart));
-                    battle.TacticsUI.EndTurn.OnButtonUp();
-                    Assert.True(session.RunUntil(() => battle.GameEnded || (players.IsActive && !players.IsPrepairing), 6000), State(battle, logStart));
+                    // Where a bomb waits, the selected cop walks onto it and tries to defuse it: that decides the mission.
+                    Cop cop = battle.PhaseController.PlayerPhase.SelectedUnit;
+                    var path = new List<CellData>();
+                    float cost = battle.Battleground.PathFinder.Search(battle.grid.GetCellBy2DCoords(cop.GridX, cop.GridY), battle.grid.GetCellBy2DCoords(bomb.GridX, bomb.GridY),
+                        cop.MaxMoveDistance * 2, false, path);
+                    bool moved = false;
+                    cop.FollowPath(path, PathFinder.GetActionPoints(cost, cop.MaxMoveDistance), () => { }, () => moved = true);
+                    Assert.True(session.RunUntil(() => moved, 1200), State(battle, logStart));
+                    cop.GetActions(cop).First(a => a.ActionType == TacticsActions.DiffuseBomb && a.IsAvailable).Execute(() => { });
+                    Assert.True(session.RunUntil(() => battle.GameEnded, 1200), State(battle, logStart));
+                    Assert.Equal(bomb.IsDefused, battle.MissionSuccessfull);
                 }
+                Screens.EndTurns(session, battle, 5, () => State(battle, logStart));
                 Assert.True(battle.GameEnded, mission.Scene + State(battle, logStart));
                 Assert.DoesNotContain("[Exception]", session.Log.ToString().Substring(logStart));
                 Assert.DoesNotContain("No slot found", session.Log.ToString().Substring(logStart));
@@ -83,10 +88,7 @@ namespace Game.Tests
         {
             session.RunUntil(() => !GameLevelManager.IsLoading && !ScreenFade.IsFading, 600);
             int logStart = session.Log.ToString().Length;
-            GameManager.GameOver();
-            GameManager.NewGame();
-            GameManager.InitializeNewDay(10);
-            GameManager.StartTheDay();
+            Screens.StartNewGameOnDay(10);
             var gang = new Gang();
             gang.Initialize("WOODSMEN");
             GameManager.State.Gangs.Items.Add(gang);

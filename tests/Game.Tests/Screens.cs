@@ -88,5 +88,30 @@ namespace Game.Tests
         {
             typeof(UIListItem).GetMethod("OnClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(item, null);
         }
+
+        /// <summary>A new game on that day, its shift started (a game in progress is ended first).</summary>
+        public static void StartNewGameOnDay(int day)
+        {
+            if (GameManager.State != null)
+            {
+                GameManager.GameOver();
+            }
+            GameManager.NewGame();
+            GameManager.InitializeNewDay(day);
+            GameManager.StartTheDay();
+        }
+
+        /// <summary>In a battle, the end turn button is held and let go each player turn until the mission's rules end it or the turns run out.</summary>
+        public static void EndTurns(GameSession session, Battle battle, int turns, System.Func<string> state)
+        {
+            PlayerBattlePhase players = battle.PhaseController.PlayerPhase;
+            for (int turn = 1; turn <= turns && !battle.GameEnded; turn++)
+            {
+                battle.TacticsUI.EndTurn.OnButtonDown();
+                Xunit.Assert.True(session.RunUntil(() => battle.GameEnded || battle.PhaseController.EnemyPhase.IsActive, 600), state());
+                battle.TacticsUI.EndTurn.OnButtonUp();
+                Xunit.Assert.True(session.RunUntil(() => battle.GameEnded || (players.IsActive && !players.IsPrepairing), 6000), state());
+            }
+        }
     }
 }
