@@ -53,9 +53,8 @@ namespace Game.Tests
             Assert.True(checklist[1].IsChecked && checklist[2].IsChecked);
             Assert.Equal(TextDatabase.Localize("NektieAssault"), screen.transform.Find("Content/Deadline").GetComponent<TMPro.TextMeshProUGUI>().text.Split('>').Last());
 
-            // An entry's intel and assignments open from its menu and close again.
+            // An entry's assignments open from its menu (its tutorial read) and close again.
             screen.Blueprint.Entries[1].ShowAssignments();
-            Assert.True(session.RunUntil(() => Open<AssaultAssignmentWindow>() != null, 600), Windows());
             Assert.True(Play(session, () => Open<TutorialMessageWindow>() == null && Open<AssaultAssignmentWindow>() != null, 600), Windows());
             Player.Program.Call("AssaultAssignmentWindow.Close");
             Assert.True(Play(session, () => screen.HasFocus, 600), Windows());
