@@ -699,7 +699,7 @@ public class EmployeeCollection
                     }
                 }
             }
-            if (employee.Gender == GenderTypes.Female)
+            if (employee.Gender == GenderTypes.Male)
             {
                 GameManager.State.InYourFaceMissions.TryScheduleNewMissionInstantly("IYF0013");
             }

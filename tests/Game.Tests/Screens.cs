@@ -3,6 +3,7 @@ using System.Reflection;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.SceneManagement;
+using Xunit;
 
 namespace Game.Tests
 {
@@ -48,7 +49,16 @@ namespace Game.Tests
         {
             foreach (BaseWindow w in Object.FindObjectsOfType<BaseWindow>().Where(w => w.CompletelyOpen))
             {
-                if (w is GenericMessageWindow || w is EmployeeMessageWindow || w is EmployeeMessageWithoutStatsWindow || w is PerkEarnedWindow || w is CrimeReportWindow
+                if (w is ConfirmationWithImageWindow)
+                {
+                    // An offer that comes up during the day: the player turns it down.
+                    Player.Program.Call("ConfirmationWithImageWindow.OnNo");
+                }
+                else if (w is GenericWithChoicesWindow)
+                {
+                    Player.Program.Call("GenericWithChoicesWindow.OnChoice3");
+                }
+                else if (w is GenericMessageWindow || w is EmployeeMessageWindow || w is EmployeeMessageWithoutStatsWindow || w is PerkEarnedWindow || w is CrimeReportWindow
                     || w is EmployeeDiedOrInjuredWindow || w is InvestigationResultsWindow || w is MoneyRecievedWindow || w is CopLoyaltyChangedWindow)
                 {
                     Player.Program.Call(w.GetType().Name + ".Close");
@@ -64,6 +74,59 @@ namespace Game.Tests
                 Player.Program.Call("ShiftInventoryScreen.OnButtonClicked");
             }
             SpendLevelUpPoints();
+        }
+
+        /// <summary>Nothing loads and the screen rests, faded in or black (as a story scene leaves it), not halfway through a fade.</summary>
+        public static bool Settled()
+        {
+            Animator fade = Object.FindObjectOfType<ScreenFade>()?.GetComponent<Animator>();
+            return !GameLevelManager.IsLoading && (fade == null || fade.GetCurrentAnimatorStateInfo(0).IsName("ScreenBlack") || fade.GetCurrentAnimatorStateInfo(0).IsName("ScreenVisible"));
+        }
+
+        /// <summary>The tutorials the player follows from here are seen on a copy; the settings as they were are returned, to be put back.</summary>
+        public static TutorialSettings SeeTutorialsOnACopy()
+        {
+            TutorialSettings seen = GameSettings.Current.Tutorial;
+            GameSettings.Current.Tutorial = new TutorialSettings();
+            foreach (PropertyInfo flag in typeof(TutorialSettings).GetProperties().Where(p => p.CanWrite))
+            {
+                flag.SetValue(GameSettings.Current.Tutorial, flag.GetValue(seen));
+            }
+            return seen;
+        }
+
+        /// <summary>
+        /// A new game on that day's map, its shift started. The tutorials the player follows there are seen on a copy, which
+        /// <see cref="BackToTheMainMenu"/> puts back, so that the tests that follow see them as they were.
+        /// </summary>
+        public static TutorialSettings NewGameOnTheMap(GameSession session, int day)
+        {
+            Assert.True(session.RunUntil(Settled, 600), session.Log.ToString());
+            TutorialSettings seen = SeeTutorialsOnACopy();
+            if (GameManager.State != null)
+            {
+                GameManager.GameOver();
+            }
+            GameManager.NewGame();
+            GameManager.InitializeNewDay(day);
+            GameLevelManager.LoadLevel("Map");
+            Assert.True(Play(session, () => GameManager.DayStarted, 3000), session.Log.ToString());
+            return seen;
+        }
+
+        /// <summary>The map's clock moves on to just before that hour (24-hour, as the data gives it).</summary>
+        public static void SkipTo(float time)
+        {
+            float hours = GameUtilities.DataTimeToGameTime(time) - 0.01f - GameManager.State.HoursPassed;
+            GameManager.State.UpdateDay(hours / GameManager.State.DayLengthInHours * GameManager.State.ActualDayLengthInSeconds);
+        }
+
+        /// <summary>The game ends at the main menu; the tutorials are as they were before <see cref="NewGameOnTheMap"/>.</summary>
+        public static void BackToTheMainMenu(GameSession session, TutorialSettings seen)
+        {
+            GameLevelManager.LoadLevel("MainMenu", false, GameManager.GameOver);
+            Assert.True(session.RunUntil(() => !GameLevelManager.IsLoading && Object.FindObjectOfType<MainMenu>() != null && !ScreenFade.IsFading, 1800), session.Log.ToString());
+            GameSettings.Current.Tutorial = seen;
         }
 
         /// <summary>Runs frames until the player sees what he waits for, answering the windows in his way twice a second.</summary>
