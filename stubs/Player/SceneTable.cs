@@ -25,7 +25,7 @@ namespace Player
             new[]
             {
                 new[] { "Startup" },
-                new[] { "ManagersObject", ">InputManager", ">MusicManager", ">SoundEffectManager", ">ScreenFade+Animator", ">CustomCursor", ">EventSystem+RewiredStandaloneInputModule", ">VibrationManager({\"Vibrations\": [{}, {}, {}, {}, {}, {}, {}, {}, {}, {}, {}, {}, {}, {}, {}, {}, {}, {}, {}]})", ">BugReportUploader", ">PauseMenuActivator" },
+                new[] { "ManagersObject", ">InputManager", ">MusicManager({\"MusicSource\": \"MusicManager\"})+AudioSource({\"outputAudioMixerGroup\": \"Music\"})", ">SoundEffectManager", ">ScreenFade+Animator", ">CustomCursor", ">EventSystem+RewiredStandaloneInputModule", ">VibrationManager({\"Vibrations\": [{}, {}, {}, {}, {}, {}, {}, {}, {}, {}, {}, {}, {}, {}, {}, {}, {}, {}, {}]})", ">BugReportUploader", ">PauseMenuActivator" },
                 new[] { "GameStartup" },
             },
             new[] { new[] { "SplashScreen" }, new[] { "GameSplashScreen" } },
