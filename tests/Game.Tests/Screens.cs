@@ -3,6 +3,7 @@ using System.Reflection;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.SceneManagement;
+using Xunit;
 
 namespace Game.Tests
 {
@@ -81,6 +82,44 @@ namespace Game.Tests
                 }
                 return false;
             }, maxFrames);
+        }
+
+        /// <summary>Once nothing is loading: day 2 started on the map, then the top panel's menu button, until the pause menu is open.</summary>
+        public static void PauseOnTheMap(GameSession session)
+        {
+            Assert.True(session.RunUntil(() => !ScreenFade.IsFading && !GameLevelManager.IsLoading, 600));
+            if (GameManager.State != null)
+            {
+                GameManager.GameOver();
+            }
+            GameManager.NewGame();
+            GameManager.InitializeNewDay(2);
+            GameLevelManager.LoadLevel("Map");
+            Assert.True(Play(session, () => GameManager.DayStarted && !GameLevelManager.IsLoading && SceneName == "Map", 3000), session.Log.ToString());
+            Player.Program.Call("MapTopPanel.ShowMenu");
+            Assert.True(session.RunUntil(() => Open<PauseMenu>() != null, 600), session.Log.ToString());
+        }
+
+        /// <summary>Once nothing is loading, the main menu loaded anew, until it is shown.</summary>
+        public static void ToTheMainMenu(GameSession session)
+        {
+            Assert.True(session.RunUntil(() => !ScreenFade.IsFading && !GameLevelManager.IsLoading, 600));
+            MainMenu old = Object.FindObjectOfType<MainMenu>();
+            GameLevelManager.LoadLevel("MainMenu");
+            Assert.True(MainMenuShown(session, old), session.Log.ToString());
+        }
+
+        /// <summary>Runs frames until a main menu other than the old one is up and faded in; the message that the save can't be read
+        /// (another test may have left it damaged) is answered with Continue.</summary>
+        public static bool MainMenuShown(GameSession session, MainMenu old)
+        {
+            return Play(session, () => SceneName == "MainMenu" && Object.FindObjectOfType<MainMenu>() != old && !GameLevelManager.IsLoading && !ScreenFade.IsFading, 1800, () =>
+            {
+                if (ScreenFade.FullscreenMessageVisible)
+                {
+                    Object.FindObjectOfType<FullScreenMessageWindow>().SelectOption(2);
+                }
+            });
         }
 
         /// <summary>A click on a list item: its button's wiring in the prefab calls OnClick.</summary>

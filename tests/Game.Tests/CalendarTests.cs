@@ -1,0 +1,52 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+using static Game.Tests.Screens;
+
+namespace Game.Tests
+{
+    [Collection("Game")]
+    public class CalendarTests
+    {
+        private readonly GameSession session;
+
+        public CalendarTests(GameSession session)
+        {
+            this.session = session;
+        }
+
+        [Fact]
+        public void ASavedNovemberDayIsPickedInTheCalendarAndLoaded()
+        {
+            // Days 1 and 2 played and saved: day 1 is to be loaded on 3 November, day 2 on the 4th.
+            if (GameManager.State != null)
+            {
+                GameManager.GameOver();
+            }
+            GameManager.NewGame();
+            for (int day = 1; day <= 2; day++)
+            {
+                GameManager.InitializeNewDay();
+                GameManager.StartTheDay();
+                StorageResults saved = StorageResults.OtherError;
+                GameManager.SaveGame(false, false, result => saved = result);
+                Assert.Equal(StorageResults.Success, saved);
+            }
+            GameManager.GameOver();
+            ToTheMainMenu(session);
+
+            Player.Program.Call("MainMenu.ShowCalendar");
+            CalendarWindow calendar = null;
+            Assert.True(session.RunUntil(() => (calendar = Open<CalendarWindow>()) != null, 600), session.Log.ToString());
+            CalendarDayButton third = calendar.transform.Find("Content/Months/November").GetComponentsInChildren<CalendarDayButton>()
+                .Single(b => b.GetComponentInChildren<TMPro.TextMeshProUGUI>().text == "3");
+            third.GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+            Player.Program.Call("CalendarWindow.LoadGame");
+            Assert.True(session.RunUntil(() => Open<ConfirmationWindow>() != null, 600), session.Log.ToString());
+            Player.Program.Call("ConfirmationWindow.OnYes");
+
+            Assert.True(Play(session, () => SceneName == "DayStart" && !GameLevelManager.IsLoading && GameManager.State != null, 1800), session.Log.ToString());
+            Assert.Equal(1, GameManager.GameSave.LastDay.Day);
+        }
+    }
+}
