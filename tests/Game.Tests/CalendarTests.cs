@@ -18,7 +18,7 @@ namespace Game.Tests
         [Fact]
         public void ASavedNovemberDayIsPickedInTheCalendarAndLoaded()
         {
-            // Days 1 and 2 played and saved: day 1 is to be loaded on 3 November, day 2 on the 4th.
+            // Days 1 and 2 finished and saved: day 1 is to be loaded on 3 November, day 2 on the 4th.
             if (GameManager.State != null)
             {
                 GameManager.GameOver();
@@ -27,7 +27,6 @@ namespace Game.Tests
             for (int day = 1; day <= 2; day++)
             {
                 GameManager.InitializeNewDay();
-                GameManager.StartTheDay();
                 StorageResults saved = StorageResults.OtherError;
                 GameManager.SaveGame(false, false, result => saved = result);
                 Assert.Equal(StorageResults.Success, saved);
@@ -47,6 +46,17 @@ namespace Game.Tests
 
             Assert.True(Play(session, () => SceneName == "DayStart" && !GameLevelManager.IsLoading && GameManager.State != null, 1800), session.Log.ToString());
             Assert.Equal(1, GameManager.GameSave.LastDay.Day);
+        }
+
+        [Fact]
+        public void EveryDayOfTheGameFallsInTheCalendarsMonthsAndSnowComesDuringIt()
+        {
+            GameParametersDatabase parameters = GameParametersDatabase.Instance;
+            for (int day = 0; day <= parameters.NumDays; day++)
+            {
+                Assert.Contains(parameters.StartingDate.AddDays(day + 1).Month, new[] { 11, 12 });
+            }
+            Assert.InRange(parameters.SnowStartingDay, 1, parameters.NumDays);
         }
     }
 }
