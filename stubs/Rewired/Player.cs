@@ -55,12 +55,12 @@ namespace Rewired
 
         public bool GetAnyButton()
         {
-            return false;
+            return pressedOnFrame.ContainsValue(Time.frameCount);
         }
 
         public bool GetAnyButtonDown()
         {
-            return false;
+            return GetAnyButton();
         }
 
         public class ControllerHelper
