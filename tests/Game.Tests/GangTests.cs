@@ -64,5 +64,122 @@ namespace Game.Tests
             GameLevelManager.LoadLevel("MainMenu");
             Assert.True(session.RunUntil(() => SceneName == "MainMenu" && !GameLevelManager.IsLoading && !ScreenFade.IsFading, 1800), session.Log.ToString().Substring(logStart));
         }
+
+        /// <summary>The window's answers and messages read, as the player closes them.</summary>
+        private static void AnswerGangWindows()
+        {
+            foreach (string window in new[] { "InterrogationResultWindow", "TortureMessageWindow" })
+            {
+                BaseWindow w = (BaseWindow)Object.FindObjectOfType(StandIn.AssetReader.FindType(window));
+                if (w != null && w.CompletelyOpen)
+                {
+                    Player.Program.Call(window + ".Close");
+                }
+            }
+            Answer();
+        }
+
+        [Fact]
+        public void AGangsMemberIsInterrogatedThenTorturedAtABoughtLocationUntilHeTalks()
+        {
+            // A shift runs; the Woodsmen's first member was arrested and the player took up the gang (as the arrest's window
+            // does); a church for tortures was found (as its side story does).
+            Assert.True(session.RunUntil(() => !ScreenFade.IsFading && !GameLevelManager.IsLoading, 600));
+            int logStart = session.Log.ToString().Length;
+            GameManager.GameOver();
+            GameManager.NewGame();
+            GameManager.InitializeNewDay(9);
+            GameLevelManager.LoadLevel("Map");
+            Assert.True(Play(session, () => SceneName == "Map" && GameManager.DayStarted && !WindowManager.AnyWindowOpen, 6000), session.Log.ToString());
+            Gang gang = new Gang();
+            gang.Initialize("WOODSMEN");
+            GameManager.State.Gangs.StartInvestigation(gang, true);
+            GangMember member = gang.Members[0];
+            member.IsArrested = true;
+            GameManager.State.Gangs.ChurchUnlocked = true;
+            GameManager.State.Jack.EarnMoney(GameParametersDatabase.Instance.TortureChurchLocationPrice);
+            int money = GameManager.State.Jack.Money;
+
+            // Affairs lists the gang; its card opens the gang screen with its five members, the first one arrested.
+            BaseWindowSingleton<AffairsScreen>.Instance.OpenGangs();
+            Assert.True(Play(session, () => Open<GangsListScreen>() != null, 600), session.Log.ToString().Substring(logStart));
+            Open<GangsListScreen>().GetComponentsInChildren<UnityEngine.UI.Button>()[0].onClick.Invoke();
+            GangScreen screen = null;
+            Assert.True(Play(session, () => (screen = Open<GangScreen>()) != null, 600), session.Log.ToString().Substring(logStart));
+            GangFrame[] frames = screen.GetComponentsInChildren<GangFrame>();
+            Assert.Equal(5, frames.Length);
+            Assert.True(frames[0].transform.Find("Menu/Interrogate").gameObject.activeSelf);
+
+            // Interrogated, he gets the wrong question and says nothing.
+            frames[0].Interrogate();
+            GangInterrogationScreen interrogation = null;
+            GangInterrogationButton[] questions = null;
+            Assert.True(Play(session, () => (interrogation = Open<GangInterrogationScreen>()) != null
+                && (questions = interrogation.GetComponentsInChildren<GangInterrogationButton>()).Length == 3, 1200, AnswerGangWindows), session.Log.ToString().Substring(logStart));
+            questions.First(q => q.GetComponentInChildren<TMPro.TextMeshProUGUI>().text != TextDatabase.Localize("WOODSMEN_1_QUESTION1_1")).GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+            Assert.True(Play(session, () =>
+            {
+                if (Time.frameCount % 30 == 15)
+                {
+                    Player.Program.Call("press Submit");
+                }
+                return member.InterrogationFailed && (screen = Open<GangScreen>()) != null;
+            }, 1800, AnswerGangWindows), session.Log.ToString().Substring(logStart));
+            Assert.True(frames[0].transform.Find("Menu/Torture").gameObject.activeSelf);
+
+            // Tortured: the player pays for the church and uses, each time he may, what breaks the will.
+            frames[0].Torture();
+            Assert.True(Play(session, () => Open<TortureSelectLocationWindow>() != null && Open<TortureSelectLocationWindow>().transform.Find("Content/Layout/Church").gameObject.activeSelf, 600, AnswerGangWindows), session.Log.ToString().Substring(logStart));
+            Player.Program.Call("TortureSelectLocationWindow.SelectChurch");
+            Assert.Equal(money - GameParametersDatabase.Instance.TortureChurchLocationPrice, GameManager.State.Jack.Money);
+            GangMemberData data = GangMemberDatabase.Instance.GetMemberData("WOODSMEN", 1);
+            Assert.True(Play(session, () =>
+            {
+                TortureButton option = Object.FindObjectsOfType<TortureButton>().FirstOrDefault(b => b.Interactable && data.GetTortureData(b.TortureType).WP < 0 && data.GetTortureData(b.TortureType).HP > -3);
+                if (Open<GangTortureScreen>() != null && Open<GangTortureScreen>().HasFocus && option != null)
+                {
+                    option.Use();
+                }
+                return member.TortureSucessful && (screen = Open<GangScreen>()) != null;
+            }, 6000, AnswerGangWindows), session.Log.ToString().Substring(logStart));
+
+            // He talks: back on the map (the gang list the gang screen came from is closed), the next member's case is sent out.
+            Assert.True(member.IsCooperating);
+            Assert.True(Play(session, () => Open<InvestigationDispatchWindow>() != null, 1200, () =>
+            {
+                if (Open<GangsListScreen>() != null)
+                {
+                    Player.Program.Call("GangsListScreen.Close");
+                }
+                AnswerGangWindows();
+            }), session.Log.ToString().Substring(logStart));
+            Assert.True(gang.Members[1].InvestigationAdded);
+            Assert.Equal(gang.Members[1].InvestigationId, ((InvestigationAssignment)DispatchWindow.CurrentDispatch.Assignment).Id);
+            Assert.DoesNotContain("[Exception]", session.Log.ToString().Substring(logStart));
+            GameManager.EndTheDay();
+        }
+
+        [Fact]
+        public void AGangsFirstMembersCaseComesUpOnItsDay()
+        {
+            // Each gang of the gang list starts with its first member's case, called in on its day like any other case.
+            Assert.True(session.RunUntil(() => !ScreenFade.IsFading && !GameLevelManager.IsLoading, 600));
+            InvestigationData data = InvestigationDatabase.Instance[GangMemberDatabase.Instance.GetMemberData("WOODSMEN", 1).InvestigationId];
+            GameManager.GameOver();
+            GameManager.NewGame();
+            GameManager.InitializeNewDay(data.Day);
+            GameLevelManager.LoadLevel("Map");
+            Assert.True(Play(session, () => SceneName == "Map" && Object.FindObjectsOfType<CallListItem>().Any(i => typeof(CallListItem).GetField("call", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(i) is InvestigationAssignment a && a.Id == data.Id), 12000, () =>
+            {
+                // A request that comes in meanwhile is turned down.
+                if (Open<ConfirmationWithImageWindow>() != null)
+                {
+                    Player.Program.Call("ConfirmationWithImageWindow.OnNo");
+                }
+                Answer();
+            }), session.Log.ToString());
+            Assert.Equal("WOODSMEN", data.GangId);
+            GameManager.EndTheDay();
+        }
     }
 }

@@ -16,19 +16,6 @@ namespace Game.Tests
             this.session = session;
         }
 
-        /// <summary>Frames run while the player follows the tutorials that come up.</summary>
-        private bool Play(System.Func<bool> done, int maxFrames)
-        {
-            return session.RunUntil(() =>
-            {
-                if (Time.frameCount % 30 == 0 && Open<TutorialMessageWindow>() != null)
-                {
-                    Player.Program.Call("TutorialMessageWindow.Proceed");
-                }
-                return done();
-            }, maxFrames);
-        }
-
         [Fact]
         public void ACaseOpenedFromTheAffairsListIsSolvedWithItsGuiltySuspectSecond()
         {
@@ -39,7 +26,7 @@ namespace Game.Tests
             GameManager.NewGame();
             GameManager.InitializeNewDay(data.Day);
             GameLevelManager.LoadLevel("Map");
-            Assert.True(Play(() => SceneName == "Map" && GameManager.DayStarted && !WindowManager.AnyWindowOpen, 6000), session.Log.ToString());
+            Assert.True(Play(session, () => SceneName == "Map" && GameManager.DayStarted && !WindowManager.AnyWindowOpen, 6000), session.Log.ToString());
 
             // A case under investigation with an officer on it, who last worked on the suspect just before the guilty one.
             Employee officer = GameManager.State.Employees.Employees.First();
@@ -57,19 +44,19 @@ namespace Game.Tests
 
             // Affairs lists the cases with their officers; a click on one opens its board.
             BaseWindowSingleton<AffairsScreen>.Instance.OpenInvestigations();
-            Assert.True(Play(() => Open<InvestigationListWindow>() != null, 600), session.Log.ToString().Substring(logStart));
+            Assert.True(Play(session, () => Open<InvestigationListWindow>() != null, 600), session.Log.ToString().Substring(logStart));
             InvestigationListItem item = Open<InvestigationListWindow>().GetComponentsInChildren<InvestigationListItem>().Single();
             Assert.Equal(officer.Surname, item.GetComponentInChildren<EmployeeCard>().Employee.Surname);
             item.OpenInvestigation();
             InvestigationScreen screen = null;
             InvestigationFramePanelManager frames = null;
-            Assert.True(Play(() => (screen = Open<InvestigationScreen>()) != null && screen.HasFocus
+            Assert.True(Play(session, () => (screen = Open<InvestigationScreen>()) != null && screen.HasFocus
                 && !(frames = (InvestigationFramePanelManager)typeof(InvestigationScreen).GetField("FramesManager", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(screen)).DoingAnimation, 600), session.Log.ToString().Substring(logStart));
             Assert.Same(investigation.Suspects[before], frames.CurrentSuspect);
 
             // Action1 switches to the next suspect once the board's move-back animation has ended.
             Player.Program.Call("press Action1");
-            Assert.True(Play(() => frames.CurrentSuspect == guilty && !frames.DoingAnimation, 600), session.Log.ToString().Substring(logStart));
+            Assert.True(Play(session, () => frames.CurrentSuspect == guilty && !frames.DoingAnimation, 600), session.Log.ToString().Substring(logStart));
 
             // The frames in their order complete the story; the suspect is indicted.
             for (int frame = 1; frame <= 5; frame++)
@@ -77,10 +64,10 @@ namespace Game.Tests
                 frames.CurrentPanel.GetComponentsInChildren<InvestigationFrameSlot>().First(f => f.Frame != null && f.Frame.FrameId == frame).SendFrameToOtherList();
                 session.RunUntil(() => false, 2);
             }
-            Assert.True(Play(() => Open<SequenceCompletedPopup>() != null, 600), session.Log.ToString().Substring(logStart));
+            Assert.True(Play(session, () => Open<SequenceCompletedPopup>() != null, 600), session.Log.ToString().Substring(logStart));
             Player.Program.Call("SequenceCompletedPopup.Indict");
             Player.Program.Call("SequenceCompletedPopup.Indict");
-            Assert.True(Play(() => guilty.Indicted && !WindowManager.AnyWindowOpen, 600), session.Log.ToString().Substring(logStart));
+            Assert.True(Play(session, () => guilty.Indicted && !WindowManager.AnyWindowOpen, 600), session.Log.ToString().Substring(logStart));
             Assert.DoesNotContain("[Exception]", session.Log.ToString().Substring(logStart));
 
             // The shift ends; the next test starts its own game.
