@@ -321,12 +321,32 @@ public class Jack
 		}
 	}
 
+	/// <summary>
+	/// Jack is arrested for the reason set: the game ends with that reason's message once the day
+	/// has started.
+	/// </summary>
 	private void Arrest()
 	{
+		string title = TextDatabase.Localize("GameOver" + this.ArrestReason + "Title", true);
+		string description = TextDatabase.Localize("GameOver" + this.ArrestReason + "Description", true);
+		DayManager.ScheduleAction(0f, delegate()
+		{
+			BaseWindowSingleton<GameOverWindow>.Instance.Show(title, description, true);
+		});
 	}
 
+	/// <summary>
+	/// Pays the salary set on payday into Jack's money and shows it once the day has started.
+	/// </summary>
 	private void DoSalary()
 	{
+		int salary = this.OutstandingSalray;
+		this.OutstandingSalray = 0;
+		this.EarnMoney(salary);
+		DayManager.ScheduleAction(0f, delegate()
+		{
+			BaseWindowSingleton<MoneyRecievedWindow>.Instance.ShowSalary(salary);
+		});
 	}
 
 	private bool waitForReturnDebt;

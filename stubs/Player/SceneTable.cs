@@ -14,7 +14,7 @@ namespace Player
         /// Scene name, then its root objects: each a list of component class names. An entry starting with '>' is an
         /// inactive child, one starting with '/' an active child, one starting with '*' a prefab the scene refers to (a prefab
         /// asset, copied when used); a name with a '/' in it is a path ("/Name/", "/Parent/Child" under an earlier child)
-        /// that only names the object; '+' joins the components of one object;
+        /// that only names the object (so does a prefab's name ending in '/'); '+' joins the components of one object;
         /// "(Field=value)" after a class name is a value the scene sets on that component, "({...})" its fields as a
         /// prefab writes them (a reference to a scene object by its path below the root object). A root "@Bundle/Path/Asset" is
         /// the prefab of that name in that bundle file (the scene's own map data), copied into the scene; "(Field=value)" after
@@ -34,7 +34,8 @@ namespace Player
             new[] { new[] { "DayStart" }, new[] { "DayStartScreen" }, new[] { "MapWindowManager" } },
             new[] { new[] { "ShiftStart" }, new[] { "ShiftStartScreen" }, new[] { "MapWindowManager" } },
             new[] { new[] { "InvestigationMorning" }, new[] { "Canvas", "/InvestigationMorningUI", "/MapTopPanel", "/TopButtonsBase+Button", "/OverlayCardList", "*ResourceCard+Button" }, new[] { "MapWindowManager" } },
-            new[] { new[] { "FoodDelivery" }, new[] { "Canvas", "/FoodDeliveryScreen", "/OverlayCardList" }, new[] { "MapWindowManager" } },
+            new[] { new[] { "FoodDelivery" }, new[] { "Canvas", "/FoodDeliveryScreen", "/OverlayCardList",
+                "*ResourceCard+Button" }, new[] { "MapWindowManager" } },
             new[] { new[] { "RadioRoom" }, new[] { "RadioRoom" }, new[] { "MapWindowManager" } },
             new[] { new[] { "VinylRoom" }, new[] { "VinylRoom" }, new[] { "MapWindowManager" } },
             new[]
@@ -50,10 +51,12 @@ namespace Player
                     "/Routes/", "/Routes/Road0+RouteEdgeObject({\"Lines\": [\"Routes/Road0\"]})+UnityEngine.UI.Image", "/Routes/Road1+RouteEdgeObject({\"Lines\": [\"Routes/Road1\"]})+UnityEngine.UI.Image", "/Routes/Road2+RouteEdgeObject({\"Lines\": [\"Routes/Road2\"]})+UnityEngine.UI.Image",
                 },
                 new[] { "MapSoundManager" }, new[] { "CameraBlurController" }, new[] { "MapWindowManager" },
-                new[] { "Canvas", "/MapUIManager", "/MapTopPanel", "/TopButtonsBase+Button", "/EndTheDayButton+Button", "/CallList", "*CallListItem+Button", "/MessageList", "*MessageListItem+Button", "/MapCardList", "/OverlayCardList", "*ResourceCard+Button" },
+                new[] { "Canvas", "/MapUIManager", "/MapTopPanel", "/TopButtonsBase+Button", "/EndTheDayButton+Button", "/CallList", "*CallListItem+Button", "/MessageList", "*MessageListItem+Button", "/MapCardList", "/OverlayCardList", "*ResourceCard+Button",
+                    "*SniperCard/+ResourceCard({\"slotType\": \"Sniper\", \"EmployeeCard\": null})+Button" },
             },
             new[] { new[] { "MapOld" }, new[] { "OldMapManager", ">OldMapPin+Button" }, new[] { "Canvas", "/OldMapCardList", "/OldDispatchWindow" }, new[] { "MapWindowManager" } },
-            new[] { new[] { "ShiftEnd" }, new[] { "DayEndScreen" }, new[] { "Canvas", "/OverlayCardList" }, new[] { "MapWindowManager" } },
+            new[] { new[] { "ShiftEnd" }, new[] { "DayEndScreen" }, new[] { "Canvas", "/OverlayCardList",
+                "*ResourceCard+Button" }, new[] { "MapWindowManager" } },
             new[] { new[] { "BlackJack" }, new[] { "BlackJackGame({\"OpponentCards\": \"OpponentCards\", \"PlayerCards\": \"PlayerCards\"})", "/OpponentCards/+BlackJackCardList({\"ExitUp\": true})", "/PlayerCards/+BlackJackCardList", "*BlackJackCard" }, new[] { "MapWindowManager" } },
             new[] { new[] { "PoliceStation" }, new[] { "Battle" }, new[] { "MapWindowManager" } },
             new[] { new[] { "Credits" }, new[] { "CreditsScreen" } },
@@ -101,7 +104,8 @@ namespace Player
                     bool named = false;
                     if (name.StartsWith("*"))
                     {
-                        target = Placeholders.Prefab(name.Substring(1).Split('+', '(')[0], go.transform is RectTransform);
+                        named = name.Split('+', '(')[0].EndsWith("/");
+                        target = Placeholders.Prefab(name.Substring(1).Split('+', '(')[0].TrimEnd('/'), go.transform is RectTransform);
                         prefabs.Add(target);
                     }
                     else if (name.StartsWith(">") || name.StartsWith("/"))
@@ -163,7 +167,13 @@ namespace Player
                     {
                         continue;
                     }
-                    Component target = components.FirstOrDefault(c => f.FieldType.IsInstanceOfType(c) && c.gameObject != component.gameObject);
+                    if (Placeholders.IsKeptEmpty(component, f.Name))
+                    {
+                        continue;
+                    }
+                    // Of several, a template takes the prefab that its name names ("SniperCardTemplate" the prefab "SniperCard").
+                    Component[] candidates = components.Where(c => f.FieldType.IsInstanceOfType(c) && c.gameObject != component.gameObject).ToArray();
+                    Component target = candidates.FirstOrDefault(c => f.Name == c.gameObject.name + "Template") ?? candidates.FirstOrDefault();
                     if (target != null)
                     {
                         f.SetValue(component, target);

@@ -5,7 +5,7 @@
 // {"$prefab": {"name": "...", "active": true, "components": [{"$type": "ClassName", ...}], "children": [...]}},
 // where a field naming a component or object takes the child at that path ("" for the root), else the prefab of that name in
 // the same bundle (its component of that type), and a field naming another asset (an animator controller ...) takes the asset
-// of that name in the same bundle when the bundle holds it as JSON.
+// of that name in the same bundle when the bundle holds it as JSON; a reference set to null stays empty (no placeholder).
 // Any other entry is art: loading it gives a blank placeholder of the requested type with the entry's name.
 using System;
 using System.Collections;
@@ -206,6 +206,10 @@ namespace StandIn
                     throw new InvalidDataException(type.Name + " has no field " + property.Name);
                 }
                 field.SetValue(target, Convert(property.Value, field.FieldType, prefabRoot));
+                if (property.Value.ValueKind == JsonValueKind.Null && target is Component component && typeof(Object).IsAssignableFrom(field.FieldType))
+                {
+                    Placeholders.KeepEmpty(component, field.Name);
+                }
             }
         }
 

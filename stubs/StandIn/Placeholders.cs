@@ -1,6 +1,8 @@
 // Stand-in for a scene's wiring (Unity engine): fills the empty references of a built scene or prefab with blank placeholders.
 using System;
+using System.Collections.Generic;
 using System.Linq;
+using System.Runtime.CompilerServices;
 using System.Reflection;
 using UnityEngine;
 using Object = UnityEngine.Object;
@@ -11,6 +13,20 @@ namespace StandIn
     {
         /// <summary>How deep placeholders get placeholders of their own.</summary>
         private const int MaxDepth = 2;
+
+        /// <summary>References that a prefab or scene sets to null: they stay empty, as in Unity.</summary>
+        private static readonly ConditionalWeakTable<Component, HashSet<string>> keptEmpty = new ConditionalWeakTable<Component, HashSet<string>>();
+
+        public static void KeepEmpty(Component component, string field)
+        {
+            keptEmpty.GetOrCreateValue(component).Add(field);
+        }
+
+        public static bool IsKeptEmpty(Component component, string field)
+        {
+            HashSet<string> fields;
+            return keptEmpty.TryGetValue(component, out fields) && fields.Contains(field);
+        }
 
         public static void Fill(GameObject root)
         {
@@ -47,7 +63,7 @@ namespace StandIn
             Serialization.FillEmpty(component);
             foreach (FieldInfo f in Serialization.Fields(component.GetType()))
             {
-                if (!typeof(Object).IsAssignableFrom(f.FieldType)
+                if (!typeof(Object).IsAssignableFrom(f.FieldType) || IsKeptEmpty(component, f.Name)
                     || (Serialization.IsEngineType(f.DeclaringType) && !f.IsDefined(typeof(SerializeField), true)))
                 {
                     continue;

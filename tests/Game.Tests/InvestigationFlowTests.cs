@@ -46,7 +46,7 @@ namespace Game.Tests
                     foreach (BaseWindow w in Object.FindObjectsOfType<BaseWindow>().Where(w => w.CompletelyOpen))
                     {
                         read.Add(w is GenericMessageWindow ? Field<TMPro.TextMeshProUGUI>(w, "Title").text : w.GetType().Name);
-                        if (w is GenericMessageWindow || w is EmployeeMessageWindow || w is EmployeeMessageWithoutStatsWindow || w is PerkEarnedWindow || w is CrimeReportWindow || w is EmployeeDiedOrInjuredWindow || w is InvestigationResultsWindow)
+                        if (w is GenericMessageWindow || w is EmployeeMessageWindow || w is EmployeeMessageWithoutStatsWindow || w is PerkEarnedWindow || w is CrimeReportWindow || w is EmployeeDiedOrInjuredWindow || w is InvestigationResultsWindow || w is MoneyRecievedWindow)
                         {
                             Player.Program.Call(w.GetType().Name + ".Close");
                         }

@@ -35,6 +35,37 @@ namespace Game.Tests
             }
         }
 
+        /// <summary>What the player does about the windows in front of him: reads messages, follows tutorials, spends level-up points.</summary>
+        public static void AnswerMessages()
+        {
+            foreach (BaseWindow w in Object.FindObjectsOfType<BaseWindow>().Where(w => w.CompletelyOpen))
+            {
+                if (w is EmployeeMessageWindow || w is EmployeeMessageWithoutStatsWindow || w is PerkEarnedWindow || w is MoneyRecievedWindow
+                    || w is GenericMessageWindow || w is SniperMessageWindow || w is CrimeReportWindow || w is EmployeeDiedOrInjuredWindow)
+                {
+                    Player.Program.Call(w.GetType().Name + ".Close");
+                }
+                else if (w is TutorialMessageWindow)
+                {
+                    Player.Program.Call("TutorialMessageWindow.Proceed");
+                }
+            }
+            SpendLevelUpPoints();
+        }
+
+        /// <summary>Runs frames until done, answering the windows that come up twice a second.</summary>
+        public static bool Play(GameSession session, System.Func<bool> done, int maxFrames)
+        {
+            return session.RunUntil(() =>
+            {
+                if (Time.frameCount % 30 == 0)
+                {
+                    AnswerMessages();
+                }
+                return done();
+            }, maxFrames);
+        }
+
         /// <summary>A click on a list item: its button's wiring in the prefab calls OnClick.</summary>
         public static void Click(UIListItem item)
         {
