@@ -135,5 +135,72 @@ namespace Game.Tests
             Assert.True(Play(() => Object.FindObjectOfType<PersonnelScreen>()?.IsOpen != true && Object.FindObjectOfType<EmployeeInfoWindow>()?.IsOpen != true, 600), session.Log.ToString());
             BackToTheMainMenu();
         }
+
+        /// <summary>Moves the day's clock on to that hour.</summary>
+        private static void RunClockTo(float hours)
+        {
+            GameManager.State.UpdateDay((hours - GameManager.State.HoursPassed) / GameManager.State.DayLengthInHours * GameManager.State.ActualDayLengthInSeconds);
+        }
+
+        [Fact]
+        public void PaydayPaysTheSalaryAndShowsIt()
+        {
+            Assert.True(session.RunUntil(() => !GameLevelManager.IsLoading, 600), session.Log.ToString());
+            if (GameManager.State != null)
+            {
+                GameManager.GameOver();
+            }
+            GameManager.NewGame();
+            int payday = Enumerable.Range(1, 7).First(d => d % 7 == GameParametersDatabase.Instance.PayDay);
+            GameManager.InitializeNewDay(payday);
+            Jack jack = GameManager.State.Jack;
+            int salary = jack.OutstandingSalray, money = jack.Money;
+            Assert.True(salary > 0);
+
+            // The day starts on the map; the salary comes in and its message shows the sum.
+            GameLevelManager.LoadLevel("Map");
+            MoneyRecievedWindow window = null;
+            Assert.True(Play(() => (window = Object.FindObjectOfType<MoneyRecievedWindow>()) != null && window.IsOpen, 3000), session.Log.ToString());
+            Assert.Equal(money + salary, jack.Money);
+            Assert.Equal(0, jack.OutstandingSalray);
+            Assert.Equal(GameUtilities.FormatMoney(salary), ((TMPro.TextMeshProUGUI)typeof(MoneyRecievedWindow).GetField("Money", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(window)).text);
+            Assert.True(Play(() => !window.IsOpen, 600), session.Log.ToString());
+            BackToTheMainMenu();
+        }
+
+        [Fact]
+        public void TheBlackJackOfferIsReadAndTheDayEndsAtTheTable()
+        {
+            StartDayOnTheMap(GameParametersDatabase.Instance.SnitchOfferToPlayBlackjackDay);
+            // In the shift's last hour a cop's offer comes in on the message list.
+            RunClockTo(GameManager.State.DayLengthInHours - 1.01f);
+            MessageListItem message = null;
+            Assert.True(Play(() => (message = Object.FindObjectsOfType<MessageListItem>().FirstOrDefault(m => m.Title == TextDatabase.Localize("BlackJack"))) != null, 3000), session.Log.ToString());
+            Employee cop = GameManager.State.Employees.Employees.Single(e => e.FullName == message.Message);
+
+            // The player reads it: the cop's card asks him to play, and he says yes.
+            typeof(MessageListItem).GetMethod("OnClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(message, null);
+            Assert.True(Play(() => Open<EmployeeConfirmationWindow>() != null, 600), session.Log.ToString());
+            Assert.Same(cop, Open<EmployeeConfirmationWindow>().GetComponentInChildren<UnitInfoCard>().Employee);
+            Player.Program.Call("EmployeeConfirmationWindow.OnYes");
+            Assert.True(Play(() => GameManager.State.BlackJackCopId == cop.Id, 600), session.Log.ToString());
+
+            // At the shift's end the day is ended, and the evening goes to the card table.
+            RunClockTo(GameManager.State.DayLengthInHours);
+            MapTopPanel panel = null;
+            Assert.True(Play(() =>
+            {
+                // He reads what is left on the message list: a message is a button.
+                MessageListItem unread = Object.FindObjectsOfType<MessageListItem>().FirstOrDefault();
+                if (Time.frameCount % 30 == 15 && unread != null && !WindowManager.AnyWindowOpen)
+                {
+                    unread.GetComponent<Button>().onClick.Invoke();
+                }
+                return (panel = Object.FindObjectOfType<MapTopPanel>()) != null && panel.EndTheDayVisible && MessageList.Instance.NumUnreadMessages == 0 && !WindowManager.AnyWindowOpen;
+            }, 3000), $"{MessageList.Instance.NumUnreadMessages} {string.Join(",", Object.FindObjectsOfType<BaseWindow>().Where(w => w.IsOpen).Select(w => w.name))}");
+            Object.FindObjectOfType<EndTheDayButton>().GetComponent<Button>().onClick.Invoke();
+            Assert.True(Play(() => SceneName == "BlackJack" && !GameLevelManager.IsLoading, 1200), session.Log.ToString());
+            BackToTheMainMenu();
+        }
     }
 }
