@@ -202,5 +202,130 @@ namespace Game.Tests
             Assert.True(Play(() => SceneName == "BlackJack" && !GameLevelManager.IsLoading, 1200), session.Log.ToString());
             BackToTheMainMenu();
         }
+
+        [Fact]
+        public void CartersCompetitionTurnRunsToTheTotalResult()
+        {
+            Assert.True(session.RunUntil(() => !GameLevelManager.IsLoading, 600), session.Log.ToString());
+            if (GameManager.State != null)
+            {
+                GameManager.GameOver();
+            }
+            // The competition's first day is over; the evening's tally follows at the shift's end.
+            GameManager.NewGame();
+            GameManager.InitializeNewDay(GameParametersDatabase.Instance.CompetitionStartDay);
+            GameManager.StartTheDay();
+            Assert.True(GameManager.State.IsCompetitionDays);
+            // Carter comes with tabs saved for a hire, as after a few days he has won.
+            Jack jack = GameManager.State.Jack;
+            jack.CarterRemainingTabs = 20;
+            int carterTotal = jack.CarterCompetitionTabs;
+            GameManager.State.LoadNextEndTheDayLevel();
+            Assert.True(session.RunUntil(() => SceneName == "ShiftEnd" && !GameLevelManager.IsLoading, 600), session.Log.ToString());
+
+            // The player clicks on through the tally, ends his turn in the shop and reads what Carter buys.
+            int carterBuys = 0;
+            bool totalShown = false;
+            Assert.True(session.RunUntil(() =>
+            {
+                if (Time.frameCount % 20 == 0)
+                {
+                    AnswerMessages();
+                    DayEndShopWindow shop = Open<DayEndShopWindow>();
+                    totalShown |= Open<CompetitionTotalResultWindow>() != null;
+                    if (Open<CarterBuyMessage>() != null)
+                    {
+                        Assert.True(Open<CarterBuyMessage>().GetComponentInChildren<UnitInfoCard>(true).Employee != null);
+                        carterBuys++;
+                        Player.Program.Call("CarterBuyMessage.Close");
+                    }
+                    else if (shop != null && (bool)typeof(DayEndShopWindow).GetField("jacksTurn", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(shop))
+                    {
+                        Player.Program.Call("DayEndShopWindow.Close");
+                    }
+                    else
+                    {
+                        StandIn.Engine.Click(0);
+                    }
+                }
+                return Open<TomorrowShiftSelectWindow>() != null;
+            }, 20000), carterBuys + " " + string.Join(",", Object.FindObjectsOfType<BaseWindow>().Where(w => w.IsOpen).Select(w => w.name)) + session.Log.ToString());
+            Assert.True(carterBuys > 0);
+            Assert.True(totalShown);
+            Assert.True(jack.CarterCompetitionTabs > carterTotal);
+            Assert.True(jack.CarterRemainingTabs < 20 + jack.CarterCompetitionTabs - carterTotal);
+            BackToTheMainMenu();
+        }
+
+        /// <summary>The morning at the shift's start, played until the player leaves it (for the vinyl room or the map).</summary>
+        private void PlayTheMorning(System.Func<bool> answer)
+        {
+            GameLevelManager.LoadLevel("ShiftStart");
+            Assert.True(session.RunUntil(() => SceneName == "ShiftStart" && !GameLevelManager.IsLoading, 600), session.Log.ToString());
+            Assert.True(session.RunUntil(() =>
+            {
+                if (Time.frameCount % 30 == 0 && !answer())
+                {
+                    AnswerMessages();
+                    if (Open<ShiftInventoryScreen>() != null)
+                    {
+                        Player.Program.Call("ShiftInventoryScreen.OnButtonClicked");
+                    }
+                    if (Open<DayOffWindow>() != null)
+                    {
+                        Player.Program.Call("DayOffWindow.Deny");
+                    }
+                }
+                return SceneName != "ShiftStart";
+            }, 12000), string.Join(",", Object.FindObjectsOfType<BaseWindow>().Where(w => w.IsOpen).Select(w => w.name)) + session.Log.ToString());
+        }
+
+        [Fact]
+        public void PercysBrotherAsksForLeaveAndBringsTheNewspapers()
+        {
+            Assert.True(session.RunUntil(() => !GameLevelManager.IsLoading, 600), session.Log.ToString());
+            if (GameManager.State != null)
+            {
+                GameManager.GameOver();
+            }
+            // The day he is back from his holiday, his request comes first in the morning; the player says yes.
+            GameManager.NewGame();
+            GameManager.InitializeNewDay(GameParametersDatabase.Instance.PercyBrtotherBackFromVocationDay);
+            Employee brother = GameManager.State.Employees[PercyBrother.Id];
+            bool asked = false;
+            PlayTheMorning(() =>
+            {
+                PercyBrotherConfirmationWindow window = Open<PercyBrotherConfirmationWindow>();
+                if (window == null)
+                {
+                    return false;
+                }
+                Assert.Same(brother, window.GetComponentInChildren<UnitInfoCard>().Employee);
+                Player.Program.Call(asked ? "PercyBrotherConfirmationWindow.Close" : "PercyBrotherConfirmationWindow.Yes");
+                asked = true;
+                return true;
+            });
+            Assert.True(asked);
+            Assert.False(brother.IsWorkingToday);
+            Assert.True(GameManager.State.Employees.PercyBrother.ShouldBringNewspapers);
+
+            // The next day he is ordered to work: his message comes with the newspapers, which the player reads.
+            brother.IsOrderedToWork = true;
+            GameManager.InitializeNewDay(GameManager.State.Day + 1);
+            bool newspapers = false;
+            PlayTheMorning(() =>
+            {
+                if (Open<NewspaperScreen>() == null)
+                {
+                    return false;
+                }
+                newspapers = true;
+                Player.Program.Call("press Submit");
+                return true;
+            });
+            Assert.True(newspapers);
+            Assert.False(GameManager.State.Employees.PercyBrother.ShouldBringNewspapers);
+            BackToTheMainMenu();
+        }
     }
 }
