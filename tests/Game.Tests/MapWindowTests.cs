@@ -23,8 +23,8 @@ namespace Game.Tests
             return Screens.Play(session, done, maxFrames);
         }
 
-        /// <summary>A new game on that day, on the map once the day has started.</summary>
-        private void StartDayOnTheMap(int day)
+        /// <summary>A new game, once nothing is loading.</summary>
+        private void NewGame()
         {
             Assert.True(session.RunUntil(() => !GameLevelManager.IsLoading, 600), session.Log.ToString());
             if (GameManager.State != null)
@@ -32,6 +32,12 @@ namespace Game.Tests
                 GameManager.GameOver();
             }
             GameManager.NewGame();
+        }
+
+        /// <summary>A new game on that day, on the map once the day has started.</summary>
+        private void StartDayOnTheMap(int day)
+        {
+            NewGame();
             GameManager.InitializeNewDay(day);
             GameLevelManager.LoadLevel("Map");
             Assert.True(Play(() => GameManager.DayStarted && !GameLevelManager.IsLoading, 3000), session.Log.ToString());
@@ -145,12 +151,7 @@ namespace Game.Tests
         [Fact]
         public void PaydayPaysTheSalaryAndShowsIt()
         {
-            Assert.True(session.RunUntil(() => !GameLevelManager.IsLoading, 600), session.Log.ToString());
-            if (GameManager.State != null)
-            {
-                GameManager.GameOver();
-            }
-            GameManager.NewGame();
+            NewGame();
             int payday = Enumerable.Range(1, 7).First(d => d % 7 == GameParametersDatabase.Instance.PayDay);
             GameManager.InitializeNewDay(payday);
             Jack jack = GameManager.State.Jack;
@@ -206,13 +207,8 @@ namespace Game.Tests
         [Fact]
         public void CartersCompetitionTurnRunsToTheTotalResult()
         {
-            Assert.True(session.RunUntil(() => !GameLevelManager.IsLoading, 600), session.Log.ToString());
-            if (GameManager.State != null)
-            {
-                GameManager.GameOver();
-            }
             // The competition's first day is over; the evening's tally follows at the shift's end.
-            GameManager.NewGame();
+            NewGame();
             GameManager.InitializeNewDay(GameParametersDatabase.Instance.CompetitionStartDay);
             GameManager.StartTheDay();
             Assert.True(GameManager.State.IsCompetitionDays);
@@ -283,13 +279,8 @@ namespace Game.Tests
         [Fact]
         public void PercysBrotherAsksForLeaveAndBringsTheNewspapers()
         {
-            Assert.True(session.RunUntil(() => !GameLevelManager.IsLoading, 600), session.Log.ToString());
-            if (GameManager.State != null)
-            {
-                GameManager.GameOver();
-            }
             // The day he is back from his holiday, his request comes first in the morning; the player says yes.
-            GameManager.NewGame();
+            NewGame();
             GameManager.InitializeNewDay(GameParametersDatabase.Instance.PercyBrtotherBackFromVocationDay);
             Employee brother = GameManager.State.Employees[PercyBrother.Id];
             bool asked = false;
@@ -326,6 +317,31 @@ namespace Game.Tests
             Assert.True(newspapers);
             Assert.False(GameManager.State.Employees.PercyBrother.ShouldBringNewspapers);
             BackToTheMainMenu();
+        }
+
+        [Fact]
+        public void OneCopOnTheShiftGetsTheChiefArrested()
+        {
+            // Day 1 is over; the player has ordered a single officer to work tomorrow.
+            NewGame();
+            GameManager.InitializeNewDay();
+            GameManager.StartTheDay();
+            GameManager.EndTheDay();
+            foreach (Employee cop in GameManager.State.Employees.Employees)
+            {
+                cop.IsOrderedToWork = cop == GameManager.State.Employees.Employees[0];
+            }
+            GameManager.InitializeNewDay();
+            GameLevelManager.LoadLevel("Map");
+            GameOverWindow window = null;
+            Assert.True(Play(() => (window = Open<GameOverWindow>()) != null, 3000), session.Log.ToString());
+            Assert.Equal(ArrestReasons.TooFewCops, GameManager.State.Jack.ArrestReason);
+            Assert.Equal(TextDatabase.Localize("GameOverTooFewCopsTitle"), ((TMPro.TextMeshProUGUI)typeof(GameOverWindow).GetField("Message", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(window)).text);
+
+            // The game is over: its button leads back to the main menu.
+            Player.Program.Call("GameOverWindow.GoToMainMenu");
+            Assert.True(session.RunUntil(() => !GameLevelManager.IsLoading && Object.FindObjectOfType<MainMenu>() != null && !ScreenFade.IsFading, 1800), session.Log.ToString());
+            Assert.Null(GameManager.State);
         }
     }
 }
