@@ -226,7 +226,7 @@ namespace Game.Tests
             {
                 if (Time.frameCount % 20 == 0)
                 {
-                    AnswerMessages();
+                    Answer();
                     DayEndShopWindow shop = Open<DayEndShopWindow>();
                     totalShown |= Open<CompetitionTotalResultWindow>() != null;
                     if (Open<CarterBuyMessage>() != null)
@@ -262,11 +262,7 @@ namespace Game.Tests
             {
                 if (Time.frameCount % 30 == 0 && !answer())
                 {
-                    AnswerMessages();
-                    if (Open<ShiftInventoryScreen>() != null)
-                    {
-                        Player.Program.Call("ShiftInventoryScreen.OnButtonClicked");
-                    }
+                    Answer();
                     if (Open<DayOffWindow>() != null)
                     {
                         Player.Program.Call("DayOffWindow.Deny");
