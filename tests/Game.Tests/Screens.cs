@@ -59,7 +59,8 @@ namespace Game.Tests
                     Player.Program.Call("GenericWithChoicesWindow.OnChoice3");
                 }
                 else if (w is GenericMessageWindow || w is EmployeeMessageWindow || w is EmployeeMessageWithoutStatsWindow || w is PerkEarnedWindow || w is CrimeReportWindow
-                    || w is EmployeeDiedOrInjuredWindow || w is InvestigationResultsWindow || w is MoneyRecievedWindow || w is CopLoyaltyChangedWindow)
+                    || w is EmployeeDiedOrInjuredWindow || w is InvestigationResultsWindow || w is MoneyRecievedWindow || w is CopLoyaltyChangedWindow
+                    || w is SniperMessageWindow)
                 {
                     Player.Program.Call(w.GetType().Name + ".Close");
                 }
