@@ -36,7 +36,12 @@ namespace Player
             new[] { new[] { "InvestigationMorning" }, new[] { "Canvas", "/InvestigationMorningUI", "/MapTopPanel", "/TopButtonsBase+Button", "/OverlayCardList", "*ResourceCard+Button" }, new[] { "MapWindowManager" } },
             new[] { new[] { "FoodDelivery" }, new[] { "Canvas", "/FoodDeliveryScreen", "/OverlayCardList" }, new[] { "MapWindowManager" } },
             new[] { new[] { "RadioRoom" }, new[] { "RadioRoom" }, new[] { "MapWindowManager" } },
-            new[] { new[] { "VinylRoom" }, new[] { "VinylRoom" }, new[] { "MapWindowManager" } },
+            new[]
+            {
+                new[] { "VinylRoom" },
+                new[] { "VinylRoom({\"CoversGroup\": \"Covers\", \"Covers\": [\"Covers/Cover0\", \"Covers/Cover1\", \"Covers/Cover2\"]})", "/Covers/+CanvasGroup", "/Covers/Cover0+UnityEngine.UI.Image+UnityEngine.UI.Button", "/Covers/Cover1+UnityEngine.UI.Image+UnityEngine.UI.Button", "/Covers/Cover2+UnityEngine.UI.Image+UnityEngine.UI.Button" },
+                new[] { "MapWindowManager" },
+            },
             new[]
             {
                 new[] { "Map" },
@@ -51,6 +56,7 @@ namespace Player
                 },
                 new[] { "MapSoundManager" }, new[] { "CameraBlurController" }, new[] { "MapWindowManager" },
                 new[] { "Canvas", "/MapUIManager", "/MapTopPanel", "/TopButtonsBase+Button", "/EndTheDayButton+Button", "/CallList", "*CallListItem+Button", "/MessageList", "*MessageListItem+Button", "/MapCardList", "/OverlayCardList", "*ResourceCard+Button" },
+                new[] { "Canvas", "/AffairsButton+Button", "/TradeButton+Button", "/FriendButton+Button" },
             },
             new[] { new[] { "MapOld" }, new[] { "OldMapManager", ">OldMapPin+Button" }, new[] { "Canvas", "/OldMapCardList", "/OldDispatchWindow" }, new[] { "MapWindowManager" } },
             new[] { new[] { "ShiftEnd" }, new[] { "DayEndScreen" }, new[] { "Canvas", "/OverlayCardList" }, new[] { "MapWindowManager" } },

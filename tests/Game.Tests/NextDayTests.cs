@@ -63,12 +63,7 @@ namespace Game.Tests
         {
             Assert.True(session.RunUntil(() => !ScreenFade.IsFading && !GameLevelManager.IsLoading, 600));
             // The tutorials the player follows here are seen on a copy: the tests that follow see them as they were.
-            TutorialSettings seen = GameSettings.Current.Tutorial;
-            GameSettings.Current.Tutorial = new TutorialSettings();
-            foreach (PropertyInfo flag in typeof(TutorialSettings).GetProperties().Where(p => p.CanWrite))
-            {
-                flag.SetValue(GameSettings.Current.Tutorial, flag.GetValue(seen));
-            }
+            TutorialSettings seen = CopyTutorials();
             if (GameManager.State != null)
             {
                 GameManager.GameOver();

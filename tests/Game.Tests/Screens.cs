@@ -35,6 +35,52 @@ namespace Game.Tests
             }
         }
 
+        /// <summary>What the player does about the windows that come up: closes messages, follows tutorials, keeps his cops at work, spends level-up points.</summary>
+        public static void Answer()
+        {
+            foreach (BaseWindow w in Object.FindObjectsOfType<BaseWindow>().Where(w => w.CompletelyOpen))
+            {
+                if (w is EmployeeMessageWindow || w is EmployeeMessageWithoutStatsWindow || w is PerkEarnedWindow || w is MoneyRecievedWindow || w is GenericMessageWindow || w is SimpleMessageWindow || w is CopLoyaltyChangedWindow)
+                {
+                    Player.Program.Call(w.GetType().Name + ".Close");
+                }
+                else if (w is TutorialMessageWindow)
+                {
+                    Player.Program.Call("TutorialMessageWindow.Proceed");
+                }
+                else if (w is DayOffWindow)
+                {
+                    Player.Program.Call("DayOffWindow.Deny");
+                }
+            }
+            SpendLevelUpPoints();
+        }
+
+        /// <summary>Frames run until done, the player answering the windows (Answer) every half second; false when not done within the limit.</summary>
+        public static bool Play(this GameSession session, System.Func<bool> done, int maxFrames)
+        {
+            return session.RunUntil(() =>
+            {
+                if (Time.frameCount % 30 == 0)
+                {
+                    Answer();
+                }
+                return done();
+            }, maxFrames);
+        }
+
+        /// <summary>The tutorial flags the player plays with become a copy of those seen so far; the seen ones are returned, to be put back.</summary>
+        public static TutorialSettings CopyTutorials()
+        {
+            TutorialSettings seen = GameSettings.Current.Tutorial;
+            GameSettings.Current.Tutorial = new TutorialSettings();
+            foreach (PropertyInfo flag in typeof(TutorialSettings).GetProperties().Where(p => p.CanWrite))
+            {
+                flag.SetValue(GameSettings.Current.Tutorial, flag.GetValue(seen));
+            }
+            return seen;
+        }
+
         /// <summary>A click on a list item: its button's wiring in the prefab calls OnClick.</summary>
         public static void Click(UIListItem item)
         {

@@ -17,45 +17,13 @@ namespace Game.Tests
             this.session = session;
         }
 
-        /// <summary>What the player does about the windows that follow: closes messages, rewards and level-ups, follows tutorials.</summary>
-        private bool Play(System.Func<bool> done, int maxFrames)
-        {
-            return session.RunUntil(() =>
-            {
-                if (Time.frameCount % 30 == 0)
-                {
-                    foreach (BaseWindow w in Object.FindObjectsOfType<BaseWindow>().Where(w => w.CompletelyOpen))
-                    {
-                        if (w is EmployeeMessageWindow || w is EmployeeMessageWithoutStatsWindow || w is PerkEarnedWindow || w is MoneyRecievedWindow || w is GenericMessageWindow)
-                        {
-                            Player.Program.Call(w.GetType().Name + ".Close");
-                        }
-                        else if (w is TutorialMessageWindow)
-                        {
-                            Player.Program.Call("TutorialMessageWindow.Proceed");
-                        }
-                        else if (w is CopLevelUpWindow)
-                        {
-                            Player.Program.Call("CopLevelUpWindow.OnNextButton");
-                        }
-                    }
-                }
-                return done();
-            }, maxFrames);
-        }
-
         [Fact]
         public void ASideQuestIsDispatchedJudgedAndReported()
         {
             // Whatever screen the player is on, nothing is loading when he starts.
             Assert.True(session.RunUntil(() => !GameLevelManager.IsLoading, 600), session.Log.ToString());
             // The tutorials the player follows here are seen on a copy: the tests that follow see them as they were.
-            TutorialSettings seen = GameSettings.Current.Tutorial;
-            GameSettings.Current.Tutorial = new TutorialSettings();
-            foreach (PropertyInfo flag in typeof(TutorialSettings).GetProperties().Where(p => p.CanWrite))
-            {
-                flag.SetValue(GameSettings.Current.Tutorial, flag.GetValue(seen));
-            }
+            TutorialSettings seen = CopyTutorials();
             if (GameManager.State != null)
             {
                 GameManager.GameOver();
@@ -64,7 +32,7 @@ namespace Game.Tests
             GameManager.NewGame();
             GameManager.InitializeNewDay(2);
             GameLevelManager.LoadLevel("Map");
-            Assert.True(Play(() => GameManager.DayStarted, 3000), session.Log.ToString());
+            Assert.True(session.Play(() => GameManager.DayStarted, 3000), session.Log.ToString());
             SideQuestData data = SideQuestDatabase.Instance.GetNormalQuestsForDay(2).First();
             float hours = GameUtilities.DataTimeToGameTime(data.Time) - 0.01f - GameManager.State.HoursPassed;
             GameManager.State.UpdateDay(hours / GameManager.State.DayLengthInHours * GameManager.State.ActualDayLengthInSeconds);
@@ -72,10 +40,10 @@ namespace Game.Tests
 
             // The quest comes up on the call list; clicking it opens the side quest's dispatch window.
             CallListItem item = null;
-            Assert.True(Play(() => (item = Object.FindObjectsOfType<CallListItem>().FirstOrDefault(i => typeof(CallListItem).GetField("call", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(i) is SideQuest)) != null, 6000), session.Log.ToString());
+            Assert.True(session.Play(() => (item = Object.FindObjectsOfType<CallListItem>().FirstOrDefault(i => typeof(CallListItem).GetField("call", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(i) is SideQuest)) != null, 6000), session.Log.ToString());
             SideQuest quest = (SideQuest)typeof(CallListItem).GetField("call", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(item);
             Assert.Equal(data.Id, quest.Id);
-            Assert.True(Play(() =>
+            Assert.True(session.Play(() =>
             {
                 if (Object.FindObjectOfType<DispatchWindow>() == null || !Object.FindObjectOfType<DispatchWindow>().IsOpen)
                 {
@@ -98,7 +66,7 @@ namespace Game.Tests
             Assert.True(quest.OfficersSent);
 
             // They arrive; the result is judged and the report waits in the message list.
-            Assert.True(Play(() => quest.IsCallFinished && MessageList.Instance.NumUnreadMessages > 0, 6000), session.Log.ToString());
+            Assert.True(session.Play(() => quest.IsCallFinished && MessageList.Instance.NumUnreadMessages > 0, 6000), session.Log.ToString());
             Assert.False(string.IsNullOrEmpty(quest.ResultText));
             Assert.Equal(stat == Characteristics.None || cops.Any(c => c.Stats[stat] >= expected), quest.IsSuccessfull);
             Assert.NotEmpty(quest.Changes);
@@ -111,8 +79,8 @@ namespace Game.Tests
             // The report opens from the message list; closing it pays the reward.
             MessageListItem message = Object.FindObjectsOfType<MessageListItem>().First(m => m.Message == quest.Name);
             typeof(MessageListItem).GetMethod("OnClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(message, null);
-            Assert.True(Play(() => Open<SideQuestReportWindow>() != null, 600), session.Log.ToString());
-            Assert.True(Play(() =>
+            Assert.True(session.Play(() => Open<SideQuestReportWindow>() != null, 600), session.Log.ToString());
+            Assert.True(session.Play(() =>
             {
                 if (Open<SideQuestReportWindow>() != null && Time.frameCount % 30 == 15)
                 {

@@ -1,0 +1,272 @@
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+using static Game.Tests.Screens;
+
+namespace Game.Tests
+{
+    /// <summary>The windows the player opens on the map and around the shift: the top buttons, trade, friends, inventory, vinyl room, food.</summary>
+    [Collection("Game")]
+    public class MapWindowsTests
+    {
+        private readonly GameSession session;
+
+        public MapWindowsTests(GameSession session)
+        {
+            this.session = session;
+        }
+
+        /// <summary>A new game on that day, in that scene, with the tutorials seen as they are (the flag copy is given back by Leave).</summary>
+        private TutorialSettings Start(int day, string scene)
+        {
+            Assert.True(session.RunUntil(() => !GameLevelManager.IsLoading && !ScreenFade.IsFading, 600), session.Log.ToString());
+            TutorialSettings seen = CopyTutorials();
+            if (GameManager.State != null)
+            {
+                GameManager.GameOver();
+            }
+            GameManager.NewGame();
+            GameManager.InitializeNewDay(day);
+            GameLevelManager.LoadLevel(scene);
+            Assert.True(session.Play(() => SceneName == scene && !GameLevelManager.IsLoading, 1200), session.Log.ToString());
+            return seen;
+        }
+
+        /// <summary>Back to the main menu for the tests that follow.</summary>
+        private void Leave(TutorialSettings seen)
+        {
+            GameLevelManager.LoadLevel("MainMenu", false, GameManager.GameOver);
+            Assert.True(session.RunUntil(() => !GameLevelManager.IsLoading && Object.FindObjectOfType<MainMenu>() != null && !ScreenFade.IsFading, 1800), session.Log.ToString());
+            GameSettings.Current.Tutorial = seen;
+        }
+
+        [Fact]
+        public void TheAffairsHubOpensItsTabs()
+        {
+            TutorialSettings seen = Start(2, "Map");
+            Assert.True(session.Play(() => GameManager.DayStarted && !WindowManager.AnyWindowOpen, 3000), session.Log.ToString());
+
+            // The top button opens the hub; each open tab opens its window, which the player closes again.
+            foreach (string tab in new[] { "Personnel", "Backlog" })
+            {
+                Player.Program.Call("AffairsButton.OpenAffairsScreen");
+                Assert.True(session.Play(() => Open<AffairsScreen>() != null, 600), session.Log.ToString());
+                // Without an assault, working case or gang their tabs can't be clicked.
+                Assert.Equal(new[] { true, true, false, false, false }, Open<AffairsScreen>().GetComponentsInChildren<Button>().Select(b => b.interactable));
+                Player.Program.Call("AffairsScreen.Open" + tab);
+                Assert.True(session.Play(() => Object.FindObjectsOfType<BaseWindow>().Any(w => w.CompletelyOpen && w.GetType().Name.StartsWith(tab)), 600), session.Log.ToString());
+                Player.Program.Call(tab + "Screen.Close");
+                Assert.True(session.Play(() => !WindowManager.AnyWindowOpen, 600), session.Log.ToString());
+            }
+            Leave(seen);
+        }
+
+        [Fact]
+        public void TradeBuysFromOneMerchantAndSellsToAnother()
+        {
+            TutorialSettings seen = Start(2, "Map");
+            // The loot storage is open and two merchants are unlocked, as their side quests leave them; the player carries pepper spray.
+            GameManager.State.Merchants.OpenLootStorage();
+            GameManager.State.Merchants.Merchants[0].Unlocked = true;
+            GameManager.State.Merchants.Merchants[1].Unlocked = true;
+            GameManager.State.Inventory.Items.Add(TacticsItems.PepperSpray);
+            Assert.True(session.Play(() => GameManager.DayStarted && !WindowManager.AnyWindowOpen, 3000), session.Log.ToString());
+
+            Player.Program.Call("TradeButton.OpenTradeWindow");
+            MerchantItem[] merchants = null;
+            Assert.True(session.Play(() => Open<TradeWindow>() != null && (merchants = Object.FindObjectsOfType<MerchantItem>().Where(m => m.gameObject.activeInHierarchy).ToArray()).Length == 2
+                && Object.FindObjectOfType<TradeMainPage>().HasFocus, 600), session.Log.ToString());
+
+            // The first merchant's buy button, then a baton.
+            int money = GameManager.State.Jack.Money;
+            merchants.First(m => m.Merchant.Index == 1).Buy();
+            TradeBuyItem baton = null;
+            Assert.True(session.Play(() => Object.FindObjectOfType<TradeBuyPage>()?.HasFocus == true && Object.FindObjectOfType<TradeMainPage>() == null
+                && (baton = Object.FindObjectsOfType<TradeBuyItem>().FirstOrDefault(i => i.GetComponentInChildren<TMPro.TextMeshProUGUI>().text == TacticsItems.Baton.GetName())) != null, 600), session.Log.ToString());
+            Assert.Equal(4, Object.FindObjectsOfType<TradeBuyItem>().Length);
+            baton.Buy();
+            Assert.Equal(money - baton.Price, GameManager.State.Jack.Money);
+            Assert.Contains(TacticsItems.Baton, GameManager.State.Inventory.Items);
+
+            // Back to the merchants; the second one buys the pepper spray.
+            Player.Program.Call("TradeBuyPage.GoBack");
+            Assert.True(session.Play(() => Object.FindObjectOfType<TradeMainPage>()?.HasFocus == true && Object.FindObjectOfType<TradeBuyPage>() == null, 600), session.Log.ToString());
+            money = GameManager.State.Jack.Money;
+            merchants.First(m => m.Merchant.Index == 2).Sell();
+            TradeSellItem spray = null;
+            Assert.True(session.Play(() => Object.FindObjectOfType<TradeSellPage>()?.HasFocus == true && Object.FindObjectOfType<TradeMainPage>() == null
+                && (spray = Object.FindObjectsOfType<TradeSellItem>().FirstOrDefault(i => i.GetComponentInChildren<TMPro.TextMeshProUGUI>().text == TacticsItems.PepperSpray.GetName())) != null, 600), session.Log.ToString());
+            int sprays = GameManager.State.Inventory.GetItemCount(TacticsItems.PepperSpray);
+            spray.Sell();
+            Assert.Equal(money + spray.Price, GameManager.State.Jack.Money);
+            Assert.Equal(sprays - 1, GameManager.State.Inventory.GetItemCount(TacticsItems.PepperSpray));
+            Player.Program.Call("TradeWindow.Close");
+            Assert.True(session.Play(() => !WindowManager.AnyWindowOpen, 600), session.Log.ToString());
+            Leave(seen);
+        }
+
+        [Fact]
+        public void FriendsArePagedAndTrainACop()
+        {
+            TutorialSettings seen = Start(2, "Map");
+            foreach (string id in new[] { "FRIEND0001", "FRIEND0002", "FRIEND0007" })
+            {
+                GameManager.State.Friends[id].Unlocked = true;
+            }
+            GameManager.State.Jack.Money = 2000;
+            Assert.True(session.Play(() => GameManager.DayStarted && !WindowManager.AnyWindowOpen, 3000), session.Log.ToString());
+
+            Player.Program.Call("FriendButton.ShowFriendWindow");
+            Assert.True(session.Play(() => Open<FriendsWindow>() != null, 600), session.Log.ToString());
+            // Next pages to the second friend: the page counter's dot moves.
+            Player.Program.Call("FriendsWindow.Next");
+            Assert.True(session.Play(() => !Object.FindObjectOfType<FriendList>().DoingAnimation, 600), session.Log.ToString());
+            Image[] dots = Object.FindObjectOfType<PageCounter>().GetComponentsInChildren<Image>();
+            Assert.Equal(new[] { 0.5f, 1f, 0.5f }, dots.Select(d => d.color.a).ToArray());
+            // The second friend trains intelligence: bought, its call comes up on the map and a cop is sent.
+            Friend friend = GameManager.State.Friends[1];
+            Buy(friend);
+            FriendAssignment training = (FriendAssignment)Dispatch(friend, e => e.Stats[Characteristics.Intelligence] < 3, "FriendDispatchWindow");
+            Employee cop = (Employee)training.AllocatedResources[0];
+            int professionalism = cop.Stats.Professionalism;
+            Assert.True(session.Play(() => training.IsCallFinished && !WindowManager.AnyWindowOpen, 6000), session.Log.ToString());
+            Assert.True(cop.Stats.Professionalism > professionalism);
+
+            // The rehab cure: an alcoholic cop is driven there by another.
+            friend = GameManager.State.Friends[2];
+            Employee drinker = GameManager.State.Employees.CurrentShift.First(e => e.IsAvailable);
+            drinker.Stats.MakeAlcoholic();
+            Player.Program.Call("FriendButton.ShowFriendWindow");
+            Assert.True(session.Play(() => Open<FriendsWindow>() != null, 600), session.Log.ToString());
+            Player.Program.Call("FriendsWindow.Next");
+            Assert.True(session.Play(() => !Object.FindObjectOfType<FriendList>().DoingAnimation, 600), session.Log.ToString());
+            Player.Program.Call("FriendsWindow.Next");
+            Assert.True(session.Play(() => !Object.FindObjectOfType<FriendList>().DoingAnimation, 600), session.Log.ToString());
+            Buy(friend);
+            CureAlcoholismAssignment cure = (CureAlcoholismAssignment)Dispatch(friend, e => e != drinker, "CureAlcoholismDispatchWindow", drinker);
+            Assert.Equal(drinker, cure.Passenger);
+            Assert.True(session.Play(() => drinker.Stats.CuredFromAlcoholism && !WindowManager.AnyWindowOpen, 20000), session.Log.ToString());
+            Leave(seen);
+        }
+
+        [Fact]
+        public void ShiftInventoryIsGivenByHand()
+        {
+            TutorialSettings seen = Start(2, "ShiftStart");
+            foreach (TacticsItems item in System.Enum.GetValues(typeof(TacticsItems)).Cast<TacticsItems>().Skip(1))
+            {
+                GameManager.State.Inventory.Items.Add(item);
+            }
+            Assert.True(session.Play(() => Open<ShiftInventoryScreen>() != null, 3000), string.Join(",", Object.FindObjectsOfType<BaseWindow>().Where(w => w.IsOpen).Select(w => w.name)) + session.Log.ToString());
+            Player.Program.Call("ShiftInventoryScreen.OnButtonClicked");
+
+            // A click on a cop's card, once the inventory is in, takes his items back; a click on each of four items gives them to him.
+            UnitInfoCard card = Open<ShiftInventoryScreen>().GetComponentsInChildren<UnitInfoCard>().First(c => c.gameObject.activeInHierarchy && c.Interactable && c.Employee.CharacterPreset != 10);
+            ItemsList list = Object.FindObjectOfType<ItemsList>();
+            Assert.True(session.Play(() =>
+            {
+                if (!list.IsVisible)
+                {
+                    Click(card);
+                }
+                return list.IsVisible;
+            }, 600), session.Log.ToString());
+            Assert.Empty(card.Employee.Items);
+            ItemButton[] buttons = list.GetComponentsInChildren<ItemButton>();
+            Assert.Equal(6, buttons.Length);
+            foreach (ItemButton button in buttons.Skip(2))
+            {
+                button.OnClick();
+            }
+            Assert.Equal(buttons.Skip(2).Select(b => b.Item), card.Employee.Items);
+            Player.Program.Call("ShiftInventoryScreen.OnButtonClicked");
+            Assert.True(session.Play(() => SceneName != "ShiftStart", 1200), session.Log.ToString());
+            Assert.Equal(buttons.Skip(2).Select(b => b.Item), card.Employee.Items);
+            Leave(seen);
+        }
+
+        [Fact]
+        public void TheVinylRoomPlaysTheChosenCoverOnTheMap()
+        {
+            TutorialSettings seen = Start(8, "VinylRoom");
+            // A click on the second cover opens it; Next turns to the third, which the player picks.
+            Object.FindObjectOfType<VinylRoom>().OnCoverSelected(1);
+            Assert.True(session.Play(() => Open<VinylCoverWindow>() != null, 600), session.Log.ToString());
+            VinylCoverList list = Object.FindObjectOfType<VinylCoverList>();
+            Assert.True(session.Play(() =>
+            {
+                Player.Program.Call("VinylCoverWindow.Next");
+                return list.DoingAnimation;
+            }, 600), session.Log.ToString());
+            Assert.True(session.Play(() => !list.DoingAnimation, 600), session.Log.ToString());
+            Player.Program.Call("VinylCoverWindow.CoverSelected");
+            string music = VinylDatabase.Instance.Items[2].Id;
+            Assert.True(session.Play(() => SceneName == "Map" && !GameLevelManager.IsLoading, 1800), session.Log.ToString());
+            Assert.Contains(MusicManager.Instance.GetComponentsInChildren<AudioSource>(true), a => a.clip != null && a.clip.name == music && a.isPlaying);
+            Leave(seen);
+        }
+
+        [Fact]
+        public void FoodDeliveryArrowsChangeTheDish()
+        {
+            TutorialSettings seen = Start(17, "FoodDelivery");
+            Assert.True(session.Play(() => Open<FoodSelectionScreen>() != null, 600), session.Log.ToString());
+            FoodSelectionScreen screen = Open<FoodSelectionScreen>();
+            TMPro.TextMeshProUGUI soup = screen.transform.Find("Content/Column0/Food").GetComponent<TMPro.TextMeshProUGUI>();
+            Image dish = screen.transform.Find("Content/Column0/Images/Image0").GetComponent<Image>();
+            // Each arrow click shows the next soup once the last one has faded and slid away: right, right, left.
+            foreach (var (right, shown) in new[] { (true, 2), (true, 3), (false, 2) })
+            {
+                if (right)
+                {
+                    screen.OnRightArrowClicked(0);
+                }
+                else
+                {
+                    screen.OnLeftArrowClicked(0);
+                }
+                Assert.True(session.Play(() => soup.text == FoodOrderDatabase.GetItemName(shown) && dish.sprite.name == FoodOrderDatabase.GetItemImage(shown).name
+                    && dish.transform.parent.GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).IsName("Idle"), 600), soup.text + session.Log.ToString());
+            }
+            Player.Program.Call("FoodSelectionScreen.OnButtonClicked");
+            Assert.True(session.Play(() => SceneName != "FoodDelivery", 1800), session.Log.ToString());
+            Leave(seen);
+        }
+
+        /// <summary>At the open friends window, the shown friend's buy control; the window then closes.</summary>
+        private void Buy(Friend friend)
+        {
+            FriendItem item = Object.FindObjectsOfType<FriendItem>().Single(f => f.GetComponentsInChildren<TMPro.TextMeshProUGUI>().Any(t => t.text == friend.Name));
+            item.Buy();
+            Assert.True(session.Play(() => !WindowManager.AnyWindowOpen, 600), session.Log.ToString());
+        }
+
+        /// <summary>The friend's call, clicked on the call list; into its dispatch window go the first available cop that fits, then the given cops; sent.</summary>
+        private Assignment Dispatch(Friend friend, System.Func<Employee, bool> fits, string window, params Employee[] cops)
+        {
+            CallListItem item = null;
+            FieldInfo call = typeof(CallListItem).GetField("call", BindingFlags.NonPublic | BindingFlags.Instance);
+            Assert.True(session.Play(() => (item = Object.FindObjectsOfType<CallListItem>().FirstOrDefault(i => (call.GetValue(i) as Assignment)?.Id == friend.Id)) != null, 3000), session.Log.ToString());
+            Assert.True(session.Play(() =>
+            {
+                if (DispatchWindow.CurrentDispatch == null)
+                {
+                    item.GetComponent<Button>().onClick.Invoke();
+                }
+                return DispatchWindow.CurrentDispatch != null && DispatchWindow.CurrentDispatch.CompletelyOpen;
+            }, 1200), session.Log.ToString());
+            ResourceCard[] cards = MapCardList.Instance.GetComponentsInChildren<ResourceCard>();
+            cards.First(c => c.Resource is Employee e && e.IsAvailable && fits(e) && DispatchWindow.CurrentDispatch.CanAcceptCard(c)).GetComponent<Button>().onClick.Invoke();
+            foreach (Employee cop in cops)
+            {
+                cards.First(c => c.Resource == cop).GetComponent<Button>().onClick.Invoke();
+            }
+            Assignment sent = (Assignment)call.GetValue(item);
+            Player.Program.Call(window + ".Send");
+            Assert.True(sent.OfficersSent, session.Log.ToString());
+            return sent;
+        }
+    }
+}
