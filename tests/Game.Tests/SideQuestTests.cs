@@ -17,6 +17,11 @@ namespace Game.Tests
             this.session = session;
         }
 
+        private bool Play(System.Func<bool> done, int maxFrames)
+        {
+            return Screens.Play(session, done, maxFrames);
+        }
+
         [Fact]
         public void ASideQuestIsDispatchedJudgedAndReported()
         {
@@ -32,7 +37,7 @@ namespace Game.Tests
             GameManager.NewGame();
             GameManager.InitializeNewDay(2);
             GameLevelManager.LoadLevel("Map");
-            Assert.True(session.Play(() => GameManager.DayStarted, 3000), session.Log.ToString());
+            Assert.True(Play(() => GameManager.DayStarted, 3000), session.Log.ToString());
             SideQuestData data = SideQuestDatabase.Instance.GetNormalQuestsForDay(2).First();
             float hours = GameUtilities.DataTimeToGameTime(data.Time) - 0.01f - GameManager.State.HoursPassed;
             GameManager.State.UpdateDay(hours / GameManager.State.DayLengthInHours * GameManager.State.ActualDayLengthInSeconds);
@@ -40,10 +45,10 @@ namespace Game.Tests
 
             // The quest comes up on the call list; clicking it opens the side quest's dispatch window.
             CallListItem item = null;
-            Assert.True(session.Play(() => (item = Object.FindObjectsOfType<CallListItem>().FirstOrDefault(i => typeof(CallListItem).GetField("call", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(i) is SideQuest)) != null, 6000), session.Log.ToString());
+            Assert.True(Play(() => (item = Object.FindObjectsOfType<CallListItem>().FirstOrDefault(i => typeof(CallListItem).GetField("call", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(i) is SideQuest)) != null, 6000), session.Log.ToString());
             SideQuest quest = (SideQuest)typeof(CallListItem).GetField("call", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(item);
             Assert.Equal(data.Id, quest.Id);
-            Assert.True(session.Play(() =>
+            Assert.True(Play(() =>
             {
                 if (Object.FindObjectOfType<DispatchWindow>() == null || !Object.FindObjectOfType<DispatchWindow>().IsOpen)
                 {
@@ -66,7 +71,7 @@ namespace Game.Tests
             Assert.True(quest.OfficersSent);
 
             // They arrive; the result is judged and the report waits in the message list.
-            Assert.True(session.Play(() => quest.IsCallFinished && MessageList.Instance.NumUnreadMessages > 0, 6000), session.Log.ToString());
+            Assert.True(Play(() => quest.IsCallFinished && MessageList.Instance.NumUnreadMessages > 0, 6000), session.Log.ToString());
             Assert.False(string.IsNullOrEmpty(quest.ResultText));
             Assert.Equal(stat == Characteristics.None || cops.Any(c => c.Stats[stat] >= expected), quest.IsSuccessfull);
             Assert.NotEmpty(quest.Changes);
@@ -79,8 +84,8 @@ namespace Game.Tests
             // The report opens from the message list; closing it pays the reward.
             MessageListItem message = Object.FindObjectsOfType<MessageListItem>().First(m => m.Message == quest.Name);
             typeof(MessageListItem).GetMethod("OnClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(message, null);
-            Assert.True(session.Play(() => Open<SideQuestReportWindow>() != null, 600), session.Log.ToString());
-            Assert.True(session.Play(() =>
+            Assert.True(Play(() => Open<SideQuestReportWindow>() != null, 600), session.Log.ToString());
+            Assert.True(Play(() =>
             {
                 if (Open<SideQuestReportWindow>() != null && Time.frameCount % 30 == 15)
                 {
