@@ -22,11 +22,7 @@ namespace Game.Tests
         {
             return Screens.Play(session, done, maxFrames, () =>
             {
-                if (Open<DayOffWindow>() != null)
-                {
-                    Player.Program.Call("DayOffWindow.Deny");
-                }
-                else if (Open<DayEndShopWindow>() != null)
+                if (Open<DayEndShopWindow>() != null)
                 {
                     Player.Program.Call("DayEndShopWindow.Close");
                 }

@@ -44,7 +44,7 @@ namespace Game.Tests
         }
 
         /// <summary>What the player does about the windows the game puts in front of him, whichever of its branches it takes:
-        /// reads messages, reports and results, follows tutorials, gives out the shift's inventory, spends level-up points.</summary>
+        /// reads messages, reports and results, keeps his officers at work, follows tutorials, gives out the shift's inventory, spends level-up points.</summary>
         public static void Answer()
         {
             foreach (BaseWindow w in Object.FindObjectsOfType<BaseWindow>().Where(w => w.CompletelyOpen))
@@ -60,10 +60,14 @@ namespace Game.Tests
                 }
                 else if (w is GenericMessageWindow || w is EmployeeMessageWindow || w is EmployeeMessageWithoutStatsWindow || w is PerkEarnedWindow || w is CrimeReportWindow
                     || w is EmployeeDiedOrInjuredWindow || w is InvestigationResultsWindow || w is MoneyRecievedWindow || w is CopLoyaltyChangedWindow
-                    || w is SniperMessageWindow)
+                    || w is SniperMessageWindow || w is SimpleMessageWindow)
                 {
                     Player.Program.Call(w.GetType().Name + ".Close");
                 }
+            }
+            if (Open<DayOffWindow>() != null)
+            {
+                Player.Program.Call("DayOffWindow.Deny");
             }
             if (Open<TutorialMessageWindow>() != null)
             {
