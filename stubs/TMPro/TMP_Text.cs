@@ -195,6 +195,17 @@ namespace TMPro
                 info.lineInfo[l] = lineInfo;
             }
             info.characterCount = plain.Length;
+            // As in TMP, the vertex buffer has room for a power of two of quads and only grows, so a shorter text keeps its length.
+            int quads = 1;
+            while (quads < vertices.Count / 4 + 1)
+            {
+                quads *= 2;
+            }
+            int capacity = Mathf.Max(m_textInfo != null ? m_textInfo.meshInfo[0].vertices.Length : 0, quads * 4);
+            while (vertices.Count < capacity)
+            {
+                vertices.Add(Vector3.zero);
+            }
             Color tint = color;
             Color32 vertexColor = new Color32(ToByte(tint.r), ToByte(tint.g), ToByte(tint.b), ToByte(tint.a));
             Color32[] colors = new Color32[vertices.Count];
