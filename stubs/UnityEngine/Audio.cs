@@ -1,4 +1,5 @@
-// Stand-in for UnityEngine.AudioSource, AudioClip and AudioListener (Unity engine): hold their state; play nothing, so a sound that does not loop is over on the next frame.
+// Stand-in for UnityEngine.AudioSource, AudioClip and AudioListener (Unity engine): hold their state and play nothing audible; a source's time
+// runs on with the frames' unscaled time while it plays, so a clip that does not loop is over after its length (one without a length after a frame).
 using UnityEngine.Audio;
 
 namespace UnityEngine
@@ -13,22 +14,54 @@ namespace UnityEngine
     {
         [System.NonSerialized] private bool playing, paused;
         [System.NonSerialized] private int playFrame;
+        [System.NonSerialized] private float startTime, pauseTime, stoppedTime, oneShotEnd;
 
         public AudioClip clip { get; set; }
         public float volume { get; set; } = 1f;
         public float pitch { get; set; } = 1f;
         public bool loop { get; set; }
-        public float time { get; set; }
+        /// <summary>Seconds into the clip: runs on while playing, loops with the clip, and stays at the clip's end once it is over.</summary>
+        public float time
+        {
+            get
+            {
+                if (!playing)
+                {
+                    return stoppedTime;
+                }
+                float length = clip != null ? clip.length : 0f;
+                float elapsed = (paused ? pauseTime : Time.unscaledTime) - startTime;
+                if (length <= 0f)
+                {
+                    return 0f;
+                }
+                return loop ? elapsed % length : Mathf.Min(elapsed, length);
+            }
+            set
+            {
+                stoppedTime = value;
+                startTime = (paused ? pauseTime : Time.unscaledTime) - value;
+            }
+        }
         public bool playOnAwake { get; set; } = true;
         public float spatialBlend { get; set; }
         public float maxDistance { get; set; } = 500f;
         public AudioRolloffMode rolloffMode { get; set; }
         public AudioMixerGroup outputAudioMixerGroup { get; set; }
 
-        /// <summary>From Play until Stop; a sound that does not loop has nothing to play and ends after its first frame.</summary>
+        /// <summary>From Play until Stop, or until a clip that does not loop has played its length (a clip without one ends after its first frame).</summary>
         public bool isPlaying
         {
-            get { return playing && !paused && (loop || Time.frameCount <= playFrame); }
+            get
+            {
+                if (paused)
+                {
+                    return false;
+                }
+                float length = clip != null ? clip.length : 0f;
+                bool clipPlaying = playing && (loop || (length > 0f ? Time.unscaledTime - startTime < length : Time.frameCount <= playFrame));
+                return clipPlaying || Time.unscaledTime < oneShotEnd;
+            }
         }
 
         public void Play()
@@ -46,11 +79,10 @@ namespace UnityEngine
 
         public void PlayOneShot(AudioClip clip, float volumeScale)
         {
-            if (!isPlaying)
+            // The shot plays beside the source's own clip, through its length.
+            if (clip != null)
             {
-                playing = true;
-                paused = false;
-                playFrame = Time.frameCount;
+                oneShotEnd = Mathf.Max(oneShotEnd, Time.unscaledTime + clip.length);
             }
         }
 
@@ -58,23 +90,33 @@ namespace UnityEngine
         {
             playing = false;
             paused = false;
+            stoppedTime = 0f;
+            oneShotEnd = 0f;
         }
 
         public void Pause()
         {
-            paused = true;
+            if (!paused)
+            {
+                paused = true;
+                pauseTime = Time.unscaledTime;
+            }
         }
 
         public void UnPause()
         {
-            paused = false;
+            if (paused)
+            {
+                paused = false;
+                startTime += Time.unscaledTime - pauseTime;
+            }
         }
     }
 
     public sealed class AudioClip : Object
     {
-        /// <summary>In seconds; a blank clip has none.</summary>
-        public float length { get; }
+        /// <summary>In seconds; a blank clip (all the stand-in has) is a few seconds of silence.</summary>
+        public float length { get; } = 3f;
     }
 
     public sealed class AudioListener : Behaviour

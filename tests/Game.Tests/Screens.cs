@@ -54,6 +54,12 @@ namespace Game.Tests
                     Player.Program.Call(w.GetType().Name + ".Close");
                 }
             }
+            PercyBrotherConfirmationWindow percy = Open<PercyBrotherConfirmationWindow>();
+            if (percy != null)
+            {
+                // He asks for leave: yes, then OK once the answer shows.
+                Player.Program.Call(percy.transform.Find("Content/Answer").GetComponent<TMPro.TextMeshProUGUI>().text.Length > 0 ? "PercyBrotherConfirmationWindow.Close" : "PercyBrotherConfirmationWindow.Yes");
+            }
             if (Open<TutorialMessageWindow>() != null)
             {
                 Player.Program.Call("TutorialMessageWindow.Proceed");

@@ -22,6 +22,7 @@ namespace Game.Tests
 
             Assert.True(session.RunUntil(() => finished, 20000), session.Log.ToString());
             Assert.DoesNotContain("Could not load story scene", session.Log.ToString());
+            ScreenFade.FadeIn();
         }
 
         [Fact]
@@ -47,39 +48,59 @@ namespace Game.Tests
                 return finished;
             }, 20000), session.Log.ToString());
             Assert.Equal(10, answered);
+            ScreenFade.FadeIn();
+        }
+
+        /// <summary>The morning of that day from the day counter on, as the player plays it (Submit at the counter and at each
+        /// "press to continue", answer at each window), until done.</summary>
+        private bool PlayMorning(int day, System.Func<bool> done, System.Action answer = null)
+        {
+            Assert.True(session.RunUntil(() => !ScreenFade.IsFading && !GameLevelManager.IsLoading, 600));
+            GameManager.GameOver();
+            GameManager.NewGame();
+            GameManager.InitializeNewDay(day - 1);
+            GameLevelManager.LoadLevel("DayStart");
+            Assert.True(session.RunUntil(() => Screens.SceneName == "DayStart" && Object.FindObjectOfType<DayStartScreen>() != null, 600), session.Log.ToString());
+            Assert.Equal(day, GameManager.State.Day);
+            return Screens.Play(session, done, 30000, () =>
+            {
+                answer?.Invoke();
+                Screens.Answer();
+                Player.Program.Call("press Submit");
+            });
         }
 
         [Fact]
-        public void EmmaAnswersEachQuestionThenTheInterrogationCallsBack()
+        public void OnDayFiveEmmaAnswersEachQuestionThenTheShiftStarts()
         {
-            bool finished = false;
             int answered = 0;
-            EmmaInterrogation.Show(() => finished = true);
-
-            Assert.True(session.RunUntil(() =>
+            Assert.True(PlayMorning(5, () => Screens.Open<ShiftInventoryScreen>() != null, () =>
             {
-                EmmaAnswerButton answer = Object.FindObjectsOfType<EmmaAnswerButton>().FirstOrDefault(a => a.IsInteractable);
-                if (answer != null && Object.FindObjectsOfType<EmmaAnswerButton>().Count(a => a.IsInteractable) == 2)
+                EmmaAnswerButton[] answers = Object.FindObjectsOfType<EmmaAnswerButton>().Where(a => a.IsInteractable).ToArray();
+                if (answers.Length == 2)
                 {
-                    answer.GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+                    answers[0].GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
                     answered++;
                 }
-                else if (Time.frameCount % 30 == 0)
-                {
-                    Player.Program.Call("press Submit");
-                }
-                return finished;
-            }, 20000), session.Log.ToString());
+            }), session.Log.ToString());
             Assert.Equal(2, answered);
         }
 
         [Fact]
-        public void TheComputerScenePlaysToItsEndAndCallsBack()
+        public void OnDayTenTheComputerSceneAndItsStoryScenesPlayThenTheShiftStarts()
         {
-            bool finished = false;
-            ComputerScene.Show(() => finished = true);
+            bool computer = false;
+            Assert.True(PlayMorning(10, () => (computer |= ComputerScene.IsVisible) && Screens.Open<ShiftInventoryScreen>() != null), session.Log.ToString());
+            Assert.True(computer);
+        }
 
-            Assert.True(session.RunUntil(() => finished, 5000), session.Log.ToString());
+        [Fact]
+        public void OnDayFortyTheCreditsEndAtTheMainMenu()
+        {
+            bool credits = false;
+            Assert.True(PlayMorning(40, () => Screens.SceneName == "MainMenu", () => credits |= Object.FindObjectOfType<Credits>() != null), session.Log.ToString());
+            Assert.True(credits);
+            Assert.Null(GameManager.State);
         }
     }
 }
