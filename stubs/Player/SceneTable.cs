@@ -52,7 +52,34 @@ namespace Player
                 new[] { "MapSoundManager" }, new[] { "CameraBlurController" }, new[] { "MapWindowManager" },
                 new[] { "Canvas", "/MapUIManager", "/MapTopPanel", "/TopButtonsBase+Button", "/EndTheDayButton+Button", "/CallList", "*CallListItem+Button", "/MessageList", "*MessageListItem+Button", "/MapCardList", "/OverlayCardList", "*ResourceCard+Button" },
             },
-            new[] { new[] { "MapOld" }, new[] { "OldMapManager", ">OldMapPin+Button" }, new[] { "Canvas", "/OldMapCardList", "/OldDispatchWindow" }, new[] { "MapWindowManager" } },
+            new[]
+            {
+                new[] { "MapOld" },
+                new[]
+                {
+                    "OldMapManager({\"PinPositionOnMap\": \"PinPosition\"})+RectTransform", ">OldMapPin+Button",
+                    "/PinPosition/+RectTransform({\"localPosition\": {\"y\": 3}})",
+                },
+                new[]
+                {
+                    "MapRoutePlanner({\"StartNode\": \"Nodes/Station\", \"NodesRoot\": \"Nodes\", \"RoutesRoot\": \"Routes\", \"Connections\": [{\"NodeIndex1\": 0, \"NodeIndex2\": 1}, {\"NodeIndex1\": 1, \"NodeIndex2\": 2}]})+RectTransform",
+                    "/Nodes/", "/Nodes/Station+RectTransform({\"localPosition\": {\"x\": -3}})+UnityEngine.UI.Image", "/Nodes/Crossing+UnityEngine.UI.Image", "/Nodes/North+RectTransform({\"localPosition\": {\"y\": 3}})+UnityEngine.UI.Image",
+                    ">Head/+RouteHead({\"LightObject\": \"Head/Light\"})", "/Head/Light/+UnityEngine.UI.Image", "/Head/Light/Glow+UnityEngine.Light",
+                    "/Routes/", "/Routes/Road0+RouteEdgeObject({\"Lines\": [\"Routes/Road0\"]})+UnityEngine.UI.Image", "/Routes/Road1+RouteEdgeObject({\"Lines\": [\"Routes/Road1\"]})+UnityEngine.UI.Image",
+                },
+                new[]
+                {
+                    "Canvas", "/OldMapCardList({\"List\": \"OldMapCardList/Cards\", \"NavigationGroup\": \"OldMapCardList\", \"Cards\": [\"OldMapCardList/Cards/Officer1\", \"OldMapCardList/Cards/Officer2\", \"OldMapCardList/Cards/Officer3\", \"OldMapCardList/Cards/Swat\", \"OldMapCardList/Cards/Wagon\"]})+UIGroupNavigation",
+                    "/OldDispatchWindow({\"WindowContent\": \"OldDispatchWindow/Content\", \"SendButton\": \"OldDispatchWindow/Content/Send\", \"Slots\": [\"OldDispatchWindow/Content/Slot1\", \"OldDispatchWindow/Content/Slot2\", \"OldDispatchWindow/Content/Slot3\", \"OldDispatchWindow/Content/Slot4\"]})",
+                    "/CallList/+OldMapItemList+UIGroupNavigation", "/CallList/CallItem+OldMapCallListItem+Button", "/MessageList/+OldMapItemList",
+                    "/OldMapCardList/Cards/",
+                    "/OldMapCardList/Cards/Officer1+OldResourceCard+Button", "/OldMapCardList/Cards/Officer2+OldResourceCard+Button", "/OldMapCardList/Cards/Officer3+OldResourceCard+Button",
+                    "/OldMapCardList/Cards/Swat+OldResourceCard({\"slotType\": \"Swat\"})+Button", "/OldMapCardList/Cards/Wagon+OldResourceCard({\"slotType\": \"PaddyWagon\"})+Button",
+                    "/OldDispatchWindow/Content/", "/OldDispatchWindow/Content/Slot1+OldResourceSlot", "/OldDispatchWindow/Content/Slot2+OldResourceSlot",
+                    "/OldDispatchWindow/Content/Slot3+OldResourceSlot({\"ResourceType\": \"Swat\"})", "/OldDispatchWindow/Content/Slot4+OldResourceSlot({\"ResourceType\": \"PaddyWagon\"})", "/OldDispatchWindow/Content/Send+Button",
+                },
+                new[] { "MapWindowManager" },
+            },
             new[] { new[] { "ShiftEnd" }, new[] { "DayEndScreen" }, new[] { "Canvas", "/OverlayCardList" }, new[] { "MapWindowManager" } },
             new[] { new[] { "BlackJack" }, new[] { "BlackJackGame({\"OpponentCards\": \"OpponentCards\", \"PlayerCards\": \"PlayerCards\"})", "/OpponentCards/+BlackJackCardList({\"ExitUp\": true})", "/PlayerCards/+BlackJackCardList", "*BlackJackCard" }, new[] { "MapWindowManager" } },
             new[] { new[] { "PoliceStation" }, new[] { "Battle" }, new[] { "MapWindowManager" } },

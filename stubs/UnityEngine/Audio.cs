@@ -116,7 +116,7 @@ namespace UnityEngine
     public sealed class AudioClip : Object
     {
         /// <summary>In seconds; a blank clip (all the stand-in has) is a few seconds of silence.</summary>
-        public float length { get; } = 3f;
+        public float length { get; } = 2f;
     }
 
     public sealed class AudioListener : Behaviour

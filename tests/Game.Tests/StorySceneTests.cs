@@ -51,16 +51,26 @@ namespace Game.Tests
             ScreenFade.FadeIn();
         }
 
-        /// <summary>The morning of that day from the day counter on, as the player plays it (Submit at the counter and at each
-        /// "press to continue", answer at each window), until done.</summary>
-        private bool PlayMorning(int day, System.Func<bool> done, System.Action answer = null)
+        /// <summary>A new game on that day, at that level, once the screen the player is on has faded in.</summary>
+        private void NewGameAt(int day, string level)
         {
             Assert.True(session.RunUntil(() => !ScreenFade.IsFading && !GameLevelManager.IsLoading, 600));
             GameManager.GameOver();
             GameManager.NewGame();
-            GameManager.InitializeNewDay(day - 1);
-            GameLevelManager.LoadLevel("DayStart");
-            Assert.True(session.RunUntil(() => Screens.SceneName == "DayStart" && Object.FindObjectOfType<DayStartScreen>() != null, 600), session.Log.ToString());
+            GameManager.InitializeNewDay(day);
+            bool loaded = false;
+            UnityEngine.Events.UnityAction<UnityEngine.SceneManagement.Scene, UnityEngine.SceneManagement.LoadSceneMode> onLoaded = (scene, mode) => loaded = true;
+            UnityEngine.SceneManagement.SceneManager.sceneLoaded += onLoaded;
+            GameLevelManager.LoadLevel(level);
+            Assert.True(session.RunUntil(() => loaded, 600), session.Log.ToString());
+            UnityEngine.SceneManagement.SceneManager.sceneLoaded -= onLoaded;
+        }
+
+        /// <summary>The morning of that day from the day counter on, as the player plays it (Submit at the counter and at each
+        /// "press to continue", answer at each window), until done.</summary>
+        private bool PlayMorning(int day, System.Func<bool> done, System.Action answer = null)
+        {
+            NewGameAt(day - 1, "DayStart");
             Assert.Equal(day, GameManager.State.Day);
             return Screens.Play(session, done, 30000, () =>
             {
@@ -101,6 +111,33 @@ namespace Game.Tests
             Assert.True(PlayMorning(40, () => Screens.SceneName == "MainMenu", () => credits |= Object.FindObjectOfType<Credits>() != null), session.Log.ToString());
             Assert.True(credits);
             Assert.Null(GameManager.State);
+        }
+
+        [Fact]
+        public void OnDayThirtyTwoTheOldMapIsDispatchedTheSpiritsGamePlayedAndDayThirtyThreeStarts()
+        {
+            NewGameAt(32, "MapOld");
+            bool spirits = false;
+            Assert.True(Screens.Play(session, () => (spirits |= SpiritsGame.IsVisible) && Screens.SceneName == "DayStart" && GameManager.State.Day == 33, 30000, () =>
+            {
+                // The call comes in; its window takes a card for each slot, and Send lights up once all are filled.
+                OldDispatchWindow window = OldDispatchWindow.Instance;
+                if (window != null && !window.IsOpen && !window.Sent && Object.FindObjectOfType<OldMapCallListItem>() != null)
+                {
+                    Player.Program.Call("OldMapManager.OnCallItemClick");
+                }
+                else if (window != null && window.CompletelyOpen && window.transform.Find("Content/Send").GetComponent<UnityEngine.UI.Button>().interactable)
+                {
+                    Player.Program.Call("OldDispatchWindow.Send");
+                }
+                else if (window != null && window.CompletelyOpen)
+                {
+                    foreach (OldResourceCard card in OldMapCardList.Instance.Cards.Where(c => !c.IsOnCardSlot).ToArray())
+                    {
+                        card.GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+                    }
+                }
+            }), session.Log.ToString());
         }
     }
 }
