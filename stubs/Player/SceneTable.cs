@@ -14,7 +14,7 @@ namespace Player
         /// Scene name, then its root objects: each a list of component class names. An entry starting with '>' is an
         /// inactive child, one starting with '/' an active child, one starting with '*' a prefab the scene refers to (a prefab
         /// asset, copied when used); a name with a '/' in it is a path ("/Name/", "/Parent/Child" under an earlier child)
-        /// that only names the object; '+' joins the components of one object;
+        /// that only names the object (so does a prefab's name ending in '/'); '+' joins the components of one object;
         /// "(Field=value)" after a class name is a value the scene sets on that component, "({...})" its fields as a
         /// prefab writes them (a reference to a scene object by its path below the root object). A root "@Bundle/Path/Asset" is
         /// the prefab of that name in that bundle file (the scene's own map data), copied into the scene; "(Field=value)" after
@@ -25,7 +25,7 @@ namespace Player
             new[]
             {
                 new[] { "Startup" },
-                new[] { "ManagersObject", ">InputManager", ">MusicManager", ">SoundEffectManager", ">ScreenFade+Animator", ">CustomCursor", ">EventSystem+RewiredStandaloneInputModule", ">VibrationManager({\"Vibrations\": [{}, {}, {}, {}, {}, {}, {}, {}, {}, {}, {}, {}, {}, {}, {}, {}, {}, {}, {}]})", ">BugReportUploader", ">PauseMenuActivator" },
+                new[] { "ManagersObject", ">InputManager", ">MusicManager({\"MusicSource\": \"MusicManager\"})+AudioSource({\"outputAudioMixerGroup\": \"Music\"})", ">SoundEffectManager", ">ScreenFade+Animator", ">CustomCursor", ">EventSystem+RewiredStandaloneInputModule", ">VibrationManager({\"Vibrations\": [{}, {}, {}, {}, {}, {}, {}, {}, {}, {}, {}, {}, {}, {}, {}, {}, {}, {}, {}]})", ">BugReportUploader", ">PauseMenuActivator" },
                 new[] { "GameStartup" },
             },
             new[] { new[] { "SplashScreen" }, new[] { "GameSplashScreen" } },
@@ -33,10 +33,16 @@ namespace Player
             new[] { new[] { "ColdOpen" }, new[] { "@Scenes/coldopen/TacticsMap" }, new[] { "MapWindowManager" } },
             new[] { new[] { "DayStart" }, new[] { "DayStartScreen" }, new[] { "MapWindowManager" } },
             new[] { new[] { "ShiftStart" }, new[] { "ShiftStartScreen" }, new[] { "MapWindowManager" } },
-            new[] { new[] { "InvestigationMorning" }, new[] { "Canvas", "/InvestigationMorningUI", "/MapTopPanel", "/TopButtonsBase+Button", "/OverlayCardList", "*ResourceCard+Button" }, new[] { "MapWindowManager" } },
-            new[] { new[] { "FoodDelivery" }, new[] { "Canvas", "/FoodDeliveryScreen", "/OverlayCardList" }, new[] { "MapWindowManager" } },
+            new[] { new[] { "InvestigationMorning" }, new[] { "Canvas", "/InvestigationMorningUI", "/MapTopPanel", "/TopButtonsBase+Button", "/OverlayCardList", "*ResourceCard({\"SniperCard\": null})+Button" }, new[] { "MapWindowManager" } },
+            new[] { new[] { "FoodDelivery" }, new[] { "Canvas", "/FoodDeliveryScreen", "/OverlayCardList",
+                "*ResourceCard({\"SniperCard\": null})+Button" }, new[] { "MapWindowManager" } },
             new[] { new[] { "RadioRoom" }, new[] { "RadioRoom" }, new[] { "MapWindowManager" } },
-            new[] { new[] { "VinylRoom" }, new[] { "VinylRoom" }, new[] { "MapWindowManager" } },
+            new[]
+            {
+                new[] { "VinylRoom" },
+                new[] { "VinylRoom({\"CoversGroup\": \"Covers\", \"Covers\": [\"Covers/Cover0\", \"Covers/Cover1\", \"Covers/Cover2\"]})", "/Covers/+CanvasGroup", "/Covers/Cover0+UnityEngine.UI.Image+UnityEngine.UI.Button", "/Covers/Cover1+UnityEngine.UI.Image+UnityEngine.UI.Button", "/Covers/Cover2+UnityEngine.UI.Image+UnityEngine.UI.Button" },
+                new[] { "MapWindowManager" },
+            },
             new[]
             {
                 new[] { "Map" },
@@ -50,10 +56,40 @@ namespace Player
                     "/Routes/", "/Routes/Road0+RouteEdgeObject({\"Lines\": [\"Routes/Road0\"]})+UnityEngine.UI.Image", "/Routes/Road1+RouteEdgeObject({\"Lines\": [\"Routes/Road1\"]})+UnityEngine.UI.Image", "/Routes/Road2+RouteEdgeObject({\"Lines\": [\"Routes/Road2\"]})+UnityEngine.UI.Image",
                 },
                 new[] { "MapSoundManager" }, new[] { "CameraBlurController" }, new[] { "MapWindowManager" },
-                new[] { "Canvas", "/MapUIManager", "/MapTopPanel", "/TopButtonsBase+Button", "/EndTheDayButton+Button", "/CallList", "*CallListItem+Button", "/MessageList", "*MessageListItem+Button", "/MapCardList", "/OverlayCardList", "*ResourceCard+Button" },
+                new[] { "Canvas", "/MapUIManager", "/MapTopPanel", "/TopButtonsBase+Button", "/EndTheDayButton+Button", "/CallList", "*CallListItem+Button", "/MessageList", "*MessageListItem+Button", "/MapCardList", "/OverlayCardList", "*ResourceCard({\"SniperCard\": null})+Button",
+                    "*SniperCard/+ResourceCard({\"slotType\": \"Sniper\", \"EmployeeCard\": null})+Button" },
+                new[] { "Canvas", "/AffairsButton+Button", "/TradeButton+Button", "/FriendButton+Button" },
             },
-            new[] { new[] { "MapOld" }, new[] { "OldMapManager", ">OldMapPin+Button" }, new[] { "Canvas", "/OldMapCardList", "/OldDispatchWindow" }, new[] { "MapWindowManager" } },
-            new[] { new[] { "ShiftEnd" }, new[] { "DayEndScreen" }, new[] { "Canvas", "/OverlayCardList" }, new[] { "MapWindowManager" } },
+            new[]
+            {
+                new[] { "MapOld" },
+                new[]
+                {
+                    "OldMapManager({\"PinPositionOnMap\": \"PinPosition\"})+RectTransform", ">OldMapPin+Button",
+                    "/PinPosition/+RectTransform({\"localPosition\": {\"y\": 3}})",
+                },
+                new[]
+                {
+                    "MapRoutePlanner({\"StartNode\": \"Nodes/Station\", \"NodesRoot\": \"Nodes\", \"RoutesRoot\": \"Routes\", \"Connections\": [{\"NodeIndex1\": 0, \"NodeIndex2\": 1}, {\"NodeIndex1\": 1, \"NodeIndex2\": 2}]})+RectTransform",
+                    "/Nodes/", "/Nodes/Station+RectTransform({\"localPosition\": {\"x\": -3}})+UnityEngine.UI.Image", "/Nodes/Crossing+UnityEngine.UI.Image", "/Nodes/North+RectTransform({\"localPosition\": {\"y\": 3}})+UnityEngine.UI.Image",
+                    ">Head/+RouteHead({\"LightObject\": \"Head/Light\"})", "/Head/Light/+UnityEngine.UI.Image", "/Head/Light/Glow+UnityEngine.Light",
+                    "/Routes/", "/Routes/Road0+RouteEdgeObject({\"Lines\": [\"Routes/Road0\"]})+UnityEngine.UI.Image", "/Routes/Road1+RouteEdgeObject({\"Lines\": [\"Routes/Road1\"]})+UnityEngine.UI.Image",
+                },
+                new[]
+                {
+                    "Canvas", "/OldMapCardList({\"List\": \"OldMapCardList/Cards\", \"NavigationGroup\": \"OldMapCardList\", \"Cards\": [\"OldMapCardList/Cards/Officer1\", \"OldMapCardList/Cards/Officer2\", \"OldMapCardList/Cards/Officer3\", \"OldMapCardList/Cards/Swat\", \"OldMapCardList/Cards/Wagon\"]})+UIGroupNavigation",
+                    "/OldDispatchWindow({\"WindowContent\": \"OldDispatchWindow/Content\", \"SendButton\": \"OldDispatchWindow/Content/Send\", \"Slots\": [\"OldDispatchWindow/Content/Slot1\", \"OldDispatchWindow/Content/Slot2\", \"OldDispatchWindow/Content/Slot3\", \"OldDispatchWindow/Content/Slot4\"]})",
+                    "/CallList/+OldMapItemList+UIGroupNavigation", "/CallList/CallItem+OldMapCallListItem+Button", "/MessageList/+OldMapItemList",
+                    "/OldMapCardList/Cards/",
+                    "/OldMapCardList/Cards/Officer1+OldResourceCard+Button", "/OldMapCardList/Cards/Officer2+OldResourceCard+Button", "/OldMapCardList/Cards/Officer3+OldResourceCard+Button",
+                    "/OldMapCardList/Cards/Swat+OldResourceCard({\"slotType\": \"Swat\"})+Button", "/OldMapCardList/Cards/Wagon+OldResourceCard({\"slotType\": \"PaddyWagon\"})+Button",
+                    "/OldDispatchWindow/Content/", "/OldDispatchWindow/Content/Slot1+OldResourceSlot", "/OldDispatchWindow/Content/Slot2+OldResourceSlot",
+                    "/OldDispatchWindow/Content/Slot3+OldResourceSlot({\"ResourceType\": \"Swat\"})", "/OldDispatchWindow/Content/Slot4+OldResourceSlot({\"ResourceType\": \"PaddyWagon\"})", "/OldDispatchWindow/Content/Send+Button",
+                },
+                new[] { "MapWindowManager" },
+            },
+            new[] { new[] { "ShiftEnd" }, new[] { "DayEndScreen" }, new[] { "Canvas", "/OverlayCardList",
+                "*ResourceCard({\"SniperCard\": null})+Button" }, new[] { "MapWindowManager" } },
             new[] { new[] { "BlackJack" }, new[] { "BlackJackGame({\"OpponentCards\": \"OpponentCards\", \"PlayerCards\": \"PlayerCards\"})", "/OpponentCards/+BlackJackCardList({\"ExitUp\": true})", "/PlayerCards/+BlackJackCardList", "*BlackJackCard" }, new[] { "MapWindowManager" } },
             new[] { new[] { "PoliceStation" }, new[] { "@Scenes/policestation/TacticsMap" }, new[] { "MapWindowManager" } },
             new[] { new[] { "Credits" }, new[] { "CreditsScreen" } },
@@ -101,7 +137,8 @@ namespace Player
                     bool named = false;
                     if (name.StartsWith("*"))
                     {
-                        target = Placeholders.Prefab(name.Substring(1).Split('+', '(')[0], go.transform is RectTransform);
+                        named = name.Split('+', '(')[0].EndsWith("/");
+                        target = Placeholders.Prefab(name.Substring(1).Split('+', '(')[0].TrimEnd('/'), go.transform is RectTransform);
                         prefabs.Add(target);
                     }
                     else if (name.StartsWith(">") || name.StartsWith("/"))
@@ -163,7 +200,13 @@ namespace Player
                     {
                         continue;
                     }
-                    Component target = components.FirstOrDefault(c => f.FieldType.IsInstanceOfType(c) && c.gameObject != component.gameObject);
+                    if (Placeholders.IsKeptEmpty(component, f.Name))
+                    {
+                        continue;
+                    }
+                    // Of several, a template takes the prefab that its name names ("SniperCardTemplate" the prefab "SniperCard").
+                    Component[] candidates = components.Where(c => f.FieldType.IsInstanceOfType(c) && c.gameObject != component.gameObject).ToArray();
+                    Component target = candidates.FirstOrDefault(c => f.Name == c.gameObject.name + "Template") ?? candidates.FirstOrDefault();
                     if (target != null)
                     {
                         f.SetValue(component, target);
