@@ -26,12 +26,10 @@ namespace Game.Tests
         public void DayZerosCarWashIsPlannedOnTheAssaultScreenAndGoesToTheNextDay()
         {
             // Day zero resumed at its assault, as the game does: the map's day manager opens the car wash on the assault screen.
-            session.RunUntil(() => !GameLevelManager.IsLoading && !ScreenFade.IsFading, 600);
+            ToTheMainMenu(session);
             int logStart = session.Log.ToString().Length;
-            if (GameManager.State != null)
-            {
-                GameManager.GameOver();
-            }
+            TutorialSettings seen = SeeTutorialsOnACopy();
+            GameManager.GameOver();
             GameManager.NewGame();
             GameManager.GameOver();
             GameManager.GameSave.DayZero.ReachedAssault = true;
@@ -63,9 +61,10 @@ namespace Game.Tests
             Button go = screen.transform.Find("Content/DayZeroButtons/Go").GetComponent<Button>();
             Assert.True(session.RunUntil(() => go.interactable && go.gameObject.activeInHierarchy, 600), Windows());
             Player.Program.Call("AssaultScreen.Go");
-            Assert.True(session.RunUntil(() => SceneName == "DayStart" && GameManager.State.Day == 1, 20000), Windows());
+            Assert.True(session.RunUntil(() => SceneName == "DayStart" && GameManager.State.Day == 1 && Settled(), 20000), Windows());
             Assert.DoesNotContain("[Exception]", session.Log.ToString().Substring(logStart));
             GameManager.GameSave.DayZero.ReachedAssault = false;
+            BackToTheMainMenu(session, seen);
         }
 
         /// <summary>The player answers windows as usual and declines the offers that come with the day's messages.</summary>
@@ -83,20 +82,16 @@ namespace Game.Tests
         {
             // The circus raid's last day, its special objective done on an earlier day; the shift is over, the player holds the
             // batons its slots ask for, the loot and money its informants want.
-            session.RunUntil(() => !GameLevelManager.IsLoading && !ScreenFade.IsFading, 600);
             int logStart = session.Log.ToString().Length;
-            StartNewGameOnDay(38);
+            TutorialSettings seen = NewGameOnTheMap(session, 38);
             var raid = new Assault("TIEASSAULT") { SpecialObjectiveCompleted = true };
             GameManager.State.Assaults.Items.Add(raid);
             GameManager.State.Assaults.WiretapUnlocked = true;
-            // The map scene's card list has no sniper card template of its own yet (its one card prefab has no sniper part): the
-            // sniper, out from day 10, is kept off the map here.
-            GameManager.State.Sniper.Arrested = true;
             GameManager.State.Inventory.Items.AddRange(Enumerable.Repeat(TacticsItems.Baton, 6));
             GameManager.State.Loot.AddRange(new[] { "LOOT_TOBACCO", "LOOT_TOBACCO" });
             GameManager.State.Jack.EarnMoney(5000);
             GameManager.State.UpdateDay(GameManager.State.ActualDayLengthInSeconds);
-            GameLevelManager.LoadLevel("Map");
+
             // The day's messages are read: a click on each in the message list opens it, and it is closed (an offer declined).
             Assert.True(Play(session, () =>
             {
@@ -174,8 +169,7 @@ namespace Game.Tests
             EndTurns(session, battle, 5, Windows);
             Assert.True(battle.GameEnded, Windows());
             Assert.DoesNotContain("[Exception]", session.Log.ToString().Substring(logStart));
-            GameLevelManager.LoadLevel("MainMenu", false, GameManager.GameOver);
-            Assert.True(session.RunUntil(() => SceneName == "MainMenu" && !GameLevelManager.IsLoading && !ScreenFade.IsFading, 1200), session.Log.ToString());
+            BackToTheMainMenu(session, seen);
         }
     }
 }

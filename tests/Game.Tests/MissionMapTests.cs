@@ -46,9 +46,8 @@ namespace Game.Tests
             };
             foreach (var mission in missions)
             {
-                session.RunUntil(() => !GameLevelManager.IsLoading && !ScreenFade.IsFading, 600);
+                Screens.NewGameAtTheMainMenu(session, 10);
                 int logStart = session.Log.ToString().Length;
-                Screens.StartNewGameOnDay(10);
                 GameManager.State.Tactics.Clear();
                 GameManager.State.Tactics.Id = mission.Id;
                 List<Employee> cops = GameManager.State.Employees.Employees.Where(e => !e.IsDead && !e.Injured).Take(mission.Cops).ToList();
@@ -79,16 +78,14 @@ namespace Game.Tests
                 Assert.DoesNotContain("[Exception]", session.Log.ToString().Substring(logStart));
                 Assert.DoesNotContain("No slot found", session.Log.ToString().Substring(logStart));
             }
-            GameLevelManager.LoadLevel("MainMenu", false, GameManager.GameOver);
-            Assert.True(session.RunUntil(() => SceneManager.GetActiveScene().name == "MainMenu" && !GameLevelManager.IsLoading && !ScreenFade.IsFading, 1200), session.Log.ToString());
+            Screens.BackToTheMainMenu(session, GameSettings.Current.Tutorial);
         }
 
         [Fact]
         public void TheGangBossArrestSendsItsCopsIntoTheGangsMission()
         {
-            session.RunUntil(() => !GameLevelManager.IsLoading && !ScreenFade.IsFading, 600);
+            Screens.NewGameAtTheMainMenu(session, 10);
             int logStart = session.Log.ToString().Length;
-            Screens.StartNewGameOnDay(10);
             var gang = new Gang();
             gang.Initialize("WOODSMEN");
             GameManager.State.Gangs.Items.Add(gang);
@@ -110,8 +107,7 @@ namespace Game.Tests
             Assert.Equal(cops, battle.Battleground.Cops.Select(c => ((Cop)c).EmployeeData));
             Assert.NotNull(battle.PhaseController.EnemyPhase.Leader);
             Assert.DoesNotContain("[Exception]", session.Log.ToString().Substring(logStart));
-            GameLevelManager.LoadLevel("MainMenu", false, GameManager.GameOver);
-            Assert.True(session.RunUntil(() => SceneManager.GetActiveScene().name == "MainMenu" && !GameLevelManager.IsLoading && !ScreenFade.IsFading, 1200), session.Log.ToString());
+            Screens.BackToTheMainMenu(session, GameSettings.Current.Tutorial);
         }
     }
 }

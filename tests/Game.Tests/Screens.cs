@@ -201,16 +201,13 @@ namespace Game.Tests
             typeof(UIListItem).GetMethod("OnClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(item, null);
         }
 
-        /// <summary>A new game on that day, its shift started (a game in progress is ended first).</summary>
-        public static void StartNewGameOnDay(int day)
+        /// <summary>Once nothing loads, back at the main menu, a new game on that day (its map not loaded).</summary>
+        public static void NewGameAtTheMainMenu(GameSession session, int day)
         {
-            if (GameManager.State != null)
-            {
-                GameManager.GameOver();
-            }
+            ToTheMainMenu(session);
+            GameManager.GameOver();
             GameManager.NewGame();
             GameManager.InitializeNewDay(day);
-            GameManager.StartTheDay();
         }
 
         /// <summary>In a battle, the end turn button is held and let go each player turn until the mission's rules end it or the turns run out.</summary>
