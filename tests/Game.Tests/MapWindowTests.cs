@@ -208,9 +208,7 @@ namespace Game.Tests
         public void CartersCompetitionTurnRunsToTheTotalResult()
         {
             // The competition's first day is over; the evening's tally follows at the shift's end.
-            NewGame();
-            GameManager.InitializeNewDay(GameParametersDatabase.Instance.CompetitionStartDay);
-            GameManager.StartTheDay();
+            StartDayOnTheMap(GameParametersDatabase.Instance.CompetitionStartDay);
             Assert.True(GameManager.State.IsCompetitionDays);
             // Carter comes with tabs saved for a hire, as after a few days he has won.
             Jack jack = GameManager.State.Jack;

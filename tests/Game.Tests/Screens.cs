@@ -58,6 +58,12 @@ namespace Game.Tests
                 {
                     Player.Program.Call("GenericWithChoicesWindow.OnChoice3");
                 }
+                else if (w is DispatchWindow dispatch && (bool)typeof(DispatchWindow).GetField("forced", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(dispatch))
+                {
+                    // A dispatch the game forces on him (it has no close button): he sends officers one by one until it goes.
+                    MapCardList.Instance.GetComponentsInChildren<ResourceCard>().FirstOrDefault(c => DispatchWindow.CurrentDispatch.CanAcceptCard(c))?.GetComponent<Button>().onClick.Invoke();
+                    dispatch.Send();
+                }
                 else if (w is GenericMessageWindow || w is EmployeeMessageWindow || w is EmployeeMessageWithoutStatsWindow || w is PerkEarnedWindow || w is CrimeReportWindow
                     || w is EmployeeDiedOrInjuredWindow || w is InvestigationResultsWindow || w is MoneyRecievedWindow || w is CopLoyaltyChangedWindow
                     || w is SniperMessageWindow || w is SimpleMessageWindow)
