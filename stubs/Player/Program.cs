@@ -1,9 +1,11 @@
 // The start (Unity player): loads scene 0 and runs frames, 60 a second, until Application.Quit or --frames N.
 // A typed line "Type.Method" calls that public method on the active component of that type, as a button wired to it would;
-// "press Action" (an InputActions name, e.g. "press Submit") presses that action's key for a frame; "click" clicks the mouse.
+// "press Action" (an InputActions name, e.g. "press Submit") presses that action's key for a frame; "mouse X Y" moves the mouse
+// to that point of the screen (pixels from the bottom left); "click" clicks the mouse where it rests.
 using System;
 using System.Collections.Concurrent;
 using System.Diagnostics;
+using System.Globalization;
 using System.Linq;
 using System.Reflection;
 using System.Threading;
@@ -56,13 +58,28 @@ namespace Player
             return 0;
         }
 
-        /// <summary>Calls Type.Method on the active component of that type; "press Action" presses that input action's key, "click" the mouse.</summary>
+        /// <summary>Calls Type.Method on the active component of that type; "press Action" presses that input action's key, "mouse X Y" moves the mouse, "click" clicks it.</summary>
         public static void Call(string command)
         {
             if (command == "click")
             {
                 Console.WriteLine("> click");
                 Engine.Click(0);
+                return;
+            }
+            if (command.StartsWith("mouse "))
+            {
+                string[] xy = command.Substring(6).Trim().Split(' ');
+                float x, y;
+                if (xy.Length == 2 && float.TryParse(xy[0], NumberStyles.Float, CultureInfo.InvariantCulture, out x) && float.TryParse(xy[1], NumberStyles.Float, CultureInfo.InvariantCulture, out y))
+                {
+                    Console.WriteLine("> " + command);
+                    Engine.MousePosition = new Vector3(x, y, 0f);
+                }
+                else
+                {
+                    Console.WriteLine("mouse X Y expected: " + command);
+                }
                 return;
             }
             if (command.StartsWith("press "))

@@ -407,6 +407,9 @@ namespace StandIn
             SceneManager.RaiseSceneLoaded(scene, LoadSceneMode.Single);
         }
 
+        /// <summary>Where the player's mouse rests on the screen; null: the middle of the screen.</summary>
+        public static Vector3? MousePosition { get; set; }
+
         /// <summary>The player clicks a mouse button: it goes down in the next frame and is up again after it.</summary>
         public static void Click(int button)
         {

@@ -46,10 +46,62 @@ namespace UnityEngine.EventSystems
             SetSelectedGameObject(selected, new BaseEventData(this));
         }
 
-        /// <summary>Nothing is drawn, so a ray hits nothing.</summary>
+        /// <summary>
+        /// The graphics under the pointer, the one drawn last (on top) first. Nothing is laid out or drawn, so a graphic's
+        /// place on the screen is known only when it stretches over its parent all the way up to its canvas, which covers
+        /// the screen: those are hit wherever the pointer is, when they are active, enabled, raycast targets and no
+        /// canvas group above them stops raycasts; no other graphic is hit.
+        /// </summary>
         public void RaycastAll(PointerEventData eventData, List<RaycastResult> raycastResults)
         {
             raycastResults.Clear();
+            List<KeyValuePair<string, GameObject>> hits = new List<KeyValuePair<string, GameObject>>();
+            foreach (UI.Graphic graphic in FindObjectsOfType<UI.Graphic>())
+            {
+                if (graphic.isActiveAndEnabled && graphic.raycastTarget && CoversScreen(graphic.transform))
+                {
+                    hits.Add(new KeyValuePair<string, GameObject>(DrawOrder(graphic.transform), graphic.gameObject));
+                }
+            }
+            hits.Sort((a, b) => string.CompareOrdinal(b.Key, a.Key));
+            foreach (KeyValuePair<string, GameObject> hit in hits)
+            {
+                raycastResults.Add(new RaycastResult { gameObject = hit.Value });
+            }
+        }
+
+        private static bool CoversScreen(Transform t)
+        {
+            for (; t != null; t = t.parent)
+            {
+                CanvasGroup group = t.GetComponent<CanvasGroup>();
+                if (group != null && group.enabled && !group.blocksRaycasts)
+                {
+                    return false;
+                }
+                Canvas canvas = t.GetComponent<Canvas>();
+                if (canvas != null)
+                {
+                    return canvas.enabled;
+                }
+                RectTransform rt = t as RectTransform;
+                if (rt == null || rt.anchorMin != Vector2.zero || rt.anchorMax != new Vector2(1f, 1f) || rt.offsetMin != Vector2.zero || rt.offsetMax != Vector2.zero)
+                {
+                    return false;
+                }
+            }
+            return false;
+        }
+
+        /// <summary>Sibling indices from the root down: later in the hierarchy is drawn later.</summary>
+        private static string DrawOrder(Transform t)
+        {
+            string order = "";
+            for (; t != null; t = t.parent)
+            {
+                order = t.GetSiblingIndex().ToString("D4") + "/" + order;
+            }
+            return order;
         }
 
         protected override void OnEnable()

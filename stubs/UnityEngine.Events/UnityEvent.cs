@@ -1,12 +1,53 @@
-// Stand-in for UnityEngine.Events.UnityEvent (Unity engine): invokes the listeners added at run time.
+// Stand-in for UnityEngine.Events.UnityEvent (Unity engine): invokes the calls a scene or prefab wired to it (its persistent
+// calls: a method of a component on a target object), then the listeners added at run time.
 using System;
 using System.Collections.Generic;
+using System.Reflection;
 
 namespace UnityEngine.Events
 {
+    /// <summary>A call wired in the editor: the method of that name on the component of that type on the target object.</summary>
+    [Serializable]
+    public class PersistentCall
+    {
+        public GameObject m_Target;
+        public string m_TargetAssemblyTypeName;
+        public string m_MethodName;
+
+        /// <summary>Calls the method, with the event's argument when it takes one.</summary>
+        internal void Invoke(object[] args)
+        {
+            Component target = m_Target == null ? null : m_Target.GetComponent(m_TargetAssemblyTypeName);
+            if (target == null)
+            {
+                return;
+            }
+            foreach (MethodInfo method in target.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
+            {
+                if (method.Name == m_MethodName && method.GetParameters().Length <= args.Length)
+                {
+                    method.Invoke(target, method.GetParameters().Length == 0 ? null : args);
+                    return;
+                }
+            }
+        }
+
+        internal static void InvokeAll(PersistentCall[] calls, params object[] args)
+        {
+            if (calls != null)
+            {
+                foreach (PersistentCall call in calls)
+                {
+                    call.Invoke(args);
+                }
+            }
+        }
+    }
+
     [Serializable]
     public class UnityEvent
     {
+        [SerializeField] internal PersistentCall[] m_PersistentCalls;
         [NonSerialized] private List<UnityAction> listeners = new List<UnityAction>();
 
         public void AddListener(UnityAction call)
@@ -26,6 +67,7 @@ namespace UnityEngine.Events
 
         public void Invoke()
         {
+            PersistentCall.InvokeAll(m_PersistentCalls);
             foreach (UnityAction call in listeners.ToArray())
             {
                 call();
@@ -36,6 +78,7 @@ namespace UnityEngine.Events
     [Serializable]
     public abstract class UnityEvent<T0>
     {
+        [SerializeField] internal PersistentCall[] m_PersistentCalls;
         [NonSerialized] private List<UnityAction<T0>> listeners = new List<UnityAction<T0>>();
 
         public void AddListener(UnityAction<T0> call)
@@ -55,6 +98,7 @@ namespace UnityEngine.Events
 
         public void Invoke(T0 arg0)
         {
+            PersistentCall.InvokeAll(m_PersistentCalls, arg0);
             foreach (UnityAction<T0> call in listeners.ToArray())
             {
                 call(arg0);

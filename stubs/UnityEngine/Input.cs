@@ -1,12 +1,13 @@
 // Stand-in for UnityEngine.Input and Touch (Unity engine): no input device is used: keys are up, axes 0, no touches;
-// the mouse rests at the middle of the screen, its buttons down only in the frame of a click the player makes (StandIn.Engine.Click).
+// the mouse rests where the player moved it (StandIn.Engine.MousePosition, else the middle of the screen), its buttons down only
+// in the frame of a click the player makes (StandIn.Engine.Click).
 namespace UnityEngine
 {
     public static class Input
     {
         public static Vector3 mousePosition
         {
-            get { return new Vector3(Screen.width / 2, Screen.height / 2, 0f); }
+            get { return StandIn.Engine.MousePosition ?? new Vector3(Screen.width / 2, Screen.height / 2, 0f); }
         }
 
         public static bool mousePresent

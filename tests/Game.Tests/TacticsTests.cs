@@ -63,7 +63,7 @@ namespace Game.Tests
             battle.TacticsUI.EndTurn.OnButtonUp();
             Assert.True(session.RunUntil(() => battle.PhaseController.TurnNumber == 2 && players.IsActive && !players.IsPrepairing, 6000), State(battle));
 
-            // The enemies keep to their room; turns end until the turn limit decides the mission.
+            // The cops stay put; turns end until the enemies or the turn limit decide the mission.
             for (int turn = 2; turn <= 4 && !battle.GameEnded; turn++)
             {
                 battle.TacticsUI.EndTurn.OnButtonDown();
@@ -72,7 +72,7 @@ namespace Game.Tests
                 Assert.True(session.RunUntil(() => battle.GameEnded || (players.IsActive && !players.IsPrepairing), 6000), State(battle));
             }
             Assert.True(battle.MissionFailed, State(battle));
-            Assert.Equal(0, battle.PhaseController.TurnsLeft);
+            Assert.True(battle.PhaseController.TurnsLeft == 0 || battle.Battleground.Cops.All(c => c.IsDead || c.Injury == InjuryBodyParts.Torso), State(battle));
 
             // The result goes back to the game: after the defeat banner the retry is declined, the results window and those after
             // it are closed as their buttons do; the state holds the result and the map loads.
