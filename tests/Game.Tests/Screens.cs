@@ -17,14 +17,15 @@ namespace Game.Tests
             return window != null && window.CompletelyOpen ? window : null;
         }
 
-        /// <summary>At an open level-up window, a click on a stat while an officer has points to spend, then its next button.</summary>
+        /// <summary>At an open level-up window, a click on a stat while its officer has points to spend, then its next button.</summary>
         public static void SpendLevelUpPoints()
         {
             CopLevelUpWindow levelUp = Open<CopLevelUpWindow>();
             if (levelUp != null)
             {
                 EmployeeStats stat = levelUp.GetComponentsInChildren<EmployeeStats>().FirstOrDefault(s => s.Points < 3);
-                if (stat != null && GameManager.State.Employees.Employees.Any(e => e.Stats.LevelUpPoints > 0))
+                Employee cop = (Employee)typeof(CopLevelUpWindow).GetField("cop", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(levelUp);
+                if (stat != null && cop.Stats.LevelUpPoints > 0)
                 {
                     Click(stat);
                 }
@@ -33,6 +34,14 @@ namespace Game.Tests
                     Player.Program.Call("CopLevelUpWindow.OnNextButton");
                 }
             }
+        }
+
+        /// <summary>The mouse moved onto a cell of the battle map, where the battle's camera shows it, and clicked there.</summary>
+        public static void ClickCell(Battle battle, int x, int y)
+        {
+            Vector3 p = battle.CameraController.GameCamera.WorldToScreenPoint(battle.grid.GetCellBy2DCoords(x, y).PositionWorldSpace3D);
+            Player.Program.Call(System.FormattableString.Invariant($"mouse {p.x} {p.y}"));
+            Player.Program.Call("click");
         }
 
         /// <summary>A click on a list item: its button's wiring in the prefab calls OnClick.</summary>

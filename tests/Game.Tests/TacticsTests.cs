@@ -1,7 +1,10 @@
 using System.Linq;
 using UnityEngine;
+using StandIn;
 using UnityEngine.SceneManagement;
+using UnityEngine.UI;
 using Xunit;
+using static Game.Tests.Screens;
 
 namespace Game.Tests
 {
@@ -20,6 +23,232 @@ namespace Game.Tests
         {
             return session.Log + "\nstarted=" + b.GameStarted + " side=" + b.PhaseController?.CurrentSide + " turn=" + b.PhaseController?.TurnNumber
                 + " window=" + WindowManager.TopMostWindow?.name + " banner=" + b.TacticsUI?.Banner.IsVisible;
+        }
+
+        /// <summary>True once the battle's camera has stopped moving (it follows the selected cop), so a cell stays where the player sees it.</summary>
+        private static System.Func<bool> StillCamera(Battle battle)
+        {
+            Vector3 last = new Vector3(float.NaN, 0f, 0f);
+            return () =>
+            {
+                Vector3 now = battle.CameraController.transform.position;
+                bool still = now == last;
+                last = now;
+                return still;
+            };
+        }
+
+        private static bool Handled(Enemy e) => e.IsDead || e.IsArrested || e.IsInSafeZone || e.Injury == InjuryBodyParts.Torso;
+
+        /// <summary>
+        /// One action of the cop, as the player chooses it: a click on a visible enemy he can shoot, the radial menu's gun, the
+        /// body part (torso or head) with the better chance; else a click on the nearest cell (one action point away) from which
+        /// he can shoot the nearest enemy, or closer to it. False when he has nothing left to do.
+        /// </summary>
+        private bool Act(Battle battle, Cop cop)
+        {
+            PlayerBattlePhase players = battle.PhaseController.PlayerPhase;
+            Assert.True(session.RunUntil(() => battle.GameEnded || (players.IsActive && !players.IsPrepairing && battle.InputManager.CanPlayerAct && !battle.TacticsUI.ModalUIVisible), 1200), State(battle));
+            if (battle.GameEnded || !cop.CanExecuteActions)
+            {
+                return false;
+            }
+            if (players.SelectedUnit != cop)
+            {
+                Assert.True(session.RunUntil(StillCamera(battle), 600), State(battle));
+                ClickCell(battle, cop.GridX, cop.GridY);
+                Assert.True(session.RunUntil(() => players.SelectedUnit == cop, 60), State(battle));
+            }
+            Assert.True(session.RunUntil(StillCamera(battle), 600), State(battle));
+            Enemy target = battle.Battleground.Enemies.OfType<Enemy>().FirstOrDefault(e => !Handled(e) && e.IsVisible && battle.Battleground.CanShoot(cop, e, cop.CurrentShotRange));
+            if (target != null)
+            {
+                ClickCell(battle, target.GridX, target.GridY);
+                RadialMenu menu = battle.TacticsUI.RadialMenu;
+                Assert.True(session.RunUntil(() => menu.CompletelyOpen, 300), State(battle));
+                RadialMenuItem gun = menu.GetComponentsInChildren<RadialMenuItem>().FirstOrDefault(i => !i.IsEmpty && i.IsActive && i.Action.ActionType == TacticsActions.Gun);
+                if (gun == null)
+                {
+                    Player.Program.Call("press Cancel");
+                    Assert.True(session.RunUntil(() => !battle.TacticsUI.ModalUIVisible, 300), State(battle));
+                    return false;
+                }
+                gun.GetComponent<Button>().onClick.Invoke();
+                BodyPartSelectionMenu parts = battle.TacticsUI.GetComponentInChildren<BodyPartSelectionMenu>(true);
+                Assert.True(session.RunUntil(() => parts.IsVisible && parts.GetComponentsInChildren<BodyPartButton>().All(b => b.Action != null), 300), State(battle));
+                session.RunUntil(() => false, 30);
+                BodyPartButton part = parts.GetComponentsInChildren<BodyPartButton>().Where(b => b.BodyPart == InjuryBodyParts.Torso || b.BodyPart == InjuryBodyParts.Head).OrderByDescending(b => b.Action.Chance).First();
+                part.Click();
+                Assert.True(session.RunUntil(() => battle.GameEnded || cop.IsExecutingAction, 120), State(battle));
+                Assert.True(session.RunUntil(() => battle.GameEnded || (!cop.IsExecutingAction && !battle.TacticsUI.ModalUIVisible), 2400), State(battle));
+                return true;
+            }
+            Enemy goal = battle.Battleground.Enemies.OfType<Enemy>().Where(e => !Handled(e)).OrderBy(e => Mathf.Abs(e.GridX - cop.GridX) + Mathf.Abs(e.GridY - cop.GridY)).FirstOrDefault();
+            if (goal == null || !cop.CanMove)
+            {
+                return false;
+            }
+            var path = new System.Collections.Generic.List<CellData>();
+            CellData from = battle.grid.GetCellBy2DCoords(cop.GridX, cop.GridY);
+            CellData best = null;
+            float bestScore = Mathf.Abs(goal.GridX - cop.GridX) + Mathf.Abs(goal.GridY - cop.GridY);
+            foreach (CellData cell in battle.grid.cells.Where(c => battle.Battleground.CanUnitStopOnCell(c.PositionX, c.PositionY)))
+            {
+                float cost = battle.Battleground.PathFinder.Search(from, cell, cop.MaxMoveDistance, false, path);
+                float score = battle.Battleground.CanShootUnitFromPosition(cop, goal, cell.PositionX, cell.PositionY) ? cost - 100f : Mathf.Abs(goal.GridX - cell.PositionX) + Mathf.Abs(goal.GridY - cell.PositionY);
+                if (cost > 0 && score < bestScore)
+                {
+                    best = cell;
+                    bestScore = score;
+                }
+            }
+            if (best == null)
+            {
+                return false;
+            }
+            ClickCell(battle, best.PositionX, best.PositionY);
+            Assert.True(session.RunUntil(() => cop.IsMoving, 60), State(battle));
+            Assert.True(session.RunUntil(() => battle.GameEnded || (!cop.IsMoving && !cop.IsExecutingAction), 1200), State(battle));
+            return true;
+        }
+
+        /// <summary>What the player does about the windows on the map: closes messages and level-ups, follows tutorials.</summary>
+        private bool Play(System.Func<bool> done, int maxFrames)
+        {
+            return session.RunUntil(() =>
+            {
+                if (Time.frameCount % 30 == 0)
+                {
+                    foreach (BaseWindow w in Object.FindObjectsOfType<BaseWindow>().Where(w => w.CompletelyOpen))
+                    {
+                        if (w is EmployeeMessageWindow || w is EmployeeMessageWithoutStatsWindow || w is PerkEarnedWindow || w is GenericMessageWindow || w is TacticsClueWindow)
+                        {
+                            Player.Program.Call(w.GetType().Name + ".Close");
+                        }
+                        else if (w is TutorialMessageWindow)
+                        {
+                            Player.Program.Call("TutorialMessageWindow.Proceed");
+                        }
+                    }
+                    SpendLevelUpPoints();
+                }
+                return done();
+            }, maxFrames);
+        }
+
+        [Fact]
+        public void TheTacticalCallIsDispatchedItsCluesBoughtAndTheBattleWonOnThePlayersClicks()
+        {
+            Assert.True(session.RunUntil(() => !GameLevelManager.IsLoading && !ScreenFade.IsFading, 600), session.Log.ToString());
+            // The tutorials the player follows here are seen on a copy: the tests that follow see them as they were.
+            TutorialSettings seen = GameSettings.Current.Tutorial;
+            GameSettings.Current.Tutorial = new TutorialSettings();
+            foreach (System.Reflection.PropertyInfo flag in typeof(TutorialSettings).GetProperties().Where(p => p.CanWrite))
+            {
+                flag.SetValue(GameSettings.Current.Tutorial, flag.GetValue(seen));
+            }
+            GameSettings.Current.Tutorial.TacticsCluesTutorialEnded = false;
+            int logStart = session.Log.ToString().Length;
+            if (GameManager.State != null)
+            {
+                GameManager.GameOver();
+            }
+            // Day 3 starts on the map; the clock moves on to just before the tactical call's hour.
+            GameManager.NewGame();
+            GameManager.InitializeNewDay(3);
+            GameLevelManager.LoadLevel("Map");
+            Assert.True(Play(() => GameManager.DayStarted, 3000), session.Log.ToString());
+            TacticsData data = TacticsDatabase.Instance["TACTICS0001"];
+            float hours = GameUtilities.DataTimeToGameTime(data.Time) - 0.01f - GameManager.State.HoursPassed;
+            GameManager.State.UpdateDay(hours / GameManager.State.DayLengthInHours * GameManager.State.ActualDayLengthInSeconds);
+
+            // The call comes up on the call list; a click on it opens its dispatch window; two officers' cards go in and are sent.
+            System.Reflection.FieldInfo call = typeof(CallListItem).GetField("call", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+            CallListItem item = null;
+            Assert.True(Play(() => (item = Object.FindObjectsOfType<CallListItem>().FirstOrDefault(i => call.GetValue(i) is TacticsAssignment)) != null, 6000), session.Log.ToString());
+            TacticsAssignment tactics = (TacticsAssignment)call.GetValue(item);
+            Assert.True(Play(() =>
+            {
+                if (Object.FindObjectOfType<DispatchWindow>() == null || !Object.FindObjectOfType<DispatchWindow>().IsOpen)
+                {
+                    item.GetComponent<Button>().onClick.Invoke();
+                }
+                return Open<TacticsDispatchWindow>() != null;
+            }, 1200), session.Log.ToString());
+            foreach (ResourceCard card in MapCardList.Instance.GetComponentsInChildren<ResourceCard>().Where(c => c.Resource is Employee e && e.Stats.IsLoyal && DispatchWindow.CurrentDispatch.CanAcceptCard(c)).Take(2).ToArray())
+            {
+                card.GetComponent<Button>().onClick.Invoke();
+            }
+            Assert.Equal(2, DispatchWindow.CurrentDispatch.Resources.Count);
+            Player.Program.Call("TacticsDispatchWindow.Send");
+            Assert.True(tactics.OfficersSent);
+
+            // On the way, the clues tutorial: three pieces of loot to bargain with, picked and kept.
+            Assert.True(Play(() => Open<TacticsCluesTutorialWindow>() != null, 6000), session.Log.ToString());
+            foreach (ClueLootItem loot in Open<TacticsCluesTutorialWindow>().GetComponentsInChildren<ClueLootItem>().Take(3).ToArray())
+            {
+                loot.Click();
+            }
+            Player.Program.Call("TacticsCluesTutorialWindow.Proceed");
+            Assert.True(Play(() => GameManager.State.Tactics.CluesTutorialLoot?.Count == 3, 600), session.Log.ToString());
+
+            // On arrival the clue screen: an informant whose price the player holds is bought from, his clue read; Go.
+            Assert.True(Play(() => Open<TacticsClueScreen>() != null, 6000), session.Log.ToString());
+            int informant = System.Array.FindIndex(data.LootBargains, l => GameManager.State.Loot.Contains(l)) + 1;
+            TacticsInformantCard informantCard = Open<TacticsClueScreen>().GetComponentsInChildren<TacticsInformantCard>().First(c => c.Index == informant);
+            informantCard.Click();
+            Assert.True(Play(() => Open<TacticsClueBuyWindow>() != null, 600), session.Log.ToString());
+            Player.Program.Call("TacticsClueBuyWindow.Buy");
+            Assert.True(Play(() => GameManager.State.Tactics.IsClueBought(informant) && Open<TacticsClueScreen>() != null && !Object.FindObjectsOfType<TacticsClueWindow>().Any(w => w.IsOpen), 1200), session.Log.ToString());
+            Player.Program.Call("TacticsClueScreen.Go");
+
+            // The battle: the player's turns, on his clicks, until it is won; a lost one is retried.
+            Battle battle = null;
+            for (int attempt = 0; attempt < 6 && !(battle != null && battle.MissionSuccessfull); attempt++)
+            {
+                Assert.True(session.RunUntil(() => (battle = Object.FindObjectOfType<Battle>()) != null && battle.Initialized && !battle.GameEnded, 3000), session.Log.ToString());
+                Assert.Equal(2, battle.Battleground.Cops.Count);
+                Assert.True(session.RunUntil(() => Open<TacticsStartScreen>() != null, 600), session.Log.ToString());
+                Player.Program.Call("TacticsStartScreen.Close");
+                PlayerBattlePhase players = battle.PhaseController.PlayerPhase;
+                Assert.True(session.RunUntil(() => battle.GameStarted && players.IsActive && !players.IsPrepairing, 3000), State(battle));
+                while (!battle.GameEnded)
+                {
+                    foreach (Cop cop in battle.Battleground.Cops.OfType<Cop>().ToArray())
+                    {
+                        while (Act(battle, cop))
+                        {
+                        }
+                    }
+                    if (!battle.GameEnded)
+                    {
+                        battle.TacticsUI.EndTurn.OnButtonDown();
+                        Assert.True(session.RunUntil(() => battle.GameEnded || battle.PhaseController.EnemyPhase.IsActive, 600), State(battle));
+                        battle.TacticsUI.EndTurn.OnButtonUp();
+                        Assert.True(session.RunUntil(() => battle.GameEnded || (players.IsActive && !players.IsPrepairing), 6000), State(battle));
+                    }
+                }
+                if (battle.MissionFailed)
+                {
+                    Assert.True(session.RunUntil(() => Open<ConfirmationWithImageWindow>() != null, 1800), State(battle));
+                    Player.Program.Call("ConfirmationWithImageWindow.OnYes");
+                    session.RunUntil(() => Object.FindObjectOfType<Battle>() != battle, 1800);
+                }
+            }
+            Engine.MousePosition = null;
+            Assert.True(battle.MissionSuccessfull, State(battle));
+
+            // The victory banner, the results window closed as its button does; the call is finished on the map.
+            Assert.True(session.RunUntil(() => Open<TacticsResultsWindow>() != null, 1800), State(battle));
+            Player.Program.Call("TacticsResultsWindow.Close");
+            Assert.True(Play(() => SceneName == "Map" && tactics.IsCallFinished, 3000), State(battle) + " scene=" + SceneName + " finished=" + GameManager.State.Tactics.IsFinished + " levelups=" + string.Join(",", Object.FindObjectsOfType<CopLevelUpWindow>().Select(w => w.IsOpen + ":" + w.CompletelyOpen)) + " points=" + string.Join(",", GameManager.State.Employees.Employees.Select(e => e.Stats.LevelUpPoints)) + " stats=" + string.Join(",", Object.FindObjectsOfType<EmployeeStats>().Select(st => st.Points)));
+            Assert.Equal(0, GameManager.State.DayStats.TacticsFailed);
+            Assert.DoesNotContain("[Exception]", session.Log.ToString().Substring(logStart));
+
+            // Back to the main menu for the tests that follow.
+            GameLevelManager.LoadLevel("MainMenu", false, GameManager.GameOver);
+            Assert.True(session.RunUntil(() => !GameLevelManager.IsLoading && Object.FindObjectOfType<MainMenu>() != null && !ScreenFade.IsFading, 1800), session.Log.ToString());
+            GameSettings.Current.Tutorial = seen;
         }
 
         [Fact]
@@ -44,18 +273,16 @@ namespace Game.Tests
             PlayerBattlePhase players = null;
             Assert.True(session.RunUntil(() => battle.GameStarted && (players = battle.PhaseController.PlayerPhase).IsActive && !players.IsPrepairing && players.SelectedUnit != null, 3000), State(battle));
 
-            // A click on a free cell: the input manager finds the path and the selected cop follows it.
+            // The player's click on a free cell: the input manager finds the path and the selected cop follows it.
             Cop cop = players.SelectedUnit;
-            CellData from = battle.grid.GetCellBy2DCoords(cop.GridX, cop.GridY);
             CellData to = battle.grid.GetCellBy2DCoords(cop.GridX, cop.GridY + 2);
-            var path = new System.Collections.Generic.List<CellData>();
-            float cost = battle.Battleground.PathFinder.Search(from, to, cop.MaxMoveDistance * Mathf.Min(cop.ActionPoints, 2), false, path);
-            Assert.True(cost > 0);
-            bool moved = false;
-            cop.FollowPath(path, PathFinder.GetActionPoints(cost, cop.MaxMoveDistance), () => { }, () => moved = true);
-            Assert.True(session.RunUntil(() => moved, 1200), State(battle));
+            Assert.True(session.RunUntil(StillCamera(battle), 600), State(battle));
+            Screens.ClickCell(battle, to.PositionX, to.PositionY);
+            Assert.True(session.RunUntil(() => cop.IsMoving, 60), State(battle));
+            Assert.True(session.RunUntil(() => !cop.IsMoving, 1200), State(battle));
             Assert.Equal(to.PositionY, cop.GridY);
             Assert.Equal(to.PositionWorldSpace3D, cop.transform.position);
+            Engine.MousePosition = null;
 
             // Holding the end turn button ends the player's turn; the enemies' phase runs their AI, then the second turn starts.
             battle.TacticsUI.EndTurn.OnButtonDown();
