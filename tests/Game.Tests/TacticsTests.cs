@@ -112,30 +112,6 @@ namespace Game.Tests
             return true;
         }
 
-        /// <summary>What the player does about the windows on the map: closes messages and level-ups, follows tutorials.</summary>
-        private bool Play(System.Func<bool> done, int maxFrames)
-        {
-            return session.RunUntil(() =>
-            {
-                if (Time.frameCount % 30 == 0)
-                {
-                    foreach (BaseWindow w in Object.FindObjectsOfType<BaseWindow>().Where(w => w.CompletelyOpen))
-                    {
-                        if (w is EmployeeMessageWindow || w is EmployeeMessageWithoutStatsWindow || w is PerkEarnedWindow || w is GenericMessageWindow || w is TacticsClueWindow)
-                        {
-                            Player.Program.Call(w.GetType().Name + ".Close");
-                        }
-                        else if (w is TutorialMessageWindow)
-                        {
-                            Player.Program.Call("TutorialMessageWindow.Proceed");
-                        }
-                    }
-                    SpendLevelUpPoints();
-                }
-                return done();
-            }, maxFrames);
-        }
-
         [Fact]
         public void TheTacticalCallIsDispatchedItsCluesBoughtAndTheBattleWonOnThePlayersClicks()
         {
@@ -157,7 +133,7 @@ namespace Game.Tests
             GameManager.NewGame();
             GameManager.InitializeNewDay(3);
             GameLevelManager.LoadLevel("Map");
-            Assert.True(Play(() => GameManager.DayStarted, 3000), session.Log.ToString());
+            Assert.True(Play(session, () => GameManager.DayStarted, 3000), session.Log.ToString());
             TacticsData data = TacticsDatabase.Instance["TACTICS0001"];
             float hours = GameUtilities.DataTimeToGameTime(data.Time) - 0.01f - GameManager.State.HoursPassed;
             GameManager.State.UpdateDay(hours / GameManager.State.DayLengthInHours * GameManager.State.ActualDayLengthInSeconds);
@@ -165,9 +141,9 @@ namespace Game.Tests
             // The call comes up on the call list; a click on it opens its dispatch window; two officers' cards go in and are sent.
             System.Reflection.FieldInfo call = typeof(CallListItem).GetField("call", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
             CallListItem item = null;
-            Assert.True(Play(() => (item = Object.FindObjectsOfType<CallListItem>().FirstOrDefault(i => call.GetValue(i) is TacticsAssignment)) != null, 6000), session.Log.ToString());
+            Assert.True(Play(session, () => (item = Object.FindObjectsOfType<CallListItem>().FirstOrDefault(i => call.GetValue(i) is TacticsAssignment)) != null, 6000), session.Log.ToString());
             TacticsAssignment tactics = (TacticsAssignment)call.GetValue(item);
-            Assert.True(Play(() =>
+            Assert.True(Play(session, () =>
             {
                 if (Object.FindObjectOfType<DispatchWindow>() == null || !Object.FindObjectOfType<DispatchWindow>().IsOpen)
                 {
@@ -184,22 +160,25 @@ namespace Game.Tests
             Assert.True(tactics.OfficersSent);
 
             // On the way, the clues tutorial: three pieces of loot to bargain with, picked and kept.
-            Assert.True(Play(() => Open<TacticsCluesTutorialWindow>() != null, 6000), session.Log.ToString());
+            Assert.True(Play(session, () => Open<TacticsCluesTutorialWindow>() != null, 6000), session.Log.ToString());
             foreach (ClueLootItem loot in Open<TacticsCluesTutorialWindow>().GetComponentsInChildren<ClueLootItem>().Take(3).ToArray())
             {
                 loot.Click();
             }
             Player.Program.Call("TacticsCluesTutorialWindow.Proceed");
-            Assert.True(Play(() => GameManager.State.Tactics.CluesTutorialLoot?.Count == 3, 600), session.Log.ToString());
+            Assert.True(Play(session, () => GameManager.State.Tactics.CluesTutorialLoot?.Count == 3, 600), session.Log.ToString());
 
             // On arrival the clue screen: an informant whose price the player holds is bought from, his clue read; Go.
-            Assert.True(Play(() => Open<TacticsClueScreen>() != null, 6000), session.Log.ToString());
+            Assert.True(Play(session, () => Open<TacticsClueScreen>() != null, 6000), session.Log.ToString());
             int informant = System.Array.FindIndex(data.LootBargains, l => GameManager.State.Loot.Contains(l)) + 1;
             TacticsInformantCard informantCard = Open<TacticsClueScreen>().GetComponentsInChildren<TacticsInformantCard>().First(c => c.Index == informant);
             informantCard.Click();
-            Assert.True(Play(() => Open<TacticsClueBuyWindow>() != null, 600), session.Log.ToString());
+            Assert.True(Play(session, () => Open<TacticsClueBuyWindow>() != null, 600), session.Log.ToString());
             Player.Program.Call("TacticsClueBuyWindow.Buy");
-            Assert.True(Play(() => GameManager.State.Tactics.IsClueBought(informant) && Open<TacticsClueScreen>() != null && !Object.FindObjectsOfType<TacticsClueWindow>().Any(w => w.IsOpen), 1200), session.Log.ToString());
+            Assert.True(Play(session, () => Open<TacticsClueWindow>() != null, 1200), session.Log.ToString());
+            Assert.True(GameManager.State.Tactics.IsClueBought(informant));
+            Player.Program.Call("TacticsClueWindow.Close");
+            Assert.True(Play(session, () => Open<TacticsClueScreen>() != null && Object.FindObjectOfType<TacticsClueWindow>()?.IsOpen != true, 1200), session.Log.ToString());
             Player.Program.Call("TacticsClueScreen.Go");
 
             // The battle: the player's turns, on his clicks, until it is won; a lost one is retried.
@@ -241,7 +220,7 @@ namespace Game.Tests
             // The victory banner, the results window closed as its button does; the call is finished on the map.
             Assert.True(session.RunUntil(() => Open<TacticsResultsWindow>() != null, 1800), State(battle));
             Player.Program.Call("TacticsResultsWindow.Close");
-            Assert.True(Play(() => SceneName == "Map" && tactics.IsCallFinished, 3000), State(battle) + " scene=" + SceneName + " finished=" + GameManager.State.Tactics.IsFinished + " levelups=" + string.Join(",", Object.FindObjectsOfType<CopLevelUpWindow>().Select(w => w.IsOpen + ":" + w.CompletelyOpen)) + " points=" + string.Join(",", GameManager.State.Employees.Employees.Select(e => e.Stats.LevelUpPoints)) + " stats=" + string.Join(",", Object.FindObjectsOfType<EmployeeStats>().Select(st => st.Points)));
+            Assert.True(Play(session, () => SceneName == "Map" && tactics.IsCallFinished, 3000), State(battle) + " scene=" + SceneName);
             Assert.Equal(0, GameManager.State.DayStats.TacticsFailed);
             Assert.DoesNotContain("[Exception]", session.Log.ToString().Substring(logStart));
 
