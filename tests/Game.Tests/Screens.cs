@@ -50,6 +50,19 @@ namespace Game.Tests
             Player.Program.Call("click");
         }
 
+        /// <summary>True once the battle's camera has stopped moving (it follows the selected cop), so a cell stays where the player sees it.</summary>
+        public static System.Func<bool> StillCamera(Battle battle)
+        {
+            Vector3 last = new Vector3(float.NaN, 0f, 0f);
+            return () =>
+            {
+                Vector3 now = battle.CameraController.transform.position;
+                bool still = now == last;
+                last = now;
+                return still;
+            };
+        }
+
         /// <summary>What the player does about the windows the game puts in front of him, whichever of its branches it takes:
         /// reads messages, reports and results, follows tutorials, gives out the shift's inventory, spends level-up points.</summary>
         public static void Answer()

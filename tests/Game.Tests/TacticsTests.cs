@@ -25,19 +25,6 @@ namespace Game.Tests
                 + " window=" + WindowManager.TopMostWindow?.name + " banner=" + b.TacticsUI?.Banner.IsVisible;
         }
 
-        /// <summary>True once the battle's camera has stopped moving (it follows the selected cop), so a cell stays where the player sees it.</summary>
-        private static System.Func<bool> StillCamera(Battle battle)
-        {
-            Vector3 last = new Vector3(float.NaN, 0f, 0f);
-            return () =>
-            {
-                Vector3 now = battle.CameraController.transform.position;
-                bool still = now == last;
-                last = now;
-                return still;
-            };
-        }
-
         private static bool Handled(Enemy e) => e.IsDead || e.IsArrested || e.IsInSafeZone || e.Injury == InjuryBodyParts.Torso;
 
         /// <summary>
