@@ -43,6 +43,27 @@ namespace Game.Tests
             }
         }
 
+        /// <summary>The mouse moved onto a cell of the battle map, where the battle's camera shows it, and clicked there.</summary>
+        public static void ClickCell(Battle battle, int x, int y)
+        {
+            Vector3 p = battle.CameraController.GameCamera.WorldToScreenPoint(battle.grid.GetCellBy2DCoords(x, y).PositionWorldSpace3D);
+            Player.Program.Call(System.FormattableString.Invariant($"mouse {p.x} {p.y}"));
+            Player.Program.Call("click");
+        }
+
+        /// <summary>True once the battle's camera has stopped moving (it follows the selected cop), so a cell stays where the player sees it.</summary>
+        public static System.Func<bool> StillCamera(Battle battle)
+        {
+            Vector3 last = new Vector3(float.NaN, 0f, 0f);
+            return () =>
+            {
+                Vector3 now = battle.CameraController.transform.position;
+                bool still = now == last;
+                last = now;
+                return still;
+            };
+        }
+
         /// <summary>What the player does about the windows the game puts in front of him, whichever of its branches it takes:
         /// reads messages, reports and results, keeps his officers at work, follows tutorials, gives out the shift's inventory, spends level-up points.</summary>
         public static void Answer()
@@ -57,6 +78,12 @@ namespace Game.Tests
                 else if (w is GenericWithChoicesWindow)
                 {
                     Player.Program.Call("GenericWithChoicesWindow.OnChoice3");
+                }
+                else if (w is DispatchWindow dispatch && (bool)typeof(DispatchWindow).GetField("forced", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(dispatch))
+                {
+                    // A dispatch the game forces on him (it has no close button): he sends officers one by one until it goes.
+                    MapCardList.Instance.GetComponentsInChildren<ResourceCard>().FirstOrDefault(c => DispatchWindow.CurrentDispatch.CanAcceptCard(c))?.GetComponent<Button>().onClick.Invoke();
+                    dispatch.Send();
                 }
                 else if (w is GenericMessageWindow || w is EmployeeMessageWindow || w is EmployeeMessageWithoutStatsWindow || w is PerkEarnedWindow || w is CrimeReportWindow
                     || w is EmployeeDiedOrInjuredWindow || w is InvestigationResultsWindow || w is MoneyRecievedWindow || w is CopLoyaltyChangedWindow
