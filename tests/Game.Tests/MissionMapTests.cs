@@ -75,7 +75,7 @@ namespace Game.Tests
                 }
                 Screens.EndTurns(session, battle, 5, () => State(battle, logStart));
                 Assert.True(battle.GameEnded, mission.Scene + State(battle, logStart));
-                Assert.DoesNotContain("[Exception]", session.Log.ToString().Substring(logStart));
+                Assert.False(session.Log.ToString().Substring(logStart).Contains("[Exception]"), session.Log.ToString().Substring(logStart));
                 Assert.DoesNotContain("No slot found", session.Log.ToString().Substring(logStart));
             }
             Screens.BackToTheMainMenu(session, GameSettings.Current.Tutorial);
