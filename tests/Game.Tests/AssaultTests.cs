@@ -85,7 +85,7 @@ namespace Game.Tests
             // batons its slots ask for, the loot and money its informants want.
             session.RunUntil(() => !GameLevelManager.IsLoading && !ScreenFade.IsFading, 600);
             int logStart = session.Log.ToString().Length;
-            StartNewGameOnDay(38);
+            StartNewGameOnDay(session, 38);
             var raid = new Assault("TIEASSAULT") { SpecialObjectiveCompleted = true };
             GameManager.State.Assaults.Items.Add(raid);
             GameManager.State.Assaults.WiretapUnlocked = true;

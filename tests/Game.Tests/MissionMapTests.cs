@@ -48,7 +48,7 @@ namespace Game.Tests
             {
                 session.RunUntil(() => !GameLevelManager.IsLoading && !ScreenFade.IsFading, 600);
                 int logStart = session.Log.ToString().Length;
-                Screens.StartNewGameOnDay(10);
+                Screens.StartNewGameOnDay(session, 10);
                 GameManager.State.Tactics.Clear();
                 GameManager.State.Tactics.Id = mission.Id;
                 List<Employee> cops = GameManager.State.Employees.Employees.Where(e => !e.IsDead && !e.Injured).Take(mission.Cops).ToList();
@@ -88,7 +88,7 @@ namespace Game.Tests
         {
             session.RunUntil(() => !GameLevelManager.IsLoading && !ScreenFade.IsFading, 600);
             int logStart = session.Log.ToString().Length;
-            Screens.StartNewGameOnDay(10);
+            Screens.StartNewGameOnDay(session, 10);
             var gang = new Gang();
             gang.Initialize("WOODSMEN");
             GameManager.State.Gangs.Items.Add(gang);

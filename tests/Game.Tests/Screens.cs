@@ -228,8 +228,8 @@ namespace Game.Tests
             typeof(UIListItem).GetMethod("OnClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(item, null);
         }
 
-        /// <summary>A new game on that day, its shift started (a game in progress is ended first).</summary>
-        public static void StartNewGameOnDay(int day)
+        /// <summary>A new game on that day, its shift started on the map, where the day's calls get their pins (a game in progress is ended first).</summary>
+        public static void StartNewGameOnDay(GameSession session, int day)
         {
             if (GameManager.State != null)
             {
@@ -237,7 +237,8 @@ namespace Game.Tests
             }
             GameManager.NewGame();
             GameManager.InitializeNewDay(day);
-            GameManager.StartTheDay();
+            GameLevelManager.LoadLevel("Map");
+            Xunit.Assert.True(session.RunUntil(() => GameManager.DayStarted && !GameLevelManager.IsLoading, 3000), session.Log.ToString());
         }
 
         /// <summary>In a battle, the end turn button is held and let go each player turn until the mission's rules end it or the turns run out.</summary>
