@@ -46,8 +46,9 @@ namespace Game.Tests
             };
             foreach (var mission in missions)
             {
-                Screens.NewGameAtTheMainMenu(session, 10);
+                session.RunUntil(() => !GameLevelManager.IsLoading && !ScreenFade.IsFading, 600);
                 int logStart = session.Log.ToString().Length;
+                Screens.StartNewGameOnDay(session, 10);
                 GameManager.State.Tactics.Clear();
                 GameManager.State.Tactics.Id = mission.Id;
                 List<Employee> cops = GameManager.State.Employees.Employees.Where(e => !e.IsDead && !e.Injured).Take(mission.Cops).ToList();
@@ -75,17 +76,19 @@ namespace Game.Tests
                 }
                 Screens.EndTurns(session, battle, 5, () => State(battle, logStart));
                 Assert.True(battle.GameEnded, mission.Scene + State(battle, logStart));
-                Assert.False(session.Log.ToString().Substring(logStart).Contains("[Exception]"), session.Log.ToString().Substring(logStart));
+                Assert.DoesNotContain("[Exception]", session.Log.ToString().Substring(logStart));
                 Assert.DoesNotContain("No slot found", session.Log.ToString().Substring(logStart));
             }
-            Screens.BackToTheMainMenu(session, GameSettings.Current.Tutorial);
+            GameLevelManager.LoadLevel("MainMenu", false, GameManager.GameOver);
+            Assert.True(session.RunUntil(() => SceneManager.GetActiveScene().name == "MainMenu" && !GameLevelManager.IsLoading && !ScreenFade.IsFading, 1200), session.Log.ToString());
         }
 
         [Fact]
         public void TheGangBossArrestSendsItsCopsIntoTheGangsMission()
         {
-            Screens.NewGameAtTheMainMenu(session, 10);
+            session.RunUntil(() => !GameLevelManager.IsLoading && !ScreenFade.IsFading, 600);
             int logStart = session.Log.ToString().Length;
+            Screens.StartNewGameOnDay(session, 10);
             var gang = new Gang();
             gang.Initialize("WOODSMEN");
             GameManager.State.Gangs.Items.Add(gang);
@@ -107,7 +110,8 @@ namespace Game.Tests
             Assert.Equal(cops, battle.Battleground.Cops.Select(c => ((Cop)c).EmployeeData));
             Assert.NotNull(battle.PhaseController.EnemyPhase.Leader);
             Assert.DoesNotContain("[Exception]", session.Log.ToString().Substring(logStart));
-            Screens.BackToTheMainMenu(session, GameSettings.Current.Tutorial);
+            GameLevelManager.LoadLevel("MainMenu", false, GameManager.GameOver);
+            Assert.True(session.RunUntil(() => SceneManager.GetActiveScene().name == "MainMenu" && !GameLevelManager.IsLoading && !ScreenFade.IsFading, 1200), session.Log.ToString());
         }
     }
 }

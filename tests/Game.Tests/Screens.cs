@@ -228,13 +228,17 @@ namespace Game.Tests
             typeof(UIListItem).GetMethod("OnClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(item, null);
         }
 
-        /// <summary>Once nothing loads, back at the main menu, a new game on that day (its map not loaded).</summary>
-        public static void NewGameAtTheMainMenu(GameSession session, int day)
+        /// <summary>A new game on that day, its shift started on the map, where the day's calls get their pins (a game in progress is ended first).</summary>
+        public static void StartNewGameOnDay(GameSession session, int day)
         {
-            ToTheMainMenu(session);
-            GameManager.GameOver();
+            if (GameManager.State != null)
+            {
+                GameManager.GameOver();
+            }
             GameManager.NewGame();
             GameManager.InitializeNewDay(day);
+            GameLevelManager.LoadLevel("Map");
+            Xunit.Assert.True(session.RunUntil(() => GameManager.DayStarted && !GameLevelManager.IsLoading, 3000), session.Log.ToString());
         }
 
         /// <summary>In a battle, the end turn button is held and let go each player turn until the mission's rules end it or the turns run out.</summary>
