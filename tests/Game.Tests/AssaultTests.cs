@@ -89,9 +89,6 @@ namespace Game.Tests
             var raid = new Assault("TIEASSAULT") { SpecialObjectiveCompleted = true };
             GameManager.State.Assaults.Items.Add(raid);
             GameManager.State.Assaults.WiretapUnlocked = true;
-            // The map scene's card list has no sniper card template of its own yet (its one card prefab has no sniper part): the
-            // sniper, out from day 10, is kept off the map here.
-            GameManager.State.Sniper.Arrested = true;
             GameManager.State.Inventory.Items.AddRange(Enumerable.Repeat(TacticsItems.Baton, 6));
             GameManager.State.Loot.AddRange(new[] { "LOOT_TOBACCO", "LOOT_TOBACCO" });
             GameManager.State.Jack.EarnMoney(5000);
