@@ -102,6 +102,13 @@ namespace Game.Tests
             spray.Sell();
             Assert.Equal(money + spray.Price, GameManager.State.Jack.Money);
             Assert.Equal(sprays - 1, GameManager.State.Inventory.GetItemCount(TacticsItems.PepperSpray));
+
+            // The storage lists one row for each kind of loot and item the player holds.
+            Player.Program.Call("TradeSellPage.GoBack");
+            Assert.True(Play(session, () => Object.FindObjectOfType<TradeMainPage>()?.HasFocus == true && Object.FindObjectOfType<TradeSellPage>() == null, 600), session.Log.ToString());
+            Player.Program.Call("TradeMainPage.OnStorage");
+            Assert.True(Play(session, () => Object.FindObjectOfType<TradeStoragePage>()?.HasFocus == true && Object.FindObjectOfType<TradeMainPage>() == null, 600), session.Log.ToString());
+            Assert.Equal(GameManager.State.Loot.Distinct().Count() + GameManager.State.Inventory.Items.Distinct().Count(), Object.FindObjectOfType<TradeStoragePage>().GetComponentsInChildren<TradeItem>().Length);
             Player.Program.Call("TradeWindow.Close");
             Assert.True(Play(session, () => !WindowManager.AnyWindowOpen, 600), session.Log.ToString());
             Leave(seen);
