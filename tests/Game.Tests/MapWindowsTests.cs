@@ -18,11 +18,11 @@ namespace Game.Tests
             this.session = session;
         }
 
-        /// <summary>A new game on that day, in that scene, with the tutorials seen as they are (the flag copy is given back by Leave).</summary>
+        /// <summary>A new game on that day, in that scene, with the tutorials seen as they are (the flag copy is given back by BackToTheMainMenu).</summary>
         private TutorialSettings Start(int day, string scene)
         {
             Assert.True(session.RunUntil(() => !GameLevelManager.IsLoading && !ScreenFade.IsFading, 600), session.Log.ToString());
-            TutorialSettings seen = CopyTutorials();
+            TutorialSettings seen = SeeTutorialsOnACopy();
             if (GameManager.State != null)
             {
                 GameManager.GameOver();
@@ -32,14 +32,6 @@ namespace Game.Tests
             GameLevelManager.LoadLevel(scene);
             Assert.True(Play(session, () => SceneName == scene && !GameLevelManager.IsLoading, 1200), session.Log.ToString());
             return seen;
-        }
-
-        /// <summary>Back to the main menu for the tests that follow.</summary>
-        private void Leave(TutorialSettings seen)
-        {
-            GameLevelManager.LoadLevel("MainMenu", false, GameManager.GameOver);
-            Assert.True(session.RunUntil(() => !GameLevelManager.IsLoading && Object.FindObjectOfType<MainMenu>() != null && !ScreenFade.IsFading, 1800), session.Log.ToString());
-            GameSettings.Current.Tutorial = seen;
         }
 
         [Fact]
@@ -60,7 +52,7 @@ namespace Game.Tests
                 Player.Program.Call(tab + "Screen.Close");
                 Assert.True(Play(session, () => !WindowManager.AnyWindowOpen, 600), session.Log.ToString());
             }
-            Leave(seen);
+            BackToTheMainMenu(session, seen);
         }
 
         [Fact]
@@ -111,7 +103,7 @@ namespace Game.Tests
             Assert.Equal(GameManager.State.Loot.Distinct().Count() + GameManager.State.Inventory.Items.Distinct().Count(), Object.FindObjectOfType<TradeStoragePage>().GetComponentsInChildren<TradeItem>().Length);
             Player.Program.Call("TradeWindow.Close");
             Assert.True(Play(session, () => !WindowManager.AnyWindowOpen, 600), session.Log.ToString());
-            Leave(seen);
+            BackToTheMainMenu(session, seen);
         }
 
         [Fact]
@@ -155,7 +147,7 @@ namespace Game.Tests
             CureAlcoholismAssignment cure = (CureAlcoholismAssignment)Dispatch(friend, e => e != drinker, "CureAlcoholismDispatchWindow", drinker);
             Assert.Equal(drinker, cure.Passenger);
             Assert.True(Play(session, () => drinker.Stats.CuredFromAlcoholism && !WindowManager.AnyWindowOpen, 20000), session.Log.ToString());
-            Leave(seen);
+            BackToTheMainMenu(session, seen);
         }
 
         [Fact]
@@ -191,7 +183,7 @@ namespace Game.Tests
             Player.Program.Call("ShiftInventoryScreen.OnButtonClicked");
             Assert.True(Play(session, () => SceneName != "ShiftStart", 1200), session.Log.ToString());
             Assert.Equal(buttons.Skip(2).Select(b => b.Item), card.Employee.Items);
-            Leave(seen);
+            BackToTheMainMenu(session, seen);
         }
 
         [Fact]
@@ -212,7 +204,7 @@ namespace Game.Tests
             string music = VinylDatabase.Instance.Items[2].Id;
             Assert.True(Play(session, () => SceneName == "Map" && !GameLevelManager.IsLoading, 1800), session.Log.ToString());
             Assert.Contains(MusicManager.Instance.GetComponentsInChildren<AudioSource>(true), a => a.clip != null && a.clip.name == music && a.isPlaying);
-            Leave(seen);
+            BackToTheMainMenu(session, seen);
         }
 
         [Fact]
@@ -239,7 +231,7 @@ namespace Game.Tests
             }
             Player.Program.Call("FoodSelectionScreen.OnButtonClicked");
             Assert.True(Play(session, () => SceneName != "FoodDelivery", 1800), session.Log.ToString());
-            Leave(seen);
+            BackToTheMainMenu(session, seen);
         }
 
         /// <summary>At the open friends window, the shown friend's buy control; the window then closes.</summary>

@@ -39,7 +39,7 @@ namespace Game.Tests
         {
             Assert.True(session.RunUntil(() => !ScreenFade.IsFading && !GameLevelManager.IsLoading, 600));
             // The tutorials the player follows here are seen on a copy: the tests that follow see them as they were.
-            TutorialSettings seen = CopyTutorials();
+            TutorialSettings seen = SeeTutorialsOnACopy();
             if (GameManager.State != null)
             {
                 GameManager.GameOver();
