@@ -109,7 +109,7 @@ namespace Game.Tests
         [Fact]
         public void FriendsArePagedAndTrainACop()
         {
-            TutorialSettings seen = Start(2, "Map");
+            TutorialSettings seen = Start(3, "Map");
             foreach (string id in new[] { "FRIEND0001", "FRIEND0002", "FRIEND0007" })
             {
                 GameManager.State.Friends[id].Unlocked = true;
@@ -130,7 +130,7 @@ namespace Game.Tests
             FriendAssignment training = (FriendAssignment)Dispatch(friend, e => e.Stats[Characteristics.Intelligence] < 3, "FriendDispatchWindow");
             Employee cop = (Employee)training.AllocatedResources[0];
             int professionalism = cop.Stats.Professionalism;
-            Assert.True(Play(session, () => training.IsCallFinished && !WindowManager.AnyWindowOpen, 6000), session.Log.ToString());
+            Assert.True(Play(session, () => training.IsCallFinished && !WindowManager.AnyWindowOpen, 6000), string.Join(",", Object.FindObjectsOfType<BaseWindow>().Where(w => w.IsOpen).Select(w => w.name)) + session.Log.ToString());
             Assert.True(cop.Stats.Professionalism > professionalism);
 
             // The rehab cure: an alcoholic cop is driven there by another.
