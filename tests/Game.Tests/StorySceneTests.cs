@@ -116,12 +116,15 @@ namespace Game.Tests
         [Fact]
         public void OnDayThirtyTwoTheOldMapIsDispatchedTheSpiritsGamePlayedAndDayThirtyThreeStarts()
         {
-            NewGameAt(32, "MapOld");
+            // Day 32 ends: tomorrow's shift window's end of the day leads to the old map.
+            NewGameAt(32, "ShiftEnd");
+            Assert.True(Screens.Play(session, () => Screens.Open<TomorrowShiftSelectWindow>() != null && WindowManager.TopMostWindow is TomorrowShiftSelectWindow, 6000), session.Log.ToString());
+            Player.Program.Call("TomorrowShiftSelectWindow.EndDay");
             bool spirits = false;
             Assert.True(Screens.Play(session, () => (spirits |= SpiritsGame.IsVisible) && Screens.SceneName == "DayStart" && GameManager.State.Day == 33, 30000, () =>
             {
                 // The call comes in; its window takes a card for each slot, and Send lights up once all are filled.
-                OldDispatchWindow window = OldDispatchWindow.Instance;
+                OldDispatchWindow window = Screens.SceneName == "MapOld" ? OldDispatchWindow.Instance : null;
                 if (window != null && !window.IsOpen && !window.Sent && Object.FindObjectOfType<OldMapCallListItem>() != null)
                 {
                     Player.Program.Call("OldMapManager.OnCallItemClick");
