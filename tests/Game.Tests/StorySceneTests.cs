@@ -1,5 +1,7 @@
 using System.Linq;
 using UnityEngine;
+using UnityEngine.Events;
+using UnityEngine.SceneManagement;
 using Xunit;
 
 namespace Game.Tests
@@ -59,11 +61,11 @@ namespace Game.Tests
             GameManager.NewGame();
             GameManager.InitializeNewDay(day);
             bool loaded = false;
-            UnityEngine.Events.UnityAction<UnityEngine.SceneManagement.Scene, UnityEngine.SceneManagement.LoadSceneMode> onLoaded = (scene, mode) => loaded = true;
-            UnityEngine.SceneManagement.SceneManager.sceneLoaded += onLoaded;
+            UnityAction<Scene, LoadSceneMode> onLoaded = (scene, mode) => loaded = true;
+            SceneManager.sceneLoaded += onLoaded;
             GameLevelManager.LoadLevel(level);
             Assert.True(session.RunUntil(() => loaded, 600), session.Log.ToString());
-            UnityEngine.SceneManagement.SceneManager.sceneLoaded -= onLoaded;
+            SceneManager.sceneLoaded -= onLoaded;
         }
 
         /// <summary>The morning of that day from the day counter on, as the player plays it (Submit at the counter and at each
