@@ -1,0 +1,343 @@
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+using static Game.Tests.Screens;
+
+namespace Game.Tests
+{
+    /// <summary>The jobs on the map's windows and cards, each from a known day on the map.</summary>
+    [Collection("Game")]
+    public class MapWindowTests
+    {
+        private readonly GameSession session;
+
+        public MapWindowTests(GameSession session)
+        {
+            this.session = session;
+        }
+
+        private bool Play(System.Func<bool> done, int maxFrames)
+        {
+            return Screens.Play(session, done, maxFrames);
+        }
+
+        /// <summary>A new game, once nothing is loading.</summary>
+        private void NewGame()
+        {
+            Assert.True(session.RunUntil(() => !GameLevelManager.IsLoading, 600), session.Log.ToString());
+            if (GameManager.State != null)
+            {
+                GameManager.GameOver();
+            }
+            GameManager.NewGame();
+        }
+
+        /// <summary>A new game on that day, on the map once the day has started.</summary>
+        private void StartDayOnTheMap(int day)
+        {
+            NewGame();
+            GameManager.InitializeNewDay(day);
+            GameLevelManager.LoadLevel("Map");
+            Assert.True(Play(() => GameManager.DayStarted && !GameLevelManager.IsLoading, 3000), session.Log.ToString());
+        }
+
+        private void BackToTheMainMenu()
+        {
+            GameLevelManager.LoadLevel("MainMenu", false, GameManager.GameOver);
+            Assert.True(session.RunUntil(() => !GameLevelManager.IsLoading && Object.FindObjectOfType<MainMenu>() != null && !ScreenFade.IsFading, 1800), session.Log.ToString());
+        }
+
+        private static Assignment CallOf(CallListItem item)
+        {
+            return (Assignment)typeof(CallListItem).GetField("call", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(item);
+        }
+
+        [Fact]
+        public void TwoCopsAndTheSniperAreSentToACall()
+        {
+            StartDayOnTheMap(GameParametersDatabase.Instance.SniperStartDay);
+            Sniper sniper = GameManager.State.Sniper;
+            Assert.True(sniper.IsUnlocked);
+
+            // The day's first crime comes up on the call list; clicking it opens its dispatch window.
+            CallListItem item = null;
+            Assert.True(Play(() => (item = Object.FindObjectsOfType<CallListItem>().FirstOrDefault(i => CallOf(i) is Crime)) != null, 6000), session.Log.ToString());
+            Crime crime = (Crime)CallOf(item);
+            Assert.True(Play(() =>
+            {
+                if (Object.FindObjectOfType<DispatchWindow>()?.IsOpen != true && !WindowManager.AnyWindowOpen)
+                {
+                    item.GetComponent<Button>().onClick.Invoke();
+                }
+                return Open<CrimeDispatchWindow>() != null;
+            }, 1200), session.Log.ToString());
+
+            // Two loyal officers' cards and the sniper's card go into the window's slots.
+            ResourceCard[] cards = MapCardList.Instance.GetComponentsInChildren<ResourceCard>();
+            ResourceCard sniperCard = cards.Single(c => c.Resource is Sniper);
+            ResourceCard[] copCards = cards.Where(c => c.Resource is Employee e && e.Stats.IsLoyal && DispatchWindow.CurrentDispatch.CanAcceptCard(c)).Take(2).ToArray();
+            Assert.Equal(2, copCards.Length);
+            foreach (ResourceCard card in copCards.Append(sniperCard))
+            {
+                card.GetComponent<Button>().onClick.Invoke();
+            }
+            Assert.Equal(copCards.Select(c => c.Resource).Append(sniper), DispatchWindow.CurrentDispatch.Resources);
+            Player.Program.Call("CrimeDispatchWindow.Send");
+            Assert.True(crime.OfficersSent);
+            Assert.True(sniper.IsOnAMission);
+
+            // They drive there and answer the call; the sniper comes back one energy point down.
+            Assert.True(Play(() =>
+            {
+                TextQuestWindow quest = Open<TextQuestWindow>();
+                if (quest != null && Time.frameCount % 30 == 15)
+                {
+                    Click(quest.GetComponentsInChildren<TextQuestOptionButton>().First(o => o.Interactable));
+                    UnitInfoCard cop = quest.GetComponentsInChildren<UnitInfoCard>().FirstOrDefault(c => c.gameObject.activeInHierarchy);
+                    if (cop != null)
+                    {
+                        Click(cop);
+                    }
+                    Player.Program.Call("TextQuestWindow.Confirm");
+                }
+                return crime.IsCallFinished;
+            }, 12000), session.Log.ToString());
+            Assert.Equal(sniper.MaxEnergy - 1, sniper.Energy);
+            BackToTheMainMenu();
+        }
+
+        private static string Shown(EmployeeInfoWindow window, string text)
+        {
+            return ((TMPro.TextMeshProUGUI)typeof(EmployeeInfoWindow).GetField(text, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(window)).text;
+        }
+
+        [Fact]
+        public void ThePersonnelScreenShowsEveryCopAndHisInfoPagesOn()
+        {
+            StartDayOnTheMap(1);
+            // The affairs hub's Personnel button (AffairsScreen.OpenPersonnel) opens the screen with a card for each officer.
+            BaseWindowSingleton<PersonnelScreen>.Instance.Show();
+            Assert.True(Play(() => Open<PersonnelScreen>() != null, 600), session.Log.ToString());
+            UnitInfoCard[] cards = Open<PersonnelScreen>().GetComponentsInChildren<UnitInfoCard>();
+            Assert.Equal(GameManager.State.Employees.Employees, cards.Select(c => c.Employee));
+
+            // A click on the second card shows that officer; Next and Previous page through the staff.
+            Click(cards[1]);
+            EmployeeInfoWindow info = null;
+            Assert.True(Play(() => (info = Open<EmployeeInfoWindow>()) != null, 600), session.Log.ToString());
+            Assert.Equal(cards[1].Employee.FirstName, Shown(info, "Name"));
+            foreach ((string button, int index) in new[] { ("Next", 2), ("Previous", 1), ("Previous", 0) })
+            {
+                Player.Program.Call("EmployeeInfoWindow." + button);
+                Employee cop = cards[index].Employee;
+                Assert.True(Play(() => Shown(info, "Surname") == cop.Surname && info.GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).IsName("WindowVisible"), 600),
+                    button + " shows " + Shown(info, "Name") + " " + Shown(info, "Surname") + "\n" + session.Log.ToString());
+                Assert.Equal(cop.FirstName, Shown(info, "Name"));
+            }
+            Player.Program.Call("EmployeeInfoWindow.OnCloseButton");
+            Player.Program.Call("PersonnelScreen.OnButtonClicked");
+            Assert.True(Play(() => Object.FindObjectOfType<PersonnelScreen>()?.IsOpen != true && Object.FindObjectOfType<EmployeeInfoWindow>()?.IsOpen != true, 600), session.Log.ToString());
+            BackToTheMainMenu();
+        }
+
+        /// <summary>Moves the day's clock on to that hour.</summary>
+        private static void RunClockTo(float hours)
+        {
+            GameManager.State.UpdateDay((hours - GameManager.State.HoursPassed) / GameManager.State.DayLengthInHours * GameManager.State.ActualDayLengthInSeconds);
+        }
+
+        [Fact]
+        public void PaydayPaysTheSalaryAndShowsIt()
+        {
+            NewGame();
+            int payday = Enumerable.Range(1, 7).First(d => d % 7 == GameParametersDatabase.Instance.PayDay);
+            GameManager.InitializeNewDay(payday);
+            Jack jack = GameManager.State.Jack;
+            int salary = jack.OutstandingSalray, money = jack.Money;
+            Assert.True(salary > 0);
+
+            // The day starts on the map; the salary comes in and its message shows the sum.
+            GameLevelManager.LoadLevel("Map");
+            MoneyRecievedWindow window = null;
+            Assert.True(Play(() => (window = Object.FindObjectOfType<MoneyRecievedWindow>()) != null && window.IsOpen, 3000), session.Log.ToString());
+            Assert.Equal(money + salary, jack.Money);
+            Assert.Equal(0, jack.OutstandingSalray);
+            Assert.Equal(GameUtilities.FormatMoney(salary), ((TMPro.TextMeshProUGUI)typeof(MoneyRecievedWindow).GetField("Money", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(window)).text);
+            Assert.True(Play(() => !window.IsOpen, 600), session.Log.ToString());
+            BackToTheMainMenu();
+        }
+
+        [Fact]
+        public void TheBlackJackOfferIsReadAndTheDayEndsAtTheTable()
+        {
+            StartDayOnTheMap(GameParametersDatabase.Instance.SnitchOfferToPlayBlackjackDay);
+            // In the shift's last hour a cop's offer comes in on the message list.
+            RunClockTo(GameManager.State.DayLengthInHours - 1.01f);
+            MessageListItem message = null;
+            Assert.True(Play(() => (message = Object.FindObjectsOfType<MessageListItem>().FirstOrDefault(m => m.Title == TextDatabase.Localize("BlackJack"))) != null, 3000), session.Log.ToString());
+            Employee cop = GameManager.State.Employees.Employees.Single(e => e.FullName == message.Message);
+
+            // The player reads it: the cop's card asks him to play, and he says yes.
+            typeof(MessageListItem).GetMethod("OnClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(message, null);
+            Assert.True(Play(() => Open<EmployeeConfirmationWindow>() != null, 600), session.Log.ToString());
+            Assert.Same(cop, Open<EmployeeConfirmationWindow>().GetComponentInChildren<UnitInfoCard>().Employee);
+            Player.Program.Call("EmployeeConfirmationWindow.OnYes");
+            Assert.True(Play(() => GameManager.State.BlackJackCopId == cop.Id, 600), session.Log.ToString());
+
+            // At the shift's end the day is ended, and the evening goes to the card table.
+            RunClockTo(GameManager.State.DayLengthInHours);
+            MapTopPanel panel = null;
+            Assert.True(Play(() =>
+            {
+                // He reads what is left on the message list: a message is a button.
+                MessageListItem unread = Object.FindObjectsOfType<MessageListItem>().FirstOrDefault();
+                if (Time.frameCount % 30 == 15 && unread != null && !WindowManager.AnyWindowOpen)
+                {
+                    unread.GetComponent<Button>().onClick.Invoke();
+                }
+                return (panel = Object.FindObjectOfType<MapTopPanel>()) != null && panel.EndTheDayVisible && MessageList.Instance.NumUnreadMessages == 0 && !WindowManager.AnyWindowOpen;
+            }, 3000), $"{MessageList.Instance.NumUnreadMessages} {string.Join(",", Object.FindObjectsOfType<BaseWindow>().Where(w => w.IsOpen).Select(w => w.name))}");
+            Object.FindObjectOfType<EndTheDayButton>().GetComponent<Button>().onClick.Invoke();
+            Assert.True(Play(() => SceneName == "BlackJack" && !GameLevelManager.IsLoading, 1200), session.Log.ToString());
+            BackToTheMainMenu();
+        }
+
+        [Fact]
+        public void CartersCompetitionTurnRunsToTheTotalResult()
+        {
+            // The competition's first day is over; the evening's tally follows at the shift's end.
+            NewGame();
+            GameManager.InitializeNewDay(GameParametersDatabase.Instance.CompetitionStartDay);
+            GameManager.StartTheDay();
+            Assert.True(GameManager.State.IsCompetitionDays);
+            // Carter comes with tabs saved for a hire, as after a few days he has won.
+            Jack jack = GameManager.State.Jack;
+            jack.CarterRemainingTabs = 20;
+            int carterTotal = jack.CarterCompetitionTabs;
+            GameManager.State.LoadNextEndTheDayLevel();
+            Assert.True(session.RunUntil(() => SceneName == "ShiftEnd" && !GameLevelManager.IsLoading, 600), session.Log.ToString());
+
+            // The player clicks on through the tally, ends his turn in the shop and reads what Carter buys.
+            int carterBuys = 0;
+            bool totalShown = false;
+            Assert.True(session.RunUntil(() =>
+            {
+                if (Time.frameCount % 20 == 0)
+                {
+                    Answer();
+                    DayEndShopWindow shop = Open<DayEndShopWindow>();
+                    totalShown |= Open<CompetitionTotalResultWindow>() != null;
+                    if (Open<CarterBuyMessage>() != null)
+                    {
+                        Assert.True(Open<CarterBuyMessage>().GetComponentInChildren<UnitInfoCard>(true).Employee != null);
+                        carterBuys++;
+                        Player.Program.Call("CarterBuyMessage.Close");
+                    }
+                    else if (shop != null && (bool)typeof(DayEndShopWindow).GetField("jacksTurn", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(shop))
+                    {
+                        Player.Program.Call("DayEndShopWindow.Close");
+                    }
+                    else
+                    {
+                        StandIn.Engine.Click(0);
+                    }
+                }
+                return Open<TomorrowShiftSelectWindow>() != null;
+            }, 20000), carterBuys + " " + string.Join(",", Object.FindObjectsOfType<BaseWindow>().Where(w => w.IsOpen).Select(w => w.name)) + session.Log.ToString());
+            Assert.True(carterBuys > 0);
+            Assert.True(totalShown);
+            Assert.True(jack.CarterCompetitionTabs > carterTotal);
+            Assert.True(jack.CarterRemainingTabs < 20 + jack.CarterCompetitionTabs - carterTotal);
+            BackToTheMainMenu();
+        }
+
+        /// <summary>The morning at the shift's start, played until the player leaves it (for the vinyl room or the map).</summary>
+        private void PlayTheMorning(System.Func<bool> answer)
+        {
+            GameLevelManager.LoadLevel("ShiftStart");
+            Assert.True(session.RunUntil(() => SceneName == "ShiftStart" && !GameLevelManager.IsLoading, 600), session.Log.ToString());
+            Assert.True(session.RunUntil(() =>
+            {
+                if (Time.frameCount % 30 == 0 && !answer())
+                {
+                    Answer();
+                    if (Open<DayOffWindow>() != null)
+                    {
+                        Player.Program.Call("DayOffWindow.Deny");
+                    }
+                }
+                return SceneName != "ShiftStart";
+            }, 12000), string.Join(",", Object.FindObjectsOfType<BaseWindow>().Where(w => w.IsOpen).Select(w => w.name)) + session.Log.ToString());
+        }
+
+        [Fact]
+        public void PercysBrotherAsksForLeaveAndBringsTheNewspapers()
+        {
+            // The day he is back from his holiday, his request comes first in the morning; the player says yes.
+            NewGame();
+            GameManager.InitializeNewDay(GameParametersDatabase.Instance.PercyBrtotherBackFromVocationDay);
+            Employee brother = GameManager.State.Employees[PercyBrother.Id];
+            bool asked = false;
+            PlayTheMorning(() =>
+            {
+                PercyBrotherConfirmationWindow window = Open<PercyBrotherConfirmationWindow>();
+                if (window == null)
+                {
+                    return false;
+                }
+                Assert.Same(brother, window.GetComponentInChildren<UnitInfoCard>().Employee);
+                Player.Program.Call(asked ? "PercyBrotherConfirmationWindow.Close" : "PercyBrotherConfirmationWindow.Yes");
+                asked = true;
+                return true;
+            });
+            Assert.True(asked);
+            Assert.False(brother.IsWorkingToday);
+            Assert.True(GameManager.State.Employees.PercyBrother.ShouldBringNewspapers);
+
+            // The next day he is ordered to work: his message comes with the newspapers, which the player reads.
+            brother.IsOrderedToWork = true;
+            GameManager.InitializeNewDay(GameManager.State.Day + 1);
+            bool newspapers = false;
+            PlayTheMorning(() =>
+            {
+                if (Open<NewspaperScreen>() == null)
+                {
+                    return false;
+                }
+                newspapers = true;
+                Player.Program.Call("press Submit");
+                return true;
+            });
+            Assert.True(newspapers);
+            Assert.False(GameManager.State.Employees.PercyBrother.ShouldBringNewspapers);
+            BackToTheMainMenu();
+        }
+
+        [Fact]
+        public void OneCopOnTheShiftGetsTheChiefArrested()
+        {
+            // Day 1 is over; the player has ordered a single officer to work tomorrow.
+            NewGame();
+            GameManager.InitializeNewDay();
+            GameManager.StartTheDay();
+            GameManager.EndTheDay();
+            foreach (Employee cop in GameManager.State.Employees.Employees)
+            {
+                cop.IsOrderedToWork = cop == GameManager.State.Employees.Employees[0];
+            }
+            GameManager.InitializeNewDay();
+            GameLevelManager.LoadLevel("Map");
+            GameOverWindow window = null;
+            Assert.True(Play(() => (window = Open<GameOverWindow>()) != null, 3000), session.Log.ToString());
+            Assert.Equal(ArrestReasons.TooFewCops, GameManager.State.Jack.ArrestReason);
+            Assert.Equal(TextDatabase.Localize("GameOverTooFewCopsTitle"), ((TMPro.TextMeshProUGUI)typeof(GameOverWindow).GetField("Message", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(window)).text);
+
+            // The game is over: its button leads back to the main menu.
+            Player.Program.Call("GameOverWindow.GoToMainMenu");
+            Assert.True(session.RunUntil(() => !GameLevelManager.IsLoading && Object.FindObjectOfType<MainMenu>() != null && !ScreenFade.IsFading, 1800), session.Log.ToString());
+            Assert.Null(GameManager.State);
+        }
+    }
+}
