@@ -28,17 +28,20 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void TheLetterIsReadAndItsTenQuestionsAnsweredThenItCallsBack()
+        public void AfterTheColdOpenThePrologueWithTheLetterPlaysToDayZero()
         {
-            bool finished = false;
+            // The day start after the cold open's mission: the story scenes, the tie's interrogation, the letter and its ten
+            // questions, then day zero on the map.
+            Assert.True(session.RunUntil(() => !ScreenFade.IsFading && !GameLevelManager.IsLoading, 600));
+            GameManager.InitializeColdOpen();
+            DayStartScreen.AfterColdOpen = true;
+            GameLevelManager.LoadLevel("DayStart");
             int answered = 0;
-            LetterToChildren.Show(() => finished = true);
-
-            Assert.True(session.RunUntil(() =>
+            Assert.True(Screens.Play(session, () => Screens.SceneName == "Map" && GameManager.DayStarted, 40000, () =>
             {
-                LetterContinueButton next = Object.FindObjectOfType<LetterContinueButton>();
                 LetterAnswer top = Object.FindObjectsOfType<LetterAnswer>().FirstOrDefault(a => a.Interactable && a.name == "TopAnswer");
-                if (next != null && next.WaitingForInput)
+                GangInterrogationButton question = Object.FindObjectsOfType<GangInterrogationButton>().FirstOrDefault(q => q.IsInteractable);
+                if (Object.FindObjectOfType<LetterContinueButton>()?.WaitingForInput == true)
                 {
                     Player.Program.Call("LetterContinueButton.ButtonClick");
                 }
@@ -47,10 +50,15 @@ namespace Game.Tests
                     Player.Program.Call("LetterQuestionSequence.OnTopAnswerSelected");
                     answered++;
                 }
-                return finished;
-            }, 20000), session.Log.ToString());
+                else if (question != null)
+                {
+                    question.GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+                }
+                Screens.Answer();
+                Player.Program.Call("press Submit");
+            }), session.Log.ToString());
             Assert.Equal(10, answered);
-            ScreenFade.FadeIn();
+            Assert.Equal(0, GameManager.State.Day);
         }
 
         /// <summary>A new game on that day, at that level, once the screen the player is on has faded in.</summary>
