@@ -33,6 +33,7 @@ namespace Game.Tests
             // The day start after the cold open's mission: the story scenes, the tie's interrogation, the letter and its ten
             // questions, then day zero on the map.
             Assert.True(session.RunUntil(() => !ScreenFade.IsFading && !GameLevelManager.IsLoading, 600));
+            int logStart = session.Log.ToString().Length;
             GameManager.InitializeColdOpen();
             DayStartScreen.AfterColdOpen = true;
             GameLevelManager.LoadLevel("DayStart");
@@ -59,6 +60,7 @@ namespace Game.Tests
             }), session.Log.ToString());
             Assert.Equal(10, answered);
             Assert.Equal(0, GameManager.State.Day);
+            Assert.DoesNotContain("Could not load story scene", session.Log.ToString().Substring(logStart));
         }
 
         /// <summary>A new game on that day, at that level, once the screen the player is on has faded in.</summary>
@@ -80,14 +82,17 @@ namespace Game.Tests
         /// "press to continue", answer at each window), until done.</summary>
         private bool PlayMorning(int day, System.Func<bool> done, System.Action answer = null)
         {
+            int logStart = session.Log.ToString().Length;
             NewGameAt(day - 1, "DayStart");
             Assert.Equal(day, GameManager.State.Day);
-            return Screens.Play(session, done, 30000, () =>
+            bool played = Screens.Play(session, done, 30000, () =>
             {
                 answer?.Invoke();
                 Screens.Answer();
                 Player.Program.Call("press Submit");
             });
+            Assert.DoesNotContain("Could not load story scene", session.Log.ToString().Substring(logStart));
+            return played;
         }
 
         [Fact]
@@ -127,6 +132,7 @@ namespace Game.Tests
         public void OnDayThirtyTwoTheOldMapIsDispatchedTheSpiritsGamePlayedAndDayThirtyThreeStarts()
         {
             // Day 32 ends: tomorrow's shift window's end of the day leads to the old map.
+            int logStart = session.Log.ToString().Length;
             NewGameAt(32, "ShiftEnd");
             Assert.True(Screens.Play(session, () => Screens.Open<TomorrowShiftSelectWindow>() != null && WindowManager.TopMostWindow is TomorrowShiftSelectWindow, 6000), session.Log.ToString());
             Player.Program.Call("TomorrowShiftSelectWindow.EndDay");
@@ -151,6 +157,7 @@ namespace Game.Tests
                     }
                 }
             }), session.Log.ToString());
+            Assert.DoesNotContain("Could not load story scene", session.Log.ToString().Substring(logStart));
         }
     }
 }
