@@ -65,7 +65,8 @@ namespace Player
                 new[] { "MapOld" },
                 new[]
                 {
-                    "OldMapManager({\"PinPositionOnMap\": \"PinPosition\"})+RectTransform", ">OldMapPin+Button",
+                    "OldMapManager({\"PinPositionOnMap\": \"PinPosition\"})+RectTransform",
+                    ">OldMapPin+Button({\"m_OnClick\": {\"m_PersistentCalls\": [{\"m_Target\": \"\", \"m_TargetAssemblyTypeName\": \"OldMapManager\", \"m_MethodName\": \"OnCallItemClick\"}]}})",
                     "/PinPosition/+RectTransform({\"localPosition\": {\"y\": 3}})",
                 },
                 new[]
@@ -84,7 +85,7 @@ namespace Player
                     "/OldMapCardList/Cards/Officer1+OldResourceCard+Button", "/OldMapCardList/Cards/Officer2+OldResourceCard+Button", "/OldMapCardList/Cards/Officer3+OldResourceCard+Button",
                     "/OldMapCardList/Cards/Swat+OldResourceCard({\"slotType\": \"Swat\"})+Button", "/OldMapCardList/Cards/Wagon+OldResourceCard({\"slotType\": \"PaddyWagon\"})+Button",
                     "/OldDispatchWindow/Content/", "/OldDispatchWindow/Content/Slot1+OldResourceSlot", "/OldDispatchWindow/Content/Slot2+OldResourceSlot",
-                    "/OldDispatchWindow/Content/Slot3+OldResourceSlot({\"ResourceType\": \"Swat\"})", "/OldDispatchWindow/Content/Slot4+OldResourceSlot({\"ResourceType\": \"PaddyWagon\"})", "/OldDispatchWindow/Content/Send+Button",
+                    "/OldDispatchWindow/Content/Slot3+OldResourceSlot({\"ResourceType\": \"Swat\"})", "/OldDispatchWindow/Content/Slot4+OldResourceSlot({\"ResourceType\": \"PaddyWagon\"})", "/OldDispatchWindow/Content/Send+Button({\"m_OnClick\": {\"m_PersistentCalls\": [{\"m_Target\": \"OldDispatchWindow\", \"m_TargetAssemblyTypeName\": \"OldDispatchWindow\", \"m_MethodName\": \"Send\"}]}})",
                 },
                 new[] { "MapWindowManager" },
             },

@@ -100,7 +100,8 @@ namespace Game.Tests
             if (percy != null)
             {
                 // He asks for leave: yes, then OK once the answer shows.
-                Player.Program.Call(percy.transform.Find("Content/Answer").GetComponent<TMPro.TextMeshProUGUI>().text.Length > 0 ? "PercyBrotherConfirmationWindow.Close" : "PercyBrotherConfirmationWindow.Yes");
+                bool answered = percy.transform.Find("Content/Answer").GetComponent<TMPro.TextMeshProUGUI>().text.Length > 0;
+                percy.transform.Find(answered ? "Content/Ok" : "Content/Yes").GetComponent<Button>().onClick.Invoke();
             }
             if (Open<TutorialMessageWindow>() != null)
             {

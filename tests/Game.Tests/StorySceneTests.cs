@@ -41,14 +41,15 @@ namespace Game.Tests
             Assert.True(Screens.Play(session, () => Screens.SceneName == "Map" && GameManager.DayStarted, 40000, () =>
             {
                 LetterAnswer top = Object.FindObjectsOfType<LetterAnswer>().FirstOrDefault(a => a.Interactable && a.name == "TopAnswer");
+                LetterContinueButton next = Object.FindObjectOfType<LetterContinueButton>();
                 GangInterrogationButton question = Object.FindObjectsOfType<GangInterrogationButton>().FirstOrDefault(q => q.IsInteractable);
-                if (Object.FindObjectOfType<LetterContinueButton>()?.WaitingForInput == true)
+                if (next != null && next.WaitingForInput)
                 {
-                    Player.Program.Call("LetterContinueButton.ButtonClick");
+                    next.GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
                 }
                 else if (top != null && top.GetComponentInChildren<TMPro.TextMeshProUGUI>().text.Length > 0)
                 {
-                    Player.Program.Call("LetterQuestionSequence.OnTopAnswerSelected");
+                    top.Click();
                     answered++;
                 }
                 else if (question != null)
@@ -141,13 +142,14 @@ namespace Game.Tests
             {
                 // The call comes in; its window takes a card for each slot, and Send lights up once all are filled.
                 OldDispatchWindow window = Screens.SceneName == "MapOld" ? OldDispatchWindow.Instance : null;
-                if (window != null && !window.IsOpen && !window.Sent && Object.FindObjectOfType<OldMapCallListItem>() != null)
+                UnityEngine.UI.Button send = window?.transform.Find("Content/Send").GetComponent<UnityEngine.UI.Button>();
+                if (window != null && !window.IsOpen && !window.Sent && Object.FindObjectOfType<OldMapPin>() != null)
                 {
-                    Player.Program.Call("OldMapManager.OnCallItemClick");
+                    Object.FindObjectOfType<OldMapPin>().GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
                 }
-                else if (window != null && window.CompletelyOpen && window.transform.Find("Content/Send").GetComponent<UnityEngine.UI.Button>().interactable)
+                else if (window != null && window.CompletelyOpen && send.interactable)
                 {
-                    Player.Program.Call("OldDispatchWindow.Send");
+                    send.onClick.Invoke();
                 }
                 else if (window != null && window.CompletelyOpen)
                 {
