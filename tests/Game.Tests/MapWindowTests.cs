@@ -60,6 +60,8 @@ namespace Game.Tests
             StartDayOnTheMap(GameParametersDatabase.Instance.SniperStartDay);
             Sniper sniper = GameManager.State.Sniper;
             Assert.True(sniper.IsUnlocked);
+            // The sniper's card joins the officers' on the map once his first day's message is read.
+            Assert.True(Play(() => MapCardList.Instance.GetComponentsInChildren<ResourceCard>().Any(c => c.Resource is Sniper), 3000), session.Log.ToString());
 
             // The day's first crime comes up on the call list; clicking it opens its dispatch window.
             CallListItem item = null;
