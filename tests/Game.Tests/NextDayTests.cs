@@ -22,11 +22,7 @@ namespace Game.Tests
         {
             return Screens.Play(session, done, maxFrames, () =>
             {
-                if (Open<DayOffWindow>() != null)
-                {
-                    Player.Program.Call("DayOffWindow.Deny");
-                }
-                else if (Open<DayEndShopWindow>() != null)
+                if (Open<DayEndShopWindow>() != null)
                 {
                     Player.Program.Call("DayEndShopWindow.Close");
                 }
@@ -43,12 +39,7 @@ namespace Game.Tests
         {
             Assert.True(session.RunUntil(() => !ScreenFade.IsFading && !GameLevelManager.IsLoading, 600));
             // The tutorials the player follows here are seen on a copy: the tests that follow see them as they were.
-            TutorialSettings seen = GameSettings.Current.Tutorial;
-            GameSettings.Current.Tutorial = new TutorialSettings();
-            foreach (PropertyInfo flag in typeof(TutorialSettings).GetProperties().Where(p => p.CanWrite))
-            {
-                flag.SetValue(GameSettings.Current.Tutorial, flag.GetValue(seen));
-            }
+            TutorialSettings seen = SeeTutorialsOnACopy();
             if (GameManager.State != null)
             {
                 GameManager.GameOver();
