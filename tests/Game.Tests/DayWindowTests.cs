@@ -9,11 +9,11 @@ namespace Game.Tests
 {
     /// <summary>The jobs on the map's windows and cards, each from a known day on the map.</summary>
     [Collection("Game")]
-    public class MapWindowTests
+    public class DayWindowTests
     {
         private readonly GameSession session;
 
-        public MapWindowTests(GameSession session)
+        public DayWindowTests(GameSession session)
         {
             this.session = session;
         }
