@@ -23,30 +23,17 @@ namespace Game.Tests
             return Screens.Play(session, done, maxFrames);
         }
 
-        /// <summary>A new game, once nothing is loading.</summary>
-        private void NewGame()
+        /// <summary>A new game, off the map; the tutorials the player follows are seen on a copy, which is returned.</summary>
+        private TutorialSettings NewGame()
         {
-            Assert.True(session.RunUntil(() => !GameLevelManager.IsLoading, 600), session.Log.ToString());
+            Assert.True(session.RunUntil(Settled, 600), session.Log.ToString());
+            TutorialSettings seen = SeeTutorialsOnACopy();
             if (GameManager.State != null)
             {
                 GameManager.GameOver();
             }
             GameManager.NewGame();
-        }
-
-        /// <summary>A new game on that day, on the map once the day has started.</summary>
-        private void StartDayOnTheMap(int day)
-        {
-            NewGame();
-            GameManager.InitializeNewDay(day);
-            GameLevelManager.LoadLevel("Map");
-            Assert.True(Play(() => GameManager.DayStarted && !GameLevelManager.IsLoading, 3000), session.Log.ToString());
-        }
-
-        private void BackToTheMainMenu()
-        {
-            GameLevelManager.LoadLevel("MainMenu", false, GameManager.GameOver);
-            Assert.True(session.RunUntil(() => !GameLevelManager.IsLoading && Object.FindObjectOfType<MainMenu>() != null && !ScreenFade.IsFading, 1800), session.Log.ToString());
+            return seen;
         }
 
         private static Assignment CallOf(CallListItem item)
@@ -57,7 +44,7 @@ namespace Game.Tests
         [Fact]
         public void TwoCopsAndTheSniperAreSentToACall()
         {
-            StartDayOnTheMap(GameParametersDatabase.Instance.SniperStartDay);
+            TutorialSettings seen = NewGameOnTheMap(session, GameParametersDatabase.Instance.SniperStartDay);
             Sniper sniper = GameManager.State.Sniper;
             Assert.True(sniper.IsUnlocked);
             // The sniper's card joins the officers' on the map once his first day's message is read.
@@ -107,7 +94,7 @@ namespace Game.Tests
                 return crime.IsCallFinished;
             }, 12000), session.Log.ToString());
             Assert.Equal(sniper.MaxEnergy - 1, sniper.Energy);
-            BackToTheMainMenu();
+            BackToTheMainMenu(session, seen);
         }
 
         private static string Shown(EmployeeInfoWindow window, string text)
@@ -118,7 +105,7 @@ namespace Game.Tests
         [Fact]
         public void ThePersonnelScreenShowsEveryCopAndHisInfoPagesOn()
         {
-            StartDayOnTheMap(1);
+            TutorialSettings seen = NewGameOnTheMap(session, 1);
             // The affairs hub's Personnel button (AffairsScreen.OpenPersonnel) opens the screen with a card for each officer.
             BaseWindowSingleton<PersonnelScreen>.Instance.Show();
             Assert.True(Play(() => Open<PersonnelScreen>() != null, 600), session.Log.ToString());
@@ -141,7 +128,7 @@ namespace Game.Tests
             Player.Program.Call("EmployeeInfoWindow.OnCloseButton");
             Player.Program.Call("PersonnelScreen.OnButtonClicked");
             Assert.True(Play(() => Object.FindObjectOfType<PersonnelScreen>()?.IsOpen != true && Object.FindObjectOfType<EmployeeInfoWindow>()?.IsOpen != true, 600), session.Log.ToString());
-            BackToTheMainMenu();
+            BackToTheMainMenu(session, seen);
         }
 
         /// <summary>Moves the day's clock on to that hour.</summary>
@@ -153,7 +140,7 @@ namespace Game.Tests
         [Fact]
         public void PaydayPaysTheSalaryAndShowsIt()
         {
-            NewGame();
+            TutorialSettings seen = NewGame();
             int payday = Enumerable.Range(1, 7).First(d => d % 7 == GameParametersDatabase.Instance.PayDay);
             GameManager.InitializeNewDay(payday);
             Jack jack = GameManager.State.Jack;
@@ -168,13 +155,13 @@ namespace Game.Tests
             Assert.Equal(0, jack.OutstandingSalray);
             Assert.Equal(GameUtilities.FormatMoney(salary), ((TMPro.TextMeshProUGUI)typeof(MoneyRecievedWindow).GetField("Money", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(window)).text);
             Assert.True(Play(() => !window.IsOpen, 600), session.Log.ToString());
-            BackToTheMainMenu();
+            BackToTheMainMenu(session, seen);
         }
 
         [Fact]
         public void TheBlackJackOfferIsReadAndTheDayEndsAtTheTable()
         {
-            StartDayOnTheMap(GameParametersDatabase.Instance.SnitchOfferToPlayBlackjackDay);
+            TutorialSettings seen = NewGameOnTheMap(session, GameParametersDatabase.Instance.SnitchOfferToPlayBlackjackDay);
             // In the shift's last hour a cop's offer comes in on the message list.
             RunClockTo(GameManager.State.DayLengthInHours - 1.01f);
             MessageListItem message = null;
@@ -203,14 +190,14 @@ namespace Game.Tests
             }, 3000), $"{MessageList.Instance.NumUnreadMessages} {string.Join(",", Object.FindObjectsOfType<BaseWindow>().Where(w => w.IsOpen).Select(w => w.name))}");
             Object.FindObjectOfType<EndTheDayButton>().GetComponent<Button>().onClick.Invoke();
             Assert.True(Play(() => SceneName == "BlackJack" && !GameLevelManager.IsLoading, 1200), session.Log.ToString());
-            BackToTheMainMenu();
+            BackToTheMainMenu(session, seen);
         }
 
         [Fact]
         public void CartersCompetitionTurnRunsToTheTotalResult()
         {
             // The competition's first day is over; the evening's tally follows at the shift's end.
-            StartDayOnTheMap(GameParametersDatabase.Instance.CompetitionStartDay);
+            TutorialSettings seen = NewGameOnTheMap(session, GameParametersDatabase.Instance.CompetitionStartDay);
             Assert.True(GameManager.State.IsCompetitionDays);
             // Carter comes with tabs saved for a hire, as after a few days he has won.
             Jack jack = GameManager.State.Jack;
@@ -250,7 +237,7 @@ namespace Game.Tests
             Assert.True(totalShown);
             Assert.True(jack.CarterCompetitionTabs > carterTotal);
             Assert.True(jack.CarterRemainingTabs < 20 + jack.CarterCompetitionTabs - carterTotal);
-            BackToTheMainMenu();
+            BackToTheMainMenu(session, seen);
         }
 
         /// <summary>The morning at the shift's start, played until the player leaves it (for the vinyl room or the map).</summary>
@@ -276,7 +263,7 @@ namespace Game.Tests
         public void PercysBrotherAsksForLeaveAndBringsTheNewspapers()
         {
             // The day he is back from his holiday, his request comes first in the morning; the player says yes.
-            NewGame();
+            TutorialSettings seen = NewGame();
             GameManager.InitializeNewDay(GameParametersDatabase.Instance.PercyBrtotherBackFromVocationDay);
             Employee brother = GameManager.State.Employees[PercyBrother.Id];
             bool asked = false;
@@ -312,14 +299,14 @@ namespace Game.Tests
             });
             Assert.True(newspapers);
             Assert.False(GameManager.State.Employees.PercyBrother.ShouldBringNewspapers);
-            BackToTheMainMenu();
+            BackToTheMainMenu(session, seen);
         }
 
         [Fact]
         public void OneCopOnTheShiftGetsTheChiefArrested()
         {
             // Day 1 is over; the player has ordered a single officer to work tomorrow.
-            NewGame();
+            TutorialSettings seen = NewGame();
             GameManager.InitializeNewDay();
             GameManager.StartTheDay();
             GameManager.EndTheDay();
@@ -338,6 +325,7 @@ namespace Game.Tests
             Player.Program.Call("GameOverWindow.GoToMainMenu");
             Assert.True(session.RunUntil(() => !GameLevelManager.IsLoading && Object.FindObjectOfType<MainMenu>() != null && !ScreenFade.IsFading, 1800), session.Log.ToString());
             Assert.Null(GameManager.State);
+            GameSettings.Current.Tutorial = seen;
         }
     }
 }
