@@ -209,7 +209,7 @@ namespace Game.Tests
             Player.Program.Call("TacticsResultsWindow.Close");
             Assert.True(Play(session, () => SceneName == "Map" && tactics.IsCallFinished, 3000), State(battle) + " scene=" + SceneName);
             Assert.Equal(0, GameManager.State.DayStats.TacticsFailed);
-            Assert.DoesNotContain("[Exception]", session.Log.ToString().Substring(logStart));
+            Assert.False(session.Log.ToString().Substring(logStart).Contains("[Exception]"), session.Log.ToString().Substring(logStart));
 
             // Back to the main menu for the tests that follow.
             GameLevelManager.LoadLevel("MainMenu", false, GameManager.GameOver);
