@@ -1,5 +1,7 @@
 using System.Linq;
 using UnityEngine;
+using UnityEngine.Events;
+using UnityEngine.SceneManagement;
 using Xunit;
 
 namespace Game.Tests
@@ -26,29 +28,40 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void TheLetterIsReadAndItsTenQuestionsAnsweredThenItCallsBack()
+        public void AfterTheColdOpenThePrologueWithTheLetterPlaysToDayZero()
         {
-            bool finished = false;
+            // The day start after the cold open's mission: the story scenes, the tie's interrogation, the letter and its ten
+            // questions, then day zero on the map.
+            Assert.True(session.RunUntil(() => !ScreenFade.IsFading && !GameLevelManager.IsLoading, 600));
+            int logStart = session.Log.ToString().Length;
+            GameManager.InitializeColdOpen();
+            DayStartScreen.AfterColdOpen = true;
+            GameLevelManager.LoadLevel("DayStart");
             int answered = 0;
-            LetterToChildren.Show(() => finished = true);
-
-            Assert.True(session.RunUntil(() =>
+            Assert.True(Screens.Play(session, () => Screens.SceneName == "Map" && GameManager.DayStarted, 40000, () =>
             {
-                LetterContinueButton next = Object.FindObjectOfType<LetterContinueButton>();
                 LetterAnswer top = Object.FindObjectsOfType<LetterAnswer>().FirstOrDefault(a => a.Interactable && a.name == "TopAnswer");
+                LetterContinueButton next = Object.FindObjectOfType<LetterContinueButton>();
+                GangInterrogationButton question = Object.FindObjectsOfType<GangInterrogationButton>().FirstOrDefault(q => q.IsInteractable);
                 if (next != null && next.WaitingForInput)
                 {
-                    Player.Program.Call("LetterContinueButton.ButtonClick");
+                    next.GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
                 }
                 else if (top != null && top.GetComponentInChildren<TMPro.TextMeshProUGUI>().text.Length > 0)
                 {
-                    Player.Program.Call("LetterQuestionSequence.OnTopAnswerSelected");
+                    top.Click();
                     answered++;
                 }
-                return finished;
-            }, 20000), session.Log.ToString());
+                else if (question != null)
+                {
+                    question.GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+                }
+                Screens.Answer();
+                Player.Program.Call("press Submit");
+            }), session.Log.ToString());
             Assert.Equal(10, answered);
-            ScreenFade.FadeIn();
+            Assert.Equal(0, GameManager.State.Day);
+            Assert.DoesNotContain("Could not load story scene", session.Log.ToString().Substring(logStart));
         }
 
         /// <summary>A new game on that day, at that level, once the screen the player is on has faded in.</summary>
@@ -59,25 +72,28 @@ namespace Game.Tests
             GameManager.NewGame();
             GameManager.InitializeNewDay(day);
             bool loaded = false;
-            UnityEngine.Events.UnityAction<UnityEngine.SceneManagement.Scene, UnityEngine.SceneManagement.LoadSceneMode> onLoaded = (scene, mode) => loaded = true;
-            UnityEngine.SceneManagement.SceneManager.sceneLoaded += onLoaded;
+            UnityAction<Scene, LoadSceneMode> onLoaded = (scene, mode) => loaded = true;
+            SceneManager.sceneLoaded += onLoaded;
             GameLevelManager.LoadLevel(level);
             Assert.True(session.RunUntil(() => loaded, 600), session.Log.ToString());
-            UnityEngine.SceneManagement.SceneManager.sceneLoaded -= onLoaded;
+            SceneManager.sceneLoaded -= onLoaded;
         }
 
         /// <summary>The morning of that day from the day counter on, as the player plays it (Submit at the counter and at each
         /// "press to continue", answer at each window), until done.</summary>
         private bool PlayMorning(int day, System.Func<bool> done, System.Action answer = null)
         {
+            int logStart = session.Log.ToString().Length;
             NewGameAt(day - 1, "DayStart");
             Assert.Equal(day, GameManager.State.Day);
-            return Screens.Play(session, done, 30000, () =>
+            bool played = Screens.Play(session, done, 30000, () =>
             {
                 answer?.Invoke();
                 Screens.Answer();
                 Player.Program.Call("press Submit");
             });
+            Assert.DoesNotContain("Could not load story scene", session.Log.ToString().Substring(logStart));
+            return played;
         }
 
         [Fact]
@@ -116,19 +132,24 @@ namespace Game.Tests
         [Fact]
         public void OnDayThirtyTwoTheOldMapIsDispatchedTheSpiritsGamePlayedAndDayThirtyThreeStarts()
         {
-            NewGameAt(32, "MapOld");
+            // Day 32 ends: tomorrow's shift window's end of the day leads to the old map.
+            int logStart = session.Log.ToString().Length;
+            NewGameAt(32, "ShiftEnd");
+            Assert.True(Screens.Play(session, () => Screens.Open<TomorrowShiftSelectWindow>() != null && WindowManager.TopMostWindow is TomorrowShiftSelectWindow, 6000), session.Log.ToString());
+            Player.Program.Call("TomorrowShiftSelectWindow.EndDay");
             bool spirits = false;
             Assert.True(Screens.Play(session, () => (spirits |= SpiritsGame.IsVisible) && Screens.SceneName == "DayStart" && GameManager.State.Day == 33, 30000, () =>
             {
                 // The call comes in; its window takes a card for each slot, and Send lights up once all are filled.
-                OldDispatchWindow window = OldDispatchWindow.Instance;
-                if (window != null && !window.IsOpen && !window.Sent && Object.FindObjectOfType<OldMapCallListItem>() != null)
+                OldDispatchWindow window = Screens.SceneName == "MapOld" ? OldDispatchWindow.Instance : null;
+                UnityEngine.UI.Button send = window?.transform.Find("Content/Send").GetComponent<UnityEngine.UI.Button>();
+                if (window != null && !window.IsOpen && !window.Sent && Object.FindObjectOfType<OldMapPin>() != null)
                 {
-                    Player.Program.Call("OldMapManager.OnCallItemClick");
+                    Object.FindObjectOfType<OldMapPin>().GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
                 }
-                else if (window != null && window.CompletelyOpen && window.transform.Find("Content/Send").GetComponent<UnityEngine.UI.Button>().interactable)
+                else if (window != null && window.CompletelyOpen && send.interactable)
                 {
-                    Player.Program.Call("OldDispatchWindow.Send");
+                    send.onClick.Invoke();
                 }
                 else if (window != null && window.CompletelyOpen)
                 {
@@ -138,6 +159,7 @@ namespace Game.Tests
                     }
                 }
             }), session.Log.ToString());
+            Assert.DoesNotContain("Could not load story scene", session.Log.ToString().Substring(logStart));
         }
     }
 }
