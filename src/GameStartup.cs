@@ -21,6 +21,8 @@ public class GameStartup : MonoBehaviour
         // A frame is yielded after each bundle so the loading icon keeps turning.
         yield return null;
         yield return GameAssetBundleManager.LoadAssetBundleFromMemoryAsync(AssetCategory.Data);
+        // The bug report's log starts here: its header reads the build info from the data bundle.
+        MyLogHandler.Initialze();
         yield return null;
         yield return GameAssetBundleManager.LoadAssetBundleFromMemoryAsync(AssetCategory.Sounds);
         yield return null;

@@ -1,6 +1,7 @@
 // The start (Unity player): loads scene 0 and runs frames, 60 a second, until Application.Quit or --frames N.
 // A typed line "Type.Method" calls that public method on the active component of that type, as a button wired to it would;
-// "press Action" (an InputActions name, e.g. "press Submit") presses that action's key for a frame; "click" clicks the mouse.
+// "press Action" (an InputActions name, e.g. "press Submit") presses that action's key for a frame, "press Key" (any other
+// name, e.g. "press F12") that key of the keyboard; "click" clicks the mouse.
 using System;
 using System.Collections.Concurrent;
 using System.Diagnostics;
@@ -56,7 +57,7 @@ namespace Player
             return 0;
         }
 
-        /// <summary>Calls Type.Method on the active component of that type; "press Action" presses that input action's key, "click" the mouse.</summary>
+        /// <summary>Calls Type.Method on the active component of that type; "press Action" presses that input action's key ("press Key" a key), "click" the mouse.</summary>
         public static void Call(string command)
         {
             if (command == "click")
@@ -75,7 +76,9 @@ namespace Player
                 }
                 else
                 {
-                    Console.WriteLine("No input action " + command.Substring(6));
+                    // Any other name is a key of the keyboard, as Unity names it (F12, F5, Tab, ...).
+                    Console.WriteLine("> " + command);
+                    Engine.PressKey(command.Substring(6).Trim());
                 }
                 return;
             }

@@ -18,14 +18,38 @@ namespace Player
         /// "(Field=value)" after a class name is a value the scene sets on that component, "({...})" its fields as a
         /// prefab writes them (a reference to a scene object by its path below the root object). A root "@Bundle/Path/Asset" is
         /// the prefab of that name in that bundle file (the scene's own map data), copied into the scene; "(Field=value)" after
-        /// it sets that field on the copy's root component that has it.
+        /// it sets that field on the copy's root component that has it; ">@Bundle/Path/Asset" ("/@...") is such a copy as an
+        /// inactive (active) child.
         /// </summary>
         private static readonly string[][][] Table =
         {
             new[]
             {
                 new[] { "Startup" },
-                new[] { "ManagersObject", ">InputManager", ">MusicManager", ">SoundEffectManager", ">ScreenFade+Animator", ">CustomCursor", ">EventSystem+RewiredStandaloneInputModule", ">VibrationManager({\"Vibrations\": [{}, {}, {}, {}, {}, {}, {}, {}, {}, {}, {}, {}, {}, {}, {}, {}, {}, {}, {}]})", ">BugReportUploader", ">PauseMenuActivator" },
+                new[] { "ManagersObject", ">InputManager", ">MusicManager", ">SoundEffectManager", ">ScreenFade+Animator", ">CustomCursor", ">EventSystem+RewiredStandaloneInputModule", ">BugReportUploader", ">PauseMenuActivator",
+                    ">VibrationManager({\"Vibrations\": [" +
+                    "{\"Low\": {\"keys\": [{\"time\": 0, \"value\": 1}, {\"time\": 0.5, \"value\": 0}]}, \"High\": {\"keys\": [{\"time\": 0, \"value\": 1}, {\"time\": 0.5, \"value\": 0}]}}, " +
+                    "{\"Low\": {\"keys\": [{\"time\": 0, \"value\": 0.6}, {\"time\": 0.3, \"value\": 0}]}, \"High\": {\"keys\": [{\"time\": 0, \"value\": 0.6}, {\"time\": 0.3, \"value\": 0}]}}, " +
+                    "{\"Low\": {\"keys\": [{\"time\": 0, \"value\": 0.3}, {\"time\": 0.2, \"value\": 0}]}, \"High\": {\"keys\": [{\"time\": 0, \"value\": 0.3}, {\"time\": 0.2, \"value\": 0}]}}, " +
+                    "{\"Low\": {\"keys\": [{\"time\": 0, \"value\": 0.5}, {\"time\": 0.5, \"value\": 0}]}, \"High\": {\"keys\": [{\"time\": 0, \"value\": 0}, {\"time\": 0.5, \"value\": 0}]}}, " +
+                    "{\"Low\": {\"keys\": [{\"time\": 0, \"value\": 0}, {\"time\": 0.5, \"value\": 0}]}, \"High\": {\"keys\": [{\"time\": 0, \"value\": 0.5}, {\"time\": 0.5, \"value\": 0}]}}, " +
+                    "{\"Low\": {\"keys\": [{\"time\": 0, \"value\": 0.6}, {\"time\": 0.4, \"value\": 0}]}, \"High\": {\"keys\": [{\"time\": 0, \"value\": 0}, {\"time\": 0.4, \"value\": 0}]}}, " +
+                    "{\"Low\": {\"keys\": [{\"time\": 0, \"value\": 0.3}, {\"time\": 1, \"value\": 0.3}]}, \"High\": {\"keys\": [{\"time\": 0, \"value\": 0.1}, {\"time\": 1, \"value\": 0.1}]}}, " +
+                    "{\"Low\": {\"keys\": [{\"time\": 0, \"value\": 0.2}, {\"time\": 1, \"value\": 0.2}]}, \"High\": {\"keys\": [{\"time\": 0, \"value\": 0.4}, {\"time\": 1, \"value\": 0.4}]}}, " +
+                    "{\"Low\": {\"keys\": [{\"time\": 0, \"value\": 0.3}, {\"time\": 0.15, \"value\": 0}]}, \"High\": {\"keys\": [{\"time\": 0, \"value\": 0.2}, {\"time\": 0.15, \"value\": 0}]}}, " +
+                    "{\"Low\": {\"keys\": [{\"time\": 0, \"value\": 0}, {\"time\": 0.15, \"value\": 0}]}, \"High\": {\"keys\": [{\"time\": 0, \"value\": 0.3}, {\"time\": 0.15, \"value\": 0}]}}, " +
+                    "{\"Low\": {\"keys\": [{\"time\": 0, \"value\": 0.5}, {\"time\": 0.25, \"value\": 0}]}, \"High\": {\"keys\": [{\"time\": 0, \"value\": 0.5}, {\"time\": 0.25, \"value\": 0}]}}, " +
+                    "{\"Low\": {\"keys\": [{\"time\": 0, \"value\": 0.4}, {\"time\": 0.4, \"value\": 0}]}, \"High\": {\"keys\": [{\"time\": 0, \"value\": 0.6}, {\"time\": 0.4, \"value\": 0}]}}, " +
+                    "{\"Low\": {\"keys\": [{\"time\": 0, \"value\": 0.8}, {\"time\": 0.2, \"value\": 0}]}, \"High\": {\"keys\": [{\"time\": 0, \"value\": 1}, {\"time\": 0.2, \"value\": 0}]}}, " +
+                    "{\"Low\": {\"keys\": [{\"time\": 0, \"value\": 0.2}, {\"time\": 0.15, \"value\": 0}]}, \"High\": {\"keys\": [{\"time\": 0, \"value\": 0.2}, {\"time\": 0.15, \"value\": 0}]}}, " +
+                    "{\"Low\": {\"keys\": [{\"time\": 0, \"value\": 0.3}, {\"time\": 0.2, \"value\": 0}]}, \"High\": {\"keys\": [{\"time\": 0, \"value\": 0.4}, {\"time\": 0.2, \"value\": 0}]}}, " +
+                    "{\"Low\": {\"keys\": [{\"time\": 0, \"value\": 1}, {\"time\": 0.8, \"value\": 0}]}, \"High\": {\"keys\": [{\"time\": 0, \"value\": 1}, {\"time\": 0.8, \"value\": 0}]}}, " +
+                    "{\"Low\": {\"keys\": [{\"time\": 0, \"value\": 0.9}, {\"time\": 0.5, \"value\": 0}]}, \"High\": {\"keys\": [{\"time\": 0, \"value\": 0.9}, {\"time\": 0.5, \"value\": 0}]}}, " +
+                    "{\"Low\": {\"keys\": [{\"time\": 0, \"value\": 0.9}, {\"time\": 0.6, \"value\": 0}]}, \"High\": {\"keys\": [{\"time\": 0, \"value\": 0.7}, {\"time\": 0.6, \"value\": 0}]}}, " +
+                    "{\"Low\": {\"keys\": [{\"time\": 0, \"value\": 0}, {\"time\": 0.1, \"value\": 0}]}, \"High\": {\"keys\": [{\"time\": 0, \"value\": 0.2}, {\"time\": 0.1, \"value\": 0}]}}" +
+                    "]})",
+                    ">BugReportButton+Button({\"m_OnClick\": {\"m_PersistentCalls\": [{\"m_Target\": \"BugReportWindow\", \"m_TargetAssemblyTypeName\": \"BugReportWindow\", \"m_MethodName\": \"Show\"}]}})+BugReportButton", ">@ui/BugReportWindow",
+                },
                 new[] { "GameStartup" },
             },
             new[] { new[] { "SplashScreen" }, new[] { "GameSplashScreen" } },
@@ -99,6 +123,14 @@ namespace Player
                 {
                     GameObject target = go;
                     bool named = false;
+                    if ((name.StartsWith(">@") || name.StartsWith("/@")) && !named)
+                    {
+                        // A copy of a bundle's prefab as a child (inactive or active).
+                        GameObject copy = Copy(name.Substring(2));
+                        copy.SetActive(name.StartsWith("/"));
+                        copy.transform.SetParent(go.transform, false);
+                        continue;
+                    }
                     if (name.StartsWith("*"))
                     {
                         target = Placeholders.Prefab(name.Substring(1).Split('+', '(')[0], go.transform is RectTransform);

@@ -5,7 +5,7 @@
 // {"$prefab": {"name": "...", "active": true, "components": [{"$type": "ClassName", ...}], "children": [...]}},
 // where a field naming a component or object takes the child at that path ("" for the root), else the prefab of that name in
 // the same bundle (its component of that type), and a field naming another asset (an animator controller ...) takes the asset
-// of that name in the same bundle when the bundle holds it as JSON.
+// of that name in the same bundle when the bundle holds it as JSON; so does a scriptable object's field naming another one.
 // Any other entry is art: loading it gives a blank placeholder of the requested type with the entry's name.
 using System;
 using System.Collections;
@@ -295,7 +295,7 @@ namespace StandIn
             }
         }
 
-        /// <summary>In a prefab, a path to a child ("" is the root) or an asset of the same bundle (another prefab too); otherwise a blank asset of that name.</summary>
+        /// <summary>In a prefab, a path to a child ("" is the root) or an asset of the same bundle (another prefab too); in a prefab or a scriptable object, a scriptable object of the same bundle; otherwise a blank asset of that name.</summary>
         private static Object Reference(string name, Type type, Transform prefabRoot)
         {
             if (prefabRoot != null && (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type)))
@@ -312,7 +312,7 @@ namespace StandIn
                 }
                 return type == typeof(GameObject) ? (Object)t.gameObject : t.GetComponent(type);
             }
-            Object asset = prefabRoot != null && bundleAsset != null ? bundleAsset(name, type) : null;
+            Object asset = bundleAsset != null && (prefabRoot != null || typeof(ScriptableObject).IsAssignableFrom(type)) ? bundleAsset(name, type) : null;
             return asset ?? Placeholders.Blank(type, name);
         }
     }

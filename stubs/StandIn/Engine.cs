@@ -35,6 +35,8 @@ namespace StandIn
         private static int suspended;
         private static int clickFrame = -1;
         private static int clickButton;
+        private static int keyFrame = -1;
+        private static string keyName;
 
         /// <summary>The build order: index 0 is the first scene the player loads.</summary>
         public static List<SceneDefinition> Scenes { get; } = new List<SceneDefinition>();
@@ -417,6 +419,18 @@ namespace StandIn
         internal static bool MouseButtonDown(int button)
         {
             return clickFrame == Time.frameCount && clickButton == button;
+        }
+
+        /// <summary>The player presses a key by its name ("f12", "F12", "left shift"): it goes down in the next frame and is up again after it.</summary>
+        public static void PressKey(string name)
+        {
+            keyName = name.Replace(" ", "").ToLowerInvariant();
+            keyFrame = Time.frameCount + 1;
+        }
+
+        internal static bool KeyDown(string name)
+        {
+            return keyFrame == Time.frameCount && keyName == name.Replace(" ", "").ToLowerInvariant();
         }
 
         /// <summary>The operation's work is done, and the operation completes, at the start of the next frame.</summary>

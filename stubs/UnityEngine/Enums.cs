@@ -8,6 +8,7 @@ namespace UnityEngine
         Return = 13,
         S = 115,
         F5 = 286,
+        F12 = 293,
         RightShift = 303,
         LeftShift = 304,
         RightControl = 305,

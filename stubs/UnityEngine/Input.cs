@@ -1,4 +1,5 @@
-// Stand-in for UnityEngine.Input and Touch (Unity engine): no input device is used: keys are up, axes 0, no touches;
+// Stand-in for UnityEngine.Input and Touch (Unity engine): no input device is used: axes 0, no touches; a key is down only
+// in the frame of a press the player makes (StandIn.Engine.PressKey);
 // the mouse rests at the middle of the screen, its buttons down only in the frame of a click the player makes (StandIn.Engine.Click).
 namespace UnityEngine
 {
@@ -31,17 +32,17 @@ namespace UnityEngine
 
         public static bool GetKey(KeyCode key)
         {
-            return false;
+            return StandIn.Engine.KeyDown(key.ToString());
         }
 
         public static bool GetKeyDown(KeyCode key)
         {
-            return false;
+            return StandIn.Engine.KeyDown(key.ToString());
         }
 
         public static bool GetKeyDown(string name)
         {
-            return false;
+            return StandIn.Engine.KeyDown(name);
         }
 
         public static bool GetKeyUp(KeyCode key)

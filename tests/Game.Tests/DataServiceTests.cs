@@ -1,8 +1,8 @@
-using System.Net;
-using System.Net.Sockets;
-using System.Text;
-using System.Threading.Tasks;
-using UnityEngine;
+using System;
+using System.IO;
+using System.Linq;
+using Microsoft.AspNetCore.Builder;
+using Services;
 using Xunit;
 
 namespace Game.Tests
@@ -18,40 +18,27 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void GetAllDataLoadsTheSheetsFromTheDataServiceIntoTheDatabases()
+        public void TheDataRefreshLoadsTheSheetServicesRowsIntoTheDatabases()
         {
-            TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
-            string address = "http://127.0.0.1:" + port + "/";
-            using (HttpListener service = new HttpListener())
+            GoogleDataConnector connector = GoogleDataConnector.Instance;
+            string setting = connector.webServiceUrl;
+            VinylData[] vinyls = VinylDatabase.Instance.Items;
+            // The sheet service of stubs/Services with its shipped sheets, on a free port of this machine.
+            using (WebApplication service = SheetService.Start(0, Path.Combine(AppContext.BaseDirectory, "Sheets"), connector.password))
             {
-                service.Prefixes.Add(address);
-                service.Start();
-                string query = null;
-                Task serving = Task.Run(() =>
-                {
-                    HttpListenerContext context = service.GetContext();
-                    query = context.Request.Url.Query;
-                    byte[] body = Encoding.UTF8.GetBytes("[{\"id\": \"QUEST9101_INITIAL\", \"crime_id\": \"CRIME9101\"}]");
-                    context.Response.OutputStream.Write(body, 0, body.Length);
-                    context.Response.Close();
-                });
-
-                TextQuestDatabase database = ScriptableObject.CreateInstance<TextQuestDatabase>();
-                GoogleDataConnector connector = GoogleDataConnector.Instance;
-                connector.webServiceUrl = address;
-                connector.Loaders = new[] { new GoogleDataConnector.SheetDataLoader { SheetLoader = database, SheetNames = new[] { "TextQuests" } } };
+                connector.webServiceUrl = service.Urls.First() + "/";
                 bool done = false;
                 connector.GetAllData(() => done = true);
 
-                // The answer comes over the network in real time; frames are paced to it.
-                Assert.True(session.RunUntil(() => { System.Threading.Thread.Sleep(5); return done; }, 400), connector.CurrentStatus);
+                // The answers come over the network in real time; frames are paced to them.
+                bool answered = session.RunUntil(() => { System.Threading.Thread.Sleep(5); return done; }, 2000);
+                connector.webServiceUrl = setting;
+                Assert.True(answered, connector.CurrentStatus);
                 Assert.Equal("Data Retrieved!", connector.CurrentStatus);
-                Assert.Contains("sheet=TextQuests", query);
-                Assert.Equal("CRIME9101", Assert.Single(database.Items).CrimeId);
-                serving.Wait();
+                Assert.NotSame(vinyls, VinylDatabase.Instance.Items);
+                Assert.Equal(new[] { "Vinyl1", "Vinyl2", "Vinyl3" }, VinylDatabase.Instance.Items.Select(v => v.Id));
+                Assert.Equal(0.8f, VinylDatabase.Instance["Vinyl1"].Color.r, 2);
+                Assert.Equal("Thank you for playing", CreditsDatabase.Instance["CREDIT05"].Text);
             }
         }
     }
