@@ -1,0 +1,77 @@
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    [Collection("Game")]
+    public class MapWeatherTests
+    {
+        private readonly GameSession session;
+
+        public MapWeatherTests(GameSession session)
+        {
+            this.session = session;
+        }
+
+        /// <summary>Runs frames; the player closes the messages and follows the tutorials that come up.</summary>
+        private bool Play(System.Func<bool> done, int maxFrames)
+        {
+            return session.RunUntil(() =>
+            {
+                foreach (BaseWindow w in Object.FindObjectsOfType<BaseWindow>().Where(w => w.CompletelyOpen && Time.frameCount % 30 == 0))
+                {
+                    Player.Program.Call(w.GetType().Name + (w is TutorialMessageWindow ? ".Proceed" : w is CopLevelUpWindow ? ".OnNextButton" : ".Close"));
+                }
+                return done();
+            }, maxFrames);
+        }
+
+        /// <summary>The day's clock moves on to that hour of the 24 hour clock.</summary>
+        private static void MoveClockTo(float hour)
+        {
+            float hours = GameUtilities.DataTimeToGameTime(hour) - GameManager.State.HoursPassed;
+            GameManager.State.UpdateDay(hours / GameManager.State.DayLengthInHours * GameManager.State.ActualDayLengthInSeconds);
+        }
+
+        [Fact]
+        public void OnASnowDayTheMapSnowsInTheWeathersHoursAndLightsItsLampsAtDusk()
+        {
+            Assert.True(session.RunUntil(() => !GameLevelManager.IsLoading, 600), session.Log.ToString());
+            if (GameManager.State != null)
+            {
+                GameManager.GameOver();
+            }
+            GameManager.NewGame();
+            // The first day of snowy weather, with snow on from that day as the calendar has it.
+            GameParametersDatabase parameters = GameParametersDatabase.Instance;
+            int day = Enumerable.Range(1, parameters.NumDays - 1).First(d => WeatherDatabase.Instance[d].Type == WeatherTypes.Snow);
+            int snowMonth = parameters.SnowStartingMonth, snowDayOfMonth = parameters.SnowStartingDayOfMonth;
+            parameters.SnowStartingMonth = parameters.StartingDate.AddDays(day - 1).Month;
+            parameters.SnowStartingDayOfMonth = parameters.StartingDate.AddDays(day - 1).Day;
+            GameManager.JumpToDay(day);
+            GameLevelManager.LoadLevel("Map");
+            Map3DDayNightCycle cycle = null;
+            FieldInfo initialized = typeof(Map3DDayNightCycle).GetField("initialized", BindingFlags.NonPublic | BindingFlags.Instance);
+            Assert.True(Play(() => GameManager.DayStarted && (cycle = Object.FindObjectOfType<Map3DDayNightCycle>()) != null && (bool)initialized.GetValue(cycle), 3000), session.Log.ToString());
+            SnowManager snow = Object.FindObjectOfType<SnowManager>();
+            Animator lighting = (Animator)typeof(Map3DDayNightCycle).GetField("LightingAnimator", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(cycle);
+
+            // In the weather's hours it snows: the particles start to fall.
+            MoveClockTo(Mathf.Max(WeatherDatabase.Instance[day].Start, GameManager.State.DayStartHour) + 0.5f);
+            Assert.True(Play(() => snow.IsSnowing && snow.GetComponent<ParticleSystem>().emission.enabled, 600), GameManager.State.TimeOfDay.ToString());
+            MoveClockTo(WeatherDatabase.Instance[day].End + 0.5f);
+            Assert.True(Play(() => !snow.IsSnowing, 600), GameManager.State.TimeOfDay.ToString());
+
+            // At dusk the lamps come on.
+            MoveClockTo(GameParametersDatabase.Instance.NightStartHour - 1.5f);
+            Assert.True(Play(() => lighting.GetBool(Animator.StringToHash("LampIsOn")), 600), GameManager.State.TimeOfDay.ToString());
+
+            parameters.SnowStartingMonth = snowMonth;
+            parameters.SnowStartingDayOfMonth = snowDayOfMonth;
+            GameLevelManager.LoadLevel("MainMenu", false, GameManager.GameOver);
+            Assert.True(session.RunUntil(() => !GameLevelManager.IsLoading && Object.FindObjectOfType<MainMenu>() != null && !ScreenFade.IsFading, 1800), session.Log.ToString());
+        }
+    }
+}
