@@ -69,6 +69,8 @@ public class MusicManager : MonoBehaviour
         if (!GameManager.GameInitialized) { return; }
 
         StopAllCoroutines();
+        // A tuning coroutine stopped here never clears its flag, which would keep Update from starting the next track.
+        playingNextTrack = false;
 
         todayMusic = RadioDatabase.Instance.GetTodayMusic(GameManager.State.Day);
 

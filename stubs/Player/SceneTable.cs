@@ -74,7 +74,7 @@ namespace Player
                     "/Routes/", "/Routes/Road0+RouteEdgeObject({\"Lines\": [\"Routes/Road0\"]})+UnityEngine.UI.Image", "/Routes/Road1+RouteEdgeObject({\"Lines\": [\"Routes/Road1\"]})+UnityEngine.UI.Image", "/Routes/Road2+RouteEdgeObject({\"Lines\": [\"Routes/Road2\"]})+UnityEngine.UI.Image",
                 },
                 new[] { "MapSoundManager" }, new[] { "CameraBlurController" }, new[] { "MapWindowManager" },
-                new[] { "Map3DDayNightCycle({\"LightingAnimator\": \"Lighting\", \"Snow\": \"Snow\", \"Map3D\": \"Map3D\", \"Map2D\": \"Map2D\"})", "/Lighting+Animator", "/Snow+AudioSource+ParticleSystem+SpriteRenderer+SnowManager({\"SnowAudioSource\": \"Snow\", \"Particle\": \"Snow\", \"SkyColorImage\": \"Snow\"})", "/Map3D/", "/Map2D/", "/Map2D/SnowOverlay+UnityEngine.UI.Image+LocationSnowOverlay({\"Image\": \"Map2D/SnowOverlay\"})" },
+                new[] { "Map3DDayNightCycle({\"LightingAnimator\": \"Lighting\", \"Snow\": \"Snow\", \"Map3D\": \"Map3D\", \"Map2D\": \"Map2D\"})", "/Lighting/+Animator", "/Snow/+AudioSource+ParticleSystem+SpriteRenderer+SnowManager({\"SnowAudioSource\": \"Snow\", \"Particle\": \"Snow\", \"SkyColorImage\": \"Snow\"})", "/Map3D/", "/Map2D/", "/Map2D/SnowOverlay+UnityEngine.UI.Image+LocationSnowOverlay({\"Image\": \"Map2D/SnowOverlay\"})" },
                 new[] { "Canvas", "/MapUIManager", "/MapTopPanel", "/TopButtonsBase+Button", "/EndTheDayButton+Button", "/CallList", "*CallListItem+Button", "/MessageList", "*MessageListItem+Button", "/MapCardList", "/OverlayCardList", "*ResourceCard+Button" },
             },
             new[] { new[] { "MapOld" }, new[] { "OldMapManager", ">OldMapPin+Button" }, new[] { "Canvas", "/OldMapCardList", "/OldDispatchWindow" }, new[] { "MapWindowManager" } },
@@ -127,8 +127,7 @@ namespace Player
                     if ((name.StartsWith(">@") || name.StartsWith("/@")) && !named)
                     {
                         // A copy of a bundle's prefab as a child (inactive or active).
-                        GameObject copy = Copy(name.Substring(2));
-                        copy.SetActive(name.StartsWith("/"));
+                        GameObject copy = Copy(name.Substring(2), name.StartsWith("/"));
                         copy.transform.SetParent(go.transform, false);
                         continue;
                     }
@@ -205,12 +204,14 @@ namespace Player
             }
         }
 
-        /// <summary>A copy of the prefab "Bundle/Path/Asset(Field=value)" read from that bundle file, with the value set.</summary>
-        private static GameObject Copy(string entry)
+        /// <summary>A copy of the prefab "Bundle/Path/Asset(Field=value)" read from that bundle file, with the value set (inactive unless active).</summary>
+        private static GameObject Copy(string entry, bool active = true)
         {
             string[] parts = entry.TrimEnd(')').Split('(');
             int slash = parts[0].LastIndexOf('/');
             GameObject prefab = (GameObject)AssetReader.ReadFromBundle(parts[0].Substring(0, slash), parts[0].Substring(slash + 1), typeof(GameObject));
+            // An inactive copy wakes only when the scene activates it.
+            prefab.SetActive(prefab.activeSelf && active);
             GameObject go = UnityEngine.Object.Instantiate(prefab);
             go.name = prefab.name;
             if (parts.Length > 1)

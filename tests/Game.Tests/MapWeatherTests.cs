@@ -2,6 +2,7 @@ using System.Linq;
 using System.Reflection;
 using UnityEngine;
 using Xunit;
+using static Game.Tests.Screens;
 
 namespace Game.Tests
 {
@@ -15,19 +16,6 @@ namespace Game.Tests
             this.session = session;
         }
 
-        /// <summary>Runs frames; the player closes the messages and follows the tutorials that come up.</summary>
-        private bool Play(System.Func<bool> done, int maxFrames)
-        {
-            return session.RunUntil(() =>
-            {
-                foreach (BaseWindow w in Object.FindObjectsOfType<BaseWindow>().Where(w => w.CompletelyOpen && Time.frameCount % 30 == 0))
-                {
-                    Player.Program.Call(w.GetType().Name + (w is TutorialMessageWindow ? ".Proceed" : w is CopLevelUpWindow ? ".OnNextButton" : ".Close"));
-                }
-                return done();
-            }, maxFrames);
-        }
-
         /// <summary>The day's clock moves on to that hour of the 24 hour clock.</summary>
         private static void MoveClockTo(float hour)
         {
@@ -38,7 +26,10 @@ namespace Game.Tests
         [Fact]
         public void OnASnowDayTheMapSnowsInTheWeathersHoursAndLightsItsLampsAtDusk()
         {
-            Assert.True(session.RunUntil(() => !GameLevelManager.IsLoading, 600), session.Log.ToString());
+            Assert.True(session.RunUntil(() => !GameLevelManager.IsLoading && !ScreenFade.IsFading, 600), session.Log.ToString());
+            // The tutorials the player follows here are seen on a copy: the tests that follow see them as they were.
+            TutorialSettings seen = GameSettings.Current.Tutorial;
+            GameSettings.Current.Tutorial = (TutorialSettings)typeof(object).GetMethod("MemberwiseClone", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(seen, null);
             if (GameManager.State != null)
             {
                 GameManager.GameOver();
@@ -54,24 +45,25 @@ namespace Game.Tests
             GameLevelManager.LoadLevel("Map");
             Map3DDayNightCycle cycle = null;
             FieldInfo initialized = typeof(Map3DDayNightCycle).GetField("initialized", BindingFlags.NonPublic | BindingFlags.Instance);
-            Assert.True(Play(() => GameManager.DayStarted && (cycle = Object.FindObjectOfType<Map3DDayNightCycle>()) != null && (bool)initialized.GetValue(cycle), 3000), session.Log.ToString());
+            Assert.True(Play(session, () => GameManager.DayStarted && (cycle = Object.FindObjectOfType<Map3DDayNightCycle>()) != null && (bool)initialized.GetValue(cycle), 3000), session.Log.ToString());
             SnowManager snow = Object.FindObjectOfType<SnowManager>();
             Animator lighting = (Animator)typeof(Map3DDayNightCycle).GetField("LightingAnimator", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(cycle);
 
             // In the weather's hours it snows: the particles start to fall.
             MoveClockTo(Mathf.Max(WeatherDatabase.Instance[day].Start, GameManager.State.DayStartHour) + 0.5f);
-            Assert.True(Play(() => snow.IsSnowing && snow.GetComponent<ParticleSystem>().emission.enabled, 600), GameManager.State.TimeOfDay.ToString());
+            Assert.True(Play(session, () => snow.IsSnowing && snow.GetComponent<ParticleSystem>().emission.enabled, 600), GameManager.State.TimeOfDay.ToString());
             MoveClockTo(WeatherDatabase.Instance[day].End + 0.5f);
-            Assert.True(Play(() => !snow.IsSnowing, 600), GameManager.State.TimeOfDay.ToString());
+            Assert.True(Play(session, () => !snow.IsSnowing, 600), GameManager.State.TimeOfDay.ToString());
 
             // At dusk the lamps come on.
             MoveClockTo(GameParametersDatabase.Instance.NightStartHour - 1.5f);
-            Assert.True(Play(() => lighting.GetBool(Animator.StringToHash("LampIsOn")), 600), GameManager.State.TimeOfDay.ToString());
+            Assert.True(Play(session, () => lighting.GetBool(Animator.StringToHash("LampIsOn")), 600), GameManager.State.TimeOfDay.ToString());
 
             parameters.SnowStartingMonth = snowMonth;
             parameters.SnowStartingDayOfMonth = snowDayOfMonth;
+            GameSettings.Current.Tutorial = seen;
             GameLevelManager.LoadLevel("MainMenu", false, GameManager.GameOver);
-            Assert.True(session.RunUntil(() => !GameLevelManager.IsLoading && Object.FindObjectOfType<MainMenu>() != null && !ScreenFade.IsFading, 1800), session.Log.ToString());
+            Assert.True(Play(session, () => !GameLevelManager.IsLoading && Object.FindObjectOfType<MainMenu>() != null && !ScreenFade.IsFading && !WindowManager.AnyWindowOpen, 1800), session.Log.ToString());
         }
     }
 }

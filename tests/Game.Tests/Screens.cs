@@ -43,9 +43,14 @@ namespace Game.Tests
         }
 
         /// <summary>What the player does about the windows the game puts in front of him, whichever of its branches it takes:
-        /// reads messages, reports and results, follows tutorials, gives out the shift's inventory, spends level-up points.</summary>
+        /// reads messages, reports and results, follows tutorials, gives out the shift's inventory, spends level-up points, goes on past a save message.</summary>
         public static void Answer()
         {
+            if (ScreenFade.FullscreenMessageVisible)
+            {
+                // A save that can't be read or written: the player goes on (the second option, Continue).
+                Object.FindObjectOfType<FullScreenMessageWindow>().SelectOption(2);
+            }
             foreach (BaseWindow w in Object.FindObjectsOfType<BaseWindow>().Where(w => w.CompletelyOpen))
             {
                 if (w is GenericMessageWindow || w is EmployeeMessageWindow || w is EmployeeMessageWithoutStatsWindow || w is PerkEarnedWindow || w is CrimeReportWindow
