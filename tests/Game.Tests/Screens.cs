@@ -3,6 +3,7 @@ using System.Reflection;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.SceneManagement;
+using Xunit;
 
 namespace Game.Tests
 {
@@ -42,8 +43,30 @@ namespace Game.Tests
             }
         }
 
+        /// <summary>The mouse moved onto a cell of the battle map, where the battle's camera shows it, and clicked there.</summary>
+        public static void ClickCell(Battle battle, int x, int y)
+        {
+            Vector3 p = battle.CameraController.GameCamera.WorldToScreenPoint(battle.grid.GetCellBy2DCoords(x, y).PositionWorldSpace3D);
+            Player.Program.Call(System.FormattableString.Invariant($"mouse {p.x} {p.y}"));
+            Player.Program.Call("click");
+        }
+
+        /// <summary>True once the battle's camera has stopped moving (it follows the selected cop), so a cell stays where the player sees it.</summary>
+        public static System.Func<bool> StillCamera(Battle battle)
+        {
+            Vector3 last = new Vector3(float.NaN, 0f, 0f);
+            return () =>
+            {
+                Vector3 now = battle.CameraController.transform.position;
+                bool still = now == last;
+                last = now;
+                return still;
+            };
+        }
+
         /// <summary>What the player does about the windows the game puts in front of him, whichever of its branches it takes:
-        /// reads messages, reports and results, follows tutorials, gives out the shift's inventory, spends level-up points, goes on past a save message.</summary>
+        /// reads messages, reports and results, keeps his officers at work, follows tutorials, gives out the shift's inventory, spends level-up points,
+        /// goes on past a save message.</summary>
         public static void Answer()
         {
             if (ScreenFade.FullscreenMessageVisible)
@@ -53,11 +76,37 @@ namespace Game.Tests
             }
             foreach (BaseWindow w in Object.FindObjectsOfType<BaseWindow>().Where(w => w.CompletelyOpen))
             {
-                if (w is GenericMessageWindow || w is EmployeeMessageWindow || w is EmployeeMessageWithoutStatsWindow || w is PerkEarnedWindow || w is CrimeReportWindow
-                    || w is EmployeeDiedOrInjuredWindow || w is InvestigationResultsWindow || w is MoneyRecievedWindow || w is CopLoyaltyChangedWindow)
+                if (w is ConfirmationWithImageWindow)
+                {
+                    // An offer that comes up during the day: the player turns it down.
+                    Player.Program.Call("ConfirmationWithImageWindow.OnNo");
+                }
+                else if (w is GenericWithChoicesWindow)
+                {
+                    Player.Program.Call("GenericWithChoicesWindow.OnChoice3");
+                }
+                else if (w is DispatchWindow dispatch && (bool)typeof(DispatchWindow).GetField("forced", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(dispatch))
+                {
+                    // A dispatch the game forces on him (it has no close button): he sends officers one by one until it goes.
+                    MapCardList.Instance.GetComponentsInChildren<ResourceCard>().FirstOrDefault(c => DispatchWindow.CurrentDispatch.CanAcceptCard(c))?.GetComponent<Button>().onClick.Invoke();
+                    dispatch.Send();
+                }
+                else if (w is GenericMessageWindow || w is EmployeeMessageWindow || w is EmployeeMessageWithoutStatsWindow || w is PerkEarnedWindow || w is CrimeReportWindow
+                    || w is EmployeeDiedOrInjuredWindow || w is InvestigationResultsWindow || w is MoneyRecievedWindow || w is CopLoyaltyChangedWindow
+                    || w is SniperMessageWindow || w is SimpleMessageWindow)
                 {
                     Player.Program.Call(w.GetType().Name + ".Close");
                 }
+            }
+            if (Open<DayOffWindow>() != null)
+            {
+                Player.Program.Call("DayOffWindow.Deny");
+            }
+            PercyBrotherConfirmationWindow percy = Open<PercyBrotherConfirmationWindow>();
+            if (percy != null)
+            {
+                // He asks for leave: yes, then OK once the answer shows.
+                Player.Program.Call(percy.transform.Find("Content/Answer").GetComponent<TMPro.TextMeshProUGUI>().text.Length > 0 ? "PercyBrotherConfirmationWindow.Close" : "PercyBrotherConfirmationWindow.Yes");
             }
             if (Open<TutorialMessageWindow>() != null)
             {
@@ -69,6 +118,59 @@ namespace Game.Tests
                 Player.Program.Call("ShiftInventoryScreen.OnButtonClicked");
             }
             SpendLevelUpPoints();
+        }
+
+        /// <summary>Nothing loads and the screen rests, faded in or black (as a story scene leaves it), not halfway through a fade.</summary>
+        public static bool Settled()
+        {
+            Animator fade = Object.FindObjectOfType<ScreenFade>()?.GetComponent<Animator>();
+            return !GameLevelManager.IsLoading && (fade == null || fade.GetCurrentAnimatorStateInfo(0).IsName("ScreenBlack") || fade.GetCurrentAnimatorStateInfo(0).IsName("ScreenVisible"));
+        }
+
+        /// <summary>The tutorials the player follows from here are seen on a copy; the settings as they were are returned, to be put back.</summary>
+        public static TutorialSettings SeeTutorialsOnACopy()
+        {
+            TutorialSettings seen = GameSettings.Current.Tutorial;
+            GameSettings.Current.Tutorial = new TutorialSettings();
+            foreach (PropertyInfo flag in typeof(TutorialSettings).GetProperties().Where(p => p.CanWrite))
+            {
+                flag.SetValue(GameSettings.Current.Tutorial, flag.GetValue(seen));
+            }
+            return seen;
+        }
+
+        /// <summary>
+        /// A new game on that day's map, its shift started. The tutorials the player follows there are seen on a copy, which
+        /// <see cref="BackToTheMainMenu"/> puts back, so that the tests that follow see them as they were.
+        /// </summary>
+        public static TutorialSettings NewGameOnTheMap(GameSession session, int day)
+        {
+            Assert.True(session.RunUntil(Settled, 600), session.Log.ToString());
+            TutorialSettings seen = SeeTutorialsOnACopy();
+            if (GameManager.State != null)
+            {
+                GameManager.GameOver();
+            }
+            GameManager.NewGame();
+            GameManager.InitializeNewDay(day);
+            GameLevelManager.LoadLevel("Map");
+            Assert.True(Play(session, () => GameManager.DayStarted, 3000), session.Log.ToString());
+            return seen;
+        }
+
+        /// <summary>The map's clock moves on to just before that hour (24-hour, as the data gives it).</summary>
+        public static void SkipTo(float time)
+        {
+            float hours = GameUtilities.DataTimeToGameTime(time) - 0.01f - GameManager.State.HoursPassed;
+            GameManager.State.UpdateDay(hours / GameManager.State.DayLengthInHours * GameManager.State.ActualDayLengthInSeconds);
+        }
+
+        /// <summary>The game ends at the main menu; the tutorials are as they were before <see cref="NewGameOnTheMap"/>.</summary>
+        public static void BackToTheMainMenu(GameSession session, TutorialSettings seen)
+        {
+            GameLevelManager.LoadLevel("MainMenu", false, GameManager.GameOver);
+            Assert.True(session.RunUntil(() => !GameLevelManager.IsLoading && Object.FindObjectOfType<MainMenu>() != null && !ScreenFade.IsFading, 1800), session.Log.ToString());
+            GameSettings.Current.Tutorial = seen;
         }
 
         /// <summary>Runs frames until the player sees what he waits for, answering the windows in his way twice a second.</summary>
@@ -88,10 +190,73 @@ namespace Game.Tests
             }, maxFrames);
         }
 
+        /// <summary>Once nothing is loading: day 2 started on the map, then the top panel's menu button, until the pause menu is open.</summary>
+        public static void PauseOnTheMap(GameSession session)
+        {
+            Assert.True(session.RunUntil(() => !ScreenFade.IsFading && !GameLevelManager.IsLoading, 600));
+            if (GameManager.State != null)
+            {
+                GameManager.GameOver();
+            }
+            GameManager.NewGame();
+            GameManager.InitializeNewDay(2);
+            GameLevelManager.LoadLevel("Map");
+            Assert.True(Play(session, () => GameManager.DayStarted && !GameLevelManager.IsLoading && SceneName == "Map", 3000), session.Log.ToString());
+            Player.Program.Call("MapTopPanel.ShowMenu");
+            Assert.True(session.RunUntil(() => Open<PauseMenu>() != null, 600), session.Log.ToString());
+        }
+
+        /// <summary>Once nothing is loading, the main menu loaded anew, until it is shown.</summary>
+        public static void ToTheMainMenu(GameSession session)
+        {
+            Assert.True(session.RunUntil(() => !ScreenFade.IsFading && !GameLevelManager.IsLoading, 600));
+            MainMenu old = Object.FindObjectOfType<MainMenu>();
+            GameLevelManager.LoadLevel("MainMenu");
+            Assert.True(MainMenuShown(session, old), session.Log.ToString());
+        }
+
+        /// <summary>Runs frames until a main menu other than the old one is up and faded in; the message that the save can't be read
+        /// (another test may have left it damaged) is answered with Continue.</summary>
+        public static bool MainMenuShown(GameSession session, MainMenu old)
+        {
+            return Play(session, () => SceneName == "MainMenu" && Object.FindObjectOfType<MainMenu>() != old && !GameLevelManager.IsLoading && !ScreenFade.IsFading, 1800, () =>
+            {
+                if (ScreenFade.FullscreenMessageVisible)
+                {
+                    Object.FindObjectOfType<FullScreenMessageWindow>().SelectOption(2);
+                }
+            });
+        }
+
         /// <summary>A click on a list item: its button's wiring in the prefab calls OnClick.</summary>
         public static void Click(UIListItem item)
         {
             typeof(UIListItem).GetMethod("OnClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(item, null);
+        }
+
+        /// <summary>A new game on that day, its shift started (a game in progress is ended first).</summary>
+        public static void StartNewGameOnDay(int day)
+        {
+            if (GameManager.State != null)
+            {
+                GameManager.GameOver();
+            }
+            GameManager.NewGame();
+            GameManager.InitializeNewDay(day);
+            GameManager.StartTheDay();
+        }
+
+        /// <summary>In a battle, the end turn button is held and let go each player turn until the mission's rules end it or the turns run out.</summary>
+        public static void EndTurns(GameSession session, Battle battle, int turns, System.Func<string> state)
+        {
+            PlayerBattlePhase players = battle.PhaseController.PlayerPhase;
+            for (int turn = 1; turn <= turns && !battle.GameEnded; turn++)
+            {
+                battle.TacticsUI.EndTurn.OnButtonDown();
+                Xunit.Assert.True(session.RunUntil(() => battle.GameEnded || battle.PhaseController.EnemyPhase.IsActive, 600), state());
+                battle.TacticsUI.EndTurn.OnButtonUp();
+                Xunit.Assert.True(session.RunUntil(() => battle.GameEnded || (players.IsActive && !players.IsPrepairing), 6000), state());
+            }
         }
     }
 }
