@@ -49,6 +49,10 @@ namespace Game.Tests
             SnowManager snow = Object.FindObjectOfType<SnowManager>();
             Animator lighting = (Animator)typeof(Map3DDayNightCycle).GetField("LightingAnimator", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(cycle);
 
+            // On a snow day the locations show their snow.
+            LocationSnowOverlay overlay = Object.FindObjectOfType<LocationSnowOverlay>();
+            Assert.True(overlay.GetComponent<UnityEngine.UI.Image>().enabled);
+
             // In the weather's hours it snows: the particles start to fall.
             MoveClockTo(Mathf.Max(WeatherDatabase.Instance[day].Start, GameManager.State.DayStartHour) + 0.5f);
             Assert.True(Play(session, () => snow.IsSnowing && snow.GetComponent<ParticleSystem>().emission.enabled, 600), GameManager.State.TimeOfDay.ToString());
