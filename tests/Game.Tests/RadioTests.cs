@@ -24,7 +24,7 @@ namespace Game.Tests
         /// <summary>A new game's radio day: the radio room tunes in, then the map comes with the day's playlist.</summary>
         private void StartRadioDay()
         {
-            Assert.True(session.RunUntil(() => !GameLevelManager.IsLoading && !ScreenFade.IsFading, 1800), session.Log.ToString());
+            Assert.True(session.RunUntil(Settled, 1800), session.Log.ToString());
             if (GameManager.State != null)
             {
                 GameManager.GameOver();
@@ -56,9 +56,7 @@ namespace Game.Tests
         [Fact]
         public void ARadioDayAfterTheGameEndedFromThePauseMenuPlaysItsWholePlaylist()
         {
-            // The tutorials the player follows here are seen on a copy: the tests that follow see them as they were.
-            TutorialSettings seen = GameSettings.Current.Tutorial;
-            GameSettings.Current.Tutorial = (TutorialSettings)typeof(object).GetMethod("MemberwiseClone", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(seen, null);
+            TutorialSettings seen = SeeTutorialsOnACopy();
             StartRadioDay();
             // While the radio tunes to its next track, the player leaves for the main menu through the pause menu.
             Assert.True(Play(session, () => Field<bool>("playingNextTrack"), 1200), session.Log.ToString());
