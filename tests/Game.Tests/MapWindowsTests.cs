@@ -94,6 +94,13 @@ namespace Game.Tests
             spray.Sell();
             Assert.Equal(money + spray.Price, GameManager.State.Jack.Money);
             Assert.Equal(sprays - 1, GameManager.State.Inventory.GetItemCount(TacticsItems.PepperSpray));
+
+            // The storage lists one row for each kind of loot and item the player holds.
+            Player.Program.Call("TradeSellPage.GoBack");
+            Assert.True(Play(session, () => Object.FindObjectOfType<TradeMainPage>()?.HasFocus == true && Object.FindObjectOfType<TradeSellPage>() == null, 600), session.Log.ToString());
+            Player.Program.Call("TradeMainPage.OnStorage");
+            Assert.True(Play(session, () => Object.FindObjectOfType<TradeStoragePage>()?.HasFocus == true && Object.FindObjectOfType<TradeMainPage>() == null, 600), session.Log.ToString());
+            Assert.Equal(GameManager.State.Loot.Distinct().Count() + GameManager.State.Inventory.Items.Distinct().Count(), Object.FindObjectOfType<TradeStoragePage>().GetComponentsInChildren<TradeItem>().Length);
             Player.Program.Call("TradeWindow.Close");
             Assert.True(Play(session, () => !WindowManager.AnyWindowOpen, 600), session.Log.ToString());
             BackToTheMainMenu(session, seen);
@@ -102,7 +109,7 @@ namespace Game.Tests
         [Fact]
         public void FriendsArePagedAndTrainACop()
         {
-            TutorialSettings seen = Start(2, "Map");
+            TutorialSettings seen = Start(3, "Map");
             foreach (string id in new[] { "FRIEND0001", "FRIEND0002", "FRIEND0007" })
             {
                 GameManager.State.Friends[id].Unlocked = true;
@@ -123,7 +130,7 @@ namespace Game.Tests
             FriendAssignment training = (FriendAssignment)Dispatch(friend, e => e.Stats[Characteristics.Intelligence] < 3, "FriendDispatchWindow");
             Employee cop = (Employee)training.AllocatedResources[0];
             int professionalism = cop.Stats.Professionalism;
-            Assert.True(Play(session, () => training.IsCallFinished && !WindowManager.AnyWindowOpen, 6000), session.Log.ToString());
+            Assert.True(Play(session, () => training.IsCallFinished && !WindowManager.AnyWindowOpen, 6000), string.Join(",", Object.FindObjectsOfType<BaseWindow>().Where(w => w.IsOpen).Select(w => w.name)) + session.Log.ToString());
             Assert.True(cop.Stats.Professionalism > professionalism);
 
             // The rehab cure: an alcoholic cop is driven there by another.
