@@ -1,7 +1,8 @@
 // The start (Unity player): loads scene 0 and runs frames, 60 a second, until Application.Quit or --frames N.
 // A typed line "Type.Method" calls that public method on the active component of that type, as a button wired to it would;
-// "press Action" (an InputActions name, e.g. "press Submit") presses that action's key for a frame; "mouse X Y" moves the mouse
-// to that point of the screen (pixels from the bottom left); "click" clicks the mouse where it rests.
+// "press Action" (an InputActions name, e.g. "press Submit") presses that action's key for a frame, "press Key" (any other
+// name, e.g. "press F12") that key of the keyboard; "mouse X Y" moves the mouse to that point of the screen (pixels from the
+// bottom left); "click" clicks the mouse where it rests.
 using System;
 using System.Collections.Concurrent;
 using System.Diagnostics;
@@ -58,7 +59,7 @@ namespace Player
             return 0;
         }
 
-        /// <summary>Calls Type.Method on the active component of that type; "press Action" presses that input action's key, "mouse X Y" moves the mouse, "click" clicks it.</summary>
+        /// <summary>Calls Type.Method on the active component of that type; "press Action" presses that input action's key ("press Key" a key), "mouse X Y" moves the mouse, "click" clicks it.</summary>
         public static void Call(string command)
         {
             if (command == "click")
@@ -92,7 +93,9 @@ namespace Player
                 }
                 else
                 {
-                    Console.WriteLine("No input action " + command.Substring(6));
+                    // Any other name is a key of the keyboard, as Unity names it (F12, F5, Tab, ...).
+                    Console.WriteLine("> " + command);
+                    Engine.PressKey(command.Substring(6).Trim());
                 }
                 return;
             }

@@ -18,18 +18,42 @@ namespace Player
         /// "(Field=value)" after a class name is a value the scene sets on that component, "({...})" its fields as a
         /// prefab writes them (a reference to a scene object by its path below the root object). A root "@Bundle/Path/Asset" is
         /// the prefab of that name in that bundle file (the scene's own map data), copied into the scene; "(Field=value)" after
-        /// it sets that field on the copy's root component that has it.
+        /// it sets that field on the copy's root component that has it; ">@Bundle/Path/Asset" ("/@...") is such a copy as an
+        /// inactive (active) child.
         /// </summary>
         private static readonly string[][][] Table =
         {
             new[]
             {
                 new[] { "Startup" },
-                new[] { "ManagersObject", ">InputManager", ">MusicManager({\"MusicSource\": \"MusicManager\"})+AudioSource({\"outputAudioMixerGroup\": \"Music\"})", ">SoundEffectManager", ">ScreenFade+Animator", ">CustomCursor", ">EventSystem+RewiredStandaloneInputModule", ">VibrationManager({\"Vibrations\": [{}, {}, {}, {}, {}, {}, {}, {}, {}, {}, {}, {}, {}, {}, {}, {}, {}, {}, {}]})", ">BugReportUploader", ">PauseMenuActivator" },
+                new[] { "ManagersObject", ">InputManager", ">MusicManager({\"MusicSource\": \"MusicManager\"})+AudioSource({\"outputAudioMixerGroup\": \"Music\"})", ">SoundEffectManager", ">ScreenFade+Animator", ">CustomCursor", ">EventSystem+RewiredStandaloneInputModule", ">BugReportUploader", ">PauseMenuActivator",
+                    ">VibrationManager({\"Vibrations\": [" +
+                    "{\"Low\": {\"keys\": [{\"time\": 0, \"value\": 1}, {\"time\": 0.5, \"value\": 0}]}, \"High\": {\"keys\": [{\"time\": 0, \"value\": 1}, {\"time\": 0.5, \"value\": 0}]}}, " +
+                    "{\"Low\": {\"keys\": [{\"time\": 0, \"value\": 0.6}, {\"time\": 0.3, \"value\": 0}]}, \"High\": {\"keys\": [{\"time\": 0, \"value\": 0.6}, {\"time\": 0.3, \"value\": 0}]}}, " +
+                    "{\"Low\": {\"keys\": [{\"time\": 0, \"value\": 0.3}, {\"time\": 0.2, \"value\": 0}]}, \"High\": {\"keys\": [{\"time\": 0, \"value\": 0.3}, {\"time\": 0.2, \"value\": 0}]}}, " +
+                    "{\"Low\": {\"keys\": [{\"time\": 0, \"value\": 0.5}, {\"time\": 0.5, \"value\": 0}]}, \"High\": {\"keys\": [{\"time\": 0, \"value\": 0}, {\"time\": 0.5, \"value\": 0}]}}, " +
+                    "{\"Low\": {\"keys\": [{\"time\": 0, \"value\": 0}, {\"time\": 0.5, \"value\": 0}]}, \"High\": {\"keys\": [{\"time\": 0, \"value\": 0.5}, {\"time\": 0.5, \"value\": 0}]}}, " +
+                    "{\"Low\": {\"keys\": [{\"time\": 0, \"value\": 0.6}, {\"time\": 0.4, \"value\": 0}]}, \"High\": {\"keys\": [{\"time\": 0, \"value\": 0}, {\"time\": 0.4, \"value\": 0}]}}, " +
+                    "{\"Low\": {\"keys\": [{\"time\": 0, \"value\": 0.3}, {\"time\": 1, \"value\": 0.3}]}, \"High\": {\"keys\": [{\"time\": 0, \"value\": 0.1}, {\"time\": 1, \"value\": 0.1}]}}, " +
+                    "{\"Low\": {\"keys\": [{\"time\": 0, \"value\": 0.2}, {\"time\": 1, \"value\": 0.2}]}, \"High\": {\"keys\": [{\"time\": 0, \"value\": 0.4}, {\"time\": 1, \"value\": 0.4}]}}, " +
+                    "{\"Low\": {\"keys\": [{\"time\": 0, \"value\": 0.3}, {\"time\": 0.15, \"value\": 0}]}, \"High\": {\"keys\": [{\"time\": 0, \"value\": 0.2}, {\"time\": 0.15, \"value\": 0}]}}, " +
+                    "{\"Low\": {\"keys\": [{\"time\": 0, \"value\": 0}, {\"time\": 0.15, \"value\": 0}]}, \"High\": {\"keys\": [{\"time\": 0, \"value\": 0.3}, {\"time\": 0.15, \"value\": 0}]}}, " +
+                    "{\"Low\": {\"keys\": [{\"time\": 0, \"value\": 0.5}, {\"time\": 0.25, \"value\": 0}]}, \"High\": {\"keys\": [{\"time\": 0, \"value\": 0.5}, {\"time\": 0.25, \"value\": 0}]}}, " +
+                    "{\"Low\": {\"keys\": [{\"time\": 0, \"value\": 0.4}, {\"time\": 0.4, \"value\": 0}]}, \"High\": {\"keys\": [{\"time\": 0, \"value\": 0.6}, {\"time\": 0.4, \"value\": 0}]}}, " +
+                    "{\"Low\": {\"keys\": [{\"time\": 0, \"value\": 0.8}, {\"time\": 0.2, \"value\": 0}]}, \"High\": {\"keys\": [{\"time\": 0, \"value\": 1}, {\"time\": 0.2, \"value\": 0}]}}, " +
+                    "{\"Low\": {\"keys\": [{\"time\": 0, \"value\": 0.2}, {\"time\": 0.15, \"value\": 0}]}, \"High\": {\"keys\": [{\"time\": 0, \"value\": 0.2}, {\"time\": 0.15, \"value\": 0}]}}, " +
+                    "{\"Low\": {\"keys\": [{\"time\": 0, \"value\": 0.3}, {\"time\": 0.2, \"value\": 0}]}, \"High\": {\"keys\": [{\"time\": 0, \"value\": 0.4}, {\"time\": 0.2, \"value\": 0}]}}, " +
+                    "{\"Low\": {\"keys\": [{\"time\": 0, \"value\": 1}, {\"time\": 0.8, \"value\": 0}]}, \"High\": {\"keys\": [{\"time\": 0, \"value\": 1}, {\"time\": 0.8, \"value\": 0}]}}, " +
+                    "{\"Low\": {\"keys\": [{\"time\": 0, \"value\": 0.9}, {\"time\": 0.5, \"value\": 0}]}, \"High\": {\"keys\": [{\"time\": 0, \"value\": 0.9}, {\"time\": 0.5, \"value\": 0}]}}, " +
+                    "{\"Low\": {\"keys\": [{\"time\": 0, \"value\": 0.9}, {\"time\": 0.6, \"value\": 0}]}, \"High\": {\"keys\": [{\"time\": 0, \"value\": 0.7}, {\"time\": 0.6, \"value\": 0}]}}, " +
+                    "{\"Low\": {\"keys\": [{\"time\": 0, \"value\": 0}, {\"time\": 0.1, \"value\": 0}]}, \"High\": {\"keys\": [{\"time\": 0, \"value\": 0.2}, {\"time\": 0.1, \"value\": 0}]}}" +
+                    "]})",
+                    ">BugReportButton+Button({\"m_OnClick\": {\"m_PersistentCalls\": [{\"m_Target\": \"BugReportWindow\", \"m_TargetAssemblyTypeName\": \"BugReportWindow\", \"m_MethodName\": \"Show\"}]}})+BugReportButton", ">@ui/BugReportWindow",
+                },
                 new[] { "GameStartup" },
             },
-            new[] { new[] { "SplashScreen" }, new[] { "GameSplashScreen" } },
-            new[] { new[] { "MainMenu" }, new[] { "MainMenu" }, new[] { "MapWindowManager" } },
+            new[] { new[] { "SplashScreen" }, new[] { "GameSplashScreen" }, new[] { "BuildVersionOverlay" } },
+            new[] { new[] { "MainMenu" }, new[] { "MainMenu" }, new[] { "MapWindowManager" }, new[] { "VersionNumberObject({\"Text\": \"Version\"})", "/Version/+TMPro.TextMeshProUGUI" } },
             new[] { new[] { "ColdOpen" }, new[] { "@Scenes/coldopen/TacticsMap" }, new[] { "MapWindowManager" } },
             new[] { new[] { "DayStart" }, new[] { "DayStartScreen" }, new[] { "MapWindowManager" } },
             new[] { new[] { "ShiftStart" }, new[] { "ShiftStartScreen" }, new[] { "MapWindowManager" } },
@@ -56,6 +80,7 @@ namespace Player
                     "/Routes/", "/Routes/Road0+RouteEdgeObject({\"Lines\": [\"Routes/Road0\"]})+UnityEngine.UI.Image", "/Routes/Road1+RouteEdgeObject({\"Lines\": [\"Routes/Road1\"]})+UnityEngine.UI.Image", "/Routes/Road2+RouteEdgeObject({\"Lines\": [\"Routes/Road2\"]})+UnityEngine.UI.Image",
                 },
                 new[] { "MapSoundManager" }, new[] { "CameraBlurController" }, new[] { "MapWindowManager" },
+                new[] { "Map3DDayNightCycle({\"LightingAnimator\": \"Lighting\", \"Snow\": \"Snow\", \"Map3D\": \"Map3D\", \"Map2D\": \"Map2D\"})", "/Lighting/+Animator", "/Snow/+AudioSource+ParticleSystem+SpriteRenderer+SnowManager({\"SnowAudioSource\": \"Snow\", \"Particle\": \"Snow\", \"SkyColorImage\": \"Snow\"})", "/Map3D/", "/Map2D/", "/SnowOverlay/+UnityEngine.UI.Image+LocationSnowOverlay({\"Image\": \"SnowOverlay\"})" },
                 new[] { "Canvas", "/MapUIManager", "/MapTopPanel", "/TopButtonsBase+Button", "/EndTheDayButton+Button", "/CallList", "*CallListItem+Button", "/MessageList", "*MessageListItem+Button", "/MapCardList", "/OverlayCardList", "*ResourceCard({\"SniperCard\": null})+Button",
                     "*SniperCard/+ResourceCard({\"slotType\": \"Sniper\", \"EmployeeCard\": null})+Button" },
                 new[] { "Canvas", "/AffairsButton+Button", "/TradeButton+Button", "/FriendButton+Button" },
@@ -136,6 +161,13 @@ namespace Player
                 {
                     GameObject target = go;
                     bool named = false;
+                    if ((name.StartsWith(">@") || name.StartsWith("/@")) && !named)
+                    {
+                        // A copy of a bundle's prefab as a child (inactive or active).
+                        GameObject copy = Copy(name.Substring(2), name.StartsWith("/"));
+                        copy.transform.SetParent(go.transform, false);
+                        continue;
+                    }
                     if (name.StartsWith("*"))
                     {
                         named = name.Split('+', '(')[0].EndsWith("/");
@@ -216,12 +248,14 @@ namespace Player
             }
         }
 
-        /// <summary>A copy of the prefab "Bundle/Path/Asset(Field=value)" read from that bundle file, with the value set.</summary>
-        private static GameObject Copy(string entry)
+        /// <summary>A copy of the prefab "Bundle/Path/Asset(Field=value)" read from that bundle file, with the value set (inactive unless active).</summary>
+        private static GameObject Copy(string entry, bool active = true)
         {
             string[] parts = entry.TrimEnd(')').Split('(');
             int slash = parts[0].LastIndexOf('/');
             GameObject prefab = (GameObject)AssetReader.ReadFromBundle(parts[0].Substring(0, slash), parts[0].Substring(slash + 1), typeof(GameObject));
+            // An inactive copy wakes only when the scene activates it.
+            prefab.SetActive(prefab.activeSelf && active);
             GameObject go = UnityEngine.Object.Instantiate(prefab);
             go.name = prefab.name;
             if (parts.Length > 1)
