@@ -2,16 +2,20 @@
 // A typed line "Type.Method" calls that public method on the active component of that type, as a button wired to it would;
 // "press Action" (an InputActions name, e.g. "press Submit") presses that action's key for a frame, "press Key" (any other
 // name, e.g. "press F12") that key of the keyboard; "mouse X Y" moves the mouse to that point of the screen (pixels from the
-// bottom left); "click" clicks the mouse where it rests.
+// bottom left); "click" clicks the mouse where it rests; "click NAME [N]" clicks the (N-th) active object of that name or path;
+// "hold NAME [SECONDS]" holds the mouse button down on it (a hold-to-fill button); "type TEXT" types into the focused input field. A line waits, up to 30 s, while the screen fades and until its target is there.
 using System;
 using System.Collections.Concurrent;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.Globalization;
 using System.Linq;
 using System.Reflection;
 using System.Threading;
 using StandIn;
+using Pointer = StandIn.Pointer;
 using UnityEngine;
+using UnityEngine.UI;
 
 namespace Player
 {
@@ -43,12 +47,30 @@ namespace Player
             SceneTable.Install();
             Engine.LoadScene(0);
             Stopwatch clock = Stopwatch.StartNew();
+            string command = null;
+            int waited = 0;
             Engine.Run(frames, () =>
             {
-                string command;
-                if (input.TryDequeue(out command) && command.Length > 0)
+                if (held != null && Time.frameCount >= releaseFrame)
                 {
-                    Call(command);
+                    Pointer.Release(held, heldPress);
+                    held = null;
+                }
+                if (held == null && command == null && input.TryDequeue(out command))
+                {
+                    waited = 0;
+                }
+                if (!string.IsNullOrEmpty(command) && (ScreenFade.IsFading || !Call(command, false)) && ++waited < WaitFrames)
+                {
+                    // The line waits for the fade's end and its target; after its last try it says why it is dropped.
+                }
+                else
+                {
+                    if (!string.IsNullOrEmpty(command) && waited >= WaitFrames)
+                    {
+                        Call(command, true);
+                    }
+                    command = null;
                 }
                 int wait = (int)(Time.frameCount * Engine.FrameTime * 1000 - clock.ElapsedMilliseconds);
                 if (wait > 0)
@@ -59,14 +81,76 @@ namespace Player
             return 0;
         }
 
-        /// <summary>Calls Type.Method on the active component of that type; "press Action" presses that input action's key ("press Key" a key), "mouse X Y" moves the mouse, "click" clicks it.</summary>
-        public static void Call(string command)
+        /// <summary>How many frames a line waits for the fade's end and its target (30 s).</summary>
+        private const int WaitFrames = 1800;
+
+        /// <summary>What a "hold" line keeps the mouse button down on, the object that took the press, and when it goes up.</summary>
+        private static GameObject held, heldPress;
+        private static int releaseFrame;
+
+        /// <summary>
+        /// Calls Type.Method on the active component of that type; "press Action" presses that input action's key ("press Key" a
+        /// key), "mouse X Y" moves the mouse, "click" clicks it, "click NAME [N]" clicks that object, "hold NAME [SECONDS]" holds
+        /// the mouse button down on it, "type TEXT" types. False when its target is not there yet (said only on the last try).
+        /// </summary>
+        public static bool Call(string command, bool lastTry = true)
         {
             if (command == "click")
             {
                 Console.WriteLine("> click");
                 Engine.Click(0);
-                return;
+                return true;
+            }
+            if (command.StartsWith("click ") || command.StartsWith("hold "))
+            {
+                // "click NAME [N]": the N-th object of that name; "hold NAME [SECONDS]": the button stays down that long (2 s).
+                string name = command.Substring(command.IndexOf(' ') + 1).Trim();
+                int space = name.LastIndexOf(' ');
+                float number;
+                if (space < 0 || !float.TryParse(name.Substring(space + 1), NumberStyles.Float, CultureInfo.InvariantCulture, out number))
+                {
+                    number = command.StartsWith("hold ") ? 2f : 1f;
+                }
+                else
+                {
+                    name = name.Substring(0, space);
+                }
+                int n = command.StartsWith("hold ") ? 1 : (int)number;
+                List<GameObject> found = Pointer.Find(name);
+                if (found.Count < n)
+                {
+                    if (lastTry)
+                    {
+                        Console.WriteLine("No active " + name + (n > 1 ? " (" + n + " wanted, " + found.Count + " found)" : ""));
+                    }
+                    return false;
+                }
+                Selectable selectable = found[n - 1].GetComponent<Selectable>();
+                Console.WriteLine("> " + command + (selectable != null && !selectable.IsInteractable() ? " (not interactable)" : ""));
+                if (command.StartsWith("hold "))
+                {
+                    held = found[0];
+                    heldPress = Pointer.Press(held);
+                    releaseFrame = Time.frameCount + (int)(number * 60);
+                }
+                else
+                {
+                    Pointer.Click(found[n - 1]);
+                }
+                return true;
+            }
+            if (command.StartsWith("type "))
+            {
+                if (!Pointer.Type(command.Substring(5)))
+                {
+                    if (lastTry)
+                    {
+                        Console.WriteLine("No input field has the focus: " + command);
+                    }
+                    return false;
+                }
+                Console.WriteLine("> " + command);
+                return true;
             }
             if (command.StartsWith("mouse "))
             {
@@ -81,7 +165,7 @@ namespace Player
                 {
                     Console.WriteLine("mouse X Y expected: " + command);
                 }
-                return;
+                return true;
             }
             if (command.StartsWith("press "))
             {
@@ -97,13 +181,13 @@ namespace Player
                     Console.WriteLine("> " + command);
                     Engine.PressKey(command.Substring(6).Trim());
                 }
-                return;
+                return true;
             }
             int dot = command.LastIndexOf('.');
             if (dot <= 0)
             {
                 Console.WriteLine("Type.Method expected: " + command);
-                return;
+                return true;
             }
             Type type;
             try
@@ -113,15 +197,24 @@ namespace Player
             catch (Exception e)
             {
                 Console.WriteLine(e.Message);
-                return;
+                return true;
             }
             UnityEngine.Object target = UnityEngine.Object.FindObjectOfType(type);
             MethodInfo method = type.GetMethods(BindingFlags.Instance | BindingFlags.Public)
                 .FirstOrDefault(m => m.Name == command.Substring(dot + 1) && m.GetParameters().All(p => p.IsOptional));
             if (target == null || method == null)
             {
-                Console.WriteLine("No active " + command);
-                return;
+                if (lastTry || method == null)
+                {
+                    Console.WriteLine("No active " + command);
+                }
+                return method == null;
+            }
+            if (target is Component && !Pointer.ButtonAllows((Component)target, method.Name))
+            {
+                // The button wired to it is disabled, so it would refuse the click.
+                Console.WriteLine("Refused (its button is not interactable): " + command);
+                return true;
             }
             Console.WriteLine("> " + command);
             try
@@ -132,6 +225,7 @@ namespace Player
             {
                 UnityEngine.Debug.LogException(e.InnerException);
             }
+            return true;
         }
     }
 }

@@ -1,0 +1,187 @@
+// Stand-in for the Unity player's mouse and keyboard on named UI objects: the console player's "click NAME" gives the named
+// object the pointer's enter, down, up and click as the mouse would ("hold NAME" keeps it down a while), and "type TEXT" types
+// into the focused input field.
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.Events;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+
+namespace StandIn
+{
+    public static class Pointer
+    {
+        private static GameObject hovered;
+
+        /// <summary>
+        /// The active objects whose name is the path's last part and whose parents carry its earlier parts ("Content/Send"),
+        /// in the order of the hierarchy; of those, only ones the pointer can reach (no canvas group above them stops raycasts).
+        /// </summary>
+        public static List<GameObject> Find(string nameOrPath)
+        {
+            string[] parts = nameOrPath.Split('/');
+            return Engine.AllGameObjects()
+                .Where(g => g.activeInHierarchy && Ends(g.transform, parts) && Reachable(g.transform))
+                .OrderBy(g => Order(g.transform), System.StringComparer.Ordinal)
+                .ToList();
+        }
+
+        /// <summary>Clicks the n-th (from 1) active object of that name or path; false when there is none.</summary>
+        public static bool Click(string nameOrPath, int n = 1)
+        {
+            List<GameObject> found = Find(nameOrPath);
+            if (n < 1 || found.Count < n)
+            {
+                return false;
+            }
+            Click(found[n - 1]);
+            return true;
+        }
+
+        /// <summary>
+        /// The mouse moves onto the object and clicks it: pointer exit to what it rested on, enter, then down and up on the
+        /// object's press handler (its own or its nearest parent's), and the click when that handler is the click's handler too,
+        /// as Unity's input module sends them. A Button calls what it is wired to only while interactable.
+        /// </summary>
+        public static void Click(GameObject target)
+        {
+            Release(target, Press(target));
+        }
+
+        /// <summary>The mouse moves onto the object and its button goes down there; the object that took the press is returned.</summary>
+        public static GameObject Press(GameObject target)
+        {
+            PointerEventData data = Data(target);
+            if (hovered != target)
+            {
+                for (Transform t = hovered == null ? null : hovered.transform; t != null; t = t.parent)
+                {
+                    ExecuteEvents.Execute<IPointerExitHandler>(t.gameObject, data, (h, d) => h.OnPointerExit((PointerEventData)d));
+                }
+                hovered = target;
+                for (Transform t = target.transform; t != null; t = t.parent)
+                {
+                    ExecuteEvents.Execute<IPointerEnterHandler>(t.gameObject, data, (h, d) => h.OnPointerEnter((PointerEventData)d));
+                }
+            }
+            GameObject press = Handler<IPointerDownHandler>(target);
+            if (press == null)
+            {
+                return Handler<IPointerClickHandler>(target);
+            }
+            ExecuteEvents.Execute<IPointerDownHandler>(press, data, (h, d) => h.OnPointerDown((PointerEventData)d));
+            return press;
+        }
+
+        /// <summary>The mouse button, pressed on that object, goes up: up to the press's handler, then the click if it handles it.</summary>
+        public static void Release(GameObject target, GameObject press)
+        {
+            if (press == null)
+            {
+                return;
+            }
+            PointerEventData data = Data(target);
+            ExecuteEvents.Execute<IPointerUpHandler>(press, data, (h, d) => h.OnPointerUp((PointerEventData)d));
+            if (press == Handler<IPointerClickHandler>(target))
+            {
+                ExecuteEvents.Execute<IPointerClickHandler>(press, data, (h, d) => h.OnPointerClick((PointerEventData)d));
+            }
+        }
+
+        private static PointerEventData Data(GameObject target)
+        {
+            PointerEventData data = new PointerEventData(EventSystem.current) { button = PointerEventData.InputButton.Left };
+            data.pointerCurrentRaycast = new RaycastResult { gameObject = target };
+            return data;
+        }
+
+        /// <summary>The text goes into the focused input field key by key, as typing it would; false when no field has the focus.</summary>
+        public static bool Type(string text)
+        {
+            GameObject focused = EventSystem.current == null ? null : EventSystem.current.currentSelectedGameObject;
+            InputField field = focused == null ? null : focused.GetComponent<InputField>();
+            TMPro.TMP_InputField tmpField = focused == null ? null : focused.GetComponent<TMPro.TMP_InputField>();
+            if ((field == null || !field.IsInteractable()) && (tmpField == null || !tmpField.IsInteractable()))
+            {
+                return false;
+            }
+            foreach (char c in text)
+            {
+                if (field != null)
+                {
+                    field.text += c;
+                }
+                else
+                {
+                    tmpField.text += c;
+                }
+            }
+            return true;
+        }
+
+        /// <summary>
+        /// Whether a button would take a click that calls that method on that component: true when no active button is wired to
+        /// it, or one of those is interactable.
+        /// </summary>
+        public static bool ButtonAllows(Component target, string method)
+        {
+            List<Button> wired = Object.FindObjectsOfType<Button>().Where(b => Calls(b.onClick.m_PersistentCalls, target, method)).ToList();
+            return wired.Count == 0 || wired.Any(b => b.IsInteractable());
+        }
+
+        private static bool Calls(PersistentCall[] calls, Component target, string method)
+        {
+            return calls != null && calls.Any(c => c.m_Target == target.gameObject && c.m_MethodName == method && target.GetType().Name == c.m_TargetAssemblyTypeName.Split(',')[0].Split('.').Last());
+        }
+
+        /// <summary>The object itself or its nearest parent with an active, enabled handler of that kind.</summary>
+        private static GameObject Handler<T>(GameObject target) where T : IEventSystemHandler
+        {
+            for (Transform t = target.transform; t != null; t = t.parent)
+            {
+                if (t.GetComponents<T>().Any(h => !(h is Behaviour) || ((Behaviour)(object)h).isActiveAndEnabled))
+                {
+                    return t.gameObject;
+                }
+            }
+            return null;
+        }
+
+        private static bool Ends(Transform t, string[] parts)
+        {
+            for (int i = parts.Length - 1; i >= 0; i--, t = t.parent)
+            {
+                if (t == null || t.name != parts[i])
+                {
+                    return false;
+                }
+            }
+            return true;
+        }
+
+        private static bool Reachable(Transform t)
+        {
+            for (; t != null; t = t.parent)
+            {
+                CanvasGroup group = t.GetComponent<CanvasGroup>();
+                if (group != null && group.enabled && !group.blocksRaycasts)
+                {
+                    return false;
+                }
+            }
+            return true;
+        }
+
+        /// <summary>Sibling indices from the root down, the roots in the order they were made.</summary>
+        private static string Order(Transform t)
+        {
+            string order = "";
+            for (; t.parent != null; t = t.parent)
+            {
+                order = t.GetSiblingIndex().ToString("D4") + "/" + order;
+            }
+            return Engine.AllGameObjects().ToList().IndexOf(t.gameObject).ToString("D6") + "/" + order;
+        }
+    }
+}
