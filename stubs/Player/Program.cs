@@ -3,7 +3,8 @@
 // "press Action" (an InputActions name, e.g. "press Submit") presses that action's key for a frame, "press Key" (any other
 // name, e.g. "press F12") that key of the keyboard; "mouse X Y" moves the mouse to that point of the screen (pixels from the
 // bottom left); "click" clicks the mouse where it rests; "click NAME [N]" clicks the (N-th) active object of that name or path;
-// "hold NAME [SECONDS]" holds the mouse button down on it (a hold-to-fill button); "type TEXT" types into the focused input field. A line waits, up to 30 s, while the screen fades and until its target is there.
+// "hold NAME [SECONDS]" holds the mouse button down on it (a hold-to-fill button); "type TEXT" types into the focused input field;
+// "wait SECONDS" waits that long; "look" lists what can be clicked. A line waits, up to 30 s, while the screen fades and until its target is there.
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -56,7 +57,7 @@ namespace Player
                     Pointer.Release(held, heldPress);
                     held = null;
                 }
-                if (held == null && command == null && input.TryDequeue(out command))
+                if (held == null && command == null && Time.frameCount >= releaseFrame && input.TryDequeue(out command))
                 {
                     waited = 0;
                 }
@@ -84,14 +85,14 @@ namespace Player
         /// <summary>How many frames a line waits for the fade's end and its target (30 s).</summary>
         private const int WaitFrames = 1800;
 
-        /// <summary>What a "hold" line keeps the mouse button down on, the object that took the press, and when it goes up.</summary>
+        /// <summary>What a "hold" line keeps the mouse button down on, the object that took the press, and when it goes up (or a "wait" ends).</summary>
         private static GameObject held, heldPress;
         private static int releaseFrame;
 
         /// <summary>
         /// Calls Type.Method on the active component of that type; "press Action" presses that input action's key ("press Key" a
         /// key), "mouse X Y" moves the mouse, "click" clicks it, "click NAME [N]" clicks that object, "hold NAME [SECONDS]" holds
-        /// the mouse button down on it, "type TEXT" types. False when its target is not there yet (said only on the last try).
+        /// the mouse button down on it, "type TEXT" types, "wait SECONDS" waits. False when its target is not there yet (said only on the last try).
         /// </summary>
         public static bool Call(string command, bool lastTry = true)
         {
@@ -116,7 +117,8 @@ namespace Player
                     name = name.Substring(0, space);
                 }
                 int n = command.StartsWith("hold ") ? 1 : (int)number;
-                List<GameObject> found = Pointer.Find(name);
+                // A window's controls take the pointer once it has opened completely, as its opening animation ends.
+                List<GameObject> found = Pointer.Find(name).Where(g => g.GetComponentInParent<BaseWindow>() == null || (g.GetComponentInParent<BaseWindow>().CompletelyOpen && !g.GetComponentInParent<BaseWindow>().Closing)).ToList();
                 if (found.Count < n)
                 {
                     if (lastTry)
@@ -136,6 +138,24 @@ namespace Player
                 else
                 {
                     Pointer.Click(found[n - 1]);
+                }
+                return true;
+            }
+            if (command == "look")
+            {
+                foreach (string line in Pointer.Look())
+                {
+                    Console.WriteLine("  " + line);
+                }
+                return true;
+            }
+            if (command.StartsWith("wait "))
+            {
+                // "wait SECONDS": the next line waits that long (game time), as a player waits for what the screen shows.
+                float seconds;
+                if (float.TryParse(command.Substring(5).Trim(), NumberStyles.Float, CultureInfo.InvariantCulture, out seconds))
+                {
+                    releaseFrame = Time.frameCount + (int)(seconds * 60);
                 }
                 return true;
             }

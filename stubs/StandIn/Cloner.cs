@@ -39,6 +39,7 @@ namespace StandIn
                 if (pair.Key is Component c && !(c is Transform))
                 {
                     CopyFields(c, pair.Value, map);
+                    Placeholders.CopyKeptEmpty(c, (Component)pair.Value);
                 }
             }
             if (parent != null)

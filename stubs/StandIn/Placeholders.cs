@@ -22,6 +22,16 @@ namespace StandIn
             keptEmpty.GetOrCreateValue(component).Add(field);
         }
 
+        /// <summary>A copy keeps the references that its original keeps empty.</summary>
+        internal static void CopyKeptEmpty(Component original, Component copy)
+        {
+            HashSet<string> fields;
+            if (keptEmpty.TryGetValue(original, out fields))
+            {
+                keptEmpty.GetOrCreateValue(copy).UnionWith(fields);
+            }
+        }
+
         public static bool IsKeptEmpty(Component component, string field)
         {
             HashSet<string> fields;

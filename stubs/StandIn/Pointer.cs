@@ -27,6 +27,26 @@ namespace StandIn
                 .ToList();
         }
 
+        /// <summary>
+        /// What the player would see to click: each active object that takes a click or a press (buttons, list items, cards,
+        /// fields), by its path, with "(disabled)" where it refuses, and the first text on it.
+        /// </summary>
+        public static IEnumerable<string> Look()
+        {
+            foreach (GameObject g in Engine.AllGameObjects().Where(g => g.activeInHierarchy && Reachable(g.transform)
+                && g.GetComponents<IEventSystemHandler>().Any(h => h is IPointerClickHandler || h is IPointerDownHandler)).OrderBy(g => Order(g.transform), System.StringComparer.Ordinal))
+            {
+                Selectable selectable = g.GetComponent<Selectable>();
+                string text = g.GetComponentsInChildren<Component>().Select(c => c is Text ? ((Text)c).text : c is TMPro.TMP_Text ? ((TMPro.TMP_Text)c).text : null).FirstOrDefault(t => !string.IsNullOrEmpty(t));
+                string path = g.name;
+                for (Transform t = g.transform.parent; t != null; t = t.parent)
+                {
+                    path = t.name + "/" + path;
+                }
+                yield return path + (selectable != null && !selectable.IsInteractable() ? " (disabled)" : "") + (text == null ? "" : ": " + text.Replace("\n", " "));
+            }
+        }
+
         /// <summary>Clicks the n-th (from 1) active object of that name or path; false when there is none.</summary>
         public static bool Click(string nameOrPath, int n = 1)
         {
