@@ -203,6 +203,10 @@ namespace Game.Tests
             Jack jack = GameManager.State.Jack;
             jack.CarterRemainingTabs = 20;
             int carterTotal = jack.CarterCompetitionTabs;
+            // The player has saved tabs too: he hires the officers on offer and buys an item.
+            jack.Tabs = 100;
+            TacticsItems bought = default;
+            int owned = -1;
             GameManager.State.LoadNextEndTheDayLevel();
             Assert.True(session.RunUntil(() => SceneName == "ShiftEnd" && !GameLevelManager.IsLoading, 600), session.Log.ToString());
 
@@ -218,13 +222,26 @@ namespace Game.Tests
                     totalShown |= Open<CompetitionTotalResultWindow>() != null;
                     if (Open<CarterBuyMessage>() != null)
                     {
-                        Assert.True(Open<CarterBuyMessage>().GetComponentInChildren<UnitInfoCard>(true).Employee != null);
+                        UnitInfoCard cop = Open<CarterBuyMessage>().GetComponentInChildren<UnitInfoCard>(true);
+                        Assert.True(!cop.gameObject.activeSelf || cop.Employee != null);
                         carterBuys++;
                         Player.Program.Call("CarterBuyMessage.Close");
                     }
                     else if (shop != null && (bool)typeof(DayEndShopWindow).GetField("jacksTurn", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(shop))
                     {
-                        Player.Program.Call("DayEndShopWindow.Close");
+                        foreach (UnitShopCard hire in shop.GetComponentsInChildren<UnitShopCard>().Where(c => c.Interactable))
+                        {
+                            Click(hire);
+                        }
+                        ItemShopCard item = shop.GetComponentsInChildren<ItemShopCard>().FirstOrDefault(c => c.Interactable);
+                        if (item != null && owned < 0)
+                        {
+                            bought = item.Item;
+                            owned = GameManager.State.Inventory.GetItemCount(bought);
+                            Click(item);
+                            Assert.Equal(owned + 1, GameManager.State.Inventory.GetItemCount(bought));
+                            Player.Program.Call("DayEndShopWindow.Close");
+                        }
                     }
                     else
                     {
@@ -233,6 +250,7 @@ namespace Game.Tests
                 }
                 return Open<TomorrowShiftSelectWindow>() != null;
             }, 20000), carterBuys + " " + string.Join(",", Object.FindObjectsOfType<BaseWindow>().Where(w => w.IsOpen).Select(w => w.name)) + session.Log.ToString());
+            Assert.True(owned >= 0);
             Assert.True(carterBuys > 0);
             Assert.True(totalShown);
             Assert.True(jack.CarterCompetitionTabs > carterTotal);
@@ -299,6 +317,141 @@ namespace Game.Tests
             });
             Assert.True(newspapers);
             Assert.False(GameManager.State.Employees.PercyBrother.ShouldBringNewspapers);
+            BackToTheMainMenu(session, seen);
+        }
+
+        private static string Text(object window, string field)
+        {
+            return ((TMPro.TextMeshProUGUI)window.GetType().GetField(field, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(window)).text;
+        }
+
+        [Fact]
+        public void AUniqueCopAsksForADayOffAndTheStinkingCopOffersToGoHome()
+        {
+            // The stinking cop has worked two days in a row; the mornings come until a unique cop also asks for a day off.
+            TutorialSettings seen = NewGame();
+            int day = GameParametersDatabase.Instance.StinkyArrivalDay + 1;
+            GameManager.InitializeNewDay(day);
+            Employee stinky = GameManager.State.Employees.HireInstantly("COP0002");
+            Assert.Equal(11, stinky.CharacterPreset);
+            stinky.WorkingDaysInARow = 2;
+            System.Func<Employee> asking = () => GameManager.State.Employees.CurrentShift.FirstOrDefault(c => c.HasUniqueCharacterPreset && c.DayOffReasonIndex != 0);
+            for (int i = 0; i < 60 && !(stinky.IsWorkingToday && asking() != null); i++)
+            {
+                stinky.IsOrderedToWork = true;
+                GameManager.InitializeNewDay(day);
+            }
+            Employee cop = asking();
+            Assert.NotNull(cop);
+
+            // The player asks the question, hears the answer and keeps him; he lets the stinking cop go home.
+            string key = $"UREASON{cop.CharacterPreset:0000}_{cop.DayOffReasonIndex}_";
+            bool asked = false, offered = false;
+            PlayTheMorning(() =>
+            {
+                DayOffWindow dayOff = Open<DayOffWindow>();
+                EmployeeConfirmationWindow offer = Open<EmployeeConfirmationWindow>();
+                if (dayOff != null && !asked && dayOff.GetComponentInChildren<UnitInfoCard>(true).Employee == cop)
+                {
+                    Assert.Equal(TextDatabase.Localize(key + "TEXT"), Text(dayOff, "Message"));
+                    Assert.Equal(TextDatabase.Localize(key + "QUESTION"), Text(dayOff, "QuestionText"));
+                    Player.Program.Call("DayOffWindow.AskQuestion");
+                    Assert.Equal(TextDatabase.Localize(key + (cop.IsTellingTruthForDayOff ? "TRUTH" : "LIE")), Text(dayOff, "Answer"));
+                    Assert.NotEmpty(Text(dayOff, "Answer"));
+                    Player.Program.Call("DayOffWindow.Deny");
+                    asked = true;
+                    return true;
+                }
+                if (offer != null && offer.GetComponentInChildren<UnitInfoCard>(true).Employee == stinky)
+                {
+                    Assert.Equal(TextDatabase.Localize("UREASON0011_MESSAGE2"), Text(offer, "Message"));
+                    Assert.NotEmpty(Text(offer, "Message"));
+                    Player.Program.Call("EmployeeConfirmationWindow.OnYes");
+                    offered = true;
+                    return true;
+                }
+                return false;
+            });
+            Assert.True(asked && offered);
+            Assert.False(stinky.IsWorkingToday);
+            BackToTheMainMenu(session, seen);
+        }
+
+        /// <summary>Fry's payment day on the map, played to its end with the player's answer to each offer (the loan's, then Fry's); true once Fry's was answered.</summary>
+        private bool FrysPaymentDay(bool yes)
+        {
+            SkipTo(23.9f);
+            bool answered = false;
+            Screens.Play(session, () => answered, 3000, () =>
+            {
+                ConfirmationWithImageWindow window = Open<ConfirmationWithImageWindow>();
+                if (window == null)
+                {
+                    Answer();
+                    return;
+                }
+                answered = Text(window, "Title") == TextDatabase.Localize("FryMessageTitle");
+                Player.Program.Call(yes ? "ConfirmationWithImageWindow.OnYes" : "ConfirmationWithImageWindow.OnNo");
+            });
+            return answered && session.RunUntil(() => !ConfirmationWithImageWindow.AnyIsOpen, 600);
+        }
+
+        /// <summary>The next morning's day screen (it starts the next day), clicked on until it leaves for the shift or a game over window opens.</summary>
+        private GameOverWindow NextMorning()
+        {
+            GameLevelManager.LoadLevel("DayStart");
+            GameOverWindow over = null;
+            Assert.True(session.RunUntil(() =>
+            {
+                if (Time.frameCount % 60 == 0)
+                {
+                    Player.Program.Call("press Submit");
+                }
+                return (over = Open<GameOverWindow>()) != null || SceneName == "ShiftStart";
+            }, 3000), session.Log.ToString());
+            return over;
+        }
+
+        [Fact]
+        public void FryIsPaidWithTheLoanAndAnUnpaidFryEndsTheGame()
+        {
+            // Payment day: the player takes the moneylender's loan, pays Fry, and the next day comes.
+            TutorialSettings seen = NewGameOnTheMap(session, GameParametersDatabase.Instance.FirstFryPaymentDay);
+            Jack jack = GameManager.State.Jack;
+            int money = jack.Money;
+            Assert.True(money < GameParametersDatabase.Instance.FryPaymentAmount);
+            Assert.True(FrysPaymentDay(true), session.Log.ToString());
+            Assert.True(jack.MoneylenderDebt > 0);
+            Assert.False(jack.FryIsUnpaid);
+            // Paid out of his money and the loan, which comes back with 2000 to 5000 on top.
+            Assert.InRange(jack.Money, 0, money + jack.MoneylenderDebt - GameParametersDatabase.Instance.FryPaymentAmount - 2000);
+            Assert.Null(NextMorning());
+            Assert.Equal(GameParametersDatabase.Instance.FirstFryPaymentDay + 1, GameManager.State.Day);
+
+            // In another game he says no to both: the next morning's screen ends the game and says why.
+            NewGameOnTheMap(session, GameParametersDatabase.Instance.FirstFryPaymentDay);
+            Assert.True(FrysPaymentDay(false), session.Log.ToString());
+            Assert.True(GameManager.State.Jack.FryIsUnpaid);
+            GameOverWindow over = NextMorning();
+            Assert.NotNull(over);
+            Assert.Equal(TextDatabase.Localize("GameOverFryTitle"), Text(over, "Message"));
+            Assert.Equal(TextDatabase.Localize("GameOverFryDescription"), Text(over, "Description"));
+            Player.Program.Call("GameOverWindow.GoToMainMenu");
+            Assert.True(session.RunUntil(() => !GameLevelManager.IsLoading && Object.FindObjectOfType<MainMenu>() != null && !ScreenFade.IsFading, 1800), session.Log.ToString());
+            GameSettings.Current.Tutorial = seen;
+        }
+
+        [Fact]
+        public void TheDayBeforeTheLastEndsOnTheFinalShiftScreenWithItsTitle()
+        {
+            TutorialSettings seen = NewGameOnTheMap(session, GameParametersDatabase.Instance.NumDays - 1);
+            GameManager.State.UpdateDay(GameManager.State.ActualDayLengthInSeconds);
+            GameManager.State.LoadNextEndTheDayLevel();
+            FinalDayTomorrowShiftScreen screen = null;
+            Assert.True(Play(() => (screen = Open<FinalDayTomorrowShiftScreen>()) != null, 6000), session.Log.ToString());
+            Assert.Equal(TextDatabase.Localize("FinalDayShiftTitle"), screen.transform.Find("Content/Title").GetComponent<TMPro.TextMeshProUGUI>().text);
+            Assert.Equal(TextDatabase.Localize("FinalDayShiftInstruction"), screen.transform.Find("Content/Instruction").GetComponent<TMPro.TextMeshProUGUI>().text);
+            Assert.NotEmpty(screen.transform.Find("Content/Title").GetComponent<TMPro.TextMeshProUGUI>().text);
             BackToTheMainMenu(session, seen);
         }
 

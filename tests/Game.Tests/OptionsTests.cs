@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 using UnityEngine;
 using UnityEngine.Audio;
@@ -45,6 +46,10 @@ namespace Game.Tests
             OptionsMenu menu = null;
             Assert.True(session.RunUntil(() => (menu = Open<OptionsMenu>()) != null, 600), session.Log.ToString());
             session.RunUntil(() => false, 30);
+            // Each language in the list is named in its own words.
+            OptionsList languages = menu.transform.Find("Content/Panel/General/Language").GetComponent<OptionsList>();
+            var names = (List<OptionsListItem>)typeof(OptionsList).GetField("items", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(languages);
+            Assert.Equal(new[] { "English", "Deutsch", "Français" }, names.Select(n => n.Text));
 
             // The first page: vibration switched over and applied.
             bool vibration = GameSettings.Current.Vibration;
