@@ -57,14 +57,14 @@ namespace Player
             new[] { new[] { "ColdOpen" }, new[] { "@Scenes/coldopen/TacticsMap" }, new[] { "MapWindowManager" } },
             new[] { new[] { "DayStart" }, new[] { "DayStartScreen" }, new[] { "MapWindowManager" } },
             new[] { new[] { "ShiftStart" }, new[] { "ShiftStartScreen" }, new[] { "MapWindowManager" } },
-            new[] { new[] { "InvestigationMorning" }, new[] { "Canvas", "/InvestigationMorningUI", "/MapTopPanel", "/TopButtonsBase+Button", "/OverlayCardList", "*ResourceCard({\"SniperCard\": null})+Button" }, new[] { "MapWindowManager" } },
+            new[] { new[] { "InvestigationMorning" }, new[] { "Canvas", "/InvestigationMorningUI", "/MapTopPanel", "/MenuButton/+TopButtonsBase+Button({\"m_OnClick\": {\"m_PersistentCalls\": [{\"m_Target\": \"MapTopPanel\", \"m_TargetAssemblyTypeName\": \"MapTopPanel\", \"m_MethodName\": \"ShowMenu\"}]}})", "/OverlayCardList", "*ResourceCard({\"SniperCard\": null})+Button" }, new[] { "MapWindowManager" } },
             new[] { new[] { "FoodDelivery" }, new[] { "Canvas", "/FoodDeliveryScreen", "/OverlayCardList",
                 "*ResourceCard({\"SniperCard\": null})+Button" }, new[] { "MapWindowManager" } },
             new[] { new[] { "RadioRoom" }, new[] { "RadioRoom" }, new[] { "MapWindowManager" } },
             new[]
             {
                 new[] { "VinylRoom" },
-                new[] { "VinylRoom({\"CoversGroup\": \"Covers\", \"Covers\": [\"Covers/Cover0\", \"Covers/Cover1\", \"Covers/Cover2\"]})", "/Covers/+CanvasGroup", "/Covers/Cover0+UnityEngine.UI.Image+UnityEngine.UI.Button", "/Covers/Cover1+UnityEngine.UI.Image+UnityEngine.UI.Button", "/Covers/Cover2+UnityEngine.UI.Image+UnityEngine.UI.Button" },
+                new[] { "VinylRoom({\"CoversGroup\": \"Covers\", \"Covers\": [\"Covers/Cover0\", \"Covers/Cover1\", \"Covers/Cover2\"]})", "/Covers/+CanvasGroup", "/Covers/Cover0+UnityEngine.UI.Image+UnityEngine.UI.Button({\"m_OnClick\": {\"m_PersistentCalls\": [{\"m_Target\": \"\", \"m_TargetAssemblyTypeName\": \"VinylRoom\", \"m_MethodName\": \"OnCoverSelected\", \"m_Mode\": 3, \"m_Arguments\": {\"m_IntArgument\": 0}}]}})", "/Covers/Cover1+UnityEngine.UI.Image+UnityEngine.UI.Button({\"m_OnClick\": {\"m_PersistentCalls\": [{\"m_Target\": \"\", \"m_TargetAssemblyTypeName\": \"VinylRoom\", \"m_MethodName\": \"OnCoverSelected\", \"m_Mode\": 3, \"m_Arguments\": {\"m_IntArgument\": 1}}]}})", "/Covers/Cover2+UnityEngine.UI.Image+UnityEngine.UI.Button({\"m_OnClick\": {\"m_PersistentCalls\": [{\"m_Target\": \"\", \"m_TargetAssemblyTypeName\": \"VinylRoom\", \"m_MethodName\": \"OnCoverSelected\", \"m_Mode\": 3, \"m_Arguments\": {\"m_IntArgument\": 2}}]}})" },
                 new[] { "MapWindowManager" },
             },
             new[]
@@ -81,9 +81,9 @@ namespace Player
                 },
                 new[] { "MapSoundManager" }, new[] { "CameraBlurController" }, new[] { "MapWindowManager" },
                 new[] { "Map3DDayNightCycle({\"LightingAnimator\": \"Lighting\", \"Snow\": \"Snow\", \"Map3D\": \"Map3D\", \"Map2D\": \"Map2D\"})", "/Lighting/+Animator", "/Snow/+AudioSource+ParticleSystem+SpriteRenderer+SnowManager({\"SnowAudioSource\": \"Snow\", \"Particle\": \"Snow\", \"SkyColorImage\": \"Snow\"})", "/Map3D/", "/Map2D/", "/SnowOverlay/+UnityEngine.UI.Image+LocationSnowOverlay({\"Image\": \"SnowOverlay\"})" },
-                new[] { "Canvas", "/MapUIManager", "/MapTopPanel", "/TopButtonsBase+Button", "/EndTheDayButton+Button", "/CallList", "*CallListItem+Button", "/MessageList", "*MessageListItem+Button", "/MapCardList", "/OverlayCardList", "*ResourceCard({\"SniperCard\": null})+Button",
+                new[] { "Canvas", "/MapUIManager", "/MapTopPanel", "/MenuButton/+TopButtonsBase+Button({\"m_OnClick\": {\"m_PersistentCalls\": [{\"m_Target\": \"MapTopPanel\", \"m_TargetAssemblyTypeName\": \"MapTopPanel\", \"m_MethodName\": \"ShowMenu\"}]}})", "/EndTheDayButton+Button", "/CallList", "*CallListItem+Button", "/MessageList", "*MessageListItem+Button", "/MapCardList", "/OverlayCardList", "*ResourceCard({\"SniperCard\": null})+Button",
                     "*SniperCard/+ResourceCard({\"slotType\": \"Sniper\", \"EmployeeCard\": null})+Button" },
-                new[] { "Canvas", "/AffairsButton+Button", "/TradeButton+Button", "/FriendButton+Button" },
+                new[] { "Canvas", "/AffairsButton+Button({\"m_OnClick\": {\"m_PersistentCalls\": [{\"m_Target\": \"AffairsButton\", \"m_TargetAssemblyTypeName\": \"AffairsButton\", \"m_MethodName\": \"OpenAffairsScreen\"}]}})", "/TradeButton+Button({\"m_OnClick\": {\"m_PersistentCalls\": [{\"m_Target\": \"TradeButton\", \"m_TargetAssemblyTypeName\": \"TradeButton\", \"m_MethodName\": \"OpenTradeWindow\"}]}})", "/FriendButton+Button({\"m_OnClick\": {\"m_PersistentCalls\": [{\"m_Target\": \"FriendButton\", \"m_TargetAssemblyTypeName\": \"FriendButton\", \"m_MethodName\": \"ShowFriendWindow\"}]}})" },
             },
             new[]
             {
