@@ -115,12 +115,12 @@ namespace Game.Tests
             {
                 // Each entry's three informants are paid, from its intel window.
                 AssaultEntry entry = (AssaultEntry)typeof(AssaultEntryButton).GetField("entry", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(entryButton);
-                entryButton.ShowIntel();
+                ClickMenuItem(session, entryButton, "Intel");
                 AssaultIntelWindow intel = null;
                 Assert.True(Play(session, () => (intel = Open<AssaultIntelWindow>()) != null, 600, Decline), Windows());
                 // After the shift the wiretap's dispatch opens from there too (it is left unsent).
                 Assert.True(intel.transform.Find("Content/Wiretap").gameObject.activeSelf);
-                Player.Program.Call("AssaultIntelWindow.ShowWiretap");
+                Assert.True(StandIn.Pointer.Click("Content/Wiretap"));
                 Assert.True(Play(session, () => Open<AssaultWiretapDispatchWindow>() != null, 600, Decline), Windows());
                 Player.Program.Call("AssaultWiretapDispatchWindow.Close");
                 Assert.True(Play(session, () => Open<AssaultIntelWindow>() != null && intel.HasFocus, 600, Decline), Windows());
@@ -128,7 +128,7 @@ namespace Game.Tests
                 {
                     Click(card);
                     Assert.True(Play(session, () => Open<TacticsClueBuyWindow>() != null, 600, Decline), Windows());
-                    Player.Program.Call("TacticsClueBuyWindow.Buy");
+                    Assert.True(StandIn.Pointer.Click("Content/BuyButton"));
                     Assert.True(Play(session, () => Open<TacticsClueWindow>() != null, 600, Decline), Windows());
                     Player.Program.Call("TacticsClueWindow.Close");
                     Assert.True(Play(session, () => Open<AssaultIntelWindow>() != null && intel.HasFocus, 600, Decline), Windows());
@@ -137,7 +137,7 @@ namespace Game.Tests
                 Player.Program.Call("AssaultIntelWindow.Close");
 
                 // Then three qualified officers are picked from the card list for its slots.
-                entryButton.ShowAssignments();
+                ClickMenuItem(session, entryButton, "Assign");
                 Assert.True(Play(session, () => Open<AssaultAssignmentWindow>() != null, 600, Decline), Windows());
                 for (int i = 0; i < 3; i++)
                 {
@@ -152,15 +152,15 @@ namespace Game.Tests
             }
 
             // The inventory shows the six officers with their gear.
-            Player.Program.Call("AssaultScreen.ShowInventory");
+            Assert.True(StandIn.Pointer.Click("NormalButtons/Inventory"));
             Assert.True(Play(session, () => Open<AssaultInventoryWindow>() != null, 600, Decline), Windows());
             Assert.Equal(6, Open<AssaultInventoryWindow>().GetComponentsInChildren<UnitInfoCard>().Length);
-            Player.Program.Call("AssaultInventoryWindow.Close");
+            Assert.True(StandIn.Pointer.Click("Content/Close"));
 
             // With the checklist done Go opens: the raid is played with its six officers, until the circus mission's rules end it.
             Button go = screen.transform.Find("Content/NormalButtons/Go").GetComponent<Button>();
             Assert.True(Play(session, () => screen.HasFocus && go.interactable, 600, Decline), Windows());
-            Player.Program.Call("AssaultScreen.Go");
+            Assert.True(StandIn.Pointer.Click("NormalButtons/Go"));
             Battle battle = null;
             Assert.True(session.RunUntil(() => SceneName == "TieAssault" && (battle = Object.FindObjectOfType<Battle>()) != null && battle.Initialized
                 && Open<TacticsStartScreen>() != null, 3000), Windows());

@@ -40,7 +40,7 @@ namespace Game.Tests
             CalendarDayButton third = calendar.transform.Find("Content/Months/November").GetComponentsInChildren<CalendarDayButton>()
                 .Single(b => b.GetComponentInChildren<TMPro.TextMeshProUGUI>().text == "3");
             third.GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
-            Player.Program.Call("CalendarWindow.LoadGame");
+            Assert.True(StandIn.Pointer.Click("Content/Load"));
             Assert.True(session.RunUntil(() => Open<ConfirmationWindow>() != null, 600), session.Log.ToString());
             Player.Program.Call("ConfirmationWindow.OnYes");
 

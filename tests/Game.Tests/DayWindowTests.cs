@@ -126,7 +126,7 @@ namespace Game.Tests
                 Assert.Equal(cop.FirstName, Shown(info, "Name"));
             }
             Player.Program.Call("EmployeeInfoWindow.OnCloseButton");
-            Player.Program.Call("PersonnelScreen.OnButtonClicked");
+            Assert.True(StandIn.Pointer.Click("Content/BackButton"));
             Assert.True(Play(() => Object.FindObjectOfType<PersonnelScreen>()?.IsOpen != true && Object.FindObjectOfType<EmployeeInfoWindow>()?.IsOpen != true, 600), session.Log.ToString());
             BackToTheMainMenu(session, seen);
         }

@@ -111,7 +111,7 @@ namespace Game.Tests
             Assert.True(frames[0].transform.Find("Menu/Interrogate").gameObject.activeSelf);
 
             // Interrogated, he gets the wrong question and says nothing.
-            frames[0].Interrogate();
+            ClickMenuItem(session, frames[0], "Interrogate");
             GangInterrogationScreen interrogation = null;
             GangInterrogationButton[] questions = null;
             Assert.True(Play(session, () => (interrogation = Open<GangInterrogationScreen>()) != null
@@ -128,9 +128,11 @@ namespace Game.Tests
             Assert.True(frames[0].transform.Find("Menu/Torture").gameObject.activeSelf);
 
             // Tortured: the player pays for the church and uses, each time he may, what breaks the will.
-            frames[0].Torture();
+            ClickMenuItem(session, frames[0], "Torture");
             Assert.True(Play(session, () => Open<TortureSelectLocationWindow>() != null && Open<TortureSelectLocationWindow>().transform.Find("Content/Layout/Church").gameObject.activeSelf, 600, AnswerGangWindows), session.Log.ToString().Substring(logStart));
-            Player.Program.Call("TortureSelectLocationWindow.SelectChurch");
+            // The church can be clicked once the locations have come in.
+            Assert.True(session.RunUntil(() => StandIn.Pointer.Find("Layout/Church").Count > 0, 300), session.Log.ToString().Substring(logStart));
+            Assert.True(StandIn.Pointer.Click("Layout/Church"));
             Assert.Equal(money - GameParametersDatabase.Instance.TortureChurchLocationPrice, GameManager.State.Jack.Money);
             GangMemberData data = GangMemberDatabase.Instance.GetMemberData("WOODSMEN", 1);
             Assert.True(Play(session, () =>
@@ -138,7 +140,7 @@ namespace Game.Tests
                 TortureButton option = Object.FindObjectsOfType<TortureButton>().FirstOrDefault(b => b.Interactable && data.GetTortureData(b.TortureType).WP < 0 && data.GetTortureData(b.TortureType).HP > -3);
                 if (Open<GangTortureScreen>() != null && Open<GangTortureScreen>().HasFocus && option != null)
                 {
-                    option.Use();
+                    StandIn.Pointer.Click(option.gameObject);
                 }
                 return member.TortureSucessful && (screen = Open<GangScreen>()) != null;
             }, 6000, AnswerGangWindows), session.Log.ToString().Substring(logStart));

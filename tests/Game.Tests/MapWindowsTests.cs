@@ -40,16 +40,18 @@ namespace Game.Tests
             TutorialSettings seen = Start(2, "Map");
             Assert.True(Play(session, () => GameManager.DayStarted && !WindowManager.AnyWindowOpen, 3000), session.Log.ToString());
 
-            // The top button opens the hub; each open tab opens its window, which the player closes again.
+            // The top button opens the hub; each open tab opens its window, whose back button returns to the hub, which the player closes.
             foreach (string tab in new[] { "Personnel", "Backlog" })
             {
-                Player.Program.Call("AffairsButton.OpenAffairsScreen");
+                Assert.True(StandIn.Pointer.Click("AffairsButton"));
                 Assert.True(Play(session, () => Open<AffairsScreen>() != null, 600), session.Log.ToString());
                 // Without an assault, working case or gang their tabs can't be clicked.
                 Assert.Equal(new[] { true, true, false, false, false }, Open<AffairsScreen>().GetComponentsInChildren<Button>().Select(b => b.interactable));
-                Player.Program.Call("AffairsScreen.Open" + tab);
+                Assert.True(StandIn.Pointer.Click("List/" + tab));
                 Assert.True(Play(session, () => Object.FindObjectsOfType<BaseWindow>().Any(w => w.CompletelyOpen && w.GetType().Name.StartsWith(tab)), 600), session.Log.ToString());
-                Player.Program.Call(tab + "Screen.Close");
+                Assert.True(StandIn.Pointer.Click("Content/BackButton"));
+                Assert.True(Play(session, () => Open<AffairsScreen>() != null, 600), session.Log.ToString());
+                Player.Program.Call("AffairsScreen.Close");
                 Assert.True(Play(session, () => !WindowManager.AnyWindowOpen, 600), session.Log.ToString());
             }
             BackToTheMainMenu(session, seen);
@@ -66,19 +68,19 @@ namespace Game.Tests
             GameManager.State.Inventory.Items.Add(TacticsItems.PepperSpray);
             Assert.True(Play(session, () => GameManager.DayStarted && !WindowManager.AnyWindowOpen, 3000), session.Log.ToString());
 
-            Player.Program.Call("TradeButton.OpenTradeWindow");
+            Assert.True(StandIn.Pointer.Click("TradeButton"));
             MerchantItem[] merchants = null;
             Assert.True(Play(session, () => Open<TradeWindow>() != null && (merchants = Object.FindObjectsOfType<MerchantItem>().Where(m => m.gameObject.activeInHierarchy).ToArray()).Length == 2
                 && Object.FindObjectOfType<TradeMainPage>().HasFocus, 600), session.Log.ToString());
 
             // The first merchant's buy button, then a baton.
             int money = GameManager.State.Jack.Money;
-            merchants.First(m => m.Merchant.Index == 1).Buy();
+            StandIn.Pointer.Click(merchants.First(m => m.Merchant.Index == 1).transform.Find("Buy").gameObject);
             TradeBuyItem baton = null;
             Assert.True(Play(session, () => Object.FindObjectOfType<TradeBuyPage>()?.HasFocus == true && Object.FindObjectOfType<TradeMainPage>() == null
                 && (baton = Object.FindObjectsOfType<TradeBuyItem>().FirstOrDefault(i => i.GetComponentInChildren<TMPro.TextMeshProUGUI>().text == TacticsItems.Baton.GetName())) != null, 600), session.Log.ToString());
             Assert.Equal(4, Object.FindObjectsOfType<TradeBuyItem>().Length);
-            baton.Buy();
+            StandIn.Pointer.Click(baton.gameObject);
             Assert.Equal(money - baton.Price, GameManager.State.Jack.Money);
             Assert.Contains(TacticsItems.Baton, GameManager.State.Inventory.Items);
 
@@ -86,19 +88,19 @@ namespace Game.Tests
             Player.Program.Call("TradeBuyPage.GoBack");
             Assert.True(Play(session, () => Object.FindObjectOfType<TradeMainPage>()?.HasFocus == true && Object.FindObjectOfType<TradeBuyPage>() == null, 600), session.Log.ToString());
             money = GameManager.State.Jack.Money;
-            merchants.First(m => m.Merchant.Index == 2).Sell();
+            StandIn.Pointer.Click(merchants.First(m => m.Merchant.Index == 2).transform.Find("Sell").gameObject);
             TradeSellItem spray = null;
             Assert.True(Play(session, () => Object.FindObjectOfType<TradeSellPage>()?.HasFocus == true && Object.FindObjectOfType<TradeMainPage>() == null
                 && (spray = Object.FindObjectsOfType<TradeSellItem>().FirstOrDefault(i => i.GetComponentInChildren<TMPro.TextMeshProUGUI>().text == TacticsItems.PepperSpray.GetName())) != null, 600), session.Log.ToString());
             int sprays = GameManager.State.Inventory.GetItemCount(TacticsItems.PepperSpray);
-            spray.Sell();
+            StandIn.Pointer.Click(spray.gameObject);
             Assert.Equal(money + spray.Price, GameManager.State.Jack.Money);
             Assert.Equal(sprays - 1, GameManager.State.Inventory.GetItemCount(TacticsItems.PepperSpray));
 
             // The storage lists one row for each kind of loot and item the player holds.
             Player.Program.Call("TradeSellPage.GoBack");
             Assert.True(Play(session, () => Object.FindObjectOfType<TradeMainPage>()?.HasFocus == true && Object.FindObjectOfType<TradeSellPage>() == null, 600), session.Log.ToString());
-            Player.Program.Call("TradeMainPage.OnStorage");
+            Assert.True(StandIn.Pointer.Click("MainPage/StorageButton"));
             Assert.True(Play(session, () => Object.FindObjectOfType<TradeStoragePage>()?.HasFocus == true && Object.FindObjectOfType<TradeMainPage>() == null, 600), session.Log.ToString());
             Assert.Equal(GameManager.State.Loot.Distinct().Count() + GameManager.State.Inventory.Items.Distinct().Count(), Object.FindObjectOfType<TradeStoragePage>().GetComponentsInChildren<TradeItem>().Length);
             Player.Program.Call("TradeWindow.Close");
@@ -117,10 +119,10 @@ namespace Game.Tests
             GameManager.State.Jack.Money = 2000;
             Assert.True(Play(session, () => GameManager.DayStarted && !WindowManager.AnyWindowOpen, 3000), session.Log.ToString());
 
-            Player.Program.Call("FriendButton.ShowFriendWindow");
+            Assert.True(StandIn.Pointer.Click("FriendButton"));
             Assert.True(Play(session, () => Open<FriendsWindow>() != null, 600), session.Log.ToString());
             // Next pages to the second friend: the page counter's dot moves.
-            Player.Program.Call("FriendsWindow.Next");
+            Assert.True(StandIn.Pointer.Click("Content/NextButton"));
             Assert.True(Play(session, () => !Object.FindObjectOfType<FriendList>().DoingAnimation, 600), session.Log.ToString());
             Image[] dots = Object.FindObjectOfType<PageCounter>().GetComponentsInChildren<Image>();
             Assert.Equal(new[] { 0.5f, 1f, 0.5f }, dots.Select(d => d.color.a).ToArray());
@@ -137,11 +139,11 @@ namespace Game.Tests
             friend = GameManager.State.Friends[2];
             Employee drinker = GameManager.State.Employees.CurrentShift.First(e => e.IsAvailable);
             drinker.Stats.MakeAlcoholic();
-            Player.Program.Call("FriendButton.ShowFriendWindow");
+            Assert.True(StandIn.Pointer.Click("FriendButton"));
             Assert.True(Play(session, () => Open<FriendsWindow>() != null, 600), session.Log.ToString());
-            Player.Program.Call("FriendsWindow.Next");
+            Assert.True(StandIn.Pointer.Click("Content/NextButton"));
             Assert.True(Play(session, () => !Object.FindObjectOfType<FriendList>().DoingAnimation, 600), session.Log.ToString());
-            Player.Program.Call("FriendsWindow.Next");
+            Assert.True(StandIn.Pointer.Click("Content/NextButton"));
             Assert.True(Play(session, () => !Object.FindObjectOfType<FriendList>().DoingAnimation, 600), session.Log.ToString());
             Buy(friend);
             CureAlcoholismAssignment cure = (CureAlcoholismAssignment)Dispatch(friend, e => e != drinker, "CureAlcoholismDispatchWindow", drinker);
@@ -159,7 +161,7 @@ namespace Game.Tests
                 GameManager.State.Inventory.Items.Add(item);
             }
             Assert.True(Play(session, () => Open<ShiftInventoryScreen>() != null, 3000), string.Join(",", Object.FindObjectsOfType<BaseWindow>().Where(w => w.IsOpen).Select(w => w.name)) + session.Log.ToString());
-            Player.Program.Call("ShiftInventoryScreen.OnButtonClicked");
+            Assert.True(StandIn.Pointer.Click("Content/ContinueButton"));
 
             // A click on a cop's card, once the inventory is in, takes his items back; a click on each of four items gives them to him.
             UnitInfoCard card = Open<ShiftInventoryScreen>().GetComponentsInChildren<UnitInfoCard>().First(c => c.gameObject.activeInHierarchy && c.Interactable && c.Employee.CharacterPreset != 10);
@@ -177,10 +179,10 @@ namespace Game.Tests
             Assert.Equal(6, buttons.Length);
             foreach (ItemButton button in buttons.Skip(2))
             {
-                button.OnClick();
+                StandIn.Pointer.Click(button.gameObject);
             }
             Assert.Equal(buttons.Skip(2).Select(b => b.Item), card.Employee.Items);
-            Player.Program.Call("ShiftInventoryScreen.OnButtonClicked");
+            Assert.True(StandIn.Pointer.Click("Content/ContinueButton"));
             Assert.True(Play(session, () => SceneName != "ShiftStart", 1200), session.Log.ToString());
             Assert.Equal(buttons.Skip(2).Select(b => b.Item), card.Employee.Items);
             BackToTheMainMenu(session, seen);
@@ -191,12 +193,12 @@ namespace Game.Tests
         {
             TutorialSettings seen = Start(8, "VinylRoom");
             // A click on the second cover opens it; Next turns to the third, which the player picks.
-            Object.FindObjectOfType<VinylRoom>().OnCoverSelected(1);
+            Assert.True(StandIn.Pointer.Click("Covers/Cover1"));
             Assert.True(Play(session, () => Open<VinylCoverWindow>() != null, 600), session.Log.ToString());
             VinylCoverList list = Object.FindObjectOfType<VinylCoverList>();
             Assert.True(Play(session, () =>
             {
-                Player.Program.Call("VinylCoverWindow.Next");
+                StandIn.Pointer.Click("Content/NextButton");
                 return list.DoingAnimation;
             }, 600), session.Log.ToString());
             Assert.True(Play(session, () => !list.DoingAnimation, 600), session.Log.ToString());
@@ -213,23 +215,16 @@ namespace Game.Tests
             TutorialSettings seen = Start(17, "FoodDelivery");
             Assert.True(Play(session, () => Open<FoodSelectionScreen>() != null, 600), session.Log.ToString());
             FoodSelectionScreen screen = Open<FoodSelectionScreen>();
-            TMPro.TextMeshProUGUI soup = screen.transform.Find("Content/Column0/Food").GetComponent<TMPro.TextMeshProUGUI>();
-            Image dish = screen.transform.Find("Content/Column0/Images/Image0").GetComponent<Image>();
-            // Each arrow click shows the next soup once the last one has faded and slid away: right, right, left.
-            foreach (var (right, shown) in new[] { (true, 2), (true, 3), (false, 2) })
+            TMPro.TextMeshProUGUI main = screen.transform.Find("Content/Column1/Food").GetComponent<TMPro.TextMeshProUGUI>();
+            Image dish = screen.transform.Find("Content/Column1/Images/Image0").GetComponent<Image>();
+            // Each click on the main dish's arrows shows the next dish once the last one has faded and slid away: right, right, left.
+            foreach (var (arrow, shown) in new[] { ("Right", 8), ("Right", 9), ("Left", 8) })
             {
-                if (right)
-                {
-                    screen.OnRightArrowClicked(0);
-                }
-                else
-                {
-                    screen.OnLeftArrowClicked(0);
-                }
-                Assert.True(Play(session, () => soup.text == FoodOrderDatabase.GetItemName(shown) && dish.sprite.name == FoodOrderDatabase.GetItemImage(shown).name
-                    && dish.transform.parent.GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).IsName("Idle"), 600), soup.text + session.Log.ToString());
+                Assert.True(StandIn.Pointer.Click("Column1/" + arrow));
+                Assert.True(Play(session, () => main.text == FoodOrderDatabase.GetItemName(shown) && dish.sprite.name == FoodOrderDatabase.GetItemImage(shown).name
+                    && dish.transform.parent.GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).IsName("Idle"), 600), main.text + session.Log.ToString());
             }
-            Player.Program.Call("FoodSelectionScreen.OnButtonClicked");
+            Assert.True(StandIn.Pointer.Click("Content/NextButton"));
             Assert.True(Play(session, () => SceneName != "FoodDelivery", 1800), session.Log.ToString());
             BackToTheMainMenu(session, seen);
         }
@@ -238,7 +233,7 @@ namespace Game.Tests
         private void Buy(Friend friend)
         {
             FriendItem item = Object.FindObjectsOfType<FriendItem>().Single(f => f.GetComponentsInChildren<TMPro.TextMeshProUGUI>().Any(t => t.text == friend.Name));
-            item.Buy();
+            StandIn.Pointer.Click(item.transform.Find("Button").gameObject);
             Assert.True(Play(session, () => !WindowManager.AnyWindowOpen, 600), session.Log.ToString());
         }
 

@@ -17,15 +17,15 @@ namespace Game.Tests
             this.session = session;
         }
 
-        /// <summary>The panel's page button (ShowNext or ShowPrevious), then the row's previous button and Apply: the row's new index.</summary>
+        /// <summary>A click on the panel's page button (Next or Previous), then on the row's previous arrow and on Apply: the row's new index.</summary>
         private int StepBack(BaseWindow window, string page, string row)
         {
-            Player.Program.Call("OptionsPanel." + page);
+            Assert.True(StandIn.Pointer.Click("Panel/" + page));
             OptionsList list = window.transform.Find("Content/Panel/" + row).GetComponent<OptionsList>();
             Assert.True(session.RunUntil(() => list.GetComponentInParent<OptionsGroup>().IsActive, 60));
             int index = (list.CurrentIndex + list.Count - 1) % list.Count;
-            list.PreviousItem();
-            Player.Program.Call("OptionsPanel.ApplySettings");
+            Assert.True(StandIn.Pointer.Click("Panel/" + row + "/Previous"));
+            Assert.True(StandIn.Pointer.Click("Panel/Apply"));
             return index;
         }
 
@@ -46,17 +46,17 @@ namespace Game.Tests
             Assert.True(session.RunUntil(() => (menu = Open<OptionsMenu>()) != null, 600), session.Log.ToString());
             session.RunUntil(() => false, 30);
 
-            // The first page: vibration switched over and applied.
+            // The first page: vibration switched over by its arrow and applied.
             bool vibration = GameSettings.Current.Vibration;
-            menu.transform.Find("Content/Panel/General/Vibration").GetComponent<OptionsList>().NextItem();
-            Player.Program.Call("OptionsPanel.ApplySettings");
+            Assert.True(StandIn.Pointer.Click("Vibration/Next"));
+            Assert.True(StandIn.Pointer.Click("Panel/Apply"));
             Assert.Equal(!vibration, InputManager.VibrationEnabled);
 
             // Back one page to the graphics: effects quality one step down, applied to the shadows.
-            int quality = StepBack(menu, "ShowPrevious", "Graphics/EffectsQuality");
+            int quality = StepBack(menu, "Previous", "Graphics/EffectsQuality");
             Assert.Equal(new[] { ShadowResolution.Low, ShadowResolution.Medium, ShadowResolution.High }[quality], QualitySettings.shadowResolution);
 
-            Player.Program.Call("OptionsMenu.ShouldBeClosed");
+            Assert.True(StandIn.Pointer.Click("Panel/Back"));
             Assert.True(session.RunUntil(() => !OptionsMenu.AnyIsOpen, 600), session.Log.ToString());
             NextStart();
             Assert.Equal(!vibration, GameSettings.Current.Vibration);
@@ -68,21 +68,21 @@ namespace Game.Tests
         {
             PauseOnTheMap(session);
             Assert.Equal(0, Time.timeScale);
-            Player.Program.Call("PauseMenu.ShowOptions");
+            Assert.True(StandIn.Pointer.Click("Content/Options"));
             OptionsInPauseMenu options = null;
             Assert.True(session.RunUntil(() => (options = Open<OptionsInPauseMenu>()) != null, 600), session.Log.ToString());
             session.RunUntil(() => false, 30);
 
             // The next page: music one step down, applied to the mixer the music plays through.
-            int volume = StepBack(options, "ShowNext", "Audio/MusicVolume");
+            int volume = StepBack(options, "Next", "Audio/MusicVolume");
             AudioMixer mixer = MusicManager.Instance.MusicChannel.audioMixer;
             var mixed = (Dictionary<string, float>)typeof(AudioMixer).GetField("parameters", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(mixer);
             Assert.Equal(volume == 0 ? -80f : 20f * Mathf.Log10(volume / 10f), mixed["MusicVolume"], 3);
 
             // Back to the menu, then resume: time runs again.
-            Player.Program.Call("OptionsInPauseMenu.Close");
+            Assert.True(StandIn.Pointer.Click("Panel/Back"));
             Assert.True(session.RunUntil(() => Open<PauseMenu>() != null, 600), session.Log.ToString());
-            Player.Program.Call("PauseMenu.CloseAll");
+            Assert.True(StandIn.Pointer.Click("Content/Resume"));
             Assert.True(session.RunUntil(() => !PauseMenu.IsVisible && !PauseMenu.AnyIsOpen, 600), session.Log.ToString());
             Assert.Equal(1, Time.timeScale);
 

@@ -30,7 +30,7 @@ namespace Game.Tests
             {
                 if (((Button)typeof(CopLevelUpWindow).GetField("NextButton", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(levelUp)).interactable)
                 {
-                    Player.Program.Call("CopLevelUpWindow.OnNextButton");
+                    StandIn.Pointer.Click(levelUp.transform.Find("Content/NextButton").gameObject);
                 }
                 else if (levelUp.IsInteractive)
                 {
@@ -116,7 +116,7 @@ namespace Game.Tests
             }
             if (Open<ShiftInventoryScreen>() != null)
             {
-                Player.Program.Call("ShiftInventoryScreen.OnButtonClicked");
+                StandIn.Pointer.Click("Content/ContinueButton");
             }
             SpendLevelUpPoints();
         }
@@ -229,10 +229,19 @@ namespace Game.Tests
             });
         }
 
-        /// <summary>A click on a list item: its button's wiring in the prefab calls OnClick.</summary>
+        /// <summary>A click on a list item, as the mouse gives it: its button's wiring in the prefab calls the item's OnClick.</summary>
         public static void Click(UIListItem item)
         {
-            typeof(UIListItem).GetMethod("OnClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(item, null);
+            StandIn.Pointer.Click(item.gameObject);
+        }
+
+        /// <summary>A click on a list item with a menu (a gang's member, an assault's entry) opens the menu; then a click on that item of it, once it shows.</summary>
+        public static void ClickMenuItem(GameSession session, Component owner, string item)
+        {
+            ListItemContextMenu menu = owner.GetComponentInChildren<ListItemContextMenu>(true);
+            StandIn.Pointer.Click(owner.gameObject);
+            Assert.True(session.RunUntil(() => menu.StartedShowAnimation, 120), session.Log.ToString());
+            Assert.True(StandIn.Pointer.Click("Menu/" + item));
         }
 
         /// <summary>A new game on that day, its shift started on the map, where the day's calls get their pins (a game in progress is ended first).</summary>
