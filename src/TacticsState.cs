@@ -161,7 +161,6 @@ public class TacticsState
         IsFinished = false;
         MissionSuccessful = false;
         IsAssault = false;
-        CluesTutorialLoot = null;
     }
 
     public bool IsClueBought(int index)

@@ -148,12 +148,14 @@ namespace Game.Tests
 
             // On the way, the clues tutorial: three pieces of loot to bargain with, picked and kept.
             Assert.True(Play(session, () => Open<TacticsCluesTutorialWindow>() != null, 6000), session.Log.ToString());
+            System.Collections.Generic.List<string> lootBefore = GameManager.State.Loot.ToList();
             foreach (ClueLootItem loot in Open<TacticsCluesTutorialWindow>().GetComponentsInChildren<ClueLootItem>().Take(3).ToArray())
             {
                 loot.Click();
             }
             Player.Program.Call("TacticsCluesTutorialWindow.Proceed");
             Assert.True(Play(session, () => GameManager.State.Tactics.CluesTutorialLoot?.Count == 3, 600), session.Log.ToString());
+            string[] tutorialLoot = GameManager.State.Tactics.CluesTutorialLoot.ToArray();
 
             // On arrival the clue screen: an informant whose price the player holds is bought from, his clue read; Go.
             Assert.True(Play(session, () => Open<TacticsClueScreen>() != null, 6000), session.Log.ToString());
@@ -209,6 +211,8 @@ namespace Game.Tests
             Player.Program.Call("TacticsResultsWindow.Close");
             Assert.True(Play(session, () => SceneName == "Map" && tactics.IsCallFinished, 3000), State(battle) + " scene=" + SceneName);
             Assert.Equal(0, GameManager.State.DayStats.TacticsFailed);
+            // The tutorial's loot was lent: once the tutorial has ended, the player holds of it only what he held before.
+            Assert.All(tutorialLoot, l => Assert.Equal(lootBefore.Count(x => x == l), GameManager.State.Loot.Count(x => x == l)));
             Assert.False(session.Log.ToString().Substring(logStart).Contains("[Exception]"), session.Log.ToString().Substring(logStart));
 
             // Back to the main menu for the tests that follow.
