@@ -48,12 +48,13 @@ namespace Player
                     "{\"Low\": {\"keys\": [{\"time\": 0, \"value\": 0.9}, {\"time\": 0.6, \"value\": 0}]}, \"High\": {\"keys\": [{\"time\": 0, \"value\": 0.7}, {\"time\": 0.6, \"value\": 0}]}}, " +
                     "{\"Low\": {\"keys\": [{\"time\": 0, \"value\": 0}, {\"time\": 0.1, \"value\": 0}]}, \"High\": {\"keys\": [{\"time\": 0, \"value\": 0.2}, {\"time\": 0.1, \"value\": 0}]}}" +
                     "]})",
-                    ">BugReportButton+Button({\"m_OnClick\": {\"m_PersistentCalls\": [{\"m_Target\": \"BugReportWindow\", \"m_TargetAssemblyTypeName\": \"BugReportWindow\", \"m_MethodName\": \"Show\"}]}})+BugReportButton", ">@ui/BugReportWindow",
+                    ">BugReportButton+Button({\"m_OnClick\": {\"m_PersistentCalls\": [{\"m_Target\": \"BugReportWindow\", \"m_TargetAssemblyTypeName\": \"BugReportWindow\", \"m_MethodName\": \"Show\"}]}})+BugReportButton", ">@ui/BugReportWindow", ">ScreenshotGrabber",
                 },
                 new[] { "GameStartup" },
             },
             new[] { new[] { "SplashScreen" }, new[] { "GameSplashScreen" }, new[] { "BuildVersionOverlay" } },
-            new[] { new[] { "MainMenu" }, new[] { "MainMenu" }, new[] { "MapWindowManager" }, new[] { "VersionNumberObject({\"Text\": \"Version\"})", "/Version/+TMPro.TextMeshProUGUI" } },
+            new[] { new[] { "MainMenu" }, new[] { "MainMenu" }, new[] { "MapWindowManager" }, new[] { "VersionNumberObject({\"Text\": \"Version\"})", "/Version/+TMPro.TextMeshProUGUI" },
+                new[] { "UpdateDataButton({\"Text\": \"Label\"})+Button({\"m_OnClick\": {\"m_PersistentCalls\": [{\"m_Target\": \"\", \"m_TargetAssemblyTypeName\": \"UpdateDataButton\", \"m_MethodName\": \"UpdateData\"}]}})", "/Label/+TMPro.TextMeshProUGUI" } },
             new[] { new[] { "ColdOpen" }, new[] { "@Scenes/coldopen/TacticsMap" }, new[] { "MapWindowManager" } },
             new[] { new[] { "DayStart" }, new[] { "DayStartScreen" }, new[] { "MapWindowManager" } },
             new[] { new[] { "ShiftStart" }, new[] { "ShiftStartScreen" }, new[] { "MapWindowManager" } },

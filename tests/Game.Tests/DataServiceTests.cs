@@ -3,6 +3,8 @@ using System.IO;
 using System.Linq;
 using Microsoft.AspNetCore.Builder;
 using Services;
+using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 namespace Game.Tests
@@ -27,11 +29,14 @@ namespace Game.Tests
             using (WebApplication service = SheetService.Start(0, Path.Combine(AppContext.BaseDirectory, "Sheets"), connector.password))
             {
                 connector.webServiceUrl = service.Urls.First() + "/";
-                bool done = false;
-                connector.GetAllData(() => done = true);
+                // The main menu's data refresh button, under its label, is pressed.
+                Screens.ToTheMainMenu(session);
+                GameObject button = GameObject.Find("UpdateDataButton");
+                Assert.Equal("Update Data", button.GetComponentInChildren<TMPro.TextMeshProUGUI>().text);
+                button.GetComponent<Button>().onClick.Invoke();
 
                 // The answers come over the network in real time; frames are paced to them.
-                bool answered = session.RunUntil(() => { System.Threading.Thread.Sleep(5); return done; }, 2000);
+                bool answered = session.RunUntil(() => { System.Threading.Thread.Sleep(5); return connector.IsDone && connector.CurrentStatus == "Data Retrieved!"; }, 2000);
                 connector.webServiceUrl = setting;
                 Assert.True(answered, connector.CurrentStatus);
                 Assert.Equal("Data Retrieved!", connector.CurrentStatus);

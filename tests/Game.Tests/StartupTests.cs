@@ -25,5 +25,18 @@ namespace Game.Tests
             Assert.Contains("Loaded asset bundle fonts", log.Substring(0, moved));
             Assert.Null(Object.FindObjectOfType<GameStartup>());
         }
+
+        [Fact]
+        public void F5SavesAScreenshotFileFromTheManagersThatLiveThroughEveryScene()
+        {
+            int logStart = session.Log.ToString().Length;
+            Player.Program.Call("press F5");
+            const string saved = "Saved a screenshot in: ";
+            Assert.True(session.RunUntil(() => session.Log.ToString().IndexOf(saved, logStart) >= 0, 60), session.Log.ToString().Substring(logStart));
+            string line = session.Log.ToString().Substring(session.Log.ToString().IndexOf(saved, logStart) + saved.Length);
+            string path = line.Substring(0, line.IndexOf('\n')).TrimEnd('\r');
+            Assert.True(new System.IO.FileInfo(path).Length > 0, path);
+            System.IO.File.Delete(path);
+        }
     }
 }
