@@ -21,7 +21,8 @@ namespace Game.Tests
         /// <summary>The log and where the battle stands, for a failure message.</summary>
         private string State(Battle b)
         {
-            return session.Log + "\nstarted=" + b.GameStarted + " side=" + b.PhaseController?.CurrentSide + " turn=" + b.PhaseController?.TurnNumber
+            return session.Log + "\nunits=" + string.Join(";", b.Battleground.Units.Select(u => u.name + "@" + u.GridX + "," + u.GridY + " ap=" + u.ActionPoints + " dead=" + u.IsDead + " inj=" + u.Injury))
+                + "\nstarted=" + b.GameStarted + " side=" + b.PhaseController?.CurrentSide + " turn=" + b.PhaseController?.TurnNumber
                 + " window=" + WindowManager.TopMostWindow?.name + " banner=" + b.TacticsUI?.Banner.IsVisible;
         }
 
@@ -50,17 +51,10 @@ namespace Game.Tests
             Enemy target = battle.Battleground.Enemies.OfType<Enemy>().FirstOrDefault(e => !Handled(e) && e.IsVisible && battle.Battleground.CanShoot(cop, e, cop.CurrentShotRange));
             if (target != null)
             {
-                ClickCell(battle, target.GridX, target.GridY);
-                RadialMenu menu = battle.TacticsUI.RadialMenu;
-                Assert.True(session.RunUntil(() => menu.CompletelyOpen, 300), State(battle));
-                RadialMenuItem gun = menu.GetComponentsInChildren<RadialMenuItem>().FirstOrDefault(i => !i.IsEmpty && i.IsActive && i.Action.ActionType == TacticsActions.Gun);
-                if (gun == null)
+                if (!Choose(battle, target.GridX, target.GridY, TacticsActions.Gun))
                 {
-                    Player.Program.Call("press Cancel");
-                    Assert.True(session.RunUntil(() => !battle.TacticsUI.ModalUIVisible, 300), State(battle));
                     return false;
                 }
-                gun.GetComponent<Button>().onClick.Invoke();
                 BodyPartSelectionMenu parts = battle.TacticsUI.GetComponentInChildren<BodyPartSelectionMenu>(true);
                 Assert.True(session.RunUntil(() => parts.IsVisible && parts.GetComponentsInChildren<BodyPartButton>().All(b => b.Action != null), 300), State(battle));
                 session.RunUntil(() => false, 30);
@@ -97,6 +91,167 @@ namespace Game.Tests
             Assert.True(session.RunUntil(() => cop.IsMoving, 60), State(battle));
             Assert.True(session.RunUntil(() => battle.GameEnded || (!cop.IsMoving && !cop.IsExecutingAction), 1200), State(battle));
             return true;
+        }
+
+        /// <summary>A click on the cell, then the radial menu's item of that action; false (the menu cancelled) when it has none that can be used.</summary>
+        private bool Choose(Battle battle, int x, int y, TacticsActions action)
+        {
+            ClickCell(battle, x, y);
+            RadialMenu menu = battle.TacticsUI.RadialMenu;
+            Assert.True(session.RunUntil(() => menu.CompletelyOpen, 300), State(battle));
+            RadialMenuItem item = menu.GetComponentsInChildren<RadialMenuItem>().FirstOrDefault(i => !i.IsEmpty && i.IsActive && i.Action.ActionType == action);
+            if (item == null)
+            {
+                Player.Program.Call("press Cancel");
+                Assert.True(session.RunUntil(() => !battle.TacticsUI.ModalUIVisible, 300), State(battle));
+                return false;
+            }
+            item.GetComponent<Button>().onClick.Invoke();
+            return true;
+        }
+
+        /// <summary>Once the player can act, the cop is selected (a click on him) and the camera rests.</summary>
+        private void Select(Battle battle, Cop cop)
+        {
+            PlayerBattlePhase players = battle.PhaseController.PlayerPhase;
+            Assert.True(session.RunUntil(() => battle.GameEnded || (players.IsActive && !players.IsPrepairing && battle.InputManager.CanPlayerAct && !battle.TacticsUI.ModalUIVisible), 1200), State(battle));
+            if (players.SelectedUnit != cop)
+            {
+                Assert.True(session.RunUntil(StillCamera(battle), 600), State(battle));
+                ClickCell(battle, cop.GridX, cop.GridY);
+                Assert.True(session.RunUntil(() => players.SelectedUnit == cop, 60), State(battle));
+            }
+            Assert.True(session.RunUntil(StillCamera(battle), 600), State(battle));
+        }
+
+        /// <summary>True when the cell is beside (x, y), with no wall between.</summary>
+        private static bool Beside(Battle battle, int cellX, int cellY, int x, int y)
+        {
+            return Mathf.Abs(cellX - x) + Mathf.Abs(cellY - y) == 1 && Distance(battle, battle.grid.GetCellBy2DCoords(cellX, cellY), x, y) <= CellData.CellSize + 0.01f;
+        }
+
+        /// <summary>The walking distance from the cell to (x, y); 0 when there is no way.</summary>
+        private static float Distance(Battle battle, CellData cell, int x, int y)
+        {
+            return battle.Battleground.PathFinder.Search(cell, battle.grid.GetCellBy2DCoords(x, y), 20, true, new System.Collections.Generic.List<CellData>());
+        }
+
+        /// <summary>A click on the free cell within the cop's move that is nearest (x, y) by the way there; false when none is nearer than where he stands.</summary>
+        private bool Step(Battle battle, Cop cop, int x, int y)
+        {
+            var path = new System.Collections.Generic.List<CellData>();
+            CellData from = battle.grid.GetCellBy2DCoords(cop.GridX, cop.GridY);
+            CellData best = battle.grid.cells.Where(c => battle.Battleground.GetObjectInCell(c.PositionX, c.PositionY) == null && c.Content != CellContent.SafeZone
+                && Distance(battle, c, x, y) > 0 && battle.Battleground.PathFinder.Search(from, c, cop.MaxMoveDistance, false, path) > 0).OrderBy(c => Distance(battle, c, x, y)).FirstOrDefault();
+            if (best == null || Distance(battle, best, x, y) >= Distance(battle, from, x, y))
+            {
+                return false;
+            }
+            Select(battle, cop);
+            ClickCell(battle, best.PositionX, best.PositionY);
+            Assert.True(session.RunUntil(() => cop.IsMoving, 60), State(battle));
+            Assert.True(session.RunUntil(() => battle.GameEnded || (!cop.IsMoving && !cop.IsExecutingAction), 1200), State(battle));
+            return true;
+        }
+
+        /// <summary>
+        /// Woodsmen's win as the player plays it: the cops walk up to the gang's leader and those next to him try to arrest him until
+        /// one does (a failed try raises the alarm); a cop next to him picks him up from his own radial menu and the cell the leader
+        /// lies on, carries him next to the safe zone and puts him down in it. Returns early when the battle ends first.
+        /// </summary>
+        private void ArrestAndCarry(Battle battle)
+        {
+            Enemy leader = battle.PhaseController.EnemyPhase.Leader;
+            CellData safe = battle.grid.cells.First(c => c.Content == CellContent.SafeZone);
+            System.Func<Cop, bool> fit = c => c.CanExecuteActions && c.Injury == InjuryBodyParts.None;
+            System.Func<Cop, bool> next = c => Beside(battle, c.GridX, c.GridY, leader.GridX, leader.GridY);
+
+            var stuck = new System.Collections.Generic.HashSet<Cop>();
+            for (int action = 0; action < 60 && !leader.IsArrested && !battle.GameEnded; action++)
+            {
+                Cop cop = battle.Battleground.Cops.OfType<Cop>().FirstOrDefault(c => fit(c) && !stuck.Contains(c));
+                if (cop == null)
+                {
+                    EndTurns(session, battle, 1, () => State(battle));
+                    stuck.Clear();
+                }
+                else if (next(cop))
+                {
+                    Select(battle, cop);
+                    Assert.True(Choose(battle, leader.GridX, leader.GridY, TacticsActions.Arrest), State(battle));
+                    Assert.True(session.RunUntil(() => battle.GameEnded || (!cop.IsExecutingAction && !battle.TacticsUI.ModalUIVisible), 2400), State(battle));
+                }
+                else if (!Step(battle, cop, leader.GridX, leader.GridY))
+                {
+                    stuck.Add(cop);
+                }
+            }
+            if (!battle.GameEnded && !battle.Battleground.Cops.OfType<Cop>().Any(c => fit(c) && next(c)))
+            {
+                EndTurns(session, battle, 1, () => State(battle));
+            }
+            Cop carrier = battle.Battleground.Cops.OfType<Cop>().FirstOrDefault(c => fit(c) && next(c));
+            if (battle.GameEnded || carrier == null)
+            {
+                return;
+            }
+            Select(battle, carrier);
+            Assert.True(Choose(battle, carrier.GridX, carrier.GridY, TacticsActions.Carry), State(battle));
+            Assert.True(session.RunUntil(() => battle.InputManager.IsChoosingCarryArea, 60), State(battle));
+            ClickCell(battle, leader.GridX, leader.GridY);
+            Assert.True(session.RunUntil(() => battle.GameEnded || (carrier.IsCarrying && !carrier.IsExecutingAction), 1200), State(battle));
+            for (int action = 0; action < 12 && !battle.GameEnded && carrier.IsCarrying && !Beside(battle, carrier.GridX, carrier.GridY, safe.PositionX, safe.PositionY); action++)
+            {
+                if (carrier.ActionPoints == 0 || !Step(battle, carrier, safe.PositionX, safe.PositionY))
+                {
+                    EndTurns(session, battle, 1, () => State(battle));
+                }
+            }
+            if (carrier.ActionPoints == 0)
+            {
+                EndTurns(session, battle, 1, () => State(battle));
+            }
+            if (battle.GameEnded || !carrier.IsCarrying || !carrier.CanExecuteActions)
+            {
+                return;
+            }
+            Select(battle, carrier);
+            Assert.True(Choose(battle, carrier.GridX, carrier.GridY, TacticsActions.PutDown), State(battle));
+            Assert.True(session.RunUntil(() => battle.InputManager.IsChoosingCarryArea, 60), State(battle));
+            ClickCell(battle, safe.PositionX, safe.PositionY);
+            Assert.True(session.RunUntil(() => battle.GameEnded, 1200), State(battle));
+        }
+
+        [Fact]
+        public void WoodsmensLeaderIsArrestedCarriedToTheSafeZoneAndTheMissionWon()
+        {
+            session.RunUntil(() => !GameLevelManager.IsLoading && !ScreenFade.IsFading, 600);
+            int logStart = session.Log.ToString().Length;
+            StartNewGameOnDay(session, 10);
+            GameManager.State.Tactics.Clear();
+            GameManager.State.Tactics.Id = "WOODSMEN";
+            GameManager.State.Tactics.Cops.AddRange(GameManager.State.Employees.Employees.Where(e => e.IsAvailable).Take(4));
+            GameLevelManager.LoadLevel("Woodsmen");
+            // A lost battle is played again, as the game offers.
+            Battle battle = null;
+            for (int attempt = 0; attempt < 8 && !(battle != null && battle.MissionSuccessfull); attempt++)
+            {
+                if (battle != null)
+                {
+                    Assert.True(session.RunUntil(() => Open<ConfirmationWithImageWindow>() != null, 1800), State(battle));
+                    Player.Program.Call("ConfirmationWithImageWindow.OnYes");
+                    session.RunUntil(() => Object.FindObjectOfType<Battle>() != battle, 1800);
+                }
+                Assert.True(session.RunUntil(() => (battle = Object.FindObjectOfType<Battle>()) != null && battle.Initialized && Open<TacticsStartScreen>() != null, 3000), session.Log.ToString());
+                Player.Program.Call("TacticsStartScreen.Close");
+                Assert.True(session.RunUntil(() => battle.GameStarted && battle.PhaseController.PlayerPhase.IsActive && !battle.PhaseController.PlayerPhase.IsPrepairing, 3000), State(battle));
+                ArrestAndCarry(battle);
+            }
+            Engine.MousePosition = null;
+            Assert.True(battle.PhaseController.EnemyPhase.Leader.IsInSafeZone && battle.MissionSuccessfull, State(battle));
+            Assert.DoesNotContain("[Exception]", session.Log.ToString().Substring(logStart));
+            GameLevelManager.LoadLevel("MainMenu", false, GameManager.GameOver);
+            Assert.True(session.RunUntil(() => SceneName == "MainMenu" && !GameLevelManager.IsLoading && !ScreenFade.IsFading, 1200), session.Log.ToString());
         }
 
         [Fact]
@@ -219,6 +374,33 @@ namespace Game.Tests
             GameLevelManager.LoadLevel("MainMenu", false, GameManager.GameOver);
             Assert.True(session.RunUntil(() => !GameLevelManager.IsLoading && Object.FindObjectOfType<MainMenu>() != null && !ScreenFade.IsFading, 1800), session.Log.ToString());
             GameSettings.Current.Tutorial = seen;
+        }
+
+        [Fact]
+        public void OnArrivalAtTactics0002ItsClueScreenShowsItsMapAndTheHintsOfAnInformantBoughtFrom()
+        {
+            TutorialSettings seen = NewGameOnTheMap(session, 7);
+            int logStart = session.Log.ToString().Length;
+            // Two officers sent to the mission arrive (the call's arrival hook, as its travel on the map ends); the arrival message is read.
+            var call = new TacticsAssignment(TacticsDatabase.Instance["TACTICS0002"]);
+            call.AllocatedResources.AddRange(GameManager.State.Employees.Employees.Where(e => e.IsAvailable).Take(2));
+            typeof(Assignment).GetMethod("OnOfficersArrived", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(call, null);
+            Assert.True(Play(session, () => Open<TacticsClueScreen>() != null, 1200), session.Log.ToString());
+            TacticalMapWithClues map = Open<TacticsClueScreen>().GetComponentInChildren<TacticalMapWithClues>();
+            Assert.NotNull(map);
+            Assert.DoesNotContain("Error loading tactics map", session.Log.ToString().Substring(logStart));
+
+            // The third informant is paid in money; once his clue is read his hints show on the map.
+            GameManager.State.Jack.EarnMoney(TacticsDatabase.Instance["TACTICS0002"].MoneyBargains[2]);
+            Assert.All(map.GetComponentsInChildren<Image>().Where(i => i.name.StartsWith("Hint")), i => Assert.False(i.enabled));
+            Open<TacticsClueScreen>().GetComponentsInChildren<TacticsInformantCard>().First(c => c.Index == 3).Click();
+            Assert.True(Play(session, () => Open<TacticsClueBuyWindow>() != null, 600), session.Log.ToString());
+            Player.Program.Call("TacticsClueBuyWindow.Buy");
+            Assert.True(Play(session, () => Open<TacticsClueWindow>() != null, 1200), session.Log.ToString());
+            Player.Program.Call("TacticsClueWindow.Close");
+            Assert.True(Play(session, () => Open<TacticsClueScreen>() != null && map.transform.Find("Hint3").GetComponent<Image>().enabled, 1200), session.Log.ToString());
+            Assert.False(map.transform.Find("Hint1").GetComponent<Image>().enabled);
+            BackToTheMainMenu(session, seen);
         }
 
         [Fact]
