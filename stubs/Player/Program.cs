@@ -33,13 +33,12 @@ namespace Player
                 }
             }
 
-            ConcurrentQueue<string> input = new ConcurrentQueue<string>();
             Thread reader = new Thread(() =>
             {
                 string line;
                 while ((line = Console.ReadLine()) != null)
                 {
-                    input.Enqueue(line.Trim());
+                    Lines.Enqueue(line.Trim());
                 }
             });
             reader.IsBackground = true;
@@ -48,31 +47,9 @@ namespace Player
             SceneTable.Install();
             Engine.LoadScene(0);
             Stopwatch clock = Stopwatch.StartNew();
-            string command = null;
-            int waited = 0;
             Engine.Run(frames, () =>
             {
-                if (held != null && Time.frameCount >= releaseFrame)
-                {
-                    Pointer.Release(held, heldPress);
-                    held = null;
-                }
-                if (held == null && command == null && Time.frameCount >= releaseFrame && input.TryDequeue(out command))
-                {
-                    waited = 0;
-                }
-                if (!string.IsNullOrEmpty(command) && (ScreenFade.IsFading || !Call(command, false)) && ++waited < WaitFrames)
-                {
-                    // The line waits for the fade's end and its target; after its last try it says why it is dropped.
-                }
-                else
-                {
-                    if (!string.IsNullOrEmpty(command) && waited >= WaitFrames)
-                    {
-                        Call(command, true);
-                    }
-                    command = null;
-                }
+                Tick();
                 int wait = (int)(Time.frameCount * Engine.FrameTime * 1000 - clock.ElapsedMilliseconds);
                 if (wait > 0)
                 {
@@ -80,6 +57,68 @@ namespace Player
                 }
             });
             return 0;
+        }
+
+        /// <summary>The typed or piped lines not yet played.</summary>
+        public static readonly ConcurrentQueue<string> Lines = new ConcurrentQueue<string>();
+
+        /// <summary>The line being played (it waits for the fade's end and its target), and how many frames it has waited.</summary>
+        private static string command;
+        private static int waited;
+
+        /// <summary>True while no line waits or plays and none is left.</summary>
+        public static bool Idle
+        {
+            get { return command == null && held == null && Time.frameCount >= releaseFrame && Lines.IsEmpty; }
+        }
+
+        /// <summary>Between two frames: a held button goes up when its time is over, then the next line plays once the fade has
+        /// ended and its target is there; after its last try a line says why it is dropped.</summary>
+        public static void Tick()
+        {
+            if (held != null && Time.frameCount >= releaseFrame)
+            {
+                Pointer.Release(held, heldPress);
+                held = null;
+            }
+            if (held == null && command == null && Time.frameCount >= releaseFrame && Lines.TryDequeue(out command))
+            {
+                waited = 0;
+            }
+            if (!string.IsNullOrEmpty(command) && (ScreenFade.IsFading || !Call(command, false)) && ++waited < WaitFrames)
+            {
+                return;
+            }
+            if (!string.IsNullOrEmpty(command) && waited >= WaitFrames)
+            {
+                Call(command, true);
+            }
+            command = null;
+        }
+
+        /// <summary>Where the battle's camera was in the frame before, and for how many frames the battle has taken input.</summary>
+        private static Vector3 lastCamera;
+        private static int readyFrames;
+
+        /// <summary>
+        /// A click on the battle map waits, as the player watches for it, until the battle takes his input: his turn, no unit
+        /// acting, no menu, window or banner open, the camera still (so the cell under the mouse is the one he sees there), for
+        /// half a second, as long as he takes to see it.
+        /// </summary>
+        private static bool BattleTakesInput()
+        {
+            Battle battle = UnityEngine.Object.FindObjectOfType<Battle>();
+            if (battle == null || !battle.GameStarted || battle.GameEnded)
+            {
+                return true;
+            }
+            PlayerBattlePhase players = battle.PhaseController.PlayerPhase;
+            Vector3 camera = battle.CameraController.transform.position;
+            bool still = camera == lastCamera;
+            lastCamera = camera;
+            readyFrames = still && players.IsActive && !players.IsPrepairing && !players.AnyUnitExecutingAction && !Enumerable.Range(0, players.UnitsCount).Any(i => players[i].IsMoving) && battle.InputManager.CanPlayerAct && !battle.TacticsUI.ModalUIVisible
+                && !WindowManager.AnyWindowOpen && !battle.CameraController.IsDoingZoom && !battle.TacticsUI.Banner.IsVisible ? readyFrames + 1 : 0;
+            return readyFrames > 30;
         }
 
         /// <summary>How many frames a line waits for the fade's end and its target (30 s).</summary>
@@ -98,8 +137,20 @@ namespace Player
         {
             if (command == "click")
             {
+                if (!BattleTakesInput())
+                {
+                    if (lastTry)
+                    {
+                        Console.WriteLine("The battle takes no input now: " + command);
+                    }
+                    return false;
+                }
                 Console.WriteLine("> click");
                 Engine.Click(0);
+                // The button goes down in the next frame and up in the one after: the next line waits till it is up (the mouse
+                // stays put, or the click would be a drag), and the next click till the battle is ready again.
+                releaseFrame = Time.frameCount + 2;
+                readyFrames = 0;
                 return true;
             }
             if (command.StartsWith("click ") || command.StartsWith("hold "))
