@@ -62,9 +62,12 @@ namespace Player
         /// <summary>The typed or piped lines not yet played.</summary>
         public static readonly ConcurrentQueue<string> Lines = new ConcurrentQueue<string>();
 
-        /// <summary>The line being played (it waits for the fade's end and its target), and how many frames it has waited.</summary>
+        /// <summary>The line being played (it waits for the fade's end and its target), how many frames it has waited, and for how many its target has shown.</summary>
         private static string command;
-        private static int waited;
+        private static int waited, seen;
+
+        /// <summary>How many frames a target shows before the player clicks it, and how many he waits for a disabled one to light up.</summary>
+        private const int SeenFrames = 20, DisabledFrames = 600;
 
         /// <summary>True while no line waits or plays and none is left.</summary>
         public static bool Idle
@@ -84,6 +87,7 @@ namespace Player
             if (held == null && command == null && Time.frameCount >= releaseFrame && Lines.TryDequeue(out command))
             {
                 waited = 0;
+                seen = 0;
             }
             if (!string.IsNullOrEmpty(command) && (ScreenFade.IsFading || !Call(command, false)) && ++waited < WaitFrames)
             {
@@ -94,6 +98,14 @@ namespace Player
                 Call(command, true);
             }
             command = null;
+        }
+
+        /// <summary>A window's (or the radial menu's) controls take the pointer once it has opened completely, as its opening animation ends.</summary>
+        private static bool Opened(GameObject control)
+        {
+            BaseWindow window = control.GetComponentInParent<BaseWindow>();
+            RadialMenu menu = control.GetComponentInParent<RadialMenu>();
+            return (window == null || (window.CompletelyOpen && !window.Closing)) && (menu == null || menu.CompletelyOpen);
         }
 
         /// <summary>Where the battle's camera was in the frame before, and for how many frames the battle has taken input.</summary>
@@ -168,8 +180,7 @@ namespace Player
                     name = name.Substring(0, space);
                 }
                 int n = command.StartsWith("hold ") ? 1 : (int)number;
-                // A window's controls take the pointer once it has opened completely, as its opening animation ends.
-                List<GameObject> found = Pointer.Find(name).Where(g => g.GetComponentInParent<BaseWindow>() == null || (g.GetComponentInParent<BaseWindow>().CompletelyOpen && !g.GetComponentInParent<BaseWindow>().Closing)).ToList();
+                List<GameObject> found = Pointer.Find(name).Where(Opened).ToList();
                 if (found.Count < n)
                 {
                     if (lastTry)
@@ -178,7 +189,17 @@ namespace Player
                     }
                     return false;
                 }
+                if (++seen < SeenFrames)
+                {
+                    // The player clicks what he has seen appear: a third of a second after it shows.
+                    return false;
+                }
                 Selectable selectable = found[n - 1].GetComponent<Selectable>();
+                if (selectable != null && !selectable.IsInteractable() && seen < DisabledFrames)
+                {
+                    // A greyed-out control is watched a while (10 s) for it to light up; then the click goes in, and is refused.
+                    return false;
+                }
                 Console.WriteLine("> " + command + (selectable != null && !selectable.IsInteractable() ? " (not interactable)" : ""));
                 if (command.StartsWith("hold "))
                 {

@@ -28,23 +28,40 @@ namespace StandIn
         }
 
         /// <summary>
-        /// What the player would see to click: each active object that takes a click or a press (buttons, list items, cards,
-        /// fields), by its path, with "(disabled)" where it refuses, and the first text on it.
+        /// What the player sees: each active object that takes a click or a press (buttons, list items, cards, fields) as
+        /// "click PATH", with "(disabled)" where it refuses and the first text on it; and each other text shown, by its path.
         /// </summary>
         public static IEnumerable<string> Look()
         {
-            foreach (GameObject g in Engine.AllGameObjects().Where(g => g.activeInHierarchy && Reachable(g.transform)
-                && g.GetComponents<IEventSystemHandler>().Any(h => h is IPointerClickHandler || h is IPointerDownHandler)).OrderBy(g => Order(g.transform), System.StringComparer.Ordinal))
+            List<GameObject> clickable = new List<GameObject>();
+            foreach (GameObject g in Engine.AllGameObjects().Where(g => g.activeInHierarchy && Reachable(g.transform)).OrderBy(g => Order(g.transform), System.StringComparer.Ordinal))
             {
-                Selectable selectable = g.GetComponent<Selectable>();
-                string text = g.GetComponentsInChildren<Component>().Select(c => c is Text ? ((Text)c).text : c is TMPro.TMP_Text ? ((TMPro.TMP_Text)c).text : null).FirstOrDefault(t => !string.IsNullOrEmpty(t));
                 string path = g.name;
                 for (Transform t = g.transform.parent; t != null; t = t.parent)
                 {
                     path = t.name + "/" + path;
                 }
-                yield return path + (selectable != null && !selectable.IsInteractable() ? " (disabled)" : "") + (text == null ? "" : ": " + text.Replace("\n", " "));
+                if (g.GetComponents<IEventSystemHandler>().Any(h => h is IPointerClickHandler || h is IPointerDownHandler))
+                {
+                    clickable.Add(g);
+                    Selectable selectable = g.GetComponent<Selectable>();
+                    string text = g.GetComponentsInChildren<Component>().Select(Shown).FirstOrDefault(t => !string.IsNullOrEmpty(t));
+                    yield return "click " + path + (selectable != null && !selectable.IsInteractable() ? " (disabled)" : "") + (text == null ? "" : ": " + text.Replace("\n", " "));
+                }
+                else if (!clickable.Any(c => g.transform.IsChildOf(c.transform)))
+                {
+                    string text = g.GetComponents<Component>().Select(Shown).FirstOrDefault(t => !string.IsNullOrEmpty(t));
+                    if (text != null)
+                    {
+                        yield return path + ": " + text.Replace("\n", " ");
+                    }
+                }
             }
+        }
+
+        private static string Shown(Component c)
+        {
+            return c is Text ? ((Text)c).text : c is TMPro.TMP_Text && ((Behaviour)c).enabled ? ((TMPro.TMP_Text)c).text : null;
         }
 
         /// <summary>Clicks the n-th (from 1) active object of that name or path; false when there is none.</summary>

@@ -6,7 +6,6 @@ using System.Net.Sockets;
 using System.Runtime.CompilerServices;
 using Microsoft.AspNetCore.Builder;
 using Services;
-using UnityEngine.UI;
 using Xunit;
 using static Game.Tests.Screens;
 
@@ -42,13 +41,9 @@ namespace Game.Tests
             string folder = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
             using (WebApplication service = BugReportService.Start(proxyPort, folder))
             {
-                Player.Program.Call("press F12");
-                Assert.True(session.RunUntil(() => Open<BugReportWindow>() != null, 300), session.Log.ToString());
+                // F12 opens the window with the e-mail field focused; the player types, clicks the description, types, sends.
+                Assert.True(PlayLines("press F12", "type player@example.com", "click Description", "type The menu froze", "click SendButton"), session.Log.ToString());
                 BugReportWindow window = Open<BugReportWindow>();
-                InputField[] fields = window.GetComponentsInChildren<InputField>();
-                fields[0].text = "player@example.com";
-                fields[1].text = "The menu froze";
-                window.GetComponentsInChildren<Button>().First(b => b.name == "SendButton").onClick.Invoke();
 
                 // The report goes over the network in real time; the window closes on the service's answer.
                 Assert.True(session.RunUntil(() => { System.Threading.Thread.Sleep(5); return !window.gameObject.activeSelf; }, 2000), session.Log.ToString());

@@ -46,9 +46,15 @@ namespace Game.Tests
         /// <summary>The mouse moved onto a cell of the battle map, where the battle's camera shows it, and clicked there.</summary>
         public static void ClickCell(Battle battle, int x, int y)
         {
+            // The player sees where the cell is once the camera has come to rest.
+            for (int i = 0, still = 0; i < 600 && still < 40; i++)
+            {
+                Vector3 before = battle.CameraController.transform.position;
+                StandIn.Engine.Frame();
+                still = battle.CameraController.transform.position == before ? still + 1 : 0;
+            }
             Vector3 p = battle.CameraController.GameCamera.WorldToScreenPoint(battle.grid.GetCellBy2DCoords(x, y).PositionWorldSpace3D);
-            Player.Program.Call(System.FormattableString.Invariant($"mouse {p.x} {p.y}"));
-            Player.Program.Call("click");
+            Xunit.Assert.True(PlayLines(System.FormattableString.Invariant($"mouse {p.x} {p.y}"), "click"));
         }
 
         /// <summary>True once the battle's camera has stopped moving (it follows the selected cop), so a cell stays where the player sees it.</summary>
@@ -227,6 +233,21 @@ namespace Game.Tests
                     Object.FindObjectOfType<FullScreenMessageWindow>().SelectOption(2);
                 }
             });
+        }
+
+        /// <summary>The player's typed lines, played as the start plays them (each waits for the fade and its target); true once all are played.</summary>
+        public static bool PlayLines(params string[] lines)
+        {
+            foreach (string line in lines)
+            {
+                Player.Program.Lines.Enqueue(line);
+            }
+            for (int i = 0; i < 6000 && !Player.Program.Idle; i++)
+            {
+                Player.Program.Tick();
+                StandIn.Engine.Frame();
+            }
+            return Player.Program.Idle;
         }
 
         /// <summary>A click on a list item, as the mouse gives it: its button's wiring in the prefab calls the item's OnClick.</summary>

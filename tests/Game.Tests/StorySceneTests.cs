@@ -45,16 +45,16 @@ namespace Game.Tests
                 GangInterrogationButton question = Object.FindObjectsOfType<GangInterrogationButton>().FirstOrDefault(q => q.IsInteractable);
                 if (next != null && next.WaitingForInput)
                 {
-                    next.GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+                    StandIn.Pointer.Click(next.gameObject);
                 }
                 else if (top != null && top.GetComponentInChildren<TMPro.TextMeshProUGUI>().text.Length > 0)
                 {
-                    top.Click();
+                    StandIn.Pointer.Click(top.gameObject);
                     answered++;
                 }
                 else if (question != null)
                 {
-                    question.GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+                    StandIn.Pointer.Click(question.gameObject);
                 }
                 Screens.Answer();
                 Player.Program.Call("press Submit");
@@ -105,7 +105,7 @@ namespace Game.Tests
                 EmmaAnswerButton[] answers = Object.FindObjectsOfType<EmmaAnswerButton>().Where(a => a.IsInteractable).ToArray();
                 if (answers.Length == 2)
                 {
-                    answers[0].GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+                    StandIn.Pointer.Click(answers[0].gameObject);
                     answered++;
                 }
             }), session.Log.ToString());
@@ -145,17 +145,17 @@ namespace Game.Tests
                 UnityEngine.UI.Button send = window?.transform.Find("Content/Send").GetComponent<UnityEngine.UI.Button>();
                 if (window != null && !window.IsOpen && !window.Sent && Object.FindObjectOfType<OldMapPin>() != null)
                 {
-                    Object.FindObjectOfType<OldMapPin>().GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+                    StandIn.Pointer.Click(Object.FindObjectOfType<OldMapPin>().gameObject);
                 }
                 else if (window != null && window.CompletelyOpen && send.interactable)
                 {
-                    send.onClick.Invoke();
+                    StandIn.Pointer.Click(send.gameObject);
                 }
                 else if (window != null && window.CompletelyOpen)
                 {
                     foreach (OldResourceCard card in OldMapCardList.Instance.Cards.Where(c => !c.IsOnCardSlot).ToArray())
                     {
-                        card.GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+                        StandIn.Pointer.Click(card.gameObject);
                     }
                 }
             }), session.Log.ToString());
