@@ -50,18 +50,7 @@ namespace Game.Tests
             // The sniper's card joins the officers' on the map once his first day's message is read.
             Assert.True(Play(() => MapCardList.Instance.GetComponentsInChildren<ResourceCard>().Any(c => c.Resource is Sniper), 3000), session.Log.ToString());
 
-            // The day's first crime comes up on the call list; clicking it opens its dispatch window.
-            CallListItem item = null;
-            Assert.True(Play(() => (item = Object.FindObjectsOfType<CallListItem>().FirstOrDefault(i => CallOf(i) is Crime)) != null, 6000), session.Log.ToString());
-            Crime crime = (Crime)CallOf(item);
-            Assert.True(Play(() =>
-            {
-                if (Object.FindObjectOfType<DispatchWindow>()?.IsOpen != true && !WindowManager.AnyWindowOpen)
-                {
-                    item.GetComponent<Button>().onClick.Invoke();
-                }
-                return Open<CrimeDispatchWindow>() != null;
-            }, 1200), session.Log.ToString());
+            Crime crime = OpenTheFirstCrime();
 
             // Two loyal officers' cards and the sniper's card go into the window's slots.
             ResourceCard[] cards = MapCardList.Instance.GetComponentsInChildren<ResourceCard>();
@@ -94,6 +83,45 @@ namespace Game.Tests
                 return crime.IsCallFinished;
             }, 12000), session.Log.ToString());
             Assert.Equal(sniper.MaxEnergy - 1, sniper.Energy);
+            BackToTheMainMenu(session, seen);
+        }
+
+        /// <summary>The day's first crime, once it comes up on the call list, clicked until its dispatch window is open.</summary>
+        private Crime OpenTheFirstCrime()
+        {
+            CallListItem item = null;
+            Assert.True(Play(() => (item = Object.FindObjectsOfType<CallListItem>().FirstOrDefault(i => CallOf(i) is Crime)) != null, 6000), session.Log.ToString());
+            Assert.True(Play(() =>
+            {
+                if (Object.FindObjectOfType<DispatchWindow>()?.IsOpen != true && !WindowManager.AnyWindowOpen)
+                {
+                    item.GetComponent<Button>().onClick.Invoke();
+                }
+                return Open<CrimeDispatchWindow>() != null;
+            }, 1200), session.Log.ToString());
+            return (Crime)CallOf(item);
+        }
+
+        [Fact]
+        public void AUniqueCopSentWithAPolicewomanRefusesInHisOwnWords()
+        {
+            // The officer who won't ride with a woman (the Chen preset) and a policewoman are hired onto the shift; the player sends them to a call together.
+            TutorialSettings seen = NewGameOnTheMap(session, 3);
+            Employee[] team = { GameManager.State.Employees.HireInstantly("COP0021"), GameManager.State.Employees.HireInstantly("COP0024") };
+            Assert.Equal(GenderTypes.Female, team[1].Gender);
+            Crime crime = OpenTheFirstCrime();
+            foreach (Employee cop in team)
+            {
+                MapCardList.Instance.GetComponentsInChildren<ResourceCard>().Single(c => c.Resource == cop).GetComponent<Button>().onClick.Invoke();
+            }
+            Assert.Equal(team, DispatchWindow.CurrentDispatch.Resources);
+            Player.Program.Call("CrimeDispatchWindow.Send");
+
+            // His message shows, and the call waits for another team.
+            Assert.True(session.RunUntil(() => Open<EmployeeMessageWindow>() != null, 600), session.Log.ToString());
+            Assert.Equal(TextDatabase.Localize("UREASON0001_MESSAGE1"), Text(Open<EmployeeMessageWindow>(), "Message"));
+            Assert.NotEmpty(Text(Open<EmployeeMessageWindow>(), "Message"));
+            Assert.False(crime.OfficersSent);
             BackToTheMainMenu(session, seen);
         }
 
@@ -199,18 +227,19 @@ namespace Game.Tests
             // The competition's first day is over; the evening's tally follows at the shift's end.
             TutorialSettings seen = NewGameOnTheMap(session, GameParametersDatabase.Instance.CompetitionStartDay);
             Assert.True(GameManager.State.IsCompetitionDays);
-            // Carter comes with tabs saved for a hire, as after a few days he has won.
+            // Carter comes with tabs saved, as after a few days he has won.
             Jack jack = GameManager.State.Jack;
             jack.CarterRemainingTabs = 20;
             int carterTotal = jack.CarterCompetitionTabs;
-            // The player has saved tabs too: he hires the officers on offer and buys an item.
+            // The player has saved tabs too, and wins the day with two arrests: he shops first, hires the officers on offer and buys an item.
             jack.Tabs = 100;
+            GameManager.State.DayStats.CriminalsArrested = 2;
             TacticsItems bought = default;
             int owned = -1;
             GameManager.State.LoadNextEndTheDayLevel();
             Assert.True(session.RunUntil(() => SceneName == "ShiftEnd" && !GameLevelManager.IsLoading, 600), session.Log.ToString());
 
-            // The player clicks on through the tally, ends his turn in the shop and reads what Carter buys.
+            // The player clicks on through the tally, ends his turn in the shop and reads what Carter buys: the items left.
             int carterBuys = 0;
             bool totalShown = false;
             Assert.True(session.RunUntil(() =>
@@ -222,8 +251,8 @@ namespace Game.Tests
                     totalShown |= Open<CompetitionTotalResultWindow>() != null;
                     if (Open<CarterBuyMessage>() != null)
                     {
-                        UnitInfoCard cop = Open<CarterBuyMessage>().GetComponentInChildren<UnitInfoCard>(true);
-                        Assert.True(!cop.gameObject.activeSelf || cop.Employee != null);
+                        Assert.False(Open<CarterBuyMessage>().GetComponentInChildren<UnitInfoCard>(true).gameObject.activeSelf);
+                        Assert.Equal(TextDatabase.Localize("CarterItemBuyMessage"), Text(Open<CarterBuyMessage>(), "Message"));
                         carterBuys++;
                         Player.Program.Call("CarterBuyMessage.Close");
                     }
@@ -374,6 +403,21 @@ namespace Game.Tests
             });
             Assert.True(asked && offered);
             Assert.False(stinky.IsWorkingToday);
+            BackToTheMainMenu(session, seen);
+        }
+
+        [Fact]
+        public void TheColdOpensCopArrivesSuddenlyInHisOwnWordsAndJoinsTheStaff()
+        {
+            // On his day, at his hour, the officer of the first night comes to the station: the player reads what he says.
+            TutorialSettings seen = NewGameOnTheMap(session, GameParametersDatabase.Instance.CharlieArrivalDay);
+            SkipTo(GameParametersDatabase.Instance.CharlieArrivalTime);
+            EmployeeMessageWithoutStatsWindow window = null;
+            Assert.True(Play(() => (window = Open<EmployeeMessageWithoutStatsWindow>()) != null && Text(window, "Surname") == TextDatabase.Localize("COP0073_SURNAME"), 3000), session.Log.ToString());
+            Assert.Equal(TextDatabase.Localize("COP0073_SuddenlyArrived"), Text(window, "Message"));
+            Assert.NotEmpty(Text(window, "Message"));
+            Player.Program.Call("EmployeeMessageWithoutStatsWindow.Close");
+            Assert.True(session.RunUntil(() => GameManager.State.Employees.Contains("COP0073"), 600), session.Log.ToString());
             BackToTheMainMenu(session, seen);
         }
 
