@@ -61,7 +61,8 @@ namespace StandIn
 
         private static string Shown(Component c)
         {
-            return c is Text ? ((Text)c).text : c is TMPro.TMP_Text && ((Behaviour)c).enabled ? ((TMPro.TMP_Text)c).text : null;
+            return c is Text ? ((Text)c).text : c is TMPro.TMP_Text && ((Behaviour)c).enabled ? ((TMPro.TMP_Text)c).text
+                : c is InputField ? ((InputField)c).text : c is TMPro.TMP_InputField ? ((TMPro.TMP_InputField)c).text : null;
         }
 
         /// <summary>Clicks the n-th (from 1) active object of that name or path; false when there is none.</summary>

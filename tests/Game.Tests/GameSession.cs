@@ -20,6 +20,8 @@ namespace Game.Tests
         public GameSession()
         {
             Engine.LogWriter = Log;
+            // The player's own lines ("> click ...", what a line waited for in vain) go to the log too.
+            Console.SetOut(Log);
             Engine.PersistentDataPath = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
             Player.SceneTable.Install();
             Engine.LoadScene(0);

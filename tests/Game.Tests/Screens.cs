@@ -54,7 +54,7 @@ namespace Game.Tests
                 still = battle.CameraController.transform.position == before ? still + 1 : 0;
             }
             Vector3 p = battle.CameraController.GameCamera.WorldToScreenPoint(battle.grid.GetCellBy2DCoords(x, y).PositionWorldSpace3D);
-            Xunit.Assert.True(PlayLines(System.FormattableString.Invariant($"mouse {p.x} {p.y}"), "click"));
+            Xunit.Assert.True(PlayLines(System.FormattableString.Invariant($"mouse {p.x} {p.y}"), "click"), StandIn.Engine.LogWriter.ToString());
         }
 
         /// <summary>True once the battle's camera has stopped moving (it follows the selected cop), so a cell stays where the player sees it.</summary>
