@@ -67,7 +67,7 @@ namespace Player
         private static int waited, seen;
 
         /// <summary>How many frames a target shows before the player clicks it, and how many he waits for a disabled one to light up.</summary>
-        private const int SeenFrames = 20, DisabledFrames = 600;
+        private const int SeenFrames = 30, DisabledFrames = 600;
 
         /// <summary>True while no line waits or plays and none is left.</summary>
         public static bool Idle
@@ -191,7 +191,7 @@ namespace Player
                 }
                 if (++seen < SeenFrames)
                 {
-                    // The player clicks what he has seen appear: a third of a second after it shows.
+                    // The player clicks what he has seen appear: half a second after it shows.
                     return false;
                 }
                 Selectable selectable = found[n - 1].GetComponent<Selectable>();

@@ -45,8 +45,9 @@ namespace StandIn
                 {
                     clickable.Add(g);
                     Selectable selectable = g.GetComponent<Selectable>();
-                    string text = g.GetComponentsInChildren<Component>().Select(Shown).FirstOrDefault(t => !string.IsNullOrEmpty(t));
-                    yield return "click " + path + (selectable != null && !selectable.IsInteractable() ? " (disabled)" : "") + (text == null ? "" : ": " + text.Replace("\n", " "));
+                    // Its texts, but for those of the controls inside it (a list's arrows).
+                    string text = string.Join(" | ", g.GetComponentsInChildren<Component>().Where(c => Clicked(c.transform) == g.transform).Select(Shown).Where(t => !string.IsNullOrEmpty(t)));
+                    yield return "click " + path + (selectable != null && !selectable.IsInteractable() ? " (disabled)" : "") + (text.Length == 0 ? "" : ": " + text.Replace("\n", " "));
                 }
                 else if (!clickable.Any(c => g.transform.IsChildOf(c.transform)))
                 {
@@ -57,6 +58,19 @@ namespace StandIn
                     }
                 }
             }
+        }
+
+        /// <summary>The object itself or its nearest parent that takes a click.</summary>
+        private static Transform Clicked(Transform t)
+        {
+            for (; t != null; t = t.parent)
+            {
+                if (t.GetComponents<IEventSystemHandler>().Any(h => h is IPointerClickHandler || h is IPointerDownHandler))
+                {
+                    return t;
+                }
+            }
+            return null;
         }
 
         private static string Shown(Component c)
