@@ -42,7 +42,7 @@ namespace Game.Tests
             third.GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
             Assert.True(StandIn.Pointer.Click("Content/Load"));
             Assert.True(session.RunUntil(() => Open<ConfirmationWindow>() != null, 600), session.Log.ToString());
-            Player.Program.Call("ConfirmationWindow.OnYes");
+            Press<ConfirmationWindow>("Content/YesButton");
 
             Assert.True(Play(session, () => SceneName == "DayStart" && !GameLevelManager.IsLoading && GameManager.State != null, 1800), session.Log.ToString());
             Assert.Equal(1, GameManager.GameSave.LastDay.Day);

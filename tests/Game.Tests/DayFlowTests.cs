@@ -64,7 +64,7 @@ namespace Game.Tests
             Employee cop = (Employee)card.Resource;
             card.GetComponent<Button>().onClick.Invoke();
             Assert.Contains(cop, DispatchWindow.CurrentDispatch.Resources);
-            Player.Program.Call("CrimeDispatchWindow.Send");
+            Press<CrimeDispatchWindow>("Content/SendButton");
             Assert.True(crime.OfficersSent);
             int professionalism = cop.Stats.Professionalism;
 
@@ -75,7 +75,7 @@ namespace Game.Tests
                 TextQuestWindow quest = Open<TextQuestWindow>();
                 Click(quest.GetComponentsInChildren<TextQuestOptionButton>().First(o => o.Interactable));
                 Click(quest.GetComponentsInChildren<UnitInfoCard>().First(c => c.Employee == cop));
-                Player.Program.Call("TextQuestWindow.Confirm");
+                ConfirmTextQuest();
                 session.RunUntil(() => false, 120);
             }
 

@@ -73,7 +73,7 @@ namespace Game.Tests
                 card.GetComponent<Button>().onClick.Invoke();
             }
             Assert.Equal(copCards.Select(c => c.Resource).Append(sniper), DispatchWindow.CurrentDispatch.Resources);
-            Player.Program.Call("CrimeDispatchWindow.Send");
+            Press<CrimeDispatchWindow>("Content/SendButton");
             Assert.True(crime.OfficersSent);
             Assert.True(sniper.IsOnAMission);
 
@@ -89,7 +89,7 @@ namespace Game.Tests
                     {
                         Click(cop);
                     }
-                    Player.Program.Call("TextQuestWindow.Confirm");
+                    ConfirmTextQuest();
                 }
                 return crime.IsCallFinished;
             }, 12000), session.Log.ToString());
@@ -119,13 +119,13 @@ namespace Game.Tests
             Assert.Equal(cards[1].Employee.FirstName, Shown(info, "Name"));
             foreach ((string button, int index) in new[] { ("Next", 2), ("Previous", 1), ("Previous", 0) })
             {
-                Player.Program.Call("EmployeeInfoWindow." + button);
+                Press<EmployeeInfoWindow>("Content/" + button + "Button");
                 Employee cop = cards[index].Employee;
                 Assert.True(Play(() => Shown(info, "Surname") == cop.Surname && info.GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).IsName("WindowVisible"), 600),
                     button + " shows " + Shown(info, "Name") + " " + Shown(info, "Surname") + "\n" + session.Log.ToString());
                 Assert.Equal(cop.FirstName, Shown(info, "Name"));
             }
-            Player.Program.Call("EmployeeInfoWindow.OnCloseButton");
+            Press<EmployeeInfoWindow>("Content/CloseButton");
             Assert.True(StandIn.Pointer.Click("Content/BackButton"));
             Assert.True(Play(() => Object.FindObjectOfType<PersonnelScreen>()?.IsOpen != true && Object.FindObjectOfType<EmployeeInfoWindow>()?.IsOpen != true, 600), session.Log.ToString());
             BackToTheMainMenu(session, seen);
@@ -172,7 +172,7 @@ namespace Game.Tests
             typeof(MessageListItem).GetMethod("OnClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(message, null);
             Assert.True(Play(() => Open<EmployeeConfirmationWindow>() != null, 600), session.Log.ToString());
             Assert.Same(cop, Open<EmployeeConfirmationWindow>().GetComponentInChildren<UnitInfoCard>().Employee);
-            Player.Program.Call("EmployeeConfirmationWindow.OnYes");
+            Press<EmployeeConfirmationWindow>("Content/YesButton");
             Assert.True(Play(() => GameManager.State.BlackJackCopId == cop.Id, 600), session.Log.ToString());
 
             // At the shift's end the day is ended, and the evening goes to the card table.
@@ -225,7 +225,7 @@ namespace Game.Tests
                         UnitInfoCard cop = Open<CarterBuyMessage>().GetComponentInChildren<UnitInfoCard>(true);
                         Assert.True(!cop.gameObject.activeSelf || cop.Employee != null);
                         carterBuys++;
-                        Player.Program.Call("CarterBuyMessage.Close");
+                        Press<CarterBuyMessage>("Content/CloseButton");
                     }
                     else if (shop != null && (bool)typeof(DayEndShopWindow).GetField("jacksTurn", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(shop))
                     {
@@ -240,7 +240,7 @@ namespace Game.Tests
                             owned = GameManager.State.Inventory.GetItemCount(bought);
                             Click(item);
                             Assert.Equal(owned + 1, GameManager.State.Inventory.GetItemCount(bought));
-                            Player.Program.Call("DayEndShopWindow.Close");
+                            Press<DayEndShopWindow>("Content/NextButton");
                         }
                     }
                     else
@@ -270,7 +270,7 @@ namespace Game.Tests
                     Answer();
                     if (Open<DayOffWindow>() != null)
                     {
-                        Player.Program.Call("DayOffWindow.Deny");
+                        Press<DayOffWindow>("Content/DenyButton");
                     }
                 }
                 return SceneName != "ShiftStart";
@@ -355,10 +355,10 @@ namespace Game.Tests
                 {
                     Assert.Equal(TextDatabase.Localize(key + "TEXT"), Text(dayOff, "Message"));
                     Assert.Equal(TextDatabase.Localize(key + "QUESTION"), Text(dayOff, "QuestionText"));
-                    Player.Program.Call("DayOffWindow.AskQuestion");
+                    Press<DayOffWindow>("Content/QuestionButton");
                     Assert.Equal(TextDatabase.Localize(key + (cop.IsTellingTruthForDayOff ? "TRUTH" : "LIE")), Text(dayOff, "Answer"));
                     Assert.NotEmpty(Text(dayOff, "Answer"));
-                    Player.Program.Call("DayOffWindow.Deny");
+                    Press<DayOffWindow>("Content/DenyButton");
                     asked = true;
                     return true;
                 }
@@ -366,7 +366,7 @@ namespace Game.Tests
                 {
                     Assert.Equal(TextDatabase.Localize("UREASON0011_MESSAGE2"), Text(offer, "Message"));
                     Assert.NotEmpty(Text(offer, "Message"));
-                    Player.Program.Call("EmployeeConfirmationWindow.OnYes");
+                    Press<EmployeeConfirmationWindow>("Content/YesButton");
                     offered = true;
                     return true;
                 }
@@ -391,7 +391,7 @@ namespace Game.Tests
                     return;
                 }
                 answered = Text(window, "Title") == TextDatabase.Localize("FryMessageTitle");
-                Player.Program.Call(yes ? "ConfirmationWithImageWindow.OnYes" : "ConfirmationWithImageWindow.OnNo");
+                Press(window, yes ? "Content/YesButton" : "Content/NoButton");
             });
             return answered && session.RunUntil(() => !ConfirmationWithImageWindow.AnyIsOpen, 600);
         }
@@ -436,7 +436,7 @@ namespace Game.Tests
             Assert.NotNull(over);
             Assert.Equal(TextDatabase.Localize("GameOverFryTitle"), Text(over, "Message"));
             Assert.Equal(TextDatabase.Localize("GameOverFryDescription"), Text(over, "Description"));
-            Player.Program.Call("GameOverWindow.GoToMainMenu");
+            Press<GameOverWindow>("Content/MainMenuButton");
             Assert.True(session.RunUntil(() => !GameLevelManager.IsLoading && Object.FindObjectOfType<MainMenu>() != null && !ScreenFade.IsFading, 1800), session.Log.ToString());
             GameSettings.Current.Tutorial = seen;
         }
@@ -475,7 +475,7 @@ namespace Game.Tests
             Assert.Equal(TextDatabase.Localize("GameOverTooFewCopsTitle"), ((TMPro.TextMeshProUGUI)typeof(GameOverWindow).GetField("Message", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(window)).text);
 
             // The game is over: its button leads back to the main menu.
-            Player.Program.Call("GameOverWindow.GoToMainMenu");
+            Press<GameOverWindow>("Content/MainMenuButton");
             Assert.True(session.RunUntil(() => !GameLevelManager.IsLoading && Object.FindObjectOfType<MainMenu>() != null && !ScreenFade.IsFading, 1800), session.Log.ToString());
             Assert.Null(GameManager.State);
             GameSettings.Current.Tutorial = seen;

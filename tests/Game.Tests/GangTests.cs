@@ -176,7 +176,7 @@ namespace Game.Tests
                 // A request that comes in meanwhile is turned down.
                 if (Open<ConfirmationWithImageWindow>() != null)
                 {
-                    Player.Program.Call("ConfirmationWithImageWindow.OnNo");
+                    Press<ConfirmationWithImageWindow>("Content/NoButton");
                 }
                 Answer();
             }), session.Log.ToString());

@@ -25,7 +25,7 @@ namespace Game.Tests
             // At its hour the offer comes up with the money it brings; the player takes it, and is told what he received.
             SkipTo(data.Time);
             Assert.True(Play(session, () => Open<ConfirmationWithImageWindow>() != null, 6000), session.Log.ToString());
-            Player.Program.Call("ConfirmationWithImageWindow.OnYes");
+            Press<ConfirmationWithImageWindow>("Content/YesButton");
             Assert.True(Play(session, () => Open<MoneyRecievedWindow>() != null, 600), session.Log.ToString());
             Assert.Equal(money + data.Choices[0].MoneyYes, GameManager.State.Jack.Money);
             Assert.True(GameManager.State.Employees.IsUsingBadTires);

@@ -65,8 +65,8 @@ namespace Game.Tests
                 session.RunUntil(() => false, 2);
             }
             Assert.True(Play(session, () => Open<SequenceCompletedPopup>() != null, 600), session.Log.ToString().Substring(logStart));
-            Player.Program.Call("SequenceCompletedPopup.Indict");
-            Player.Program.Call("SequenceCompletedPopup.Indict");
+            Press<SequenceCompletedPopup>("Content/IndictButton");
+            Press<SequenceCompletedPopup>("Content/IndictButton");
             Assert.True(Play(session, () => guilty.Indicted && !WindowManager.AnyWindowOpen, 600), session.Log.ToString().Substring(logStart));
             Assert.DoesNotContain("[Exception]", session.Log.ToString().Substring(logStart));
 

@@ -73,7 +73,7 @@ namespace Game.Tests
             ResourceCard card = MapCardList.Instance.GetComponentsInChildren<ResourceCard>().First(c => DispatchWindow.CurrentDispatch.CanAcceptCard(c) && Rested(c));
             Employee officer = (Employee)card.Resource;
             card.GetComponent<Button>().onClick.Invoke();
-            Player.Program.Call("InvestigationDispatchWindow.Send");
+            Press<InvestigationDispatchWindow>("Content/SendButton");
             Assert.True(call.OfficersSent);
 
             // On arrival the officer stays there; his report comes in as a message at the shift's end.
@@ -84,7 +84,7 @@ namespace Game.Tests
             // The report opens the investigation: its clues, its suspects and the frames the officer found.
             message.GetComponent<Button>().onClick.Invoke();
             Assert.True(Play(() => Open<InvestigationPreliminaryReportWindow>() != null, 600), Windows());
-            Player.Program.Call("InvestigationPreliminaryReportWindow.OpenInvestigation");
+            Press<InvestigationPreliminaryReportWindow>("Content/OpenButton");
             Assert.True(Play(() => Open<InvestigationScreen>() != null && Field<bool>(Open<InvestigationScreen>(), "isActive"), 600), Windows());
             Investigation investigation = GameManager.State.Investigations[data.Id];
             Assert.Contains(officer.Id, investigation.Cops.AllCopsIds);
@@ -110,7 +110,7 @@ namespace Game.Tests
                 Player.Program.Call("InvestigationMorningScreen.ChangeAction");
             }
             Assert.Equal(guilty.Version, (int)work.Action);
-            Player.Program.Call("InvestigationMorningScreen.StartTheDay");
+            Press<InvestigationMorningScreen>("Content/StartDayButton");
             // The radio room's tuning animation ends and the map follows.
             Assert.True(Play(() => SceneName == "RadioRoom", 1200), Windows());
             Player.Program.Call("RadioRoom.OnAnimationEnded");
@@ -127,7 +127,7 @@ namespace Game.Tests
             }
             message.GetComponent<Button>().onClick.Invoke();
             Assert.True(Play(() => Open<InvestigationProgressWindow>() != null, 600), Windows());
-            Player.Program.Call("InvestigationProgressWindow.OpenInvestigation");
+            Press<InvestigationProgressWindow>("Content/OpenButton");
             Assert.True(Play(() => (screen = Open<InvestigationScreen>()) != null && Field<bool>(screen, "isActive") && !Field<InvestigationFramePanelManager>(screen, "FramesManager").DoingAnimation, 600), Windows());
             InvestigationFramePanelManager frames = Field<InvestigationFramePanelManager>(screen, "FramesManager");
             Assert.Same(guilty, frames.CurrentSuspect);
@@ -139,8 +139,8 @@ namespace Game.Tests
                 session.RunUntil(() => false, 2);
             }
             Assert.True(Play(() => Open<SequenceCompletedPopup>() != null, 600), Windows());
-            Player.Program.Call("SequenceCompletedPopup.Indict");
-            Player.Program.Call("SequenceCompletedPopup.Indict");
+            Press<SequenceCompletedPopup>("Content/IndictButton");
+            Press<SequenceCompletedPopup>("Content/IndictButton");
             Assert.True(Play(() => guilty.Indicted && !WindowManager.AnyWindowOpen, 600), Windows());
             Assert.False(investigation.CanBeWorkedOn);
 
@@ -165,7 +165,7 @@ namespace Game.Tests
                     c.GetComponent<Button>().onClick.Invoke();
                 }
             }
-            Player.Program.Call("ArrestDispatchWindow.Send");
+            Press<ArrestDispatchWindow>("Content/SendButton");
             Assert.True(arrest.OfficersSent);
 
             // He is there in daytime: the arrest is reported, and the court is told.

@@ -24,7 +24,7 @@ namespace Game.Tests
             {
                 if (Open<DayEndShopWindow>() != null)
                 {
-                    Player.Program.Call("DayEndShopWindow.Close");
+                    Press<DayEndShopWindow>("Content/NextButton");
                 }
                 else if (!Object.FindObjectsOfType<BaseWindow>().Any(w => w.CompletelyOpen))
                 {
@@ -72,7 +72,7 @@ namespace Game.Tests
                 Assert.True(c.Employee.IsOrderedToWork);
                 return c.Employee.Id;
             }).ToArray();
-            Player.Program.Call("TomorrowShiftSelectWindow.EndDay");
+            Press<TomorrowShiftSelectWindow>("Content/Buttons/EndDayButton");
             Assert.True(Play(() => SceneName == "DayStart", 3000), session.Log.ToString());
             Assert.Equal(1, GameManager.GameSave.LastDay.Day);
             Assert.Equal(tabs, GameManager.GameSave.LastDay.Jack.Tabs);

@@ -19,6 +19,34 @@ namespace Game.Tests
             return window != null && window.CompletelyOpen ? window : null;
         }
 
+        /// <summary>The player clicks that button of the open window of that type (its path below the window); false when it isn't there.</summary>
+        public static bool Press<T>(string button) where T : Component
+        {
+            return Press(Object.FindObjectOfType<T>(), button);
+        }
+
+        /// <summary>The player clicks that button of the window (its path below the window); false when it isn't there.</summary>
+        public static bool Press(Component window, string button)
+        {
+            Transform target = window == null ? null : window.transform.Find(button);
+            if (target == null || !target.gameObject.activeInHierarchy)
+            {
+                return false;
+            }
+            StandIn.Pointer.Click(target.gameObject);
+            return true;
+        }
+
+        /// <summary>The text quest's confirm button, clicked where it takes the click (the panel the quest shows).</summary>
+        public static void ConfirmTextQuest()
+        {
+            Button confirm = Object.FindObjectOfType<TextQuestWindow>()?.GetComponentsInChildren<Button>().FirstOrDefault(b => b.name == "ConfirmButton" && b.interactable);
+            if (confirm != null)
+            {
+                StandIn.Pointer.Click(confirm.gameObject);
+            }
+        }
+
         /// <summary>
         /// At an open level-up window, its next button once the window lets it be pressed, else a click on a stat that can still
         /// rise (the window's officer spends his points; an awarded point rises by itself).
@@ -79,39 +107,43 @@ namespace Game.Tests
                 if (w is ConfirmationWithImageWindow)
                 {
                     // An offer that comes up during the day: the player turns it down.
-                    Player.Program.Call("ConfirmationWithImageWindow.OnNo");
+                    Press(w, "Content/NoButton");
                 }
                 else if (w is GenericWithChoicesWindow)
                 {
-                    Player.Program.Call("GenericWithChoicesWindow.OnChoice3");
+                    Press(w, "Content/Choice3Button");
                 }
                 else if (w is DispatchWindow dispatch && (bool)typeof(DispatchWindow).GetField("forced", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(dispatch))
                 {
                     // A dispatch the game forces on him (it has no close button): he sends officers one by one until it goes.
-                    MapCardList.Instance.GetComponentsInChildren<ResourceCard>().FirstOrDefault(c => DispatchWindow.CurrentDispatch.CanAcceptCard(c))?.GetComponent<Button>().onClick.Invoke();
-                    dispatch.Send();
+                    ResourceCard card = MapCardList.Instance.GetComponentsInChildren<ResourceCard>().FirstOrDefault(c => DispatchWindow.CurrentDispatch.CanAcceptCard(c));
+                    if (card != null)
+                    {
+                        StandIn.Pointer.Click(card.gameObject);
+                    }
+                    Press(dispatch, "Content/SendButton");
                 }
                 else if (w is GenericMessageWindow || w is EmployeeMessageWindow || w is EmployeeMessageWithoutStatsWindow || w is PerkEarnedWindow || w is CrimeReportWindow
                     || w is EmployeeDiedOrInjuredWindow || w is InvestigationResultsWindow || w is MoneyRecievedWindow || w is CopLoyaltyChangedWindow
                     || w is SniperMessageWindow || w is SimpleMessageWindow)
                 {
-                    Player.Program.Call(w.GetType().Name + ".Close");
+                    Press(w, "Content/CloseButton");
                 }
             }
             if (Open<DayOffWindow>() != null)
             {
-                Player.Program.Call("DayOffWindow.Deny");
+                Press<DayOffWindow>("Content/DenyButton");
             }
             PercyBrotherConfirmationWindow percy = Open<PercyBrotherConfirmationWindow>();
             if (percy != null)
             {
                 // He asks for leave: yes, then OK once the answer shows.
                 bool answered = percy.transform.Find("Content/Answer").GetComponent<TMPro.TextMeshProUGUI>().text.Length > 0;
-                percy.transform.Find(answered ? "Content/Ok" : "Content/Yes").GetComponent<Button>().onClick.Invoke();
+                Press(percy, answered ? "Content/Ok" : "Content/Yes");
             }
             if (Open<TutorialMessageWindow>() != null)
             {
-                Player.Program.Call("TutorialMessageWindow.Proceed");
+                Press<TutorialMessageWindow>("MessagePanel/ContinueButton");
                 return;
             }
             if (Open<ShiftInventoryScreen>() != null)

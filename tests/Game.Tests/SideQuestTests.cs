@@ -49,7 +49,7 @@ namespace Game.Tests
             }
             cops = DispatchWindow.CurrentDispatch.Resources.OfType<Employee>().ToArray();
             Assert.NotEmpty(cops);
-            Player.Program.Call("SideQuestDispatchWindow.Send");
+            Press<SideQuestDispatchWindow>("Content/SendButton");
             Assert.True(quest.OfficersSent);
             return quest;
         }
@@ -62,7 +62,7 @@ namespace Game.Tests
             {
                 if (Open<SideQuestReportWindow>() != null && Time.frameCount % 30 == 15)
                 {
-                    Player.Program.Call("SideQuestReportWindow.Close");
+                    Press<SideQuestReportWindow>("Content/CloseButton");
                 }
                 return !WindowManager.AnyWindowOpen && Object.FindObjectOfType<SideQuestReportWindow>()?.IsOpen != true;
             }, 3000), session.Log.ToString());
