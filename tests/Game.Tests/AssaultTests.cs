@@ -78,8 +78,72 @@ namespace Game.Tests
             Answer();
         }
 
+        /// <summary>The cop selected, a click on the cell, the radial menu's item of that action, and the action played out.</summary>
+        private void Use(Battle battle, Cop cop, int x, int y, TacticsActions action)
+        {
+            Select(session, battle, cop, Windows);
+            Assert.True(Choose(session, battle, x, y, action, Windows), Windows());
+            Assert.True(session.RunUntil(() => battle.GameEnded || cop.IsExecutingAction, 120), Windows());
+            Assert.True(session.RunUntil(() => battle.GameEnded || (!cop.IsExecutingAction && !battle.TacticsUI.ModalUIVisible), 2400), Windows());
+        }
+
+        /// <summary>
+        /// The circus raid as the player wins it. Its rules lose it once the alarm is up, and a shot or a guard who has seen a cop by
+        /// the start of his turn raises it. So in the first turn four cops go onto the barrels and the two with the most action points
+        /// wait beside the guards' room, out of their sight; in the next those two walk in and knife the leader and his guard. Then the
+        /// four barrels, the generator (usable once they are done) and the squad into the safe zone, where each cop leaves the map and
+        /// frees his cell for the next.
+        /// </summary>
+        private void WinTheCircus(Battle battle)
+        {
+            Cop[] cops = battle.Battleground.Cops.OfType<Cop>().OrderByDescending(c => c.MaxActionPointsCount).ThenByDescending(c => c.MaxMoveDistance).ToArray();
+            Enemy leader = battle.PhaseController.EnemyPhase.Leader;
+            Enemy guard = battle.Battleground.Enemies.OfType<Enemy>().First(e => e != leader);
+            SwitchData[] barrels = battle.StartData.SwitchList.Where(s => s.Id.StartsWith("Barrel")).ToArray();
+            SwitchData generator = battle.StartData.SwitchList.First(s => s.Id == "Generator");
+            for (int i = 0; i < barrels.Length; i++)
+            {
+                Walk(session, battle, cops[2 + i], barrels[i].X, barrels[i].Y, Windows);
+            }
+            Walk(session, battle, cops[0], 3, 2, Windows);
+            Walk(session, battle, cops[1], 2, 2, Windows);
+            EndTurns(session, battle, 1, Windows);
+            Walk(session, battle, cops[0], 5, 5, Windows);
+            Use(battle, cops[0], leader.GridX, leader.GridY, TacticsActions.Knife);
+            Walk(session, battle, cops[1], 6, 5, Windows);
+            Use(battle, cops[1], guard.GridX, guard.GridY, TacticsActions.Knife);
+            foreach (Cop cop in cops.Skip(2))
+            {
+                Use(battle, cop, cop.GridX, cop.GridY, TacticsActions.Interact);
+            }
+
+            // Then the generator and the safe zone: the cop on the goal uses the generator, else the cop nearest the goal walks there
+            // (as near as his move takes him); when nobody can, the turn ends.
+            var path = new System.Collections.Generic.List<CellData>();
+            for (int action = 0; action < 40 && !battle.GameEnded; action++)
+            {
+                CellData goal = battle.CircusMission.GeneratorSabotaged
+                    ? battle.grid.cells.First(c => c.Content == CellContent.SafeZone && battle.Battleground.GetObjectInCell(c.PositionX, c.PositionY) == null)
+                    : battle.grid.GetCellBy2DCoords(generator.X, generator.Y);
+                Cop on = cops.FirstOrDefault(c => !c.IsInSafeZone && c.GridX == goal.PositionX && c.GridY == goal.PositionY);
+                Cop walker = cops.Where(c => !c.IsInSafeZone && c.ActionPoints > 0).OrderBy(c => Distance(battle, battle.grid.GetCellBy2DCoords(c.GridX, c.GridY), goal.PositionX, goal.PositionY)).FirstOrDefault();
+                if (on != null && on.ActionPoints > 0)
+                {
+                    Use(battle, on, goal.PositionX, goal.PositionY, TacticsActions.Interact);
+                }
+                else if (on == null && walker != null && battle.Battleground.PathFinder.Search(battle.grid.GetCellBy2DCoords(walker.GridX, walker.GridY), goal, walker.MaxMoveDistance * walker.ActionPoints, false, path) > 0)
+                {
+                    Walk(session, battle, walker, goal.PositionX, goal.PositionY, Windows);
+                }
+                else if (on != null || walker == null || !Step(session, battle, walker, goal.PositionX, goal.PositionY, Windows))
+                {
+                    EndTurns(session, battle, 1, Windows);
+                }
+            }
+        }
+
         [Fact]
-        public void TheCircusRaidIsPlannedOnTheAssaultScreenAndPlayedOnItsLastDay()
+        public void TheCircusRaidIsPlannedOnTheAssaultScreenAndWonOnItsLastDay()
         {
             // The circus raid's last day, its special objective done on an earlier day; the shift is over, the player holds the
             // batons its slots ask for, the loot and money its informants want.
@@ -157,7 +221,7 @@ namespace Game.Tests
             Assert.Equal(6, Open<AssaultInventoryWindow>().GetComponentsInChildren<UnitInfoCard>().Length);
             Assert.True(StandIn.Pointer.Click("Content/Close"));
 
-            // With the checklist done Go opens: the raid is played with its six officers, until the circus mission's rules end it.
+            // With the checklist done Go opens: the raid is played with its six officers and won.
             Button go = screen.transform.Find("Content/NormalButtons/Go").GetComponent<Button>();
             Assert.True(Play(session, () => screen.HasFocus && go.interactable, 600, Decline), Windows());
             Assert.True(StandIn.Pointer.Click("NormalButtons/Go"));
@@ -168,8 +232,8 @@ namespace Game.Tests
             Assert.NotNull(battle.CircusMission);
             Player.Program.Call("TacticsStartScreen.Close");
             Assert.True(session.RunUntil(() => battle.GameStarted && battle.PhaseController.PlayerPhase.IsActive && !battle.PhaseController.PlayerPhase.IsPrepairing, 3000), Windows());
-            EndTurns(session, battle, 5, Windows);
-            Assert.True(battle.GameEnded, Windows());
+            WinTheCircus(battle);
+            Assert.True(battle.MissionSuccessfull && battle.CircusMission.GuyKilled && battle.CircusMission.GeneratorSabotaged, Windows());
             Assert.DoesNotContain("[Exception]", session.Log.ToString().Substring(logStart));
             GameLevelManager.LoadLevel("MainMenu", false, GameManager.GameOver);
             Assert.True(session.RunUntil(() => SceneName == "MainMenu" && !GameLevelManager.IsLoading && !ScreenFade.IsFading, 1200), session.Log.ToString());

@@ -64,6 +64,91 @@ namespace Game.Tests
             };
         }
 
+        /// <summary>True when the battle's camera shows the cell on the screen.</summary>
+        public static bool OnScreen(Battle battle, int x, int y)
+        {
+            Vector3 p = battle.CameraController.GameCamera.WorldToScreenPoint(battle.grid.GetCellBy2DCoords(x, y).PositionWorldSpace3D);
+            return p.x > 0f && p.x < Screen.width && p.y > 0f && p.y < Screen.height;
+        }
+
+        /// <summary>
+        /// Once the player can act, the cop is selected and the camera rests on him: a click on him where the camera shows him, else
+        /// Tab (the next cop, whom the camera turns to) until he is the one selected and shown.
+        /// </summary>
+        public static void Select(GameSession session, Battle battle, Cop cop, System.Func<string> state)
+        {
+            PlayerBattlePhase players = battle.PhaseController.PlayerPhase;
+            for (int i = 0; i <= 2 * players.UnitsCount; i++)
+            {
+                Assert.True(session.RunUntil(() => battle.GameEnded || (players.IsActive && !players.IsPrepairing && battle.InputManager.CanPlayerAct && !battle.TacticsUI.ModalUIVisible), 1200), state());
+                Assert.True(session.RunUntil(StillCamera(battle), 600), state());
+                Cop selected = players.SelectedUnit;
+                if (battle.GameEnded || (selected == cop && OnScreen(battle, cop.GridX, cop.GridY)))
+                {
+                    return;
+                }
+                if (selected != cop && OnScreen(battle, cop.GridX, cop.GridY))
+                {
+                    ClickCell(battle, cop.GridX, cop.GridY);
+                    Assert.True(session.RunUntil(() => players.SelectedUnit == cop, 60), state());
+                }
+                else
+                {
+                    Player.Program.Call("mouse 960 540");
+                    Player.Program.Call("press Tab");
+                    Assert.True(session.RunUntil(() => players.SelectedUnit != selected, 60), state());
+                }
+            }
+            Assert.Fail(state());
+        }
+
+        /// <summary>A click on the cell, then the radial menu's item of that action; false (the menu cancelled) when it has none that can be used.</summary>
+        public static bool Choose(GameSession session, Battle battle, int x, int y, TacticsActions action, System.Func<string> state)
+        {
+            ClickCell(battle, x, y);
+            RadialMenu menu = battle.TacticsUI.RadialMenu;
+            Assert.True(session.RunUntil(() => menu.CompletelyOpen, 300), state());
+            RadialMenuItem item = menu.GetComponentsInChildren<RadialMenuItem>().FirstOrDefault(i => !i.IsEmpty && i.IsActive && i.Action.ActionType == action);
+            if (item == null)
+            {
+                Player.Program.Call("press Cancel");
+                Assert.True(session.RunUntil(() => !battle.TacticsUI.ModalUIVisible, 300), state());
+                return false;
+            }
+            item.GetComponent<Button>().onClick.Invoke();
+            return true;
+        }
+
+        /// <summary>The walking distance from the cell to (x, y); 0 when there is no way.</summary>
+        public static float Distance(Battle battle, CellData cell, int x, int y)
+        {
+            return battle.Battleground.PathFinder.Search(cell, battle.grid.GetCellBy2DCoords(x, y), 20, true, new System.Collections.Generic.List<CellData>());
+        }
+
+        /// <summary>The cop selected, a click on the cell (x, y), and his walk there.</summary>
+        public static void Walk(GameSession session, Battle battle, Cop cop, int x, int y, System.Func<string> state)
+        {
+            Select(session, battle, cop, state);
+            ClickCell(battle, x, y);
+            Assert.True(session.RunUntil(() => cop.IsMoving, 60), state());
+            Assert.True(session.RunUntil(() => battle.GameEnded || (!cop.IsMoving && !cop.IsExecutingAction), 1200), state());
+        }
+
+        /// <summary>A walk to the free cell within the cop's move that is nearest (x, y) by the way there; false when none is nearer than where he stands.</summary>
+        public static bool Step(GameSession session, Battle battle, Cop cop, int x, int y, System.Func<string> state)
+        {
+            var path = new System.Collections.Generic.List<CellData>();
+            CellData from = battle.grid.GetCellBy2DCoords(cop.GridX, cop.GridY);
+            CellData best = battle.grid.cells.Where(c => battle.Battleground.GetObjectInCell(c.PositionX, c.PositionY) == null && c.Content != CellContent.SafeZone
+                && Distance(battle, c, x, y) > 0 && battle.Battleground.PathFinder.Search(from, c, cop.MaxMoveDistance, false, path) > 0).OrderBy(c => Distance(battle, c, x, y)).FirstOrDefault();
+            if (best == null || Distance(battle, best, x, y) >= Distance(battle, from, x, y))
+            {
+                return false;
+            }
+            Walk(session, battle, cop, best.PositionX, best.PositionY, state);
+            return true;
+        }
+
         /// <summary>What the player does about the windows the game puts in front of him, whichever of its branches it takes:
         /// reads messages, reports and results, keeps his officers at work, follows tutorials, gives out the shift's inventory, spends level-up points,
         /// goes on past a save message.</summary>

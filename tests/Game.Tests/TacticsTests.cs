@@ -51,7 +51,7 @@ namespace Game.Tests
             Enemy target = battle.Battleground.Enemies.OfType<Enemy>().FirstOrDefault(e => !Handled(e) && e.IsVisible && battle.Battleground.CanShoot(cop, e, cop.CurrentShotRange));
             if (target != null)
             {
-                if (!Choose(battle, target.GridX, target.GridY, TacticsActions.Gun))
+                if (!Choose(session, battle, target.GridX, target.GridY, TacticsActions.Gun, () => State(battle)))
                 {
                     return false;
                 }
@@ -93,65 +93,10 @@ namespace Game.Tests
             return true;
         }
 
-        /// <summary>A click on the cell, then the radial menu's item of that action; false (the menu cancelled) when it has none that can be used.</summary>
-        private bool Choose(Battle battle, int x, int y, TacticsActions action)
-        {
-            ClickCell(battle, x, y);
-            RadialMenu menu = battle.TacticsUI.RadialMenu;
-            Assert.True(session.RunUntil(() => menu.CompletelyOpen, 300), State(battle));
-            RadialMenuItem item = menu.GetComponentsInChildren<RadialMenuItem>().FirstOrDefault(i => !i.IsEmpty && i.IsActive && i.Action.ActionType == action);
-            if (item == null)
-            {
-                Player.Program.Call("press Cancel");
-                Assert.True(session.RunUntil(() => !battle.TacticsUI.ModalUIVisible, 300), State(battle));
-                return false;
-            }
-            item.GetComponent<Button>().onClick.Invoke();
-            return true;
-        }
-
-        /// <summary>Once the player can act, the cop is selected (a click on him) and the camera rests.</summary>
-        private void Select(Battle battle, Cop cop)
-        {
-            PlayerBattlePhase players = battle.PhaseController.PlayerPhase;
-            Assert.True(session.RunUntil(() => battle.GameEnded || (players.IsActive && !players.IsPrepairing && battle.InputManager.CanPlayerAct && !battle.TacticsUI.ModalUIVisible), 1200), State(battle));
-            if (players.SelectedUnit != cop)
-            {
-                Assert.True(session.RunUntil(StillCamera(battle), 600), State(battle));
-                ClickCell(battle, cop.GridX, cop.GridY);
-                Assert.True(session.RunUntil(() => players.SelectedUnit == cop, 60), State(battle));
-            }
-            Assert.True(session.RunUntil(StillCamera(battle), 600), State(battle));
-        }
-
         /// <summary>True when the cell is beside (x, y), with no wall between.</summary>
         private static bool Beside(Battle battle, int cellX, int cellY, int x, int y)
         {
             return Mathf.Abs(cellX - x) + Mathf.Abs(cellY - y) == 1 && Distance(battle, battle.grid.GetCellBy2DCoords(cellX, cellY), x, y) <= CellData.CellSize + 0.01f;
-        }
-
-        /// <summary>The walking distance from the cell to (x, y); 0 when there is no way.</summary>
-        private static float Distance(Battle battle, CellData cell, int x, int y)
-        {
-            return battle.Battleground.PathFinder.Search(cell, battle.grid.GetCellBy2DCoords(x, y), 20, true, new System.Collections.Generic.List<CellData>());
-        }
-
-        /// <summary>A click on the free cell within the cop's move that is nearest (x, y) by the way there; false when none is nearer than where he stands.</summary>
-        private bool Step(Battle battle, Cop cop, int x, int y)
-        {
-            var path = new System.Collections.Generic.List<CellData>();
-            CellData from = battle.grid.GetCellBy2DCoords(cop.GridX, cop.GridY);
-            CellData best = battle.grid.cells.Where(c => battle.Battleground.GetObjectInCell(c.PositionX, c.PositionY) == null && c.Content != CellContent.SafeZone
-                && Distance(battle, c, x, y) > 0 && battle.Battleground.PathFinder.Search(from, c, cop.MaxMoveDistance, false, path) > 0).OrderBy(c => Distance(battle, c, x, y)).FirstOrDefault();
-            if (best == null || Distance(battle, best, x, y) >= Distance(battle, from, x, y))
-            {
-                return false;
-            }
-            Select(battle, cop);
-            ClickCell(battle, best.PositionX, best.PositionY);
-            Assert.True(session.RunUntil(() => cop.IsMoving, 60), State(battle));
-            Assert.True(session.RunUntil(() => battle.GameEnded || (!cop.IsMoving && !cop.IsExecutingAction), 1200), State(battle));
-            return true;
         }
 
         /// <summary>
@@ -177,11 +122,11 @@ namespace Game.Tests
                 }
                 else if (next(cop))
                 {
-                    Select(battle, cop);
-                    Assert.True(Choose(battle, leader.GridX, leader.GridY, TacticsActions.Arrest), State(battle));
+                    Select(session, battle, cop, () => State(battle));
+                    Assert.True(Choose(session, battle, leader.GridX, leader.GridY, TacticsActions.Arrest, () => State(battle)), State(battle));
                     Assert.True(session.RunUntil(() => battle.GameEnded || (!cop.IsExecutingAction && !battle.TacticsUI.ModalUIVisible), 2400), State(battle));
                 }
-                else if (!Step(battle, cop, leader.GridX, leader.GridY))
+                else if (!Step(session, battle, cop, leader.GridX, leader.GridY, () => State(battle)))
                 {
                     stuck.Add(cop);
                 }
@@ -195,14 +140,14 @@ namespace Game.Tests
             {
                 return;
             }
-            Select(battle, carrier);
-            Assert.True(Choose(battle, carrier.GridX, carrier.GridY, TacticsActions.Carry), State(battle));
+            Select(session, battle, carrier, () => State(battle));
+            Assert.True(Choose(session, battle, carrier.GridX, carrier.GridY, TacticsActions.Carry, () => State(battle)), State(battle));
             Assert.True(session.RunUntil(() => battle.InputManager.IsChoosingCarryArea, 60), State(battle));
             ClickCell(battle, leader.GridX, leader.GridY);
             Assert.True(session.RunUntil(() => battle.GameEnded || (carrier.IsCarrying && !carrier.IsExecutingAction), 1200), State(battle));
             for (int action = 0; action < 12 && !battle.GameEnded && carrier.IsCarrying && !Beside(battle, carrier.GridX, carrier.GridY, safe.PositionX, safe.PositionY); action++)
             {
-                if (carrier.ActionPoints == 0 || !Step(battle, carrier, safe.PositionX, safe.PositionY))
+                if (carrier.ActionPoints == 0 || !Step(session, battle, carrier, safe.PositionX, safe.PositionY, () => State(battle)))
                 {
                     EndTurns(session, battle, 1, () => State(battle));
                 }
@@ -215,8 +160,8 @@ namespace Game.Tests
             {
                 return;
             }
-            Select(battle, carrier);
-            Assert.True(Choose(battle, carrier.GridX, carrier.GridY, TacticsActions.PutDown), State(battle));
+            Select(session, battle, carrier, () => State(battle));
+            Assert.True(Choose(session, battle, carrier.GridX, carrier.GridY, TacticsActions.PutDown, () => State(battle)), State(battle));
             Assert.True(session.RunUntil(() => battle.InputManager.IsChoosingCarryArea, 60), State(battle));
             ClickCell(battle, safe.PositionX, safe.PositionY);
             Assert.True(session.RunUntil(() => battle.GameEnded, 1200), State(battle));
