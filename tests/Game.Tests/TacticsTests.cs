@@ -167,16 +167,32 @@ namespace Game.Tests
             Assert.True(session.RunUntil(() => battle.GameEnded, 1200), State(battle));
         }
 
+        /// <summary>A new game on that day, sending that many of its officers to the mission, whose scene is loaded.</summary>
+        private void LoadMission(int day, string id, string scene, int cops)
+        {
+            StartNewGameOnDay(session, day);
+            GameManager.State.Tactics.Clear();
+            GameManager.State.Tactics.Id = id;
+            GameManager.State.Tactics.Cops.AddRange(GameManager.State.Employees.Employees.Where(e => e.IsAvailable).Take(cops));
+            GameLevelManager.LoadLevel(scene);
+        }
+
+        /// <summary>Once the battle's start screen is up, it is closed, until the player's first turn.</summary>
+        private Battle Started()
+        {
+            Battle battle = null;
+            Assert.True(session.RunUntil(() => (battle = Object.FindObjectOfType<Battle>()) != null && battle.Initialized && Open<TacticsStartScreen>() != null, 3000), session.Log.ToString());
+            Player.Program.Call("TacticsStartScreen.Close");
+            Assert.True(session.RunUntil(() => battle.GameStarted && battle.PhaseController.PlayerPhase.IsActive && !battle.PhaseController.PlayerPhase.IsPrepairing, 3000), State(battle));
+            return battle;
+        }
+
         [Fact]
         public void WoodsmensLeaderIsArrestedCarriedToTheSafeZoneAndTheMissionWon()
         {
             session.RunUntil(() => !GameLevelManager.IsLoading && !ScreenFade.IsFading, 600);
             int logStart = session.Log.ToString().Length;
-            StartNewGameOnDay(session, 10);
-            GameManager.State.Tactics.Clear();
-            GameManager.State.Tactics.Id = "WOODSMEN";
-            GameManager.State.Tactics.Cops.AddRange(GameManager.State.Employees.Employees.Where(e => e.IsAvailable).Take(4));
-            GameLevelManager.LoadLevel("Woodsmen");
+            LoadMission(10, "WOODSMEN", "Woodsmen", 4);
             // A lost battle is played again, as the game offers.
             Battle battle = null;
             for (int attempt = 0; attempt < 8 && !(battle != null && battle.MissionSuccessfull); attempt++)
@@ -187,13 +203,34 @@ namespace Game.Tests
                     Player.Program.Call("ConfirmationWithImageWindow.OnYes");
                     session.RunUntil(() => Object.FindObjectOfType<Battle>() != battle, 1800);
                 }
-                Assert.True(session.RunUntil(() => (battle = Object.FindObjectOfType<Battle>()) != null && battle.Initialized && Open<TacticsStartScreen>() != null, 3000), session.Log.ToString());
-                Player.Program.Call("TacticsStartScreen.Close");
-                Assert.True(session.RunUntil(() => battle.GameStarted && battle.PhaseController.PlayerPhase.IsActive && !battle.PhaseController.PlayerPhase.IsPrepairing, 3000), State(battle));
+                battle = Started();
                 ArrestAndCarry(battle);
             }
             Engine.MousePosition = null;
             Assert.True(battle.PhaseController.EnemyPhase.Leader.IsInSafeZone && battle.MissionSuccessfull, State(battle));
+            Assert.DoesNotContain("[Exception]", session.Log.ToString().Substring(logStart));
+            GameLevelManager.LoadLevel("MainMenu", false, GameManager.GameOver);
+            Assert.True(session.RunUntil(() => SceneName == "MainMenu" && !GameLevelManager.IsLoading && !ScreenFade.IsFading, 1200), session.Log.ToString());
+        }
+
+        [Fact]
+        public void AStunGrenadeThrownIntoTheCircusGuardsRoomStunsThem()
+        {
+            session.RunUntil(() => !GameLevelManager.IsLoading && !ScreenFade.IsFading, 600);
+            int logStart = session.Log.ToString().Length;
+            LoadMission(38, "TIEASSAULT", "TieAssault", 6);
+            Battle battle = Started();
+
+            // The cop with a stun grenade walks up to the room's door, chooses the grenade on himself and clicks where it lands, by both guards.
+            Cop cop = battle.Battleground.Cops.OfType<Cop>().First(c => c.Items.Contains(TacticsItems.StunGrenade));
+            Walk(session, battle, cop, 5, 2, () => State(battle));
+            Select(session, battle, cop, () => State(battle));
+            Assert.True(Choose(session, battle, cop.GridX, cop.GridY, TacticsActions.StunGrenade, () => State(battle)), State(battle));
+            Assert.True(session.RunUntil(() => battle.InputManager.IsThrowing, 120) && session.RunUntil(StillCamera(battle), 600), State(battle));
+            ClickCell(battle, 5, 5);
+            Assert.True(session.RunUntil(() => cop.IsExecutingAction, 120) && session.RunUntil(() => !cop.IsExecutingAction, 1200), State(battle));
+            Assert.DoesNotContain(TacticsItems.StunGrenade, cop.Items);
+            Assert.All(battle.Battleground.Enemies, e => Assert.True(e.RemainingStunnedTurns > 0, State(battle)));
             Assert.DoesNotContain("[Exception]", session.Log.ToString().Substring(logStart));
             GameLevelManager.LoadLevel("MainMenu", false, GameManager.GameOver);
             Assert.True(session.RunUntil(() => SceneName == "MainMenu" && !GameLevelManager.IsLoading && !ScreenFade.IsFading, 1200), session.Log.ToString());
