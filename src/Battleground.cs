@@ -1,21 +1,27 @@
 using System;
 using System.Collections.Generic;
+using System.Threading;
 using UnityEngine;
 
 public class Battleground
 {
-    private readonly List<int> rayCastEdges = new List<int>();
+    // The fog of war works out what the cops see on a pool thread (TacticsFogOfWar.StartUpdatingForCop) while the game goes on
+    // casting rays here, so each thread casts with its own ray caster and lists.
+    private readonly ThreadLocal<List<int>> rayCastEdgeLists = new ThreadLocal<List<int>>(() => new List<int>());
+    private List<int> rayCastEdges => rayCastEdgeLists.Value;
     private readonly List<TacticsObject> tempObjects = new List<TacticsObject>();
     private readonly List<TacticsObject> newVisibleObjects = new List<TacticsObject>();
     private readonly List<CellData> path = new List<CellData>();
     private readonly List<TacticsUnit> tempUnitList = new List<TacticsUnit>();
     private readonly List<int> edgesAroundCell = new List<int>();
     private readonly List<int> shootingBlockages = new List<int>();
-    private readonly List<CoverOpening> shootingOpenings = new List<CoverOpening>();
+    private readonly ThreadLocal<List<CoverOpening>> shootingOpeningLists = new ThreadLocal<List<CoverOpening>>(() => new List<CoverOpening>());
+    private List<CoverOpening> shootingOpenings => shootingOpeningLists.Value;
     private Battle battle;
     private TacticsRoof[] roofs;
     private TacticsRoomLighting roomLighting;
-    private GridRayCaster rayCaster;
+    private ThreadLocal<GridRayCaster> rayCasters;
+    private GridRayCaster rayCaster => rayCasters.Value;
     private Dictionary<int, TacticsDoor> doors;
     private Dictionary<int, TacticsDoorWindow> windows;
     private UnitCover unitTempCover;
@@ -43,7 +49,7 @@ public class Battleground
         roomLighting.Initialize(this);
 
         this.PathFinder = new PathFinder(grid);
-        rayCaster = new GridRayCaster(grid);
+        rayCasters = new ThreadLocal<GridRayCaster>(() => new GridRayCaster(grid));
         Objects = new List<TacticsObject>();
         Units = new List<TacticsUnit>();
         Enemies = new List<TacticsUnit>();

@@ -205,6 +205,8 @@ namespace Game.Tests
                 }
                 battle = Started();
                 ArrestAndCarry(battle);
+                // When he is left where nobody fit can carry him, the battle is played out to its turn limit.
+                EndTurns(session, battle, 6, () => State(battle));
             }
             Engine.MousePosition = null;
             Assert.True(battle.PhaseController.EnemyPhase.Leader.IsInSafeZone && battle.MissionSuccessfull, State(battle));
