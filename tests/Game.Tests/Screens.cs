@@ -100,8 +100,7 @@ namespace Game.Tests
                 }
                 else
                 {
-                    Player.Program.Call("mouse 960 540");
-                    Player.Program.Call("press Tab");
+                    Assert.True(PlayLines("mouse 960 540", "press Tab"), state());
                     Assert.True(session.RunUntil(() => players.SelectedUnit != selected, 60), state());
                 }
             }
