@@ -164,13 +164,13 @@ namespace Game.Tests
                 MessageListItem unread = Object.FindObjectsOfType<MessageListItem>().FirstOrDefault();
                 if (unread != null && Time.frameCount % 30 == 15 && !Object.FindObjectsOfType<BaseWindow>().Any(w => w.IsOpen))
                 {
-                    typeof(MessageListItem).GetMethod("OnClick", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(unread, null);
+                    StandIn.Pointer.Click(unread.gameObject);
                 }
                 return SceneName == "Map" && Object.FindObjectOfType<MapTopPanel>() is MapTopPanel panel && panel.EndTheDayVisible && MessageList.Instance.NumUnreadMessages == 0;
             }, 3000, Decline), Windows());
 
             // Ending the day opens the raid on the assault screen: the deadline is today.
-            Object.FindObjectOfType<EndTheDayButton>().GetComponent<Button>().onClick.Invoke();
+            StandIn.Pointer.Click(Object.FindObjectOfType<EndTheDayButton>().gameObject);
             AssaultScreen screen = null;
             Assert.True(Play(session, () => (screen = Open<AssaultScreen>()) != null && screen.HasFocus, 1200, Decline), Windows());
             Assert.Equal(TextDatabase.Localize("FinalAssaultDayTitle"), screen.transform.Find("Content/Deadline").GetComponent<TMPro.TextMeshProUGUI>().text.Split('>').Last());
@@ -207,7 +207,7 @@ namespace Game.Tests
                 {
                     ResourceCard card = OverlayCardList.Instance.GetComponentsInChildren<ResourceCard>()
                         .First(c => c.Resource is Employee e && e.Stats.IsLoyal && !raid.IsCopAssigned(e) && entry.CopQualifiedForAny(e));
-                    card.GetComponent<Button>().onClick.Invoke();
+                    StandIn.Pointer.Click(card.gameObject);
                     Assert.True(Play(session, () => Open<TutorialMessageWindow>() == null, 600, Decline), Windows());
                 }
                 Assert.Equal(3, entry.NumCops);

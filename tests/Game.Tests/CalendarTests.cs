@@ -39,7 +39,7 @@ namespace Game.Tests
             Assert.True(session.RunUntil(() => (calendar = Open<CalendarWindow>()) != null, 600), session.Log.ToString());
             CalendarDayButton third = calendar.transform.Find("Content/Months/November").GetComponentsInChildren<CalendarDayButton>()
                 .Single(b => b.GetComponentInChildren<TMPro.TextMeshProUGUI>().text == "3");
-            third.GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+            StandIn.Pointer.Click(third.gameObject);
             Assert.True(StandIn.Pointer.Click("Content/Load"));
             Assert.True(session.RunUntil(() => Open<ConfirmationWindow>() != null, 600), session.Log.ToString());
             Press<ConfirmationWindow>("Content/YesButton");

@@ -33,7 +33,7 @@ namespace Game.Tests
                 Screens.ToTheMainMenu(session);
                 GameObject button = GameObject.Find("UpdateDataButton");
                 Assert.Equal("Update Data", button.GetComponentInChildren<TMPro.TextMeshProUGUI>().text);
-                button.GetComponent<Button>().onClick.Invoke();
+                StandIn.Pointer.Click(button.gameObject);
 
                 // The answers come over the network in real time; frames are paced to them.
                 bool answered = session.RunUntil(() => { System.Threading.Thread.Sleep(5); return connector.IsDone && connector.CurrentStatus == "Data Retrieved!"; }, 2000);

@@ -52,7 +52,7 @@ namespace Game.Tests
             {
                 if (Object.FindObjectOfType<DispatchWindow>() == null && Open<TutorialMessageWindow>() == null)
                 {
-                    item.GetComponent<Button>().onClick.Invoke();
+                    StandIn.Pointer.Click(item.gameObject);
                 }
                 return Open<CrimeDispatchWindow>() != null;
             }, 1200), session.Log.ToString());
@@ -62,7 +62,7 @@ namespace Game.Tests
             Assert.True(Play(() => (card = MapCardList.Instance.GetComponentsInChildren<ResourceCard>().FirstOrDefault(c => DispatchWindow.CurrentDispatch.CanAcceptCard(c))) != null, 600),
                 string.Join(",", MapCardList.Instance.GetComponentsInChildren<ResourceCard>().Select(c => c.Resource + ":" + c.IsInteractable + ":" + (c.Resource as Employee)?.Stats.IsLoyal + ":" + c.Resource.IsOnAMission)));
             Employee cop = (Employee)card.Resource;
-            card.GetComponent<Button>().onClick.Invoke();
+            StandIn.Pointer.Click(card.gameObject);
             Assert.Contains(cop, DispatchWindow.CurrentDispatch.Resources);
             Press<CrimeDispatchWindow>("Content/SendButton");
             Assert.True(crime.OfficersSent);

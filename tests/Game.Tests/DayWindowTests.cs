@@ -59,7 +59,7 @@ namespace Game.Tests
             Assert.Equal(2, copCards.Length);
             foreach (ResourceCard card in copCards.Append(sniperCard))
             {
-                card.GetComponent<Button>().onClick.Invoke();
+                StandIn.Pointer.Click(card.gameObject);
             }
             Assert.Equal(copCards.Select(c => c.Resource).Append(sniper), DispatchWindow.CurrentDispatch.Resources);
             Press<CrimeDispatchWindow>("Content/SendButton");
@@ -95,7 +95,7 @@ namespace Game.Tests
             {
                 if (Object.FindObjectOfType<DispatchWindow>()?.IsOpen != true && !WindowManager.AnyWindowOpen)
                 {
-                    item.GetComponent<Button>().onClick.Invoke();
+                    StandIn.Pointer.Click(item.gameObject);
                 }
                 return Open<CrimeDispatchWindow>() != null;
             }, 1200), session.Log.ToString());
@@ -112,7 +112,7 @@ namespace Game.Tests
             Crime crime = OpenTheFirstCrime();
             foreach (Employee cop in team)
             {
-                MapCardList.Instance.GetComponentsInChildren<ResourceCard>().Single(c => c.Resource == cop).GetComponent<Button>().onClick.Invoke();
+                StandIn.Pointer.Click(MapCardList.Instance.GetComponentsInChildren<ResourceCard>().Single(c => c.Resource == cop).gameObject);
             }
             Assert.Equal(team, DispatchWindow.CurrentDispatch.Resources);
             Player.Program.Call("CrimeDispatchWindow.Send");
@@ -197,7 +197,7 @@ namespace Game.Tests
             Employee cop = GameManager.State.Employees.Employees.Single(e => e.FullName == message.Message);
 
             // The player reads it: the cop's card asks him to play, and he says yes.
-            typeof(MessageListItem).GetMethod("OnClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(message, null);
+            StandIn.Pointer.Click(message.gameObject);
             Assert.True(Play(() => Open<EmployeeConfirmationWindow>() != null, 600), session.Log.ToString());
             Assert.Same(cop, Open<EmployeeConfirmationWindow>().GetComponentInChildren<UnitInfoCard>().Employee);
             Press<EmployeeConfirmationWindow>("Content/YesButton");
@@ -212,11 +212,11 @@ namespace Game.Tests
                 MessageListItem unread = Object.FindObjectsOfType<MessageListItem>().FirstOrDefault();
                 if (Time.frameCount % 30 == 15 && unread != null && !WindowManager.AnyWindowOpen)
                 {
-                    unread.GetComponent<Button>().onClick.Invoke();
+                    StandIn.Pointer.Click(unread.gameObject);
                 }
                 return (panel = Object.FindObjectOfType<MapTopPanel>()) != null && panel.EndTheDayVisible && MessageList.Instance.NumUnreadMessages == 0 && !WindowManager.AnyWindowOpen;
             }, 3000), $"{MessageList.Instance.NumUnreadMessages} {string.Join(",", Object.FindObjectsOfType<BaseWindow>().Where(w => w.IsOpen).Select(w => w.name))}");
-            Object.FindObjectOfType<EndTheDayButton>().GetComponent<Button>().onClick.Invoke();
+            StandIn.Pointer.Click(Object.FindObjectOfType<EndTheDayButton>().gameObject);
             Assert.True(Play(() => SceneName == "BlackJack" && !GameLevelManager.IsLoading, 1200), session.Log.ToString());
             BackToTheMainMenu(session, seen);
         }

@@ -42,7 +42,7 @@ namespace Game.Tests
                 Assert.True(session.RunUntil(() => (questions = screen.GetComponentsInChildren<GangInterrogationButton>()).Length == 3, 600), session.Log.ToString().Substring(logStart));
                 TMPro.TextMeshProUGUI answer = screen.transform.Find("Content/Answer/Text").GetComponent<TMPro.TextMeshProUGUI>();
                 string before = answer.text;
-                questions[0].GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+                StandIn.Pointer.Click(questions[0].gameObject);
                 Assert.True(session.RunUntil(() => answer.text != before, 600));
                 // A key press goes on to the next questions.
                 Assert.True(session.RunUntil(() =>
@@ -103,7 +103,7 @@ namespace Game.Tests
             // Affairs lists the gang; its card opens the gang screen with its five members, the first one arrested.
             BaseWindowSingleton<AffairsScreen>.Instance.OpenGangs();
             Assert.True(Play(session, () => Open<GangsListScreen>() != null, 600), session.Log.ToString().Substring(logStart));
-            Open<GangsListScreen>().GetComponentsInChildren<UnityEngine.UI.Button>()[0].onClick.Invoke();
+            StandIn.Pointer.Click(Open<GangsListScreen>().GetComponentsInChildren<UnityEngine.UI.Button>()[0].gameObject);
             GangScreen screen = null;
             Assert.True(Play(session, () => (screen = Open<GangScreen>()) != null, 600), session.Log.ToString().Substring(logStart));
             GangFrame[] frames = screen.GetComponentsInChildren<GangFrame>();
@@ -116,7 +116,7 @@ namespace Game.Tests
             GangInterrogationButton[] questions = null;
             Assert.True(Play(session, () => (interrogation = Open<GangInterrogationScreen>()) != null
                 && (questions = interrogation.GetComponentsInChildren<GangInterrogationButton>()).Length == 3, 1200, AnswerGangWindows), session.Log.ToString().Substring(logStart));
-            questions.First(q => q.GetComponentInChildren<TMPro.TextMeshProUGUI>().text != TextDatabase.Localize("WOODSMEN_1_QUESTION1_1")).GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+            StandIn.Pointer.Click(questions.First(q => q.GetComponentInChildren<TMPro.TextMeshProUGUI>().text != TextDatabase.Localize("WOODSMEN_1_QUESTION1_1")).gameObject);
             Assert.True(Play(session, () =>
             {
                 if (Time.frameCount % 30 == 15)

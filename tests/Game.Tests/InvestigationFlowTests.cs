@@ -66,13 +66,13 @@ namespace Game.Tests
             {
                 if (Object.FindObjectOfType<DispatchWindow>() == null && Open<TutorialMessageWindow>() == null)
                 {
-                    item.GetComponent<Button>().onClick.Invoke();
+                    StandIn.Pointer.Click(item.gameObject);
                 }
                 return Open<InvestigationDispatchWindow>() != null;
             }, 1200), Windows());
             ResourceCard card = MapCardList.Instance.GetComponentsInChildren<ResourceCard>().First(c => DispatchWindow.CurrentDispatch.CanAcceptCard(c) && Rested(c));
             Employee officer = (Employee)card.Resource;
-            card.GetComponent<Button>().onClick.Invoke();
+            StandIn.Pointer.Click(card.gameObject);
             Press<InvestigationDispatchWindow>("Content/SendButton");
             Assert.True(call.OfficersSent);
 
@@ -82,7 +82,7 @@ namespace Game.Tests
             Assert.True(GameManager.State.ShiftFinished);
 
             // The report opens the investigation: its clues, its suspects and the frames the officer found.
-            message.GetComponent<Button>().onClick.Invoke();
+            StandIn.Pointer.Click(message.gameObject);
             Assert.True(Play(() => Open<InvestigationPreliminaryReportWindow>() != null, 600), Windows());
             Press<InvestigationPreliminaryReportWindow>("Content/OpenButton");
             Assert.True(Play(() => Open<InvestigationScreen>() != null && Field<bool>(Open<InvestigationScreen>(), "isActive"), 600), Windows());
@@ -101,7 +101,7 @@ namespace Game.Tests
             Assert.True(Play(() => SceneName == "InvestigationMorning" && Open<InvestigationMorningScreen>() != null && OverlayCardList.Instance.IsFullyOpen, 1200), Windows());
             Assert.True(Play(() => (card = OverlayCardList.Instance.GetComponentsInChildren<ResourceCard>().FirstOrDefault(c => c.Resource is Employee && c.IsInteractable)) != null, 600), Windows());
             Employee detective = (Employee)card.Resource;
-            card.GetComponent<Button>().onClick.Invoke();
+            StandIn.Pointer.Click(card.gameObject);
             InvestigationWorkItem work = investigation.Cops[detective.Id];
             Assert.NotNull(work);
             SuspectInvestigation guilty = investigation.Suspects.Single(s => s.IsGuilty);
@@ -125,7 +125,7 @@ namespace Game.Tests
             {
                 guilty.AddFrame(frame);
             }
-            message.GetComponent<Button>().onClick.Invoke();
+            StandIn.Pointer.Click(message.gameObject);
             Assert.True(Play(() => Open<InvestigationProgressWindow>() != null, 600), Windows());
             Press<InvestigationProgressWindow>("Content/OpenButton");
             Assert.True(Play(() => (screen = Open<InvestigationScreen>()) != null && Field<bool>(screen, "isActive") && !Field<InvestigationFramePanelManager>(screen, "FramesManager").DoingAnimation, 600), Windows());
@@ -151,7 +151,7 @@ namespace Game.Tests
             {
                 if (Object.FindObjectOfType<DispatchWindow>() == null && Open<TutorialMessageWindow>() == null)
                 {
-                    item.GetComponent<Button>().onClick.Invoke();
+                    StandIn.Pointer.Click(item.gameObject);
                 }
                 return Open<ArrestDispatchWindow>() != null;
             }, 1200), Windows());
@@ -162,7 +162,7 @@ namespace Game.Tests
                 if (points < arrest.Professionalism)
                 {
                     points += ((Employee)c.Resource).Stats.Professionalism;
-                    c.GetComponent<Button>().onClick.Invoke();
+                    StandIn.Pointer.Click(c.gameObject);
                 }
             }
             Press<ArrestDispatchWindow>("Content/SendButton");
@@ -171,7 +171,7 @@ namespace Game.Tests
             // He is there in daytime: the arrest is reported, and the court is told.
             Assert.True(Play(() => (message = Object.FindObjectsOfType<MessageListItem>().FirstOrDefault(m => m.Title == arrest.Title)) != null, 12000), Windows());
             Assert.True(guilty.IsArrested);
-            message.GetComponent<Button>().onClick.Invoke();
+            StandIn.Pointer.Click(message.gameObject);
             Assert.True(Play(() => read.Contains(TextDatabase.Localize("InvestigationTrialTitle")) && !WindowManager.AnyWindowOpen, 1200), Windows());
 
             // The day after, the court's verdict comes: guilty; the case is closed.

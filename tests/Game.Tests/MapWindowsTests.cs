@@ -247,15 +247,15 @@ namespace Game.Tests
             {
                 if (DispatchWindow.CurrentDispatch == null)
                 {
-                    item.GetComponent<Button>().onClick.Invoke();
+                    StandIn.Pointer.Click(item.gameObject);
                 }
                 return DispatchWindow.CurrentDispatch != null && DispatchWindow.CurrentDispatch.CompletelyOpen;
             }, 1200), session.Log.ToString());
             ResourceCard[] cards = MapCardList.Instance.GetComponentsInChildren<ResourceCard>();
-            cards.First(c => c.Resource is Employee e && e.IsAvailable && fits(e) && DispatchWindow.CurrentDispatch.CanAcceptCard(c)).GetComponent<Button>().onClick.Invoke();
+            StandIn.Pointer.Click(cards.First(c => c.Resource is Employee e && e.IsAvailable && fits(e) && DispatchWindow.CurrentDispatch.CanAcceptCard(c)).gameObject);
             foreach (Employee cop in cops)
             {
-                cards.First(c => c.Resource == cop).GetComponent<Button>().onClick.Invoke();
+                StandIn.Pointer.Click(cards.First(c => c.Resource == cop).gameObject);
             }
             Assignment sent = (Assignment)call.GetValue(item);
             Player.Program.Call(window + ".Send");

@@ -58,7 +58,7 @@ namespace Game.Tests
             // The map offers to end the day; ShiftEnd counts the day's tabs, opens the shop, then tomorrow's shift.
             MapTopPanel panel = null;
             Assert.True(session.RunUntil(() => SceneName == "Map" && (panel = Object.FindObjectOfType<MapTopPanel>()) != null && panel != old && panel.EndTheDayVisible && MessageList.Instance.NumUnreadMessages == 0, 3000), session.Log.ToString());
-            Object.FindObjectOfType<EndTheDayButton>().GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+            StandIn.Pointer.Click(Object.FindObjectOfType<EndTheDayButton>().gameObject);
             Assert.True(session.RunUntil(() => SceneName == "ShiftEnd", 600), session.Log.ToString());
             Assert.True(Play(() => Open<TomorrowShiftSelectWindow>() != null && WindowManager.TopMostWindow is TomorrowShiftSelectWindow && Object.FindObjectsOfType<UnitInfoCard>().Length > 0, 6000), session.Log.ToString());
             Assert.False(GameManager.DayStarted);
@@ -68,7 +68,7 @@ namespace Game.Tests
             // Two officers are picked for tomorrow; ending the day saves it at the checkpoint and starts day 2.
             string[] picked = Object.FindObjectsOfType<UnitInfoCard>().Where(c => c.Employee != null).Take(2).Select(c =>
             {
-                typeof(UIListItem).GetMethod("OnClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(c, null);
+                StandIn.Pointer.Click(c.gameObject);
                 Assert.True(c.Employee.IsOrderedToWork);
                 return c.Employee.Id;
             }).ToArray();

@@ -148,7 +148,7 @@ namespace Game.Tests
                 Assert.True(session.RunUntil(() => !battle.TacticsUI.ModalUIVisible, 300), state());
                 return false;
             }
-            item.GetComponent<Button>().onClick.Invoke();
+            StandIn.Pointer.Click(item.gameObject);
             return true;
         }
 

@@ -36,7 +36,7 @@ namespace Game.Tests
             {
                 if (Object.FindObjectOfType<DispatchWindow>() == null || !Object.FindObjectOfType<DispatchWindow>().IsOpen)
                 {
-                    item.GetComponent<Button>().onClick.Invoke();
+                    StandIn.Pointer.Click(item.gameObject);
                 }
                 return Open<SideQuestDispatchWindow>() != null;
             }, 1200), session.Log.ToString());
@@ -45,7 +45,7 @@ namespace Game.Tests
             ResourceCard[] cards = MapCardList.Instance.GetComponentsInChildren<ResourceCard>().Where(c => c.Resource is Employee e && e.Stats.IsLoyal && DispatchWindow.CurrentDispatch.CanAcceptCard(c)).ToArray();
             foreach (ResourceCard card in cards.OrderByDescending(c => stat == Characteristics.None ? 0 : ((Employee)c.Resource).Stats[stat]).Take(quest.NumCops))
             {
-                card.GetComponent<Button>().onClick.Invoke();
+                StandIn.Pointer.Click(card.gameObject);
             }
             cops = DispatchWindow.CurrentDispatch.Resources.OfType<Employee>().ToArray();
             Assert.NotEmpty(cops);
@@ -90,7 +90,7 @@ namespace Game.Tests
 
             // The report opens from the message list; closing it pays the reward.
             MessageListItem message = Object.FindObjectsOfType<MessageListItem>().First(m => m.Message == quest.Name);
-            typeof(MessageListItem).GetMethod("OnClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(message, null);
+            StandIn.Pointer.Click(message.gameObject);
             ReadTheReport();
             Assert.Equal(money + (quest.IsSuccessfull ? data.Money : 0), GameManager.State.Jack.Money);
             Assert.True(quest.IsSuccessfull);

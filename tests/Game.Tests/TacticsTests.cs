@@ -273,13 +273,13 @@ namespace Game.Tests
             {
                 if (Object.FindObjectOfType<DispatchWindow>() == null || !Object.FindObjectOfType<DispatchWindow>().IsOpen)
                 {
-                    item.GetComponent<Button>().onClick.Invoke();
+                    StandIn.Pointer.Click(item.gameObject);
                 }
                 return Open<TacticsDispatchWindow>() != null;
             }, 1200), session.Log.ToString());
             foreach (ResourceCard card in MapCardList.Instance.GetComponentsInChildren<ResourceCard>().Where(c => c.Resource is Employee e && e.Stats.IsLoyal && DispatchWindow.CurrentDispatch.CanAcceptCard(c)).Take(2).ToArray())
             {
-                card.GetComponent<Button>().onClick.Invoke();
+                StandIn.Pointer.Click(card.gameObject);
             }
             Assert.Equal(2, DispatchWindow.CurrentDispatch.Resources.Count);
             Player.Program.Call("TacticsDispatchWindow.Send");
