@@ -363,11 +363,13 @@ namespace Game.Tests
             GameManager.InitializeNewDay(day);
             Employee stinky = GameManager.State.Employees.HireInstantly("COP0002");
             Assert.Equal(11, stinky.CharacterPreset);
-            stinky.WorkingDaysInARow = 2;
-            System.Func<Employee> asking = () => GameManager.State.Employees.CurrentShift.FirstOrDefault(c => c.HasUniqueCharacterPreset && c.DayOffReasonIndex != 0);
-            for (int i = 0; i < 60 && !(stinky.IsWorkingToday && asking() != null); i++)
+            System.Func<Employee> asking = () => GameManager.State.Employees.CurrentShift.FirstOrDefault(c => c != stinky && c.HasUniqueCharacterPreset && c.DayOffReasonIndex != 0);
+            for (int i = 0; i < 60 && !(stinky.IsWorkingToday && stinky.WorkingDaysInARow >= 2 && asking() != null); i++)
             {
                 stinky.IsOrderedToWork = true;
+                stinky.WorkingDaysInARow = 2;
+                // The game starts a day once: what the day just started anew had scheduled for its morning goes with it.
+                ((System.Collections.IList)typeof(ShiftStartScreen).GetField("scheduledActions", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
                 GameManager.InitializeNewDay(day);
             }
             Employee cop = asking();
