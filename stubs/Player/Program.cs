@@ -130,7 +130,7 @@ namespace Player
             lastCamera = camera;
             readyFrames = still && players.IsActive && !players.IsPrepairing && !players.AnyUnitExecutingAction && !Enumerable.Range(0, players.UnitsCount).Any(i => players[i].IsMoving) && battle.InputManager.CanPlayerAct && !battle.TacticsUI.ModalUIVisible
                 && !WindowManager.AnyWindowOpen && !battle.CameraController.IsDoingZoom && !battle.TacticsUI.Banner.IsVisible ? readyFrames + 1 : 0;
-            return readyFrames > 30;
+            return readyFrames > SeenFrames;
         }
 
         /// <summary>How many frames a line waits for the fade's end and its target (30 s).</summary>

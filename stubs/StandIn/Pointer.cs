@@ -21,10 +21,7 @@ namespace StandIn
         public static List<GameObject> Find(string nameOrPath)
         {
             string[] parts = nameOrPath.Split('/');
-            return Engine.AllGameObjects()
-                .Where(g => g.activeInHierarchy && Ends(g.transform, parts) && Reachable(g.transform))
-                .OrderBy(g => Order(g.transform), System.StringComparer.Ordinal)
-                .ToList();
+            return InHierarchyOrder(g => Ends(g.transform, parts));
         }
 
         /// <summary>
@@ -33,23 +30,22 @@ namespace StandIn
         /// </summary>
         public static IEnumerable<string> Look()
         {
-            List<GameObject> clickable = new List<GameObject>();
-            foreach (GameObject g in Engine.AllGameObjects().Where(g => g.activeInHierarchy && Reachable(g.transform)).OrderBy(g => Order(g.transform), System.StringComparer.Ordinal))
+            foreach (GameObject g in InHierarchyOrder(g => true))
             {
                 string path = g.name;
                 for (Transform t = g.transform.parent; t != null; t = t.parent)
                 {
                     path = t.name + "/" + path;
                 }
-                if (g.GetComponents<IEventSystemHandler>().Any(h => h is IPointerClickHandler || h is IPointerDownHandler))
+                Transform clicked = Clicked(g.transform);
+                if (clicked == g.transform)
                 {
-                    clickable.Add(g);
                     Selectable selectable = g.GetComponent<Selectable>();
                     // Its texts, but for those of the controls inside it (a list's arrows).
                     string text = string.Join(" | ", g.GetComponentsInChildren<Component>().Where(c => Clicked(c.transform) == g.transform).Select(Shown).Where(t => !string.IsNullOrEmpty(t)));
                     yield return "click " + path + (selectable != null && !selectable.IsInteractable() ? " (disabled)" : "") + (text.Length == 0 ? "" : ": " + text.Replace("\n", " "));
                 }
-                else if (!clickable.Any(c => g.transform.IsChildOf(c.transform)))
+                else if (clicked == null)
                 {
                     string text = g.GetComponents<Component>().Select(Shown).FirstOrDefault(t => !string.IsNullOrEmpty(t));
                     if (text != null)
@@ -225,15 +221,29 @@ namespace StandIn
             return true;
         }
 
-        /// <summary>Sibling indices from the root down, the roots in the order they were made.</summary>
-        private static string Order(Transform t)
+        /// <summary>
+        /// The active objects the pointer can reach that are picked, in the order of the hierarchy: the roots in the order they
+        /// were made, then sibling indices from the root down.
+        /// </summary>
+        private static List<GameObject> InHierarchyOrder(System.Func<GameObject, bool> picked)
         {
-            string order = "";
-            for (; t.parent != null; t = t.parent)
+            List<GameObject> all = Engine.AllGameObjects().ToList();
+            Dictionary<GameObject, int> made = new Dictionary<GameObject, int>();
+            for (int i = 0; i < all.Count; i++)
             {
-                order = t.GetSiblingIndex().ToString("D4") + "/" + order;
+                made[all[i]] = i;
             }
-            return Engine.AllGameObjects().ToList().IndexOf(t.gameObject).ToString("D6") + "/" + order;
+            return all.Where(g => g.activeInHierarchy && picked(g) && Reachable(g.transform)).OrderBy(g =>
+            {
+                Transform t = g.transform;
+                string order = "";
+                for (; t.parent != null; t = t.parent)
+                {
+                    order = t.GetSiblingIndex().ToString("D4") + "/" + order;
+                }
+                int root;
+                return (made.TryGetValue(t.gameObject, out root) ? root : -1).ToString("D6") + "/" + order;
+            }, System.StringComparer.Ordinal).ToList();
         }
     }
 }
