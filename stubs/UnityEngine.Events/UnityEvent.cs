@@ -11,12 +11,7 @@ namespace UnityEngine.Events
     [Serializable]
     public class ArgumentCache
     {
-        public Object m_ObjectArgument;
-        public string m_ObjectArgumentAssemblyTypeName;
         public int m_IntArgument;
-        public float m_FloatArgument;
-        public string m_StringArgument;
-        public bool m_BoolArgument;
     }
 
     /// <summary>A call wired in the editor: the method of that name on the component of that type on the target object.</summary>
@@ -26,11 +21,11 @@ namespace UnityEngine.Events
         public GameObject m_Target;
         public string m_TargetAssemblyTypeName;
         public string m_MethodName;
-        /// <summary>As Unity's PersistentListenerMode: 0 the event's argument, 1 none, 2 Object, 3 int, 4 float, 5 string, 6 bool.</summary>
+        /// <summary>As Unity's PersistentListenerMode: 0 the event's argument, 1 none, 3 the int it keeps (the modes the prefabs use).</summary>
         public int m_Mode;
         public ArgumentCache m_Arguments = new ArgumentCache();
 
-        /// <summary>Calls the method: with the argument the call keeps (its mode picks the overload), else with the event's argument when it takes one.</summary>
+        /// <summary>Calls the method: with the int the call keeps (mode 3), else with the event's argument when it takes one.</summary>
         internal void Invoke(object[] args)
         {
             Component target = m_Target == null ? null : m_Target.GetComponent(m_TargetAssemblyTypeName);
@@ -38,14 +33,13 @@ namespace UnityEngine.Events
             {
                 return;
             }
-            object kept = KeptArgument();
             foreach (MethodInfo method in target.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
             {
-                ParameterInfo[] parameters = method.GetParameters();
                 if (method.Name != m_MethodName)
                 {
                     continue;
                 }
+                ParameterInfo[] parameters = method.GetParameters();
                 if (m_Mode <= 0 && parameters.Length <= args.Length)
                 {
                     method.Invoke(target, parameters.Length == 0 ? null : args);
@@ -56,38 +50,12 @@ namespace UnityEngine.Events
                     method.Invoke(target, null);
                     return;
                 }
-                if (m_Mode > 1 && parameters.Length == 1 && Takes(parameters[0].ParameterType))
+                Type type = parameters.Length == 1 ? parameters[0].ParameterType : null;
+                if (m_Mode == 3 && (type == typeof(int) || (type != null && type.IsEnum)))
                 {
-                    Type type = parameters[0].ParameterType;
-                    method.Invoke(target, new[] { type.IsEnum ? Enum.ToObject(type, kept) : kept });
+                    method.Invoke(target, new[] { type.IsEnum ? Enum.ToObject(type, m_Arguments.m_IntArgument) : m_Arguments.m_IntArgument });
                     return;
                 }
-            }
-        }
-
-        private object KeptArgument()
-        {
-            switch (m_Mode)
-            {
-                case 2: return m_Arguments.m_ObjectArgument;
-                case 3: return m_Arguments.m_IntArgument;
-                case 4: return m_Arguments.m_FloatArgument;
-                case 5: return m_Arguments.m_StringArgument;
-                case 6: return m_Arguments.m_BoolArgument;
-                default: return null;
-            }
-        }
-
-        private bool Takes(Type type)
-        {
-            switch (m_Mode)
-            {
-                case 2: return typeof(Object).IsAssignableFrom(type) && (m_Arguments.m_ObjectArgument == null || type.IsInstanceOfType(m_Arguments.m_ObjectArgument));
-                case 3: return type == typeof(int) || type.IsEnum;
-                case 4: return type == typeof(float);
-                case 5: return type == typeof(string);
-                case 6: return type == typeof(bool);
-                default: return false;
             }
         }
 
