@@ -1023,8 +1023,8 @@ public class Battleground
             return false;
         }
 
-        // check if destination does not have object or is blocked
-        if (!this.Grid.GetCellBy2DCoords(cellX, cellY).IsPassable)
+        // check if destination does not have object or is blocked (a cell beyond the map's edge is none)
+        if (this.Grid.GetCellBy2DCoords(cellX, cellY)?.IsPassable != true)
         {
             return false;
         }

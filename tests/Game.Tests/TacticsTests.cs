@@ -143,8 +143,11 @@ namespace Game.Tests
             Select(session, battle, carrier, () => State(battle));
             Assert.True(Choose(session, battle, carrier.GridX, carrier.GridY, TacticsActions.Carry, () => State(battle)), State(battle));
             Assert.True(session.RunUntil(() => battle.InputManager.IsChoosingCarryArea, 60), State(battle));
+            // The pick-up and the put-down play their animator states to their events: no callback waits out its time.
+            int logStart = session.Log.ToString().Length;
             ClickCell(battle, leader.GridX, leader.GridY);
             Assert.True(session.RunUntil(() => battle.GameEnded || (carrier.IsCarrying && !carrier.IsExecutingAction), 1200), State(battle));
+            Assert.DoesNotContain("[Error]", session.Log.ToString().Substring(logStart));
             for (int action = 0; action < 12 && !battle.GameEnded && carrier.IsCarrying && !Beside(battle, carrier.GridX, carrier.GridY, safe.PositionX, safe.PositionY); action++)
             {
                 if (carrier.ActionPoints == 0 || !Step(session, battle, carrier, safe.PositionX, safe.PositionY, () => State(battle)))
@@ -163,8 +166,10 @@ namespace Game.Tests
             Select(session, battle, carrier, () => State(battle));
             Assert.True(Choose(session, battle, carrier.GridX, carrier.GridY, TacticsActions.PutDown, () => State(battle)), State(battle));
             Assert.True(session.RunUntil(() => battle.InputManager.IsChoosingCarryArea, 60), State(battle));
+            logStart = session.Log.ToString().Length;
             ClickCell(battle, safe.PositionX, safe.PositionY);
             Assert.True(session.RunUntil(() => battle.GameEnded, 1200), State(battle));
+            Assert.DoesNotContain("[Error]", session.Log.ToString().Substring(logStart));
         }
 
         /// <summary>A new game on that day, sending that many of its officers to the mission, whose scene is loaded.</summary>
