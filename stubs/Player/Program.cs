@@ -89,7 +89,7 @@ namespace Player
                 waited = 0;
                 seen = 0;
             }
-            if (!string.IsNullOrEmpty(command) && (ScreenFade.IsFading || !Call(command, false)) && ++waited < WaitFrames)
+            if (!string.IsNullOrEmpty(command) && (Fading() || !Call(command, false)) && ++waited < WaitFrames)
             {
                 return;
             }
@@ -98,6 +98,15 @@ namespace Player
                 Call(command, true);
             }
             command = null;
+        }
+
+        /// <summary>
+        /// The screen fades, or it waits for the fade-in that ScreenFade starts a moment after a load (a fade-out begun before that
+        /// would be dropped by it); a message shown on the black screen (a save that can't be read) takes the player's lines.
+        /// </summary>
+        private static bool Fading()
+        {
+            return ScreenFade.IsFading && !ScreenFade.FullscreenMessageVisible || Engine.RunsCoroutine(UnityEngine.Object.FindObjectOfType<ScreenFade>());
         }
 
         /// <summary>A window's (or the radial menu's) controls take the pointer once it has opened completely, as its opening animation ends.</summary>

@@ -104,6 +104,12 @@ namespace StandIn
             return running.Any(r => r.Handle.owner == owner && r.InvokeName != null && (methodName == null || r.InvokeName == methodName));
         }
 
+        /// <summary>Whether the behaviour has a coroutine running (not an Invoke).</summary>
+        public static bool Runs(MonoBehaviour owner)
+        {
+            return running.Any(r => r.Handle.owner == owner && r.InvokeName == null);
+        }
+
         private static void Finish(Running r)
         {
             r.Handle.finished = true;

@@ -103,6 +103,12 @@ namespace StandIn
             return gameObjects.Where(g => !g.destroyed && !g.isAsset).ToArray();
         }
 
+        /// <summary>Whether the behaviour has a coroutine running: something it has put off for a while (a fade-in a moment after a load).</summary>
+        public static bool RunsCoroutine(MonoBehaviour behaviour)
+        {
+            return behaviour != null && Coroutines.Runs(behaviour);
+        }
+
         internal static IEnumerable<Object> FindObjects(Type type)
         {
             foreach (GameObject go in AllGameObjects())

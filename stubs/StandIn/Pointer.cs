@@ -158,11 +158,11 @@ namespace StandIn
             {
                 if (field != null)
                 {
-                    field.text += c;
+                    field.Append(c);
                 }
                 else
                 {
-                    tmpField.text += c;
+                    tmpField.Append(c);
                 }
             }
             return true;

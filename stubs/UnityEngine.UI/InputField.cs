@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.UI.InputField (Unity UI): setting text raises onValueChanged.
+// Stand-in for UnityEngine.UI.InputField (Unity UI): setting text raises onValueChanged; the text is selected when it gets the focus, so typing replaces it.
 using System;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
@@ -33,6 +33,22 @@ namespace UnityEngine.UI
         public OnChangeEvent onValueChanged
         {
             get { return m_OnValueChanged; }
+        }
+
+        /// <summary>Whether its text is selected, as it is once the field gets the focus (onFocusSelectAll): the next typed key replaces it.</summary>
+        [NonSerialized] private bool textSelected;
+
+        public override void OnSelect(BaseEventData eventData)
+        {
+            base.OnSelect(eventData);
+            textSelected = true;
+        }
+
+        /// <summary>A typed key: it replaces the selected text, else it goes after the text.</summary>
+        internal void Append(char input)
+        {
+            text = (textSelected ? string.Empty : text) + input;
+            textSelected = false;
         }
 
         /// <summary>Starts editing; the stand-in takes no keyboard input.</summary>

@@ -52,6 +52,13 @@ namespace Game.Tests
                 Assert.Equal("player@example.com", File.ReadAllText(Path.Combine(report, "email.txt")));
                 Assert.StartsWith("gameVersion: " + BuildInfo.Instance.VersionNumber, File.ReadAllText(Path.Combine(report, "log.txt")));
                 Assert.True(new FileInfo(Path.Combine(report, "screenshot.jpg")).Length > 0);
+
+                // A second report: each field's text is selected when it gets the focus, so the typed words replace the first ones.
+                Assert.True(PlayLines("press F12", "type other@example.com", "click Description", "type The map froze", "click SendButton"), session.Log.ToString());
+                Assert.True(session.RunUntil(() => { System.Threading.Thread.Sleep(5); return Directory.GetDirectories(folder).Length == 2 && !window.gameObject.activeSelf; }, 2000), session.Log.ToString());
+                report = Directory.GetDirectories(folder).Single(d => d != report);
+                Assert.Equal("The map froze", File.ReadAllText(Path.Combine(report, "description.txt")));
+                Assert.Equal("other@example.com", File.ReadAllText(Path.Combine(report, "email.txt")));
             }
         }
     }

@@ -1,5 +1,6 @@
 using System.IO;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using Xunit;
 
 namespace Game.Tests
@@ -20,14 +21,19 @@ namespace Game.Tests
             Assert.Contains("Loading scene 2: MainMenu", session.StartLog);
             Assert.DoesNotContain("[Exception]", session.StartLog);
 
-            // Other tests may have saved or left the menu: back to it with no save, as on a fresh machine.
+            // Other tests may have saved or left the menu: the splash, then the menu, with no save, as on a fresh machine.
             File.Delete(Path.Combine(Application.persistentDataPath, "Save.xml"));
             MainMenu old = Object.FindObjectOfType<MainMenu>();
-            GameLevelManager.LoadLevel("MainMenu");
-            MainMenu menu = null;
-            Assert.True(session.RunUntil(() => (menu = Object.FindObjectOfType<MainMenu>()) != null && menu != old
-                && !menu.transform.Find("ContinueButton").gameObject.activeSelf, 1800));
+            Assert.True(session.RunUntil(() => !ScreenFade.IsFading && !GameLevelManager.IsLoading, 600));
+            SceneManager.LoadScene("SplashScreen");
+
+            // A new user's first line clicks New game: it waits for the menu's fade-in, which comes a moment after the menu.
+            Assert.True(Screens.PlayLines("click NewGameButton"), session.Log.ToString());
+            MainMenu menu = Object.FindObjectOfType<MainMenu>();
+            Assert.True(menu != old && !menu.transform.Find("ContinueButton").gameObject.activeSelf);
             Assert.False(menu.transform.Find("LoadButton").gameObject.activeSelf);
+            Assert.True(session.RunUntil(() => Screens.SceneName == "ColdOpen" && !GameLevelManager.IsLoading, 1800), session.Log.ToString());
+            Screens.ToTheMainMenu(session);
         }
     }
 }

@@ -46,12 +46,12 @@ namespace Game.Tests
                 Assert.True(StandIn.Pointer.Click("AffairsButton"));
                 Assert.True(Play(session, () => Open<AffairsScreen>() != null, 600), session.Log.ToString());
                 // Without an assault, working case or gang their tabs can't be clicked.
-                Assert.Equal(new[] { true, true, false, false, false }, Open<AffairsScreen>().GetComponentsInChildren<Button>().Select(b => b.interactable));
+                Assert.Equal(new[] { true, true, false, false, false }, Open<AffairsScreen>().transform.Find("Content/List").GetComponentsInChildren<Button>().Select(b => b.interactable));
                 Assert.True(StandIn.Pointer.Click("List/" + tab));
                 Assert.True(Play(session, () => Object.FindObjectsOfType<BaseWindow>().Any(w => w.CompletelyOpen && w.GetType().Name.StartsWith(tab)), 600), session.Log.ToString());
                 Assert.True(StandIn.Pointer.Click("Content/BackButton"));
                 Assert.True(Play(session, () => Open<AffairsScreen>() != null, 600), session.Log.ToString());
-                Player.Program.Call("AffairsScreen.Close");
+                Assert.True(StandIn.Pointer.Click("AffairsScreen(Clone)/Content/CloseButton"));
                 Assert.True(Play(session, () => !WindowManager.AnyWindowOpen, 600), session.Log.ToString());
             }
             BackToTheMainMenu(session, seen);

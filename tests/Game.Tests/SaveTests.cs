@@ -1,4 +1,5 @@
 using System.IO;
+using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
@@ -47,6 +48,16 @@ namespace Game.Tests
             Assert.Equal(StorageResults.OtherError, loaded);
             Assert.False(GameManager.CanContinueGame);
             Assert.Contains("Error deserializing save file", session.Log.ToString());
+
+            // The main menu reads it and asks: Retry reads it again and asks anew, Continue goes on without it.
+            Assert.True(session.RunUntil(() => !ScreenFade.IsFading && !GameLevelManager.IsLoading, 600));
+            int reads = Regex.Matches(session.Log.ToString(), "Error deserializing save file").Count;
+            GameLevelManager.LoadLevel("MainMenu");
+            Assert.True(Screens.PlayLines("click Option1Button", "click Option2Button"), session.Log.ToString());
+            Assert.True(Screens.MainMenuShown(session, null), session.Log.ToString());
+            Assert.Equal(reads + 2, Regex.Matches(session.Log.ToString(), "Error deserializing save file").Count);
+            Assert.True(GameStorageManager.SaveFileWasCorrupted);
+            Assert.False(ScreenFade.FullscreenMessageVisible);
         }
     }
 }

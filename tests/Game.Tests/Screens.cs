@@ -189,8 +189,8 @@ namespace Game.Tests
         {
             if (ScreenFade.FullscreenMessageVisible)
             {
-                // A save that can't be read or written: the player goes on (the second option, Continue).
-                Object.FindObjectOfType<FullScreenMessageWindow>().SelectOption(2);
+                // A save that can't be read or written: the player goes on (the second option, Continue), once it shows.
+                StandIn.Pointer.Click("FullScreenMessage/Option2Button");
             }
             foreach (BaseWindow w in Object.FindObjectsOfType<BaseWindow>().Where(w => w.CompletelyOpen))
             {
@@ -346,7 +346,7 @@ namespace Game.Tests
             {
                 if (ScreenFade.FullscreenMessageVisible)
                 {
-                    Object.FindObjectOfType<FullScreenMessageWindow>().SelectOption(2);
+                    StandIn.Pointer.Click("FullScreenMessage/Option2Button");
                 }
             });
         }
