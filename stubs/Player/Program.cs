@@ -3,7 +3,7 @@
 // "press Action" (an InputActions name, e.g. "press Submit") presses that action's key for a frame, "press Key" (any other
 // name, e.g. "press F12") that key of the keyboard; "mouse X Y" moves the mouse to that point of the screen (pixels from the
 // bottom left); "click" clicks the mouse where it rests; "click NAME [N]" clicks the (N-th) active object of that name or path;
-// "hold NAME [SECONDS]" holds the mouse button down on it (a hold-to-fill button); "type TEXT" types into the focused input field;
+// "hold NAME [SECONDS]" holds the mouse button down on it (a hold-to-fill button); "drag NAME TARGET" drags it onto the target; "type TEXT" types into the focused input field;
 // "wait SECONDS" waits that long; "look" lists what can be clicked. A line waits, up to 30 s, while the screen fades and until its target is there.
 using System;
 using System.Collections.Concurrent;
@@ -143,7 +143,7 @@ namespace Player
         /// <summary>
         /// Calls Type.Method on the active component of that type; "press Action" presses that input action's key ("press Key" a
         /// key), "mouse X Y" moves the mouse, "click" clicks it, "click NAME [N]" clicks that object, "hold NAME [SECONDS]" holds
-        /// the mouse button down on it, "type TEXT" types, "wait SECONDS" waits. False when its target is not there yet (said only on the last try).
+        /// the mouse button down on it, "drag NAME TARGET" drags it onto the target, "type TEXT" types, "wait SECONDS" waits. False when its target is not there yet (said only on the last try).
         /// </summary>
         public static bool Call(string command, bool lastTry = true)
         {
@@ -211,6 +211,33 @@ namespace Player
                 {
                     Pointer.Click(found[n - 1]);
                 }
+                return true;
+            }
+            if (command.StartsWith("drag "))
+            {
+                // "drag NAME TARGET": the mouse goes down on NAME, moves onto TARGET and lets go there (a frame dropped on a slot).
+                string[] names = command.Substring(5).Trim().Split(' ');
+                if (names.Length != 2)
+                {
+                    Console.WriteLine("drag NAME TARGET expected: " + command);
+                    return true;
+                }
+                List<GameObject> from = Pointer.Find(names[0]).Where(Opened).ToList();
+                List<GameObject> to = Pointer.Find(names[1]).Where(Opened).ToList();
+                if (from.Count == 0 || to.Count == 0)
+                {
+                    if (lastTry)
+                    {
+                        Console.WriteLine("No active " + (from.Count == 0 ? names[0] : names[1]));
+                    }
+                    return false;
+                }
+                if (++seen < SeenFrames)
+                {
+                    return false;
+                }
+                Console.WriteLine("> " + command);
+                Pointer.Drag(from[0], to[0]);
                 return true;
             }
             if (command == "look")

@@ -1,6 +1,6 @@
 // Stand-in for the Unity player's mouse and keyboard on named UI objects: the console player's "click NAME" gives the named
-// object the pointer's enter, down, up and click as the mouse would ("hold NAME" keeps it down a while), and "type TEXT" types
-// into the focused input field.
+// object the pointer's enter, down, up and click as the mouse would ("hold NAME" keeps it down a while, "drag NAME TARGET" drags it
+// onto the target), and "type TEXT" types into the focused input field.
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
@@ -100,7 +100,24 @@ namespace StandIn
         /// <summary>The mouse moves onto the object and its button goes down there; the object that took the press is returned.</summary>
         public static GameObject Press(GameObject target)
         {
-            PointerEventData data = Data(target);
+            return Press(target, Data(target));
+        }
+
+        private static GameObject Press(GameObject target, PointerEventData data)
+        {
+            Hover(target, data);
+            GameObject press = Handler<IPointerDownHandler>(target);
+            if (press == null)
+            {
+                return Handler<IPointerClickHandler>(target);
+            }
+            ExecuteEvents.Execute<IPointerDownHandler>(press, data, (h, d) => h.OnPointerDown((PointerEventData)d));
+            return press;
+        }
+
+        /// <summary>The mouse moves onto the object: pointer exit to what it rested on, then enter.</summary>
+        private static void Hover(GameObject target, PointerEventData data)
+        {
             if (hovered != target)
             {
                 for (Transform t = hovered == null ? null : hovered.transform; t != null; t = t.parent)
@@ -113,13 +130,44 @@ namespace StandIn
                     ExecuteEvents.Execute<IPointerEnterHandler>(t.gameObject, data, (h, d) => h.OnPointerEnter((PointerEventData)d));
                 }
             }
-            GameObject press = Handler<IPointerDownHandler>(target);
-            if (press == null)
+        }
+
+        /// <summary>
+        /// The mouse goes down on the object, moves onto the target and lets go there, as Unity's input module sends it: pointer down,
+        /// exit and enter onto the target, begin drag and drag to the object's drag handler (its own or its nearest parent's; a press
+        /// taken by another handler goes up there and gives no click), then up, the click when the press's handler is the target's
+        /// click handler, else the drop to the target's drop handler, and end drag.
+        /// </summary>
+        public static void Drag(GameObject source, GameObject target)
+        {
+            PointerEventData data = Data(source);
+            GameObject press = Press(source, data);
+            data.pointerDrag = Handler<IDragHandler>(source);
+            data.pointerCurrentRaycast = new RaycastResult { gameObject = target };
+            Hover(target, data);
+            if (data.pointerDrag != null)
             {
-                return Handler<IPointerClickHandler>(target);
+                ExecuteEvents.Execute<IBeginDragHandler>(data.pointerDrag, data, (h, d) => h.OnBeginDrag((PointerEventData)d));
+                if (press != data.pointerDrag)
+                {
+                    ExecuteEvents.Execute<IPointerUpHandler>(press, data, (h, d) => h.OnPointerUp((PointerEventData)d));
+                    press = null;
+                }
+                ExecuteEvents.Execute<IDragHandler>(data.pointerDrag, data, (h, d) => h.OnDrag((PointerEventData)d));
             }
-            ExecuteEvents.Execute<IPointerDownHandler>(press, data, (h, d) => h.OnPointerDown((PointerEventData)d));
-            return press;
+            ExecuteEvents.Execute<IPointerUpHandler>(press, data, (h, d) => h.OnPointerUp((PointerEventData)d));
+            if (press != null && press == Handler<IPointerClickHandler>(target))
+            {
+                ExecuteEvents.Execute<IPointerClickHandler>(press, data, (h, d) => h.OnPointerClick((PointerEventData)d));
+            }
+            else if (data.pointerDrag != null)
+            {
+                ExecuteEvents.Execute<IDropHandler>(Handler<IDropHandler>(target), data, (h, d) => h.OnDrop((PointerEventData)d));
+            }
+            if (data.pointerDrag != null)
+            {
+                ExecuteEvents.Execute<IEndDragHandler>(data.pointerDrag, data, (h, d) => h.OnEndDrag((PointerEventData)d));
+            }
         }
 
         /// <summary>The mouse button, pressed on that object, goes up: up to the press's handler, then the click if it handles it.</summary>

@@ -58,12 +58,30 @@ namespace Game.Tests
             Player.Program.Call("press Action1");
             Assert.True(Play(session, () => frames.CurrentSuspect == guilty && !frames.DoingAnimation, 600), session.Log.ToString().Substring(logStart));
 
-            // The frames in their order complete the story; the suspect is indicted.
-            for (int frame = 1; frame <= 5; frame++)
-            {
-                frames.CurrentPanel.GetComponentsInChildren<InvestigationFrameSlot>().First(f => f.Frame != null && f.Frame.FrameId == frame).SendFrameToOtherList();
-                session.RunUntil(() => false, 2);
-            }
+            // A clue's button opens the witness's statement; a frame's button zooms it in to read it, and a key zooms it out.
+            Assert.True(Press(screen, "Content/Clues/Clue1"));
+            InvestigationClueWindow clue = null;
+            Assert.True(Play(session, () => (clue = Open<InvestigationClueWindow>()) != null, 600), session.Log.ToString().Substring(logStart));
+            Assert.True(Press(clue, "Content/CloseButton"));
+            Assert.True(Play(session, () => clue.CompletelyClosed && screen.HasFocus, 600), session.Log.ToString().Substring(logStart));
+            InvestigationFrame first = frames.CurrentPanel.GetComponentsInChildren<InvestigationFrame>().First();
+            StandIn.Pointer.Click(first.gameObject);
+            Assert.True(first.IsZooming);
+            Assert.Equal(first.Description, first.transform.Find("Description").GetComponent<TMPro.TextMeshProUGUI>().text);
+            session.RunUntil(() => false, 60);
+            Player.Program.Call("press Submit");
+            Assert.True(session.RunUntil(() => !first.IsZooming, 120), session.Log.ToString().Substring(logStart));
+
+            // A frame dragged onto the sequence, and back onto the free list; then the frames in their order complete the story and
+            // the suspect is indicted.
+            Transform sequence = screen.transform.Find("Content/Sequence");
+            StandIn.Pointer.Drag(frames.CurrentPanel.GetComponentsInChildren<InvestigationFrame>().First(f => f.FrameId == 5).gameObject, sequence.Find("Slot1").gameObject);
+            session.RunUntil(() => false, 2);
+            Assert.Equal(5, guilty.Sequence[0]);
+            StandIn.Pointer.Drag(sequence.Find("Slot1").GetComponentInChildren<InvestigationFrame>().gameObject, frames.CurrentPanel.GetComponentsInChildren<InvestigationFrameSlot>().First(f => f.Frame == null).gameObject);
+            session.RunUntil(() => false, 2);
+            Assert.Equal(0, guilty.Sequence[0]);
+            DragFramesInOrder(session, screen, frames.CurrentPanel);
             Assert.True(Play(session, () => Open<SequenceCompletedPopup>() != null, 600), session.Log.ToString().Substring(logStart));
             Press<SequenceCompletedPopup>("Content/IndictButton");
             Press<SequenceCompletedPopup>("Content/IndictButton");

@@ -91,7 +91,7 @@ namespace Game.Tests
             InvestigationScreen screen = Open<InvestigationScreen>();
             Assert.Equal(investigation.Clues.Count, screen.GetComponentsInChildren<InvestigationScreenClue>().Length);
             Assert.NotEmpty(investigation.Clues);
-            Player.Program.Call("InvestigationScreen.Close");
+            Assert.True(Press(screen, "Content/CloseButton"));
             Assert.True(Play(() => !WindowManager.AnyWindowOpen, 600), Windows());
 
             // The next morning an officer is put on the case, to look for the guilty suspect's frames.
@@ -133,11 +133,7 @@ namespace Game.Tests
             Assert.Same(guilty, frames.CurrentSuspect);
 
             // The player puts the frames in their order; the completed story asks to indict the suspect.
-            for (int frame = 1; frame <= 5; frame++)
-            {
-                frames.CurrentPanel.GetComponentsInChildren<InvestigationFrameSlot>().First(f => f.Frame != null && f.Frame.FrameId == frame).SendFrameToOtherList();
-                session.RunUntil(() => false, 2);
-            }
+            DragFramesInOrder(session, screen, frames.CurrentPanel);
             Assert.True(Play(() => Open<SequenceCompletedPopup>() != null, 600), Windows());
             Press<SequenceCompletedPopup>("Content/IndictButton");
             Press<SequenceCompletedPopup>("Content/IndictButton");

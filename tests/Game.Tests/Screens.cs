@@ -372,6 +372,16 @@ namespace Game.Tests
             StandIn.Pointer.Click(item.gameObject);
         }
 
+        /// <summary>The player drags the frames 1 to 5 of the suspect's panel from the free list onto the board's sequence, in their order.</summary>
+        public static void DragFramesInOrder(GameSession session, InvestigationScreen screen, InvestigationFramesPanel panel)
+        {
+            for (int frame = 1; frame <= 5; frame++)
+            {
+                StandIn.Pointer.Drag(panel.GetComponentsInChildren<InvestigationFrame>().First(f => f.FrameId == frame).gameObject, screen.transform.Find("Content/Sequence/Slot" + frame).gameObject);
+                session.RunUntil(() => false, 2);
+            }
+        }
+
         /// <summary>A click on a list item with a menu (a gang's member, an assault's entry) opens the menu; then a click on that item of it, once it shows.</summary>
         public static void ClickMenuItem(GameSession session, Component owner, string item)
         {
