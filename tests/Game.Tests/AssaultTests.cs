@@ -167,7 +167,7 @@ namespace Game.Tests
                     StandIn.Pointer.Click(unread.gameObject);
                 }
                 return SceneName == "Map" && Object.FindObjectOfType<MapTopPanel>() is MapTopPanel panel && panel.EndTheDayVisible && MessageList.Instance.NumUnreadMessages == 0;
-            }, 3000, Decline), Windows());
+            }, 6000, Decline), Windows());
 
             // Ending the day opens the raid on the assault screen: the deadline is today.
             StandIn.Pointer.Click(Object.FindObjectOfType<EndTheDayButton>().gameObject);

@@ -46,8 +46,12 @@ namespace Game.Tests
             // The day's first call comes up on the call list; clicking it (after the map's tutorial) opens its dispatch window.
             CallListItem item = null;
             Assert.True(Play(() => (item = Object.FindObjectOfType<CallListItem>()) != null, 6000), session.Log.ToString());
-            Crime crime = (Crime)typeof(CallListItem).GetField("call", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(item);
+            FieldInfo call = typeof(CallListItem).GetField("call", BindingFlags.NonPublic | BindingFlags.Instance);
+            Crime crime = (Crime)call.GetValue(item);
             Assert.True(CrimeDatabase.Instance.ContainsId(crime.Id));
+            // He reads it a few seconds first: it is still open.
+            Play(() => false, 480);
+            Assert.False(crime.TimedOut);
             Assert.True(Play(() =>
             {
                 if (Object.FindObjectOfType<DispatchWindow>() == null && Open<TutorialMessageWindow>() == null)
@@ -87,6 +91,54 @@ namespace Game.Tests
             DayStats day = GameManager.State.DayStats;
             Assert.Equal(crime.Result.Result.Has(CrimeResults.SuspectArrested) ? 1 : 0, day.CriminalsArrested);
             Assert.True(Play(() => !WindowManager.AnyWindowOpen, 3000), session.Log.ToString());
+
+            // The day's next call, left alone, runs out before the shift ends.
+            Crime next = null;
+            Assert.True(Play(() => (next = Object.FindObjectsOfType<CallListItem>().Select(i => call.GetValue(i) as Crime).FirstOrDefault(c => c != null && c != crime)) != null, 6000), session.Log.ToString());
+            Assert.True(Play(() => next.TimedOut, 3600), session.Log.ToString());
+            Assert.True(GameManager.State.HoursPassed < GameManager.State.DayLengthInHours);
+        }
+
+        [Fact]
+        public void DayZerosCallIsSentWithItsTwoOfficersThroughTheStoryScenesAndTheInvestigationToDayOne()
+        {
+            // Day zero on the map: the player clicks its call's pin (after the pin's tutorial).
+            TutorialSettings seen = NewGameOnTheMap(session, 0);
+            int logStart = session.Log.ToString().Length;
+            Assert.True(Play(() =>
+            {
+                MapPin pin = Object.FindObjectOfType<MapPin>();
+                if (pin != null && !Map.ShowingPinTutorial && !WindowManager.AnyWindowOpen)
+                {
+                    StandIn.Pointer.Click(pin.gameObject);
+                }
+                return Open<CrimeDispatchWindow>() != null && Open<TutorialMessageWindow>() == null;
+            }, 1200), session.Log.ToString());
+            Assert.IsType<DayZeroAssignment>(DispatchWindow.CurrentDispatch.Assignment);
+
+            // Both officers of the day go into the window; together they have the professionalism the call needs, and Send sends them.
+            ResourceCard[] cards = MapCardList.Instance.GetComponentsInChildren<ResourceCard>();
+            Assert.Equal(2, cards.Length);
+            foreach (ResourceCard card in cards)
+            {
+                StandIn.Pointer.Click(card.gameObject);
+            }
+            Assert.True(Press<CrimeDispatchWindow>("Content/SendButton"));
+
+            // On arrival the story scenes play, then the investigation's board opens; closed (as its typed line does), the next
+            // story scenes lead to the car wash, whose Go ends day zero at the next day's start.
+            Assert.True(Play(() => Open<InvestigationScreen>() is InvestigationScreen board && board.HasFocus, 12000), session.Log.ToString());
+            Assert.True(GameManager.GameSave.DayZero.ReachedInvestigation);
+            Assert.True(Player.Program.Call("InvestigationScreen.Close"));
+            AssaultScreen assault = null;
+            Assert.True(Play(() => (assault = Open<AssaultScreen>()) != null && assault.HasFocus, 12000), session.Log.ToString());
+            Button go = assault.transform.Find("Content/DayZeroButtons/Go").GetComponent<Button>();
+            Assert.True(Play(() => go.interactable && Open<TutorialMessageWindow>() == null, 1200), session.Log.ToString());
+            StandIn.Pointer.Click(go.gameObject);
+            Assert.True(Play(() => SceneName == "DayStart" && GameManager.State.Day == 1 && Settled(), 12000), session.Log.ToString());
+            Assert.DoesNotContain("Could not load story scene", session.Log.ToString().Substring(logStart));
+            Assert.DoesNotContain("[Exception]", session.Log.ToString().Substring(logStart));
+            BackToTheMainMenu(session, seen);
         }
     }
 }

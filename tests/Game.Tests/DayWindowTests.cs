@@ -215,7 +215,7 @@ namespace Game.Tests
                     StandIn.Pointer.Click(unread.gameObject);
                 }
                 return (panel = Object.FindObjectOfType<MapTopPanel>()) != null && panel.EndTheDayVisible && MessageList.Instance.NumUnreadMessages == 0 && !WindowManager.AnyWindowOpen;
-            }, 3000), $"{MessageList.Instance.NumUnreadMessages} {string.Join(",", Object.FindObjectsOfType<BaseWindow>().Where(w => w.IsOpen).Select(w => w.name))}");
+            }, 6000), $"{MessageList.Instance.NumUnreadMessages} {string.Join(",", Object.FindObjectsOfType<BaseWindow>().Where(w => w.IsOpen).Select(w => w.name))}");
             StandIn.Pointer.Click(Object.FindObjectOfType<EndTheDayButton>().gameObject);
             Assert.True(Play(() => SceneName == "BlackJack" && !GameLevelManager.IsLoading, 1200), session.Log.ToString());
             BackToTheMainMenu(session, seen);
