@@ -125,11 +125,11 @@ namespace Game.Tests
             }
             Assert.True(Press<CrimeDispatchWindow>("Content/SendButton"));
 
-            // On arrival the story scenes play, then the investigation's board opens; closed (as its typed line does), the next
-            // story scenes lead to the car wash, whose Go ends day zero at the next day's start.
+            // On arrival the story scenes play, then the investigation's board opens; its frames dragged into their order and the
+            // suspect indicted, the next story scenes lead to the car wash, whose Go ends day zero at the next day's start.
             Assert.True(Play(() => Open<InvestigationScreen>() is InvestigationScreen board && board.HasFocus, 12000), session.Log.ToString());
             Assert.True(GameManager.GameSave.DayZero.ReachedInvestigation);
-            Assert.True(Player.Program.Call("InvestigationScreen.Close"));
+            Assert.True(PlayLines(Enumerable.Range(1, 5).Select(i => $"drag Slot{i}/InvestigationFrame(Clone) Sequence/Slot{i}").Concat(new[] { "click IndictButton", "click IndictButton" }).ToArray()), session.Log.ToString());
             AssaultScreen assault = null;
             Assert.True(Play(() => (assault = Open<AssaultScreen>()) != null && assault.HasFocus, 12000), session.Log.ToString());
             Button go = assault.transform.Find("Content/DayZeroButtons/Go").GetComponent<Button>();
