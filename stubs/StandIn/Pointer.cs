@@ -155,12 +155,7 @@ namespace StandIn
                 }
                 ExecuteEvents.Execute<IDragHandler>(data.pointerDrag, data, (h, d) => h.OnDrag((PointerEventData)d));
             }
-            ExecuteEvents.Execute<IPointerUpHandler>(press, data, (h, d) => h.OnPointerUp((PointerEventData)d));
-            if (press != null && press == Handler<IPointerClickHandler>(target))
-            {
-                ExecuteEvents.Execute<IPointerClickHandler>(press, data, (h, d) => h.OnPointerClick((PointerEventData)d));
-            }
-            else if (data.pointerDrag != null)
+            if (!Release(target, press, data) && data.pointerDrag != null)
             {
                 ExecuteEvents.Execute<IDropHandler>(Handler<IDropHandler>(target), data, (h, d) => h.OnDrop((PointerEventData)d));
             }
@@ -173,16 +168,23 @@ namespace StandIn
         /// <summary>The mouse button, pressed on that object, goes up: up to the press's handler, then the click if it handles it.</summary>
         public static void Release(GameObject target, GameObject press)
         {
+            Release(target, press, Data(target));
+        }
+
+        /// <summary>The button goes up with that event's data; true when it was a click.</summary>
+        private static bool Release(GameObject target, GameObject press, PointerEventData data)
+        {
             if (press == null)
             {
-                return;
+                return false;
             }
-            PointerEventData data = Data(target);
             ExecuteEvents.Execute<IPointerUpHandler>(press, data, (h, d) => h.OnPointerUp((PointerEventData)d));
-            if (press == Handler<IPointerClickHandler>(target))
+            if (press != Handler<IPointerClickHandler>(target))
             {
-                ExecuteEvents.Execute<IPointerClickHandler>(press, data, (h, d) => h.OnPointerClick((PointerEventData)d));
+                return false;
             }
+            ExecuteEvents.Execute<IPointerClickHandler>(press, data, (h, d) => h.OnPointerClick((PointerEventData)d));
+            return true;
         }
 
         private static PointerEventData Data(GameObject target)
