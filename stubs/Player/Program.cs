@@ -117,6 +117,12 @@ namespace Player
             return (window == null || (window.CompletelyOpen && !window.Closing)) && (menu == null || menu.CompletelyOpen);
         }
 
+        /// <summary>A window still closes: the player watches it go before he clicks (a click then may find what it left behind).</summary>
+        private static bool Closing(bool lastTry)
+        {
+            return WindowManager.LastWindowClosing != null && !lastTry;
+        }
+
         /// <summary>Where the battle's camera was in the frame before, and for how many frames the battle has taken input.</summary>
         private static Vector3 lastCamera;
         private static int readyFrames;
@@ -190,7 +196,7 @@ namespace Player
                 }
                 int n = command.StartsWith("hold ") ? 1 : (int)number;
                 List<GameObject> found = Pointer.Find(name).Where(Opened).ToList();
-                if (found.Count < n)
+                if (found.Count < n || Closing(lastTry))
                 {
                     if (lastTry)
                     {
@@ -233,7 +239,7 @@ namespace Player
                 }
                 List<GameObject> from = Pointer.Find(names[0]).Where(Opened).ToList();
                 List<GameObject> to = Pointer.Find(names[1]).Where(Opened).ToList();
-                if (from.Count == 0 || to.Count == 0)
+                if (from.Count == 0 || to.Count == 0 || Closing(lastTry))
                 {
                     if (lastTry)
                     {

@@ -21,12 +21,23 @@ namespace Player
         /// it sets that field on the copy's root component that has it; ">@Bundle/Path/Asset" ("/@...") is such a copy as an
         /// inactive (active) child.
         /// </summary>
+        /// <summary>A UI object's place that stretches over its parent's whole rectangle.</summary>
+        private const string Stretched = "RectTransform({\"anchorMin\": {\"x\": 0, \"y\": 0}, \"anchorMax\": {\"x\": 1, \"y\": 1}, \"sizeDelta\": {\"x\": 0, \"y\": 0}})";
+
+        /// <summary>The windows' canvas, drawn over the scene's own: a root a layer, each over the whole screen, the later over the earlier.</summary>
+        private static readonly string[] WindowLayers =
+        {
+            "MapWindowManager({\"MapWindowsRoot\": \"Map\", \"DispatchWindowsRoot\": \"Dispatch\", \"DefaultWindowsRoot\": \"Default\", \"AffairsWindowsRoot\": \"Affairs\", \"TopWindowsRoot\": \"Top\", " +
+                "\"OverlayWindowsRoot\": \"Overlay\", \"OverlayTopWindowsRoot\": \"OverlayTop\", \"ExtraLayerWindowsRoot\": \"ExtraLayer\"})+Canvas({\"m_SortingOrder\": 10})",
+            "/Map/+" + Stretched, "/Dispatch/+" + Stretched, "/Default/+" + Stretched, "/Affairs/+" + Stretched, "/Top/+" + Stretched, "/Overlay/+" + Stretched, "/OverlayTop/+" + Stretched, "/ExtraLayer/+" + Stretched,
+        };
+
         private static readonly string[][][] Table =
         {
             new[]
             {
                 new[] { "Startup" },
-                new[] { "ManagersObject", ">InputManager", ">MusicManager({\"MusicSource\": \"MusicManager\"})+AudioSource({\"outputAudioMixerGroup\": \"Music\"})", ">SoundEffectManager", ">ScreenFade({\"CanvasGroup\": \"ScreenFade\"})+Animator+CanvasGroup({\"interactable\": false, \"blocksRaycasts\": false})",
+                new[] { "ManagersObject", ">InputManager", ">MusicManager({\"MusicSource\": \"MusicManager\"})+AudioSource({\"outputAudioMixerGroup\": \"Music\"})", ">SoundEffectManager", ">ScreenFade({\"CanvasGroup\": \"ScreenFade\", \"Overlay\": \"ScreenFade/Overlay\"})+Animator+CanvasGroup({\"interactable\": false, \"blocksRaycasts\": false})+Canvas({\"m_SortingOrder\": 100})", "/ScreenFade/Overlay+" + Stretched + "+UnityEngine.UI.Image",
                     ">ScreenFade/FullScreenMessage+FullScreenMessageWindow({\"MessageText\": \"ScreenFade/FullScreenMessage/Message\", \"Option1Button\": \"ScreenFade/FullScreenMessage/Option1Button\", \"Option1Text\": \"ScreenFade/FullScreenMessage/Option1Button/Text\", \"Option2Button\": \"ScreenFade/FullScreenMessage/Option2Button\", \"Option2Text\": \"ScreenFade/FullScreenMessage/Option2Button/Text\"})", "/ScreenFade/FullScreenMessage/Message+TMPro.TextMeshProUGUI",
                     "/ScreenFade/FullScreenMessage/Option1Button+UnityEngine.UI.Button({\"m_OnClick\": {\"m_PersistentCalls\": [{\"m_Target\": \"ScreenFade/FullScreenMessage\", \"m_TargetAssemblyTypeName\": \"FullScreenMessageWindow\", \"m_MethodName\": \"SelectOption\", \"m_Mode\": 3, \"m_Arguments\": {\"m_IntArgument\": 1}}]}})", "/ScreenFade/FullScreenMessage/Option1Button/Text+TMPro.TextMeshProUGUI",
                     "/ScreenFade/FullScreenMessage/Option2Button+UnityEngine.UI.Button({\"m_OnClick\": {\"m_PersistentCalls\": [{\"m_Target\": \"ScreenFade/FullScreenMessage\", \"m_TargetAssemblyTypeName\": \"FullScreenMessageWindow\", \"m_MethodName\": \"SelectOption\", \"m_Mode\": 3, \"m_Arguments\": {\"m_IntArgument\": 2}}]}})", "/ScreenFade/FullScreenMessage/Option2Button/Text+TMPro.TextMeshProUGUI",
@@ -60,21 +71,21 @@ namespace Player
             new[] { new[] { "MainMenu" }, new[] { "MainMenu({\"ContinueButton\": \"ContinueButton\", \"LoadButton\": \"LoadButton\"})",
                     "/NewGameButton/+Button({\"m_OnClick\": {\"m_PersistentCalls\": [{\"m_Target\": \"\", \"m_TargetAssemblyTypeName\": \"MainMenu\", \"m_MethodName\": \"NewGame\"}]}})", "/ContinueButton/+Button({\"m_OnClick\": {\"m_PersistentCalls\": [{\"m_Target\": \"\", \"m_TargetAssemblyTypeName\": \"MainMenu\", \"m_MethodName\": \"Continue\"}]}})", "/LoadButton/+Button({\"m_OnClick\": {\"m_PersistentCalls\": [{\"m_Target\": \"\", \"m_TargetAssemblyTypeName\": \"MainMenu\", \"m_MethodName\": \"ShowCalendar\"}]}})",
                     "/OptionsButton/+Button({\"m_OnClick\": {\"m_PersistentCalls\": [{\"m_Target\": \"\", \"m_TargetAssemblyTypeName\": \"MainMenu\", \"m_MethodName\": \"ShowOptions\"}]}})", "/CreditsButton/+Button({\"m_OnClick\": {\"m_PersistentCalls\": [{\"m_Target\": \"\", \"m_TargetAssemblyTypeName\": \"MainMenu\", \"m_MethodName\": \"LoadCredits\"}]}})", "/ExitButton/+Button({\"m_OnClick\": {\"m_PersistentCalls\": [{\"m_Target\": \"\", \"m_TargetAssemblyTypeName\": \"MainMenu\", \"m_MethodName\": \"ExitGame\"}]}})" },
-                new[] { "MapWindowManager" }, new[] { "VersionNumberObject({\"Text\": \"Version\"})", "/Version/+TMPro.TextMeshProUGUI" },
+                WindowLayers, new[] { "VersionNumberObject({\"Text\": \"Version\"})", "/Version/+TMPro.TextMeshProUGUI" },
                 new[] { "UpdateDataButton({\"Text\": \"Label\"})+Button({\"m_OnClick\": {\"m_PersistentCalls\": [{\"m_Target\": \"\", \"m_TargetAssemblyTypeName\": \"UpdateDataButton\", \"m_MethodName\": \"UpdateData\"}]}})", "/Label/+TMPro.TextMeshProUGUI" } },
-            new[] { new[] { "ColdOpen" }, new[] { "@Scenes/coldopen/TacticsMap" }, new[] { "MapWindowManager" } },
-            new[] { new[] { "DayStart" }, new[] { "DayStartScreen" }, new[] { "MapWindowManager" } },
-            new[] { new[] { "ShiftStart" }, new[] { "ShiftStartScreen" }, new[] { "MapWindowManager" } },
-            new[] { new[] { "InvestigationMorning" }, new[] { "Canvas", "/InvestigationMorningUI", "/MapTopPanel", "/MenuButton/+TopButtonsBase+Button({\"m_OnClick\": {\"m_PersistentCalls\": [{\"m_Target\": \"MapTopPanel\", \"m_TargetAssemblyTypeName\": \"MapTopPanel\", \"m_MethodName\": \"ShowMenu\"}]}})", "/OverlayCardList", "*ResourceCard({\"SniperCard\": null})+Button" }, new[] { "MapWindowManager" } },
+            new[] { new[] { "ColdOpen" }, new[] { "@Scenes/coldopen/TacticsMap" }, WindowLayers },
+            new[] { new[] { "DayStart" }, new[] { "DayStartScreen" }, WindowLayers },
+            new[] { new[] { "ShiftStart" }, new[] { "ShiftStartScreen" }, WindowLayers },
+            new[] { new[] { "InvestigationMorning" }, new[] { "Canvas", "/InvestigationMorningUI", "/MapTopPanel", "/MenuButton/+TopButtonsBase+Button({\"m_OnClick\": {\"m_PersistentCalls\": [{\"m_Target\": \"MapTopPanel\", \"m_TargetAssemblyTypeName\": \"MapTopPanel\", \"m_MethodName\": \"ShowMenu\"}]}})", "/OverlayCardList", "*ResourceCard({\"SniperCard\": null})+Button" }, WindowLayers },
             new[] { new[] { "FoodDelivery" }, new[] { "Canvas", "/FoodDeliveryScreen", "/OverlayCardList",
-                "*ResourceCard({\"SniperCard\": null})+Button" }, new[] { "MapWindowManager" } },
-            new[] { new[] { "RadioRoom" }, new[] { "RadioRoom" }, new[] { "MapWindowManager" } },
+                "*ResourceCard({\"SniperCard\": null})+Button" }, WindowLayers },
+            new[] { new[] { "RadioRoom" }, new[] { "RadioRoom" }, WindowLayers },
             new[]
             {
                 new[] { "VinylRoom" },
                 new[] { "VinylRoom({\"CoversGroup\": \"Covers\", \"Covers\": [\"Covers/Cover0\", \"Covers/Cover1\", \"Covers/Cover2\"], \"GoToMapButton\": \"GoToMap\", \"GoToMapButtonGroup\": \"GoToMap\"})",
                     "/GoToMap/+CanvasGroup+UnityEngine.UI.Button({\"m_OnClick\": {\"m_PersistentCalls\": [{\"m_Target\": \"\", \"m_TargetAssemblyTypeName\": \"VinylRoom\", \"m_MethodName\": \"GoToMap\"}]}})", "/Covers/+CanvasGroup", "/Covers/Cover0+UnityEngine.UI.Image+UnityEngine.UI.Button({\"m_OnClick\": {\"m_PersistentCalls\": [{\"m_Target\": \"\", \"m_TargetAssemblyTypeName\": \"VinylRoom\", \"m_MethodName\": \"OnCoverSelected\", \"m_Mode\": 3, \"m_Arguments\": {\"m_IntArgument\": 0}}]}})", "/Covers/Cover1+UnityEngine.UI.Image+UnityEngine.UI.Button({\"m_OnClick\": {\"m_PersistentCalls\": [{\"m_Target\": \"\", \"m_TargetAssemblyTypeName\": \"VinylRoom\", \"m_MethodName\": \"OnCoverSelected\", \"m_Mode\": 3, \"m_Arguments\": {\"m_IntArgument\": 1}}]}})", "/Covers/Cover2+UnityEngine.UI.Image+UnityEngine.UI.Button({\"m_OnClick\": {\"m_PersistentCalls\": [{\"m_Target\": \"\", \"m_TargetAssemblyTypeName\": \"VinylRoom\", \"m_MethodName\": \"OnCoverSelected\", \"m_Mode\": 3, \"m_Arguments\": {\"m_IntArgument\": 2}}]}})" },
-                new[] { "MapWindowManager" },
+                WindowLayers,
             },
             new[]
             {
@@ -88,7 +99,7 @@ namespace Player
                     ">Head/+RouteHead({\"LightObject\": \"Head/Light\"})", "/Head/Light/+UnityEngine.UI.Image", "/Head/Light/Glow+UnityEngine.Light",
                     "/Routes/", "/Routes/Road0+RouteEdgeObject({\"Lines\": [\"Routes/Road0\"]})+UnityEngine.UI.Image", "/Routes/Road1+RouteEdgeObject({\"Lines\": [\"Routes/Road1\"]})+UnityEngine.UI.Image", "/Routes/Road2+RouteEdgeObject({\"Lines\": [\"Routes/Road2\"]})+UnityEngine.UI.Image",
                 },
-                new[] { "MapSoundManager" }, new[] { "CameraBlurController" }, new[] { "MapWindowManager" },
+                new[] { "MapSoundManager" }, new[] { "CameraBlurController" }, WindowLayers,
                 new[] { "Map3DDayNightCycle({\"LightingAnimator\": \"Lighting\", \"Snow\": \"Snow\", \"Map3D\": \"Map3D\", \"Map2D\": \"Map2D\"})", "/Lighting/+Animator", "/Snow/+AudioSource+ParticleSystem+SpriteRenderer+SnowManager({\"SnowAudioSource\": \"Snow\", \"Particle\": \"Snow\", \"SkyColorImage\": \"Snow\"})", "/Map3D/", "/Map2D/", "/SnowOverlay/+UnityEngine.UI.Image+LocationSnowOverlay({\"Image\": \"SnowOverlay\"})" },
                 new[] { "Canvas", "/MapUIManager", "/MapTopPanel", "/MenuButton/+TopButtonsBase+Button({\"m_OnClick\": {\"m_PersistentCalls\": [{\"m_Target\": \"MapTopPanel\", \"m_TargetAssemblyTypeName\": \"MapTopPanel\", \"m_MethodName\": \"ShowMenu\"}]}})", "/EndTheDayButton+Button", "/CallList", "*CallListItem+Button", "/MessageList", "*MessageListItem+Button", "/MapCardList", "/OverlayCardList", "*ResourceCard({\"SniperCard\": null})+Button",
                     "*SniperCard/+ResourceCard({\"slotType\": \"Sniper\", \"EmployeeCard\": null})+Button" },
@@ -121,24 +132,24 @@ namespace Player
                     "/OldDispatchWindow/Content/", "/OldDispatchWindow/Content/Slot1+OldResourceSlot", "/OldDispatchWindow/Content/Slot2+OldResourceSlot",
                     "/OldDispatchWindow/Content/Slot3+OldResourceSlot({\"ResourceType\": \"Swat\"})", "/OldDispatchWindow/Content/Slot4+OldResourceSlot({\"ResourceType\": \"PaddyWagon\"})", "/OldDispatchWindow/Content/Send+Button({\"m_OnClick\": {\"m_PersistentCalls\": [{\"m_Target\": \"OldDispatchWindow\", \"m_TargetAssemblyTypeName\": \"OldDispatchWindow\", \"m_MethodName\": \"Send\"}]}})",
                 },
-                new[] { "MapWindowManager" },
+                WindowLayers,
             },
             new[] { new[] { "ShiftEnd" }, new[] { "DayEndScreen" }, new[] { "Canvas", "/OverlayCardList",
-                "*ResourceCard({\"SniperCard\": null})+Button" }, new[] { "MapWindowManager" } },
-            new[] { new[] { "BlackJack" }, new[] { "BlackJackGame({\"OpponentCards\": \"OpponentCards\", \"PlayerCards\": \"PlayerCards\"})", "/OpponentCards/+BlackJackCardList({\"ExitUp\": true})", "/PlayerCards/+BlackJackCardList", "*BlackJackCard" }, new[] { "MapWindowManager" } },
-            new[] { new[] { "PoliceStation" }, new[] { "@Scenes/policestation/TacticsMap" }, new[] { "MapWindowManager" } },
+                "*ResourceCard({\"SniperCard\": null})+Button" }, WindowLayers },
+            new[] { new[] { "BlackJack" }, new[] { "BlackJackGame({\"OpponentCards\": \"OpponentCards\", \"PlayerCards\": \"PlayerCards\"})", "/OpponentCards/+BlackJackCardList({\"ExitUp\": true})", "/PlayerCards/+BlackJackCardList", "*BlackJackCard" }, WindowLayers },
+            new[] { new[] { "PoliceStation" }, new[] { "@Scenes/policestation/TacticsMap" }, WindowLayers },
             new[] { new[] { "Credits" }, new[] { "CreditsScreen" } },
-            new[] { new[] { "Tactics0001" }, new[] { "@Scenes/tactics0001/TacticsMap" }, new[] { "MapWindowManager" } },
-            new[] { new[] { "Tactics0002" }, new[] { "@Scenes/tactics0002/TacticsMap" }, new[] { "MapWindowManager" } },
-            new[] { new[] { "Tactics0003" }, new[] { "@Scenes/tactics0003/TacticsMap" }, new[] { "MapWindowManager" } },
-            new[] { new[] { "Tactics0004" }, new[] { "@Scenes/tactics0004/TacticsMap" }, new[] { "MapWindowManager" } },
-            new[] { new[] { "Tactics0005" }, new[] { "@Scenes/tactics0005/TacticsMap" }, new[] { "MapWindowManager" } },
-            new[] { new[] { "Tactics0006" }, new[] { "@Scenes/tactics0006/TacticsMap" }, new[] { "MapWindowManager" } },
-            new[] { new[] { "Tactics0007" }, new[] { "@Scenes/tactics0007/TacticsMap" }, new[] { "MapWindowManager" } },
-            new[] { new[] { "TieAssault" }, new[] { "@Scenes/tieassault/TacticsMap" }, new[] { "MapWindowManager" } },
-            new[] { new[] { "SpinachBerserks" }, new[] { "@Scenes/spinachberserks/TacticsMap" }, new[] { "MapWindowManager" } },
-            new[] { new[] { "WinterNights" }, new[] { "@Scenes/winternights/TacticsMap" }, new[] { "MapWindowManager" } },
-            new[] { new[] { "Woodsmen" }, new[] { "@Scenes/woodsmen/TacticsMap" }, new[] { "MapWindowManager" } },
+            new[] { new[] { "Tactics0001" }, new[] { "@Scenes/tactics0001/TacticsMap" }, WindowLayers },
+            new[] { new[] { "Tactics0002" }, new[] { "@Scenes/tactics0002/TacticsMap" }, WindowLayers },
+            new[] { new[] { "Tactics0003" }, new[] { "@Scenes/tactics0003/TacticsMap" }, WindowLayers },
+            new[] { new[] { "Tactics0004" }, new[] { "@Scenes/tactics0004/TacticsMap" }, WindowLayers },
+            new[] { new[] { "Tactics0005" }, new[] { "@Scenes/tactics0005/TacticsMap" }, WindowLayers },
+            new[] { new[] { "Tactics0006" }, new[] { "@Scenes/tactics0006/TacticsMap" }, WindowLayers },
+            new[] { new[] { "Tactics0007" }, new[] { "@Scenes/tactics0007/TacticsMap" }, WindowLayers },
+            new[] { new[] { "TieAssault" }, new[] { "@Scenes/tieassault/TacticsMap" }, WindowLayers },
+            new[] { new[] { "SpinachBerserks" }, new[] { "@Scenes/spinachberserks/TacticsMap" }, WindowLayers },
+            new[] { new[] { "WinterNights" }, new[] { "@Scenes/winternights/TacticsMap" }, WindowLayers },
+            new[] { new[] { "Woodsmen" }, new[] { "@Scenes/woodsmen/TacticsMap" }, WindowLayers },
         };
 
         public static void Install()

@@ -16,7 +16,8 @@ namespace StandIn
 
         /// <summary>
         /// The active objects whose name is the path's last part and whose parents carry its earlier parts ("Content/Send"),
-        /// in the order of the hierarchy; of those, only ones the pointer can reach (no canvas group above them stops raycasts).
+        /// in the order of the hierarchy; of those, only ones the pointer can reach (no canvas group above them stops raycasts,
+        /// and no graphic that covers the whole screen and takes the pointer, a window's dark screen, is drawn over them).
         /// </summary>
         public static List<GameObject> Find(string nameOrPath)
         {
@@ -94,13 +95,26 @@ namespace StandIn
         /// </summary>
         public static void Click(GameObject target)
         {
+            target = OnTop(target);
             Release(target, Press(target));
         }
 
         /// <summary>The mouse moves onto the object and its button goes down there; the object that took the press is returned.</summary>
         public static GameObject Press(GameObject target)
         {
+            target = OnTop(target);
             return Press(target, Data(target));
+        }
+
+        /// <summary>The object, or the graphic over the whole screen drawn over it (a window's dark screen), which takes the pointer there.</summary>
+        private static GameObject OnTop(GameObject target)
+        {
+            return OnTop(target, EventSystem.ScreenHits().FirstOrDefault());
+        }
+
+        private static GameObject OnTop(GameObject target, GameObject cover)
+        {
+            return cover == null || string.CompareOrdinal(EventSystem.DrawOrder(target.transform), EventSystem.DrawOrder(cover.transform)) >= 0 ? target : cover;
         }
 
         private static GameObject Press(GameObject target, PointerEventData data)
@@ -140,6 +154,8 @@ namespace StandIn
         /// </summary>
         public static void Drag(GameObject source, GameObject target)
         {
+            source = OnTop(source);
+            target = OnTop(target);
             PointerEventData data = Data(source);
             GameObject press = Press(source, data);
             data.pointerDrag = Handler<IDragHandler>(source);
@@ -273,17 +289,19 @@ namespace StandIn
 
         /// <summary>
         /// The active objects the pointer can reach that are picked, in the order of the hierarchy: the roots in the order they
-        /// were made, then sibling indices from the root down.
+        /// were made, then sibling indices from the root down. What is drawn beneath the topmost graphic that covers the screen
+        /// is out of reach; what is drawn over it, or in it, is not.
         /// </summary>
         private static List<GameObject> InHierarchyOrder(System.Func<GameObject, bool> picked)
         {
+            GameObject cover = EventSystem.ScreenHits().FirstOrDefault();
             List<GameObject> all = Engine.AllGameObjects().ToList();
             Dictionary<GameObject, int> made = new Dictionary<GameObject, int>();
             for (int i = 0; i < all.Count; i++)
             {
                 made[all[i]] = i;
             }
-            return all.Where(g => g.activeInHierarchy && picked(g) && Reachable(g.transform)).OrderBy(g =>
+            return all.Where(g => g.activeInHierarchy && picked(g) && Reachable(g.transform) && OnTop(g, cover) == g).OrderBy(g =>
             {
                 Transform t = g.transform;
                 string order = "";

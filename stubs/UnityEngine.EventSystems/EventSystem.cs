@@ -55,6 +55,15 @@ namespace UnityEngine.EventSystems
         public void RaycastAll(PointerEventData eventData, List<RaycastResult> raycastResults)
         {
             raycastResults.Clear();
+            foreach (GameObject hit in ScreenHits())
+            {
+                raycastResults.Add(new RaycastResult { gameObject = hit });
+            }
+        }
+
+        /// <summary>The graphics that cover the whole screen and take the pointer, the one drawn last first.</summary>
+        internal static List<GameObject> ScreenHits()
+        {
             List<KeyValuePair<string, GameObject>> hits = new List<KeyValuePair<string, GameObject>>();
             foreach (UI.Graphic graphic in FindObjectsOfType<UI.Graphic>())
             {
@@ -64,10 +73,7 @@ namespace UnityEngine.EventSystems
                 }
             }
             hits.Sort((a, b) => string.CompareOrdinal(b.Key, a.Key));
-            foreach (KeyValuePair<string, GameObject> hit in hits)
-            {
-                raycastResults.Add(new RaycastResult { gameObject = hit.Value });
-            }
+            return hits.ConvertAll(hit => hit.Value);
         }
 
         private static bool CoversScreen(Transform t)
@@ -93,15 +99,28 @@ namespace UnityEngine.EventSystems
             return false;
         }
 
-        /// <summary>Sibling indices from the root down: later in the hierarchy is drawn later.</summary>
-        private static string DrawOrder(Transform t)
+        /// <summary>
+        /// What is drawn later sorts later: the sorting order of the outermost canvas above it, then its root in the order the
+        /// roots were made, then sibling indices from the root down.
+        /// </summary>
+        internal static string DrawOrder(Transform t)
         {
             string order = "";
-            for (; t != null; t = t.parent)
+            int sorting = 0;
+            for (; ; t = t.parent)
             {
+                Canvas canvas = t.GetComponent<Canvas>();
+                if (canvas != null)
+                {
+                    sorting = canvas.sortingOrder;
+                }
+                if (t.parent == null)
+                {
+                    break;
+                }
                 order = t.GetSiblingIndex().ToString("D4") + "/" + order;
             }
-            return order;
+            return (sorting + 50000).ToString("D6") + "/" + t.gameObject.GetInstanceID().ToString("D10") + "/" + order;
         }
 
         protected override void OnEnable()

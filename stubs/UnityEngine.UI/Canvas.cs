@@ -5,6 +5,7 @@ namespace UnityEngine
     public sealed class Canvas : Behaviour
     {
         [SerializeField] private Camera m_WorldCamera;
+        [SerializeField] private int m_SortingOrder;
 
         public Camera worldCamera
         {
@@ -13,6 +14,13 @@ namespace UnityEngine
         }
 
         public float scaleFactor { get; set; } = 1f;
+
+        /// <summary>Canvases with a higher order are drawn over those with a lower one.</summary>
+        public int sortingOrder
+        {
+            get { return m_SortingOrder; }
+            set { m_SortingOrder = value; }
+        }
 
         /// <summary>Nothing waits to be laid out or drawn.</summary>
         public static void ForceUpdateCanvases()

@@ -208,7 +208,7 @@ namespace Game.Tests
                     ResourceCard card = OverlayCardList.Instance.GetComponentsInChildren<ResourceCard>()
                         .First(c => c.Resource is Employee e && e.Stats.IsLoyal && !raid.IsCopAssigned(e) && entry.CopQualifiedForAny(e));
                     StandIn.Pointer.Click(card.gameObject);
-                    Assert.True(Play(session, () => Open<TutorialMessageWindow>() == null, 600, Decline), Windows());
+                    Assert.True(Play(session, () => Object.FindObjectOfType<TutorialMessageWindow>() == null, 600, Decline), Windows());
                 }
                 Assert.Equal(3, entry.NumCops);
                 Player.Program.Call("AssaultAssignmentWindow.Close");

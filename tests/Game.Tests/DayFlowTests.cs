@@ -29,6 +29,7 @@ namespace Game.Tests
             // The player starts once the screen he is on has faded in.
             Assert.True(session.RunUntil(() => !ScreenFade.IsFading && !GameLevelManager.IsLoading, 600));
             GameManager.NewGame();
+            GameSettings.Current.Tutorial.TextQuestTutorial = false;
             GameLevelManager.LoadLevel("DayStart");
             Assert.True(session.RunUntil(() => SceneName == "DayStart" && Object.FindObjectOfType<DayStartScreen>() != null, 600), session.Log.ToString());
             Assert.Equal(1, GameManager.State.Day);
@@ -72,9 +73,16 @@ namespace Game.Tests
             Assert.True(crime.OfficersSent);
             int professionalism = cop.Stats.Professionalism;
 
-            // He drives there; on arrival the text quest asks what he does.
-            Assert.True(Play(() => crime.OfficersArrived && Open<TextQuestWindow>() != null && Open<TutorialMessageWindow>() == null, 6000), session.Log.ToString());
-            while (Open<TextQuestWindow>() != null)
+            // He drives there; on arrival the text quest asks what he does, under its tutorial: his click on an option waits while the
+            // tutorial's dark screen covers the quest, and goes in once he has read the tutorial.
+            Assert.True(Screens.Play(session, () => crime.OfficersArrived && Open<TextQuestWindow>() != null && Open<TutorialMessageWindow>() != null, 6000, () => { }), session.Log.ToString());
+            TextQuestOptionButton option = Open<TextQuestWindow>().GetComponentsInChildren<TextQuestOptionButton>().First(o => o.Interactable);
+            Player.Program.Lines.Enqueue("click " + option.transform.parent.name + "/" + option.name);
+            session.RunUntil(() => { Player.Program.Tick(); return false; }, 300);
+            Assert.False(option.IsChosen);
+            Assert.True(Play(() => { Player.Program.Tick(); return option.IsChosen; }, 1800), session.Log.ToString());
+            Assert.Null(Open<TutorialMessageWindow>());
+            for (int i = 0; i < 30 && Open<TextQuestWindow>() != null; i++)
             {
                 TextQuestWindow quest = Open<TextQuestWindow>();
                 Click(quest.GetComponentsInChildren<TextQuestOptionButton>().First(o => o.Interactable));
@@ -102,18 +110,14 @@ namespace Game.Tests
         [Fact]
         public void DayZerosCallIsSentWithItsTwoOfficersThroughTheStoryScenesAndTheInvestigationToDayOne()
         {
-            // Day zero on the map: the player clicks its call's pin (after the pin's tutorial).
+            // Day zero on the map: the player reads the pin's tutorial and clicks its call's pin straight after (the click waits
+            // for the tutorial to close).
             TutorialSettings seen = NewGameOnTheMap(session, 0);
+            GameSettings.Current.Tutorial.FirstPinTutorial = false;
             int logStart = session.Log.ToString().Length;
-            Assert.True(Play(() =>
-            {
-                MapPin pin = Object.FindObjectOfType<MapPin>();
-                if (pin != null && !Map.ShowingPinTutorial && !WindowManager.AnyWindowOpen)
-                {
-                    StandIn.Pointer.Click(pin.gameObject);
-                }
-                return Open<CrimeDispatchWindow>() != null && Open<TutorialMessageWindow>() == null;
-            }, 1200), session.Log.ToString());
+            Assert.True(Screens.Play(session, () => Map.ShowingPinTutorial, 600, () => { }), session.Log.ToString());
+            Assert.True(PlayLines("click MessagePanel/ContinueButton", "click MapPin(Clone)"), session.Log.ToString());
+            Assert.True(Play(() => Open<CrimeDispatchWindow>() != null && Open<TutorialMessageWindow>() == null, 1200), session.Log.ToString());
             Assert.IsType<DayZeroAssignment>(DispatchWindow.CurrentDispatch.Assignment);
 
             // Both officers of the day go into the window; together they have the professionalism the call needs, and Send sends them.
