@@ -56,7 +56,7 @@ namespace Game.Tests
             // An entry's assignments open from its menu (its tutorial read) and close again.
             screen.Blueprint.Entries[1].ShowAssignments();
             Assert.True(Play(session, () => Open<TutorialMessageWindow>() == null && Open<AssaultAssignmentWindow>() != null, 600), Windows());
-            Player.Program.Call("AssaultAssignmentWindow.Close");
+            Assert.True(PlayLines("click AssaultAssignmentWindow(Clone)/Content/CloseButton"), Windows());
             Assert.True(Play(session, () => screen.HasFocus, 600), Windows());
 
             // Go, once its bar is full, ends the assault screen: the raid's story plays and the next day starts.
@@ -198,7 +198,7 @@ namespace Game.Tests
                     Assert.True(Play(session, () => Open<AssaultIntelWindow>() != null && intel.HasFocus, 600, Decline), Windows());
                 }
                 Assert.Equal(3, entry.NumIntel);
-                Player.Program.Call("AssaultIntelWindow.Close");
+                Assert.True(PlayLines("click AssaultIntelWindow(Clone)/Content/CloseButton"), Windows());
 
                 // Then three qualified officers are picked from the card list for its slots.
                 ClickMenuItem(session, entryButton, "Assign");
@@ -211,7 +211,7 @@ namespace Game.Tests
                     Assert.True(Play(session, () => Open<TutorialMessageWindow>() == null, 600, Decline), Windows());
                 }
                 Assert.Equal(3, entry.NumCops);
-                Player.Program.Call("AssaultAssignmentWindow.Close");
+                Assert.True(PlayLines("click AssaultAssignmentWindow(Clone)/Content/CloseButton"), Windows());
                 Assert.True(Play(session, () => screen.HasFocus, 600, Decline), Windows());
             }
 
