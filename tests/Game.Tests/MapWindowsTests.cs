@@ -58,6 +58,29 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void TheBacklogListsThePastMessagesByDayAndShowsOneAgain()
+        {
+            // Day 7, as the debug day changer reaches it, with a message read the day before; the player reads the day's messages.
+            TutorialSettings seen = Start(7, "Map");
+            int logStart = session.Log.ToString().Length;
+            GameManager.State.Backlog.AddMessage(new BacklogMessage { Day = 6, Title = "Yesterday's news", Text = "Read yesterday." });
+            Assert.True(Play(session, () => GameManager.DayStarted && GameManager.State.Backlog.Count > 1 && !WindowManager.AnyWindowOpen, 3000), session.Log.ToString());
+
+            // The backlog lists them under their days, the newest first; a click on one shows it again.
+            Assert.True(PlayLines("click AffairsButton", "click List/Backlog"), session.Log.ToString());
+            Assert.True(Play(session, () => Open<BacklogScreen>() != null, 600), session.Log.ToString());
+            BacklogDayItem[] days = Open<BacklogScreen>().GetComponentsInChildren<BacklogDayItem>();
+            Assert.Equal(new[] { 7, 6 }, days.Select(d => d.Day));
+            Assert.Equal("Yesterday's news", days[1].GetComponentInChildren<BacklogMessageItem>().GetComponentInChildren<TMPro.TextMeshProUGUI>().text);
+            BacklogMessage read = GameManager.State.Backlog[1];
+            Assert.True(PlayLines("click BacklogMessageItem(Clone)"), session.Log.ToString());
+            Assert.True(Play(session, () => Open<GenericMessageWindow>()?.transform.Find("Content/Title").GetComponent<TMPro.TextMeshProUGUI>().text == read.Title, 600, () => { }), session.Log.ToString());
+            Assert.True(PlayLines("click GenericMessageWindow(Clone)/Content/CloseButton", "click Content/BackButton", "click AffairsScreen(Clone)/Content/CloseButton"), session.Log.ToString());
+            Assert.DoesNotContain("[Exception]", session.Log.ToString().Substring(logStart));
+            BackToTheMainMenu(session, seen);
+        }
+
+        [Fact]
         public void TradeBuysFromOneMerchantAndSellsToAnother()
         {
             TutorialSettings seen = Start(2, "Map");
@@ -182,9 +205,16 @@ namespace Game.Tests
                 StandIn.Pointer.Click(button.gameObject);
             }
             Assert.Equal(buttons.Skip(2).Select(b => b.Item), card.Employee.Items);
+
+            // Auto assign takes them back and deals the inventory round the shift: each officer's card shows his items' icons.
+            Assert.True(PlayLines("click AutoAssignButton"), session.Log.ToString());
+            UnitInfoCard[] cards = Open<ShiftInventoryScreen>().GetComponentsInChildren<UnitInfoCard>().Where(c => c.gameObject.activeInHierarchy).ToArray();
+            Assert.All(cards, c => Assert.NotEmpty(c.Employee.Items));
+            Assert.All(cards, c => Assert.Equal(System.Math.Min(c.Employee.Items.Count, 4), Enumerable.Range(0, 4).Count(i => c.transform.Find("Stats/Item" + i).GetComponent<Image>().enabled)));
+            TacticsItems[] given = card.Employee.Items.ToArray();
             Assert.True(StandIn.Pointer.Click("Content/ContinueButton"));
             Assert.True(Play(session, () => SceneName != "ShiftStart", 1200), session.Log.ToString());
-            Assert.Equal(buttons.Skip(2).Select(b => b.Item), card.Employee.Items);
+            Assert.Equal(given, card.Employee.Items);
             BackToTheMainMenu(session, seen);
         }
 
