@@ -59,6 +59,19 @@ namespace Game.Tests
             Player.Program.Call("AssaultAssignmentWindow.Close");
             Assert.True(Play(session, () => screen.HasFocus, 600), Windows());
 
+            // The front gate's intel shows its three informants by name; a card's clue names its informant and closes by its button.
+            ClickMenuItem(session, screen.Blueprint.Entries[0], "Intel");
+            AssaultIntelWindow intel = null;
+            Assert.True(Play(session, () => (intel = Open<AssaultIntelWindow>()) != null, 600), Windows());
+            Assert.Equal(new[] { "Rosa Delgado", "Marty Fisk", "Gus Lindqvist" }, intel.GetComponentsInChildren<AssaultInformantCard>().Select(c => c.transform.Find("Name").GetComponent<TMPro.TextMeshProUGUI>().text));
+            Assert.True(StandIn.Pointer.Click("AssaultIntelWindow(Clone)/Content/Card1"));
+            Assert.True(Play(session, () => Open<TacticsClueWindow>() != null, 600), Windows());
+            Assert.Equal("Delgado", Open<TacticsClueWindow>().transform.Find("Content/Surname").GetComponent<TMPro.TextMeshProUGUI>().text);
+            Assert.True(StandIn.Pointer.Click("TacticsClueWindow(Clone)/Content/CloseButton"));
+            Assert.True(Play(session, () => intel.HasFocus, 600), Windows());
+            Player.Program.Call("AssaultIntelWindow.Close");
+            Assert.True(Play(session, () => screen.HasFocus, 600), Windows());
+
             // Go, once its bar is full, ends the assault screen: the raid's story plays and the next day starts.
             Button go = screen.transform.Find("Content/DayZeroButtons/Go").GetComponent<Button>();
             Assert.True(session.RunUntil(() => go.interactable && go.gameObject.activeInHierarchy, 600), Windows());
