@@ -125,7 +125,7 @@ namespace Player
             },
             new[] { new[] { "ShiftEnd" }, new[] { "DayEndScreen" }, new[] { "Canvas", "/OverlayCardList",
                 "*ResourceCard({\"SniperCard\": null})+Button" }, new[] { "MapWindowManager" } },
-            new[] { new[] { "BlackJack" }, new[] { "BlackJackGame({\"OpponentCards\": \"OpponentCards\", \"PlayerCards\": \"PlayerCards\"})", "/OpponentCards/+BlackJackCardList({\"ExitUp\": true})", "/PlayerCards/+BlackJackCardList", "*BlackJackCard" }, new[] { "MapWindowManager" } },
+            new[] { new[] { "BlackJack" }, new[] { "BlackJackGame({\"OpponentCards\": \"OpponentCards\", \"PlayerCards\": \"PlayerCards\", \"HitButton\": \"Buttons/HitButton\", \"StandButton\": \"Buttons/StandButton\"})", "/OpponentCards/+BlackJackCardList({\"ExitUp\": true})", "/PlayerCards/+BlackJackCardList", "/Buttons/", "/Buttons/HitButton+Button({\"m_OnClick\": {\"m_PersistentCalls\": [{\"m_Target\": \"\", \"m_TargetAssemblyTypeName\": \"BlackJackGame\", \"m_MethodName\": \"Hit\"}]}})", "/Buttons/StandButton+Button({\"m_OnClick\": {\"m_PersistentCalls\": [{\"m_Target\": \"\", \"m_TargetAssemblyTypeName\": \"BlackJackGame\", \"m_MethodName\": \"Stand\"}]}})", "*BlackJackCard" }, new[] { "MapWindowManager" } },
             new[] { new[] { "PoliceStation" }, new[] { "@Scenes/policestation/TacticsMap" }, new[] { "MapWindowManager" } },
             new[] { new[] { "Credits" }, new[] { "CreditsScreen" } },
             new[] { new[] { "Tactics0001" }, new[] { "@Scenes/tactics0001/TacticsMap" }, new[] { "MapWindowManager" } },

@@ -41,7 +41,7 @@ namespace Game.Tests
             GameManager.State.LoadNextEndTheDayLevel();
             Assert.True(session.RunUntil(() => SceneName == "BlackJack" && !GameLevelManager.IsLoading, 600), session.Log.ToString());
 
-            // The player reads the rules, hits below 17, stands from 17, and clicks on after each round.
+            // The player reads the rules, clicks Hit below 17 and Stand from 17, and clicks on after each round.
             BlackJackGame game = Object.FindObjectOfType<BlackJackGame>();
             int playerScore = 0, copScore = 0;
             bool tutorial = false;
@@ -67,7 +67,7 @@ namespace Game.Tests
                     }
                     else if (game != null && Field<Animator>(game, "ButtonsAnimator").GetBool(Animator.StringToHash("IsVisible")) && Field<UnityEngine.UI.Button>(game, "HitButton").interactable)
                     {
-                        Player.Program.Call(Field<BlackJackCardList>(game, "PlayerCards").CardsValue < 17 ? "BlackJackGame.Hit" : "BlackJackGame.Stand");
+                        StandIn.Pointer.Click(Field<BlackJackCardList>(game, "PlayerCards").CardsValue < 17 ? "Buttons/HitButton" : "Buttons/StandButton");
                     }
                     else
                     {
