@@ -55,7 +55,8 @@ namespace Game.Tests
 
             // An entry's assignments open from its menu (its tutorial read) and close again.
             screen.Blueprint.Entries[1].ShowAssignments();
-            Assert.True(Play(session, () => Open<TutorialMessageWindow>() == null && Open<AssaultAssignmentWindow>() != null, 600), Windows());
+            Assert.True(Play(session, () => Object.FindObjectOfType<TutorialMessageWindow>() == null && Open<AssaultAssignmentWindow>() != null, 600), Windows());
+            Assert.All(new[] { "Slot1/Name", "Slot1/Characteristic" }, t => Assert.NotEmpty(Open<AssaultAssignmentWindow>().transform.Find("Content/" + t).GetComponent<TMPro.TextMeshProUGUI>().text));
             Assert.True(PlayLines("click AssaultAssignmentWindow(Clone)/Content/CloseButton"), Windows());
             Assert.True(Play(session, () => screen.HasFocus, 600), Windows());
 

@@ -137,7 +137,7 @@ namespace Game.Tests
             AssaultScreen assault = null;
             Assert.True(Play(() => (assault = Open<AssaultScreen>()) != null && assault.HasFocus, 12000), session.Log.ToString());
             Button go = assault.transform.Find("Content/DayZeroButtons/Go").GetComponent<Button>();
-            Assert.True(Play(() => go.interactable && Open<TutorialMessageWindow>() == null, 1200), session.Log.ToString());
+            Assert.True(Play(() => go.interactable && Object.FindObjectOfType<TutorialMessageWindow>() == null, 1200), session.Log.ToString());
             StandIn.Pointer.Click(go.gameObject);
             Assert.True(Play(() => SceneName == "DayStart" && GameManager.State.Day == 1 && Settled(), 12000), session.Log.ToString());
             Assert.DoesNotContain("Could not load story scene", session.Log.ToString().Substring(logStart));
