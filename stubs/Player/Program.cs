@@ -202,6 +202,8 @@ namespace Player
                     {
                         Console.WriteLine("No active " + name + (n > 1 ? " (" + n + " wanted, " + found.Count + " found)" : ""));
                     }
+                    // Gone again (a message between its pages): he clicks once he has seen it back.
+                    seen = 0;
                     return false;
                 }
                 if (++seen < SeenFrames)
@@ -245,6 +247,8 @@ namespace Player
                     {
                         Console.WriteLine("No active " + (from.Count == 0 ? names[0] : names[1]));
                     }
+                    // Gone again (a message between its pages): he clicks once he has seen it back.
+                    seen = 0;
                     return false;
                 }
                 if (++seen < SeenFrames)
