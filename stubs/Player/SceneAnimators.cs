@@ -22,6 +22,7 @@ namespace Player
             new[] { "EmployeeInfoWindow", "Animator", "EmployeeInfoWindowController" },
             new[] { "BaseWindow", "Animator", "WindowController" },
             new[] { "DayCounter", "Animator", "DayCounterController" },
+            new[] { "MoneyInTopPanel", "Animator", "MoneyInTopPanelController" },
             new[] { "RadioRoom", "", "RadioRoomController" },
             new[] { "VinylPlayer", "Animator", "VinylPlayerController" },
             new[] { "CardList", "Animator", "CardListController" },

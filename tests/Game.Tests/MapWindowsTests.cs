@@ -153,6 +153,24 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void TheTopPanelsMoneyFollowsABuy()
+        {
+            // The top panel shows the money; a friend's service bought from the map shows its price beside it, then the money left.
+            TutorialSettings seen = Start(3, "Map");
+            GameManager.State.Friends["FRIEND0003"].Unlocked = true;
+            GameManager.State.Jack.Money = 2000;
+            Transform panel = Object.FindObjectOfType<MoneyInTopPanel>().transform;
+            TMPro.TextMeshProUGUI money = panel.Find("Money").GetComponent<TMPro.TextMeshProUGUI>();
+            GameObject change = panel.Find("Change").gameObject;
+            Assert.True(Play(session, () => GameManager.DayStarted && !WindowManager.AnyWindowOpen && money.text == "$2,000", 3000), money.text + session.Log.ToString());
+            Assert.True(PlayLines("click FriendButton", "click Current/Button"));
+            Assert.True(session.RunUntil(() => change.activeSelf, 600), session.Log.ToString());
+            Assert.Equal("-$160", change.GetComponent<TMPro.TextMeshProUGUI>().text);
+            Assert.True(Play(session, () => money.text == "$1,840" && !change.activeSelf, 600), money.text);
+            BackToTheMainMenu(session, seen);
+        }
+
+        [Fact]
         public void ShiftInventoryIsGivenByHand()
         {
             TutorialSettings seen = Start(2, "ShiftStart");
