@@ -241,14 +241,14 @@ namespace Game.Tests
 
             // The player clicks on through the tally, ends his turn in the shop and reads what Carter buys: the items left.
             int carterBuys = 0;
-            bool totalShown = false;
+            string carterShown = null;
             Assert.True(session.RunUntil(() =>
             {
                 if (Time.frameCount % 20 == 0)
                 {
                     Answer();
                     DayEndShopWindow shop = Open<DayEndShopWindow>();
-                    totalShown |= Open<CompetitionTotalResultWindow>() != null;
+                    carterShown = Open<CompetitionTotalResultWindow>() != null ? Text(Open<CompetitionTotalResultWindow>().GetComponentInChildren<CompetitionTotalResults>(), "CartersTabs") : carterShown;
                     if (Open<CarterBuyMessage>() != null)
                     {
                         Assert.False(Open<CarterBuyMessage>().GetComponentInChildren<UnitInfoCard>(true).gameObject.activeSelf);
@@ -281,7 +281,8 @@ namespace Game.Tests
             }, 20000), carterBuys + " " + string.Join(",", Object.FindObjectsOfType<BaseWindow>().Where(w => w.IsOpen).Select(w => w.name)) + session.Log.ToString());
             Assert.True(owned >= 0);
             Assert.True(carterBuys > 0);
-            Assert.True(totalShown);
+            // The total result counted Carter's day in.
+            Assert.Equal(jack.CarterCompetitionTabs.ToString(), carterShown);
             Assert.True(jack.CarterCompetitionTabs > carterTotal);
             Assert.True(jack.CarterRemainingTabs < 20 + jack.CarterCompetitionTabs - carterTotal);
             BackToTheMainMenu(session, seen);

@@ -62,6 +62,15 @@ namespace Game.Tests
             Assert.True(Press(screen, "Content/Clues/Clue1"));
             InvestigationClueWindow clue = null;
             Assert.True(Play(session, () => (clue = Open<InvestigationClueWindow>()) != null, 600), session.Log.ToString().Substring(logStart));
+            // Next turns to the next witness's own page, Previous back to the first's.
+            TMPro.TextMeshProUGUI witness = clue.transform.Find("Content/WitnessName").GetComponent<TMPro.TextMeshProUGUI>();
+            Assert.StartsWith(TextDatabase.Localize(investigation.Clues.GetWitnessNameId(0)) + ",", witness.text);
+            Assert.True(Press(clue, "Content/NextButton"));
+            session.RunUntil(() => false, 30);
+            Assert.StartsWith(TextDatabase.Localize(investigation.Clues.GetWitnessNameId(1)) + ",", witness.text);
+            Assert.True(Press(clue, "Content/PreviousButton"));
+            session.RunUntil(() => false, 30);
+            Assert.StartsWith(TextDatabase.Localize(investigation.Clues.GetWitnessNameId(0)) + ",", witness.text);
             Assert.True(Press(clue, "Content/CloseButton"));
             Assert.True(Play(session, () => clue.CompletelyClosed && screen.HasFocus, 600), session.Log.ToString().Substring(logStart));
             InvestigationFrame first = frames.CurrentPanel.GetComponentsInChildren<InvestigationFrame>().First();
