@@ -90,6 +90,10 @@ namespace Game.Tests
             Assert.True(crime.Result.Result.IsSuccess() ? GameManager.State.Stats.CrimesSolved == 1 : GameManager.State.Stats.CrimesFailed >= 1);
             DayStats day = GameManager.State.DayStats;
             Assert.Equal(crime.Result.Result.Has(CrimeResults.SuspectArrested) ? 1 : 0, day.CriminalsArrested);
+            // The officer's card in the report shows his professionalism as it was, then as it is.
+            TMPro.TextMeshProUGUI number = Open<CrimeReportWindow>().GetComponentInChildren<ProfessionalismAnimation>().transform.Find("Number").GetComponent<TMPro.TextMeshProUGUI>();
+            Assert.Equal(professionalism.ToString(), number.text);
+            Assert.True(session.RunUntil(() => number.text == cop.Stats.Professionalism.ToString(), 900), number.text);
             Assert.True(Play(() => !WindowManager.AnyWindowOpen, 3000), session.Log.ToString());
 
             // The day's next call, left alone, runs out before the shift ends.
