@@ -117,7 +117,7 @@ namespace Player
             return (window == null || (window.CompletelyOpen && !window.Closing)) && (menu == null || menu.CompletelyOpen);
         }
 
-        /// <summary>A window still closes: the player watches it go before he clicks (a click then may find what it left behind).</summary>
+        /// <summary>A window still closes: the player watches it go before he clicks (the game may still hold back what it covered).</summary>
         private static bool Closing(bool lastTry)
         {
             return WindowManager.LastWindowClosing != null && !lastTry;
