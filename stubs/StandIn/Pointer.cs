@@ -96,7 +96,7 @@ namespace StandIn
         public static void Click(GameObject target)
         {
             target = OnTop(target);
-            Release(target, Press(target));
+            Release(target, Press(target, Data(target)));
         }
 
         /// <summary>The mouse moves onto the object and its button goes down there; the object that took the press is returned.</summary>
@@ -154,8 +154,9 @@ namespace StandIn
         /// </summary>
         public static void Drag(GameObject source, GameObject target)
         {
-            source = OnTop(source);
-            target = OnTop(target);
+            GameObject cover = EventSystem.ScreenHits().FirstOrDefault();
+            source = OnTop(source, cover);
+            target = OnTop(target, cover);
             PointerEventData data = Data(source);
             GameObject press = Press(source, data);
             data.pointerDrag = Handler<IDragHandler>(source);
@@ -295,23 +296,8 @@ namespace StandIn
         private static List<GameObject> InHierarchyOrder(System.Func<GameObject, bool> picked)
         {
             GameObject cover = EventSystem.ScreenHits().FirstOrDefault();
-            List<GameObject> all = Engine.AllGameObjects().ToList();
-            Dictionary<GameObject, int> made = new Dictionary<GameObject, int>();
-            for (int i = 0; i < all.Count; i++)
-            {
-                made[all[i]] = i;
-            }
-            return all.Where(g => g.activeInHierarchy && picked(g) && Reachable(g.transform) && OnTop(g, cover) == g).OrderBy(g =>
-            {
-                Transform t = g.transform;
-                string order = "";
-                for (; t.parent != null; t = t.parent)
-                {
-                    order = t.GetSiblingIndex().ToString("D4") + "/" + order;
-                }
-                int root;
-                return (made.TryGetValue(t.gameObject, out root) ? root : -1).ToString("D6") + "/" + order;
-            }, System.StringComparer.Ordinal).ToList();
+            return Engine.AllGameObjects().Where(g => g.activeInHierarchy && picked(g) && Reachable(g.transform) && OnTop(g, cover) == g)
+                .OrderBy(g => EventSystem.HierarchyOrder(g.transform), System.StringComparer.Ordinal).ToList();
         }
     }
 }

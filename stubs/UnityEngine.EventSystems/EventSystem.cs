@@ -99,28 +99,30 @@ namespace UnityEngine.EventSystems
             return false;
         }
 
-        /// <summary>
-        /// What is drawn later sorts later: the sorting order of the outermost canvas above it, then its root in the order the
-        /// roots were made, then sibling indices from the root down.
-        /// </summary>
+        /// <summary>What is drawn later sorts later: the sorting order of the outermost canvas above it, then its place in the hierarchy.</summary>
         internal static string DrawOrder(Transform t)
         {
-            string order = "";
             int sorting = 0;
-            for (; ; t = t.parent)
+            for (Transform p = t; p != null; p = p.parent)
             {
-                Canvas canvas = t.GetComponent<Canvas>();
+                Canvas canvas = p.GetComponent<Canvas>();
                 if (canvas != null)
                 {
                     sorting = canvas.sortingOrder;
                 }
-                if (t.parent == null)
-                {
-                    break;
-                }
+            }
+            return (sorting + 50000).ToString("D6") + "/" + HierarchyOrder(t);
+        }
+
+        /// <summary>Its root in the order the roots were made, then sibling indices from the root down.</summary>
+        internal static string HierarchyOrder(Transform t)
+        {
+            string order = "";
+            for (; t.parent != null; t = t.parent)
+            {
                 order = t.GetSiblingIndex().ToString("D4") + "/" + order;
             }
-            return (sorting + 50000).ToString("D6") + "/" + t.gameObject.GetInstanceID().ToString("D10") + "/" + order;
+            return t.gameObject.GetInstanceID().ToString("D10") + "/" + order;
         }
 
         protected override void OnEnable()
