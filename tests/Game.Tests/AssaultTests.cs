@@ -244,7 +244,7 @@ namespace Game.Tests
                 && Open<TacticsStartScreen>() != null, 3000), Windows());
             Assert.Equal(6, battle.Battleground.Cops.Count);
             Assert.NotNull(battle.CircusMission);
-            Player.Program.Call("TacticsStartScreen.Close");
+            Assert.True(PlayLines("hold StartButton"));
             Assert.True(session.RunUntil(() => battle.GameStarted && battle.PhaseController.PlayerPhase.IsActive && !battle.PhaseController.PlayerPhase.IsPrepairing, 3000), Windows());
             WinTheCircus(battle);
             Assert.True(battle.MissionSuccessfull && battle.CircusMission.GuyKilled && battle.CircusMission.GeneratorSabotaged, Windows());

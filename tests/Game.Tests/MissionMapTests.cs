@@ -28,7 +28,7 @@ namespace Game.Tests
             Battle battle = null;
             Assert.True(session.RunUntil(() => SceneManager.GetActiveScene().name == scene && (battle = Object.FindObjectOfType<Battle>()) != null && battle.Initialized
                 && BaseWindowSingleton<TacticsStartScreen>.Instance.CompletelyOpen, 3000), State(battle, logStart));
-            BaseWindowSingleton<TacticsStartScreen>.Instance.Close();
+            Assert.True(Screens.PlayLines("hold StartButton"));
             Assert.True(session.RunUntil(() => battle.GameStarted && battle.PhaseController.PlayerPhase.IsActive && !battle.PhaseController.PlayerPhase.IsPrepairing, 3000), State(battle, logStart));
             return battle;
         }

@@ -187,9 +187,31 @@ namespace Game.Tests
         {
             Battle battle = null;
             Assert.True(session.RunUntil(() => (battle = Object.FindObjectOfType<Battle>()) != null && battle.Initialized && Open<TacticsStartScreen>() != null, 3000), session.Log.ToString());
-            Player.Program.Call("TacticsStartScreen.Close");
+            Assert.True(PlayLines("hold StartButton"));
             Assert.True(session.RunUntil(() => battle.GameStarted && battle.PhaseController.PlayerPhase.IsActive && !battle.PhaseController.PlayerPhase.IsPrepairing, 3000), State(battle));
             return battle;
+        }
+
+        [Fact]
+        public void OnTheStartScreenEachOfficerTakesHisSkillsByClicksAndTheHeldStartButtonStartsTheBattleWithThem()
+        {
+            session.RunUntil(() => !GameLevelManager.IsLoading && !ScreenFade.IsFading, 600);
+            LoadMission(3, "TACTICS0001", "Tactics0001", 2);
+            Battle battle = null;
+            Assert.True(session.RunUntil(() => (battle = Object.FindObjectOfType<Battle>()) != null && battle.Initialized && Open<TacticsStartScreen>() != null, 3000), session.Log.ToString());
+            // The skills offered to the officer shown, in the list's order; the first officer takes the second.
+            System.Func<TacticsSkills[]> offered = () => Open<TacticsStartScreen>().GetComponentsInChildren<SkillButton>().Select(b => b.Skill).ToArray();
+            TacticsSkills first = offered()[1];
+            Assert.True(PlayLines("click SkillButtonTemplate(Clone) 2", "click UnitPortraitTemplate(Clone) 2"));
+            // The second, picked by his portrait, takes the first and (then second) third, gives the first back by its slot; the start button is held.
+            TacticsSkills[] second = offered();
+            Assert.True(PlayLines("click SkillButtonTemplate(Clone) 1", "click SkillButtonTemplate(Clone) 2", "click Slot0", "hold StartButton"));
+            Assert.True(session.RunUntil(() => battle.GameStarted, 3000), State(battle));
+            Cop[] cops = battle.Battleground.Cops.OfType<Cop>().ToArray();
+            Assert.Equal(new[] { first }, cops[0].Skills);
+            Assert.Equal(new[] { second[2] }, cops[1].Skills);
+            GameLevelManager.LoadLevel("MainMenu", false, GameManager.GameOver);
+            Assert.True(session.RunUntil(() => SceneName == "MainMenu" && !GameLevelManager.IsLoading && !ScreenFade.IsFading, 1200), session.Log.ToString());
         }
 
         [Fact]
@@ -321,7 +343,7 @@ namespace Game.Tests
                 Assert.True(session.RunUntil(() => (battle = Object.FindObjectOfType<Battle>()) != null && battle.Initialized && !battle.GameEnded, 3000), session.Log.ToString());
                 Assert.Equal(2, battle.Battleground.Cops.Count);
                 Assert.True(session.RunUntil(() => Open<TacticsStartScreen>() != null, 600), session.Log.ToString());
-                Player.Program.Call("TacticsStartScreen.Close");
+                Assert.True(PlayLines("hold StartButton"));
                 PlayerBattlePhase players = battle.PhaseController.PlayerPhase;
                 Assert.True(session.RunUntil(() => battle.GameStarted && players.IsActive && !players.IsPrepairing, 3000), State(battle));
                 while (!battle.GameEnded)
@@ -410,7 +432,7 @@ namespace Game.Tests
 
             // The start screen's continue button closes it; the intro runs and the first player turn starts.
             Assert.True(session.RunUntil(() => BaseWindowSingleton<TacticsStartScreen>.Instance.CompletelyOpen, 600), session.Log.ToString());
-            BaseWindowSingleton<TacticsStartScreen>.Instance.Close();
+            Assert.True(PlayLines("hold StartButton"));
             PlayerBattlePhase players = null;
             Assert.True(session.RunUntil(() => battle.GameStarted && (players = battle.PhaseController.PlayerPhase).IsActive && !players.IsPrepairing && players.SelectedUnit != null, 3000), State(battle));
 
