@@ -58,6 +58,7 @@ public class CommandCenterButton : PriorityFocusGroup, IPointerDownHandler, IPoi
 
         InputManager.CurrentMapCategory = InputMapCategories.Default;
         holding = true;
+        selected = false;
 		IsVisible = true;
         Animator.SetBool(IsVisibleHash, true);
 		EventSystem.current.SetSelectedGameObject(FirstItem.gameObject);
