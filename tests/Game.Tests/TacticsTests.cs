@@ -266,6 +266,33 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void TheCommandCenterShowsTheCluesAndRetreatsFromTheBattle()
+        {
+            session.RunUntil(() => !GameLevelManager.IsLoading && !ScreenFade.IsFading, 600);
+            int logStart = session.Log.ToString().Length;
+            LoadMission(3, "TACTICS0001", "Tactics0001", 2);
+            Battle battle = Started();
+            int failedBefore = GameManager.State.DayStats.TacticsFailed;
+
+            // Held and let go over Map: the mission's clue screen, whose Back gives the battle its input again.
+            Assert.True(session.RunUntil(() => !battle.TacticsUI.ModalUIVisible, 1200), State(battle));
+            Assert.True(PlayLines("drag CommandCenter MapButton/Text") && session.RunUntil(() => Open<TacticsClueScreen>() != null, 600), State(battle));
+            Assert.True(PlayLines("click TacticsClueScreen(Clone)/Content/BackButton"), State(battle));
+            Assert.True(session.RunUntil(() => !battle.TacticsUI.ModalUIVisible && InputManager.CurrentMapCategory == InputMapCategories.Tactics, 600), State(battle));
+
+            // Let go over Retreat: the battle is lost; the retry declined, the results window closed, the call failed on the map.
+            Assert.True(PlayLines("drag CommandCenter RetreatButton/Text") && battle.Retreated && battle.MissionFailed, State(battle));
+            Assert.True(PlayLines("click NoButton") && session.RunUntil(() => Open<TacticsResultsWindow>() != null, 1800), State(battle));
+            Assert.True(PlayLines("click TacticsResultsWindow(Clone)/Content/CloseButton"), State(battle));
+            Assert.True(Play(session, () => SceneName == "Map" && GameManager.State.Tactics.IsFinished, 3000), session.Log.ToString());
+            Assert.False(GameManager.State.Tactics.MissionSuccessful);
+            Assert.Equal(failedBefore + 1, GameManager.State.DayStats.TacticsFailed);
+            Assert.DoesNotContain("[Exception]", session.Log.ToString().Substring(logStart));
+            GameLevelManager.LoadLevel("MainMenu", false, GameManager.GameOver);
+            Assert.True(session.RunUntil(() => SceneName == "MainMenu" && !GameLevelManager.IsLoading && !ScreenFade.IsFading, 1200), session.Log.ToString());
+        }
+
+        [Fact]
         public void TheTacticalCallIsDispatchedItsCluesBoughtAndTheBattleWonOnThePlayersClicks()
         {
             Assert.True(session.RunUntil(() => !GameLevelManager.IsLoading && !ScreenFade.IsFading, 600), session.Log.ToString());
