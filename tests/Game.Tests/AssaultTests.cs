@@ -246,6 +246,10 @@ namespace Game.Tests
             Assert.NotNull(battle.CircusMission);
             Assert.True(PlayLines("hold StartButton"));
             Assert.True(session.RunUntil(() => battle.GameStarted && battle.PhaseController.PlayerPhase.IsActive && !battle.PhaseController.PlayerPhase.IsPrepairing, 3000), Windows());
+            // The command center's Map shows the assault's map; its close gives the battle its input again.
+            Assert.True(session.RunUntil(() => !battle.TacticsUI.ModalUIVisible, 1200) && PlayLines("drag CommandCenter MapButton/Text"), Windows());
+            Assert.True(session.RunUntil(() => Open<AssaultMapScreen>() != null, 600) && PlayLines("click AssaultMapScreen(Clone)/Content/CloseButton"), Windows());
+            Assert.True(session.RunUntil(() => !battle.TacticsUI.ModalUIVisible && InputManager.CurrentMapCategory == InputMapCategories.Tactics, 600), Windows());
             WinTheCircus(battle);
             Assert.True(battle.MissionSuccessfull && battle.CircusMission.GuyKilled && battle.CircusMission.GeneratorSabotaged, Windows());
             Assert.DoesNotContain("[Exception]", session.Log.ToString().Substring(logStart));
