@@ -142,6 +142,10 @@ namespace Game.Tests
             GameManager.State.Jack.Money = 2000;
             Assert.True(Play(session, () => GameManager.DayStarted && !WindowManager.AnyWindowOpen, 3000), session.Log.ToString());
 
+            // Opened and closed without buying: the day's clock runs on.
+            Assert.True(PlayLines("click FriendButton", "click FriendsWindow(Clone)/Content/CloseButton"), session.Log.ToString());
+            float hours = GameManager.State.HoursPassed;
+            Assert.True(Play(session, () => !WindowManager.AnyWindowOpen && GameManager.State.HoursPassed > hours, 600), session.Log.ToString());
             Assert.True(StandIn.Pointer.Click("FriendButton"));
             Assert.True(Play(session, () => Open<FriendsWindow>() != null, 600), session.Log.ToString());
             // Next pages to the second friend: the page counter's dot moves.
