@@ -108,7 +108,7 @@ namespace Game.Tests
             Assert.Contains(TacticsItems.Baton, GameManager.State.Inventory.Items);
 
             // Back to the merchants; the second one buys the pepper spray.
-            Player.Program.Call("TradeBuyPage.GoBack");
+            Assert.True(StandIn.Pointer.Click("BuyPage/BackButton"));
             Assert.True(Play(session, () => Object.FindObjectOfType<TradeMainPage>()?.HasFocus == true && Object.FindObjectOfType<TradeBuyPage>() == null, 600), session.Log.ToString());
             money = GameManager.State.Jack.Money;
             StandIn.Pointer.Click(merchants.First(m => m.Merchant.Index == 2).transform.Find("Sell").gameObject);
@@ -121,12 +121,15 @@ namespace Game.Tests
             Assert.Equal(sprays - 1, GameManager.State.Inventory.GetItemCount(TacticsItems.PepperSpray));
 
             // The storage lists one row for each kind of loot and item the player holds.
-            Player.Program.Call("TradeSellPage.GoBack");
+            Assert.True(StandIn.Pointer.Click("SellPage/BackButton"));
             Assert.True(Play(session, () => Object.FindObjectOfType<TradeMainPage>()?.HasFocus == true && Object.FindObjectOfType<TradeSellPage>() == null, 600), session.Log.ToString());
             Assert.True(StandIn.Pointer.Click("MainPage/StorageButton"));
             Assert.True(Play(session, () => Object.FindObjectOfType<TradeStoragePage>()?.HasFocus == true && Object.FindObjectOfType<TradeMainPage>() == null, 600), session.Log.ToString());
             Assert.Equal(GameManager.State.Loot.Distinct().Count() + GameManager.State.Inventory.Items.Distinct().Count(), Object.FindObjectOfType<TradeStoragePage>().GetComponentsInChildren<TradeItem>().Length);
-            Player.Program.Call("TradeWindow.Close");
+            // Back to the merchants by the storage's button, then the main page's close.
+            Assert.True(StandIn.Pointer.Click("StoragePage/CloseButton"));
+            Assert.True(Play(session, () => Object.FindObjectOfType<TradeMainPage>()?.HasFocus == true && Object.FindObjectOfType<TradeStoragePage>() == null, 600), session.Log.ToString());
+            Assert.True(StandIn.Pointer.Click("MainPage/CloseButton"));
             Assert.True(Play(session, () => !WindowManager.AnyWindowOpen, 600), session.Log.ToString());
             BackToTheMainMenu(session, seen);
         }
