@@ -70,7 +70,7 @@ namespace Game.Tests
             Assert.Equal("Delgado", Open<TacticsClueWindow>().transform.Find("Content/Surname").GetComponent<TMPro.TextMeshProUGUI>().text);
             Assert.True(StandIn.Pointer.Click("TacticsClueWindow(Clone)/Content/CloseButton"));
             Assert.True(Play(session, () => intel.HasFocus, 600), Windows());
-            Player.Program.Call("AssaultIntelWindow.Close");
+            Assert.True(StandIn.Pointer.Click("AssaultIntelWindow(Clone)/Content/CloseButton"));
             Assert.True(Play(session, () => screen.HasFocus, 600), Windows());
 
             // Go, once its bar is full, ends the assault screen: the raid's story plays and the next day starts.
@@ -200,7 +200,7 @@ namespace Game.Tests
                 Assert.True(intel.transform.Find("Content/Wiretap").gameObject.activeSelf);
                 Assert.True(StandIn.Pointer.Click("Content/Wiretap"));
                 Assert.True(Play(session, () => Open<AssaultWiretapDispatchWindow>() != null, 600, Decline), Windows());
-                Player.Program.Call("AssaultWiretapDispatchWindow.Close");
+                Assert.True(StandIn.Pointer.Click("AssaultWiretapDispatchWindow(Clone)/Content/CloseButton"));
                 Assert.True(Play(session, () => Open<AssaultIntelWindow>() != null && intel.HasFocus, 600, Decline), Windows());
                 foreach (AssaultInformantCard card in intel.GetComponentsInChildren<AssaultInformantCard>())
                 {
@@ -208,7 +208,7 @@ namespace Game.Tests
                     Assert.True(Play(session, () => Open<TacticsClueBuyWindow>() != null, 600, Decline), Windows());
                     Assert.True(StandIn.Pointer.Click("Content/BuyButton"));
                     Assert.True(Play(session, () => Open<TacticsClueWindow>() != null, 600, Decline), Windows());
-                    Player.Program.Call("TacticsClueWindow.Close");
+                    Assert.True(StandIn.Pointer.Click("TacticsClueWindow(Clone)/Content/CloseButton"));
                     Assert.True(Play(session, () => Open<AssaultIntelWindow>() != null && intel.HasFocus, 600, Decline), Windows());
                 }
                 Assert.Equal(3, entry.NumIntel);

@@ -310,7 +310,7 @@ namespace Game.Tests
             Player.Program.Call("TacticsClueBuyWindow.Buy");
             Assert.True(Play(session, () => Open<TacticsClueWindow>() != null, 1200), session.Log.ToString());
             Assert.True(GameManager.State.Tactics.IsClueBought(informant));
-            Player.Program.Call("TacticsClueWindow.Close");
+            Assert.True(StandIn.Pointer.Click("TacticsClueWindow(Clone)/Content/CloseButton"));
             Assert.True(Play(session, () => Open<TacticsClueScreen>() != null && Object.FindObjectOfType<TacticsClueWindow>()?.IsOpen != true, 1200), session.Log.ToString());
             Player.Program.Call("TacticsClueScreen.Go");
 
@@ -379,14 +379,25 @@ namespace Game.Tests
             Assert.NotNull(map);
             Assert.DoesNotContain("Error loading tactics map", session.Log.ToString().Substring(logStart));
 
-            // The third informant is paid in money; once his clue is read his hints show on the map.
-            GameManager.State.Jack.EarnMoney(TacticsDatabase.Instance["TACTICS0002"].MoneyBargains[2]);
+            // The third informant is paid in money: his offer is turned down by its close, without the money (Buy refused) and
+            // with it; then bought, once his clue is read his hints show on the map.
+            TacticsInformantCard third = Open<TacticsClueScreen>().GetComponentsInChildren<TacticsInformantCard>().First(c => c.Index == 3);
+            GameManager.State.Jack.Money = 0;
+            for (int paid = 0; paid < 2; paid++, GameManager.State.Jack.EarnMoney(TacticsDatabase.Instance["TACTICS0002"].MoneyBargains[2]))
+            {
+                third.Click();
+                Assert.True(Play(session, () => Open<TacticsClueBuyWindow>() != null, 600), session.Log.ToString());
+                Assert.Equal(paid == 1, Open<TacticsClueBuyWindow>().transform.Find("Content/BuyButton").GetComponent<Button>().interactable);
+                Assert.True(StandIn.Pointer.Click("TacticsClueBuyWindow(Clone)/Content/CloseButton"));
+                Assert.True(Play(session, () => Open<TacticsClueScreen>()?.HasFocus == true, 600), session.Log.ToString());
+                Assert.False(GameManager.State.Tactics.IsClueBought(3));
+            }
             Assert.All(map.GetComponentsInChildren<Image>().Where(i => i.name.StartsWith("Hint")), i => Assert.False(i.enabled));
-            Open<TacticsClueScreen>().GetComponentsInChildren<TacticsInformantCard>().First(c => c.Index == 3).Click();
+            third.Click();
             Assert.True(Play(session, () => Open<TacticsClueBuyWindow>() != null, 600), session.Log.ToString());
             Player.Program.Call("TacticsClueBuyWindow.Buy");
             Assert.True(Play(session, () => Open<TacticsClueWindow>() != null, 1200), session.Log.ToString());
-            Player.Program.Call("TacticsClueWindow.Close");
+            Assert.True(StandIn.Pointer.Click("TacticsClueWindow(Clone)/Content/CloseButton"));
             Assert.True(Play(session, () => Open<TacticsClueScreen>() != null && map.transform.Find("Hint3").GetComponent<Image>().enabled, 1200), session.Log.ToString());
             Assert.False(map.transform.Find("Hint1").GetComponent<Image>().enabled);
             BackToTheMainMenu(session, seen);
