@@ -42,8 +42,11 @@ namespace Game.Tests
             }
             guilty.MakeAllFramesOld();
 
-            // Affairs lists the cases with their officers; a click on one opens its board.
-            BaseWindowSingleton<AffairsScreen>.Instance.OpenInvestigations();
+            // Affairs lists the cases with their officers; the list's close goes back to the affairs hub, which opens it anew; a click on a
+            // case opens its board.
+            Assert.True(PlayLines("click AffairsButton", "click List/Investigations", "click InvestigationListWindow(Clone)/Content/CloseButton"), session.Log.ToString().Substring(logStart));
+            Assert.True(Play(session, () => Open<AffairsScreen>() != null && Open<InvestigationListWindow>() == null, 600), session.Log.ToString().Substring(logStart));
+            Assert.True(PlayLines("click List/Investigations"), session.Log.ToString().Substring(logStart));
             Assert.True(Play(session, () => Open<InvestigationListWindow>() != null, 600), session.Log.ToString().Substring(logStart));
             InvestigationListItem item = Open<InvestigationListWindow>().GetComponentsInChildren<InvestigationListItem>().Single();
             Assert.Equal(officer.Surname, item.GetComponentInChildren<EmployeeCard>().Employee.Surname);
