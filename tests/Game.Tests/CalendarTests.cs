@@ -34,8 +34,13 @@ namespace Game.Tests
             GameManager.GameOver();
             ToTheMainMenu(session);
 
-            Player.Program.Call("MainMenu.ShowCalendar");
+            // The calendar, opened by the main menu's Load, is left by its close; the main menu then takes the click on New game.
             CalendarWindow calendar = null;
+            Assert.True(PlayLines("click LoadButton") && session.RunUntil(() => (calendar = Open<CalendarWindow>()) != null, 600), session.Log.ToString());
+            Assert.True(PlayLines("click CalendarWindow(Clone)/Content/CloseButton", "click NewGameButton"), session.Log.ToString());
+            Assert.True(session.RunUntil(() => !calendar.IsOpen && Open<ConfirmationWindow>() != null, 600), session.Log.ToString());
+            Press<ConfirmationWindow>("Content/NoButton");
+            Assert.True(PlayLines("click LoadButton"), session.Log.ToString());
             Assert.True(session.RunUntil(() => (calendar = Open<CalendarWindow>()) != null, 600), session.Log.ToString());
             CalendarDayButton third = calendar.transform.Find("Content/Months/November").GetComponentsInChildren<CalendarDayButton>()
                 .Single(b => b.GetComponentInChildren<TMPro.TextMeshProUGUI>().text == "3");
