@@ -102,12 +102,18 @@ namespace Game.Tests
             Assert.True(Play(() => (card = OverlayCardList.Instance.GetComponentsInChildren<ResourceCard>().FirstOrDefault(c => c.Resource is Employee && c.IsInteractable)) != null, 600), Windows());
             Employee detective = (Employee)card.Resource;
             StandIn.Pointer.Click(card.gameObject);
+            Assert.NotNull(investigation.Cops[detective.Id]);
+            // The button of his case card takes him off again, his card back on the list; put on anew, the card's arrow sets his task.
+            Assert.True(PlayLines("click CopCard(Clone)"), Windows());
+            Assert.Null(investigation.Cops[detective.Id]);
+            Assert.True(card.IsInteractable && card.gameObject.activeInHierarchy);
+            StandIn.Pointer.Click(card.gameObject);
             InvestigationWorkItem work = investigation.Cops[detective.Id];
             Assert.NotNull(work);
             SuspectInvestigation guilty = investigation.Suspects.Single(s => s.IsGuilty);
             for (int i = 0; i < 5 && (int)work.Action != guilty.Version; i++)
             {
-                Player.Program.Call("InvestigationMorningScreen.ChangeAction");
+                Assert.True(PlayLines("click CopCard(Clone)/Controls/Next"), Windows());
             }
             Assert.Equal(guilty.Version, (int)work.Action);
             Press<InvestigationMorningScreen>("Content/StartDayButton");
