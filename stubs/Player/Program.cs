@@ -117,10 +117,10 @@ namespace Player
             return (window == null || (window.CompletelyOpen && !window.Closing)) && (menu == null || menu.CompletelyOpen);
         }
 
-        /// <summary>A window still closes: the player watches it go before he clicks (the game may still hold back what it covered).</summary>
+        /// <summary>A window still closes, or a pin's tutorial ends after its window: the player watches it go before he clicks (the game may still hold back what it covered).</summary>
         private static bool Closing(bool lastTry)
         {
-            return WindowManager.LastWindowClosing != null && !lastTry;
+            return (WindowManager.LastWindowClosing != null || Map.ShowingPinTutorial && !TutorialMessageWindow.ShowingMapPinTutorial) && !lastTry;
         }
 
         /// <summary>Where the battle's camera was in the frame before, and for how many frames the battle has taken input.</summary>

@@ -148,5 +148,17 @@ namespace Game.Tests
             Assert.DoesNotContain("[Exception]", session.Log.ToString().Substring(logStart));
             BackToTheMainMenu(session, seen);
         }
+
+        [Fact]
+        public void DayOnesPinClickedStraightAfterItsTutorialOpensTheDispatch()
+        {
+            // The pin's tutorial holds the dispatch a second after its window has gone: the click waits for that too.
+            TutorialSettings seen = NewGameOnTheMap(session, 1);
+            GameSettings.Current.Tutorial.CrimePinTutorial = false;
+            Assert.True(Screens.Play(session, () => TutorialMessageWindow.ShowingMapPinTutorial, 6000, () => { }), session.Log.ToString());
+            Assert.True(PlayLines("click MessagePanel/ContinueButton", "click MapPin(Clone)"), session.Log.ToString());
+            Assert.True(Play(() => Open<CrimeDispatchWindow>() != null, 600), session.Log.ToString());
+            BackToTheMainMenu(session, seen);
+        }
     }
 }
