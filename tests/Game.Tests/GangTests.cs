@@ -73,7 +73,7 @@ namespace Game.Tests
                 BaseWindow w = (BaseWindow)Object.FindObjectOfType(StandIn.AssetReader.FindType(window));
                 if (w != null && w.CompletelyOpen)
                 {
-                    Player.Program.Call(window + ".Close");
+                    Press(w, "Content/CloseButton");
                 }
             }
             Answer();
@@ -97,15 +97,28 @@ namespace Game.Tests
             GangMember member = gang.Members[0];
             member.IsArrested = true;
             GameManager.State.Gangs.ChurchUnlocked = true;
-            GameManager.State.Jack.EarnMoney(GameParametersDatabase.Instance.TortureChurchLocationPrice);
+            GameManager.State.Gangs.DoctorIsUnlocked = true;
+            GameManager.State.Jack.EarnMoney(GameParametersDatabase.Instance.TortureChurchLocationPrice + GameParametersDatabase.Instance.TortureMedicalDossierPrice);
             int money = GameManager.State.Jack.Money;
 
-            // Affairs lists the gang; its card opens the gang screen with its five members, the first one arrested.
+            // Affairs lists the gang; its card opens the gang screen with its five members, the first one arrested. The gang
+            // screen's close goes back to the list during the day, and the card opens it again.
             BaseWindowSingleton<AffairsScreen>.Instance.OpenGangs();
             Assert.True(Play(session, () => Open<GangsListScreen>() != null, 600), session.Log.ToString().Substring(logStart));
-            StandIn.Pointer.Click(Open<GangsListScreen>().GetComponentsInChildren<UnityEngine.UI.Button>()[0].gameObject);
             GangScreen screen = null;
-            Assert.True(Play(session, () => (screen = Open<GangScreen>()) != null, 600), session.Log.ToString().Substring(logStart));
+            for (int i = 0; i < 2; i++)
+            {
+                // (A tutorial that comes up meanwhile is read first.)
+                Assert.True(Play(session, () =>
+                {
+                    if (Open<GangsListScreen>()?.HasFocus == true)
+                    {
+                        StandIn.Pointer.Click(Open<GangsListScreen>().GetComponentsInChildren<UnityEngine.UI.Button>()[0].gameObject);
+                    }
+                    return (screen = Open<GangScreen>()) != null && screen.HasFocus;
+                }, 600), session.Log.ToString().Substring(logStart));
+                Assert.True(i == 1 || Play(session, () => (screen.HasFocus ? Press(screen, "Content/CloseButton") : true) && Open<GangsListScreen>()?.HasFocus == true, 600), session.Log.ToString().Substring(logStart));
+            }
             GangFrame[] frames = screen.GetComponentsInChildren<GangFrame>();
             Assert.Equal(5, frames.Length);
             Assert.True(frames[0].transform.Find("Menu/Interrogate").gameObject.activeSelf);
@@ -130,10 +143,20 @@ namespace Game.Tests
             // Tortured: the player pays for the church and uses, each time he may, what breaks the will.
             ClickMenuItem(session, frames[0], "Torture");
             Assert.True(Play(session, () => Open<TortureSelectLocationWindow>() != null && Open<TortureSelectLocationWindow>().transform.Find("Content/Layout/Church").gameObject.activeSelf, 600, AnswerGangWindows), session.Log.ToString().Substring(logStart));
-            // The church can be clicked once the locations have come in.
-            Assert.True(session.RunUntil(() => StandIn.Pointer.Find("Layout/Church").Count > 0, 300), session.Log.ToString().Substring(logStart));
-            Assert.True(StandIn.Pointer.Click("Layout/Church"));
-            Assert.Equal(money - GameParametersDatabase.Instance.TortureChurchLocationPrice, GameManager.State.Jack.Money);
+            // The doctor's dossier is bought by its controls' button, then opened and closed by its own; the church can be
+            // clicked once the locations have come in.
+            Assert.True(PlayLines("click Layout/Dossier", "click Dossier/Controls/Buy"), session.Log.ToString().Substring(logStart));
+            Assert.True(member.DossierBought);
+            Assert.True(PlayLines("click Layout/Dossier", "click GangInterrogationDossier(Clone)/Content/CloseButton"), session.Log.ToString().Substring(logStart));
+            Assert.True(Play(session, () => Object.FindObjectOfType<GangInterrogationDossier>()?.IsOpen != true, 600, AnswerGangWindows), session.Log.ToString().Substring(logStart));
+            Assert.True(PlayLines("click Layout/Church"), session.Log.ToString().Substring(logStart));
+            Assert.Equal(money - GameParametersDatabase.Instance.TortureChurchLocationPrice - GameParametersDatabase.Instance.TortureMedicalDossierPrice, GameManager.State.Jack.Money);
+            // Change place offers the other locations; its close keeps the church.
+            GangTortureScreen torture = null;
+            Assert.True(Play(session, () => (torture = Open<GangTortureScreen>()) != null && torture.HasFocus, 1200, AnswerGangWindows), session.Log.ToString().Substring(logStart));
+            Assert.True(PlayLines("click Root/ChangePlace", "click TortureSelectLocationWindow(Clone)/Content/CloseButton"), session.Log.ToString().Substring(logStart));
+            Assert.True(Play(session, () => torture.HasFocus, 600, AnswerGangWindows), session.Log.ToString().Substring(logStart));
+            Assert.Equal(GangTortureLocations.Church, typeof(GangTortureScreen).GetField("currentLocation", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(torture));
             GangMemberData data = GangMemberDatabase.Instance.GetMemberData("WOODSMEN", 1);
             Assert.True(Play(session, () =>
             {
@@ -151,7 +174,11 @@ namespace Game.Tests
             {
                 if (Open<GangsListScreen>() != null)
                 {
-                    Player.Program.Call("GangsListScreen.Close");
+                    Press<GangsListScreen>("Content/BackButton");
+                }
+                if (Open<AffairsScreen>() != null)
+                {
+                    Press<AffairsScreen>("Content/CloseButton");
                 }
                 AnswerGangWindows();
             }), session.Log.ToString().Substring(logStart));
