@@ -88,12 +88,12 @@ internal class AssaultCursor : MonoBehaviour
 	{
 		if (entry != null)
 		{
-			this.snapAmount = Mathf.Clamp01(this.snapAmount + Time.deltaTime * 4f);
+			this.snapAmount = Mathf.Clamp01(this.snapAmount + Time.unscaledDeltaTime * 4f);
 			this.lastSnapPosition = entry.localPosition;
 		}
 		else
 		{
-			this.snapAmount = Mathf.Clamp01(this.snapAmount - Time.deltaTime * 4f);
+			this.snapAmount = Mathf.Clamp01(this.snapAmount - Time.unscaledDeltaTime * 4f);
 		}
 		Vector2 b = Vector2.Lerp(position, this.lastSnapPosition, this.snapAmount);
 		base.transform.localScale = Vector3.Lerp(Vector3.one, this.snappedSize, this.snapAmount);
