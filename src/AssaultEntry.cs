@@ -262,12 +262,14 @@ public class AssaultEntry
         
         if (item1 == TacticsItems.None)
         {
-            return GameManager.State.Inventory.GetUnreservedItemCount(item2) > 0;
+            return GameManager.State.Inventory.GetUnreservedItemCount(item2) > 0 &&
+                   (item2 != TacticsItems.Taser || GameManager.State.Inventory.GetUnreservedItemCount(TacticsItems.TaserCartridge) > 0);
         }
 
         if (item2 == TacticsItems.None)
         {
-            return GameManager.State.Inventory.GetUnreservedItemCount(item1) > 0;
+            return GameManager.State.Inventory.GetUnreservedItemCount(item1) > 0 &&
+                   (item1 != TacticsItems.Taser || GameManager.State.Inventory.GetUnreservedItemCount(TacticsItems.TaserCartridge) > 0);
         }
 
         if (item1 == item2)
