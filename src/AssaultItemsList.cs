@@ -42,17 +42,14 @@ public class AssaultItemsList : MonoBehaviour
 
         this.infoCard = infoCard;
 
-        // All of the cop's items go back to inventory, then unreserved ones are pulled out again.
-        GameManager.State.Inventory.Items.AddRange(infoCard.Employee.Items);
-        
+        // The slot's reserved items stay on the cop; the items past them go back to inventory,
+        // taken off one at a time from the same index.
         int offset = assault.GetNumReservedItemsForCop(infoCard.Employee.Id);
 
-        // Removing inside an index loop shifts later items down, so some items past offset are
-        // skipped.
-        for (int i = offset; i < infoCard.Employee.Items.Count; ++i)
+        while (infoCard.Employee.Items.Count > offset)
         {
-            var item = infoCard.Employee.Items[i];
-            infoCard.Employee.Items.Remove(item);
+            var item = infoCard.Employee.Items[offset];
+            infoCard.Employee.Items.RemoveAt(offset);
             GameManager.State.Inventory.Items.Add(item);
         }
 

@@ -233,6 +233,14 @@ namespace Game.Tests
             Assert.True(StandIn.Pointer.Click("NormalButtons/Inventory"));
             Assert.True(Play(session, () => Open<AssaultInventoryWindow>() != null, 600, Decline), Windows());
             Assert.Equal(6, Open<AssaultInventoryWindow>().GetComponentsInChildren<UnitInfoCard>().Length);
+            // An officer's item list keeps the item his slot reserved on him, and no item is counted twice.
+            int AllItems() => GameManager.State.Inventory.Items.Count + GameManager.State.Employees.Employees.Sum(e => e.Items.Count);
+            int items = AllItems();
+            UnitInfoCard first = Open<AssaultInventoryWindow>().GetComponentsInChildren<UnitInfoCard>()[0];
+            Click(first);
+            Assert.True(Play(session, () => Object.FindObjectOfType<AssaultItemsList>().IsVisible, 600, Decline), Windows());
+            Assert.Equal(items, AllItems());
+            Assert.Contains(TacticsItems.Baton, first.Employee.Items);
             Assert.True(StandIn.Pointer.Click("Content/Close"));
 
             // With the checklist done Go opens: the raid is played with its six officers and won.
