@@ -13,6 +13,7 @@ public class AssaultMapScreen : BaseWindowSingleton<AssaultMapScreen>
 
     Action closeCallback;
     AssaultBlueprint blueprint;
+    AssaultBlueprint blueprintPrefab;
 
     public void Show(Action closeCallback)
     {
@@ -24,10 +25,16 @@ public class AssaultMapScreen : BaseWindowSingleton<AssaultMapScreen>
 
         Title.text = assault.Title;
 
-        // Blueprint is created once and reused, so it always matches the first assault shown.
-        if (blueprint == null)
+        // Blueprint is reused while the active assault keeps the same layout.
+        var prefab = AssaultDatabase.GetBlueprint(assault.Id);
+        if (blueprint == null || blueprintPrefab != prefab)
         {
-            blueprint = Instantiate<AssaultBlueprint>(AssaultDatabase.GetBlueprint(assault.Id));
+            if (blueprint != null)
+            {
+                Destroy(blueprint.gameObject);
+            }
+            blueprint = Instantiate<AssaultBlueprint>(prefab);
+            blueprintPrefab = prefab;
             blueprint.transform.SetParent(BlueprintRoot, false);
         }
 
