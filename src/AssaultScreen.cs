@@ -32,6 +32,7 @@ public class AssaultScreen : BaseWindowSingleton<AssaultScreen>
 
     Assault assault;
     Action closeCallback;
+    string blueprintAssaultId;
 
     public override bool HasFocus
     {
@@ -79,10 +80,15 @@ public class AssaultScreen : BaseWindowSingleton<AssaultScreen>
         ChecklistItems[1].IsChecked = assault.GotAllIntel;
         ChecklistItems[2].IsChecked = assault.AssignedAllCops;
 
-        // Blueprint is instantiated once per screen and reused for later assaults.
-        if (Blueprint == null)
+        // Blueprint is instantiated once per assault id and reused while the id stays the same.
+        if (Blueprint == null || blueprintAssaultId != assault.Id)
         {
+            if (Blueprint != null)
+            {
+                Destroy(Blueprint.gameObject);
+            }
             Blueprint = Instantiate<AssaultBlueprint>(AssaultDatabase.GetBlueprint(assault.Id));
+            blueprintAssaultId = assault.Id;
             Blueprint.transform.SetParent(BlueprintRoot, false);
         }
 
