@@ -109,6 +109,8 @@ public class Assignment
         
         InitializeNavigation();
         
+        if (routePlanner == null) return;
+        
         routePlanner.SetFill(TravelTimer / TravelDuration);
 
         if (GoingBack)
