@@ -150,6 +150,7 @@ public class Battle : UnityEngine.MonoBehaviour {
         // a win.
         if (this.Battleground.ExplodedBombs > 0) {
             EndTheGame(false);
+            return;
         }
         if (this.Battleground.Bombs.Count > 0 && this.Battleground.ActiveBombs == 0) {
             EndTheGame(true);
