@@ -809,7 +809,7 @@ public class CharacterAnimation : MonoBehaviour
         // character and takes over from the held pose.
         BoxAnimator.gameObject.SetActive(true);
         Animator.SetBool(MecanimParameters.IsHoldingBox, false);
-        BoxCarrySpine.IsHoldingBox = true;
+        BoxCarrySpine.IsHoldingBox = false;
         Animator.SetTrigger(MecanimParameters.PutDownBox);
         BoxAnimator.SetTrigger(MecanimParameters.PutDownBox);
     }
@@ -831,7 +831,7 @@ public class CharacterAnimation : MonoBehaviour
 
         BoxAnimator.gameObject.SetActive(true);
         Animator.SetBool(MecanimParameters.IsHoldingBox, false);
-        BoxCarrySpine.IsHoldingBox = true;
+        BoxCarrySpine.IsHoldingBox = false;
         Animator.SetTrigger(MecanimParameters.ThrowBox);
         BoxAnimator.SetTrigger(MecanimParameters.ThrowBox);
     }
@@ -918,7 +918,7 @@ public class CharacterAnimation : MonoBehaviour
             {
                 // While the changing_cover state plays, the wait restarts. After it leaves, about
                 // 10 more frames pass before the rotation snaps to the exact direction.
-                numFramesWaitingForCoverChange = 10;
+                numFramesWaitingForCoverChange = 0;
                 // Lerp with deltaTime*3 eases toward the target and never quite reaches it. The
                 // final assignment after the wait finishes the turn.
                 transform.rotation = Quaternion.Lerp(transform.rotation, Quaternion.LookRotation(finalCoverDirection.Value), Time.deltaTime * 3);
