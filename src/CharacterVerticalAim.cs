@@ -59,7 +59,7 @@ public class CharacterVerticalAim : MonoBehaviour
 
             // This is the signed elevation of the target relative to forward, around the right
             // axis, in degrees.
-            float angle = Mathf.Asin(Vector3.Dot(Vector3.Cross(transform.forward, aimTargetDir), transform.right)) *
+            float angle = Mathf.Asin(Vector3.Dot(Vector3.Cross(aimTargetDir, transform.forward), transform.right)) *
                           Mathf.Rad2Deg;
 
             // Negative angles are clamped to 0, so the torso only tilts upward and never bends
@@ -69,7 +69,7 @@ public class CharacterVerticalAim : MonoBehaviour
                 angle = 0f;
             }
 
-            targetRotation = Quaternion.AngleAxis(angle, transform.right) * Spine.rotation;
+            targetRotation = Quaternion.AngleAxis(angle, -transform.right) * Spine.rotation;
             // Smoothing from the previous frame's result, with a factor of about 10*deltaTime,
             // removes jitter when the target or pose moves.
             targetRotation = Quaternion.Lerp(previousRotation, targetRotation, Time.deltaTime * 10f);
