@@ -36,9 +36,10 @@ class ContinuationManager : MonoBehaviour
     {
         // Cancelling still runs every continuation, so callers must handle a request that has not
         // finished.
-        foreach( Job job in jobs )
-            job.ContinueWith.Invoke();
+        Job[] pending = jobs.ToArray();
         jobs.Clear();
+        foreach( Job job in pending )
+            job.ContinueWith.Invoke();
 
         UnregisterUpdate();
     }
@@ -95,7 +96,7 @@ class ContinuationManager : MonoBehaviour
         if( instance == null )
             return;
 
-        GameObject.Destroy( instance );
+        GameObject.Destroy( instance.gameObject );
         instance = null;
     }
 
