@@ -1023,6 +1023,9 @@ public class Cop : TacticsUnit
                 break;
             }
 
+            if (NumBulletsInGun <= 0)
+                break;
+
             var enemy = battle.Battleground.GetBestTargetWithoutMoving(this, true) as Enemy;
             if (enemy != null)
             {
