@@ -33,6 +33,8 @@ public class CopInfoUI : MonoBehaviour
 
     Cop tempCop;
 
+    Coroutine actionPointsCoroutine;
+
     public void Fill(Cop cop)
     {
         Portrait.sprite = cop.EmployeeData.PortraitWide;
@@ -79,7 +81,9 @@ public class CopInfoUI : MonoBehaviour
     void UpdateActionPoints(Cop cop)
     {
         IEnumerator updateCoroutine = UpdateActionPointsCoroutine(cop);
-        StartCoroutine(updateCoroutine);
+        if(actionPointsCoroutine != null)
+            StopCoroutine(actionPointsCoroutine);
+        actionPointsCoroutine = StartCoroutine(updateCoroutine);
     }
 
     /// <summary>
