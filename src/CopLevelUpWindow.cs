@@ -118,9 +118,8 @@ public class CopLevelUpWindow : BaseWindowSingleton<CopLevelUpWindow>
 
 	private void ShowAwards(List<Resource> cops, int index, Characteristics c, int amount, Action callback)
 	{
-		// Only one Sniper is skipped per step; two consecutive Snipers would pass the second to
-		// AwardPoints as a null Employee.
-		if (index < cops.Count && cops[index] is Sniper)
+		// Every Sniper at the current position is skipped, so only Employees reach AwardPoints.
+		while (index < cops.Count && cops[index] is Sniper)
 		{
 			index++;
 		}
