@@ -30,13 +30,16 @@ public class CopLoyaltyChangedWindow : BaseWindowSingleton<CopLoyaltyChangedWind
 	public void Show(Employee cop, Action callback = null)
 	{
 		// While open, the request is chained onto the current close callback: on close, the
-		// earlier callback is restored and this cop is shown next.
+		// earlier callback runs and this cop is shown next.
 		if (IsOpen)
 		{
 			Action previousCall = closeCallback;
 			closeCallback = delegate
 			{
-				closeCallback = previousCall;
+				if (previousCall != null)
+				{
+					previousCall();
+				}
 				Show(cop, callback);
 			};
 			return;
