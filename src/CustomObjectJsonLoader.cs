@@ -37,10 +37,10 @@ public class CustomObjectJsonLoader
 
             unusedFields.Remove( fieldName );
 
-            // A float field is read as a long first, so the JSON value must be an integer;
-            // fractional values are not handled here.
+            // A float field is read as a double when the JSON value is fractional,
+            // and as a long otherwise.
             if( fieldInfo.FieldType == typeof(float) )
-                fieldInfo.SetValue( result, (float)(long)value );
+                fieldInfo.SetValue( result, value.IsDouble ? (float)(double)value : (float)(long)value );
             if( fieldInfo.FieldType == typeof(string) )
                 fieldInfo.SetValue( result, (string)value );
             if( fieldInfo.FieldType == typeof(int) )
