@@ -529,6 +529,7 @@ public class Enemy : TacticsUnit
             if (!battle.PhaseController.AlarmIsRaised && GridX == originalX && GridY == originalY)
             {
                 CheckingSuspicious = false;
+                goingBack = false;
                 ActionPoints = 0;
             }
         }
