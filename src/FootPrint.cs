@@ -36,4 +36,8 @@ public class FootPrint : MonoBehaviour {
         c.a = Mathf.Lerp(1f, 0f, time / Life);
         material.color = c;
     }
+
+    private void OnDestroy() {
+        Object.Destroy(material);
+    }
 }
