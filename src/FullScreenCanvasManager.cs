@@ -17,7 +17,7 @@ public class FullScreenCanvasManager
 		// Disable all other canvases.
 		foreach (var canvas in canvases)
 		{
-			if (canvas != thisCanvas && !canvas.CompareTag("VisibleOnFullscreen"))
+			if (canvas != thisCanvas && canvas.enabled && !canvas.CompareTag("VisibleOnFullscreen"))
 			{
 				canvas.enabled = false;
 				disabledCanvases.Add(canvas);
