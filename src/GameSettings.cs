@@ -352,9 +352,10 @@ public class GameSettings
         }
         catch (Exception ex)
         {
-            // Errors are only logged and the callback is never invoked, so a Save caller's saving
-            // flag stays true.
+            // Errors are logged and reported to the callback as OtherError.
             Debug.Log("Error while saving the settings: " + ex.Message);
+            if (callback != null)
+                callback(StorageResults.OtherError);
         }
     }
 
