@@ -103,7 +103,7 @@ public class GenericStoryScene<T> : BaseStoryScene where T : GenericStoryScene<T
         });
 
         // Subclass shutdown steps run while the fade-out proceeds; teardown waits for both.
-        yield return StopCoroutine();
+        yield return StopCoroutine().GetEnumerator();
 
         yield return new WaitUntil(() => fadedOut);
 
