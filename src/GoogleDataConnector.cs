@@ -66,7 +66,8 @@ public class GoogleDataConnector : ScriptableObject
     {
         // Discard what's unflushed
         foreach( SheetDataLoader loader in Loaders )
-            (loader.SheetLoader as ISheetDataLoader).DiscardUnflushedData();
+            if( loader.SheetLoader is ISheetDataLoader )
+                (loader.SheetLoader as ISheetDataLoader).DiscardUnflushedData();
         
         JobScheduler.CancelAll();
 
@@ -176,6 +177,8 @@ public class GoogleDataConnector : ScriptableObject
             CurrentStatus = "Max wait time reached, connection aborted for: "+sheetName;
             numNeededItems --;
             loader.HadError();
+            if( numNeededItems == 0 )
+                FlushData();
             CallDoneCallback();
             Debug.Log( CurrentStatus );
 
@@ -187,6 +190,8 @@ public class GoogleDataConnector : ScriptableObject
             CurrentStatus = www.error +": "+ sheetName;
             numNeededItems --;
             loader.HadError();
+            if( numNeededItems == 0 )
+                FlushData();
             CallDoneCallback();
             Debug.LogError( CurrentStatus );
 
@@ -204,6 +209,8 @@ public class GoogleDataConnector : ScriptableObject
             CurrentStatus = "Connection error: Incorrect Password.";
             numNeededItems --;
             loader.HadError();
+            if( numNeededItems == 0 )
+                FlushData();
             CallDoneCallback();
             Debug.LogError( CurrentStatus );
 
@@ -220,6 +227,8 @@ public class GoogleDataConnector : ScriptableObject
             CurrentStatus = "Data error: could not parse retrieved data as json for sheet: "+ sheetName;
             numNeededItems --;
             loader.HadError();
+            if( numNeededItems == 0 )
+                FlushData();
             CallDoneCallback();
             Debug.LogError( CurrentStatus );
             return;
@@ -230,8 +239,8 @@ public class GoogleDataConnector : ScriptableObject
         numNeededItems --;
 
         // Flushing happens only after the last sheet returns, so all sheets of a loader are in
-        // place before Items is replaced. If the last response was a failure, this flush is
-        // skipped entirely.
+        // place before Items is replaced. If the last response was a failure, the error path
+        // flushes instead.
         if( numNeededItems == 0 )
         {
             CurrentStatus = "Data Retrieved!";
@@ -252,6 +261,8 @@ public class GoogleDataConnector : ScriptableObject
             if( filters.Count > 0 && !filters.Contains(i) )
                 continue;
             SheetDataLoader loader = Loaders[i];
+            if( !(loader.SheetLoader is ISheetDataLoader) )
+                continue;
             (loader.SheetLoader as ISheetDataLoader).FlushData();
         }
         for( int i=0; i<Loaders.Length; i++ )
@@ -259,6 +270,8 @@ public class GoogleDataConnector : ScriptableObject
             if( filters.Count > 0 && !filters.Contains(i) )
                 continue;
             SheetDataLoader loader = Loaders[i];
+            if( !(loader.SheetLoader is ISheetDataLoader) )
+                continue;
             (loader.SheetLoader as ISheetDataLoader).PostProcess();
             (loader.SheetLoader as ISheetDataLoader).SaveData();
         }
