@@ -41,7 +41,7 @@ public class GridWalkableArea : MonoBehaviour
         
         // The cells array only grows; a smaller range reuses the larger array and touches only its
         // top-left part.
-        if (maxSupportedRange < maxRange)
+        if (cells == null || maxSupportedRange < maxRange)
         {
             int cellCount = maxRange * 2 + 1;
             cells = new bool[cellCount, cellCount];

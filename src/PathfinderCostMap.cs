@@ -31,7 +31,7 @@ public class PathfinderCostMap
 	{
 		// The array is only regrown for a larger range, so a smaller range reuses it and only its
 		// top-left (2*range+1) square is valid.
-		if (this.maxSupportedRange < range)
+		if (this.CostMap == null || this.maxSupportedRange < range)
 		{
 			int num = range * 2 + 1;
 			this.CostMap = new float[num, num];
