@@ -68,6 +68,11 @@ public class InYourFaceMission1 : InYourFaceBase
 					// then resolves to the new pick.
 					var name = WhinerCop.FirstName;
 					WhinerCopId = GetWhinerCopId();
+					if (WhinerCopId == null)
+					{
+						IsDone = true;
+						return;
+					}
 					Sender = WhinerCop.FullName;
 					Message = string.Format(TextDatabase.Localize(Id + "_TEXT2_3"), name);
 				}
