@@ -68,9 +68,10 @@ public class InYourFaceMission10 : InYourFaceBase
                     EmployeeMessageWindow.Instance.Show(SenderCop, Message, true, () => {
 
                         IsDone = true;                            
-                        // Loot is granted after the employee message closes, whichever result came
-                        // up.
-                        ReceiveLoot();
+                        // Loot is granted after the employee message closes, on a good result
+                        // only.
+                        if(goodResult)
+                            ReceiveLoot();
                     });
                 });
             });    
