@@ -17,6 +17,10 @@ public class InYourFaceMission21 : InYourFaceBase
 
     public override void OnShiftScreen()
     {
+        if (Choices.Count > 0)
+        {
+            return;
+        }
         GetCops();
         // Picks a random male cop from the current shift and marks him absent; null when there is
         // none.
@@ -30,6 +34,10 @@ public class InYourFaceMission21 : InYourFaceBase
 
     public override void OnMapUpdate(Action<bool> callback = null)
     {
+        if (Choices.Count > 0)
+        {
+            return;
+        }
         // Ends the event when no cop can go or no male cop was sent away.
         if (GetAvailableCops().Count == 0 || DayOffCop == null)
         {
