@@ -54,6 +54,11 @@ public class InYourFaceMission4 : InYourFaceBase
 					// and the first match wins ties. The rest of the list must not be empty for
 					// Min.
 					list.Remove(randomItem);
+					if (list.Count == 0)
+					{
+						IsDone = true;
+						return;
+					}
 					int minHappiness = list.Min((Employee cop) => cop.Stats.Happiness);
 					Employee employee = list.Find((Employee cop) => cop.Stats.Happiness == minHappiness);
 					Message = string.Format(TextDatabase.Localize(base.Id + "_YES1_1"), randomItem.FirstName, randomItem.FirstName);
@@ -83,6 +88,11 @@ public class InYourFaceMission4 : InYourFaceBase
 					list.Remove(randomItem3);
 					randomItem2.Stats.ChangeHappiness(2);
 					randomItem3.Stats.ChangeHappiness(2);
+					if (list.Count == 0)
+					{
+						IsDone = true;
+						return;
+					}
 					// Max requires the list to still hold a cop after the two draws are removed.
 					int maxHappiness = list.Max((Employee cop) => cop.Stats.Happiness);
 					Employee employee2 = list.Find((Employee cop) => cop.Stats.Happiness == maxHappiness);

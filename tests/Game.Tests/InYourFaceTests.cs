@@ -33,5 +33,24 @@ namespace Game.Tests
             Assert.True(GameManager.State.InYourFaceMissions.Missions.Single(m => m.Id == data.Id).IsDone);
             BackToTheMainMenu(session, seen);
         }
+
+        [Fact]
+        public void AnAcceptedDealComesToItsResultWithOneCopOnTheShift()
+        {
+            TutorialSettings seen = NewGameOnTheMap(session, 2);
+            var shift = GameManager.State.Employees.CurrentShift;
+            shift.RemoveRange(1, shift.Count - 1);
+            Employee cop = shift[0];
+            cop.Stats.Happiness = 5;
+
+            // The day after the deal was accepted its result comes: the only cop dies or gains happiness, and the event ends.
+            var mission = new InYourFaceMission4();
+            mission.Initialize(InYourFaceDatabase.Instance["IYF0004"]);
+            mission.Choices.Add(true);
+            mission.OnMapUpdate(null);
+            Assert.True(Play(session, () => mission.IsDone, 3000), session.Log.ToString());
+            Assert.True(cop.IsDead || cop.Stats.Happiness > 5);
+            BackToTheMainMenu(session, seen);
+        }
     }
 }
