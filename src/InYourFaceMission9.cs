@@ -39,8 +39,8 @@ public class InYourFaceMission9 : InYourFaceBase
 				DayManager.ScheduleAction(day, delegate
 				{
 					GetCops();
-					// Max needs at least one current-shift cop when this runs.
-					int maxProfessionalism = CurrentShiftCops.Max((Employee cop) => cop.Stats.Professionalism);
+					// Max needs at least one current-shift cop; an empty shift ends in the null check below.
+					int maxProfessionalism = CurrentShiftCops.Count == 0 ? 0 : CurrentShiftCops.Max((Employee cop) => cop.Stats.Professionalism);
 					Employee copWithMaxPrfessionalism = CurrentShiftCops.Find((Employee cop) => cop.Stats.Professionalism == maxProfessionalism);
 					if (copWithMaxPrfessionalism == null)
 					{
