@@ -85,10 +85,9 @@ public class InputManager : MonoBehaviour
 
             mouseInputAllowed = value;
 
-            // While on mouse/keyboard or touch, the input module is re-enabled whatever the new
-            // value, and SetCurrentDeviceToMouseAndKeyboard applies the flag later.
+            // While on mouse/keyboard or touch, the input module takes the new value at once.
             if (CurrentDevice == InputDevices.MouseAndKeyboard || CurrentDevice == InputDevices.TouchScreen)
-                StandaloneInputModule.allowMouseInput = true;
+                StandaloneInputModule.allowMouseInput = value;
         }
     }
 
