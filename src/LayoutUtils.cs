@@ -26,7 +26,7 @@ public static class LayoutUtils
             if (index >= transform.parent.childCount)
             {
                 // Past the end, it turns back and searches before the starting object.
-                SelectNextObjectInSiblings(transform, index - 2, -1);
+                SelectNextObjectInSiblings(transform, transform.GetSiblingIndex(), -1);
                 return;
             }
         }
