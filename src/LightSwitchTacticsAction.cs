@@ -70,10 +70,6 @@ public class LightSwitchTacticsAction : TacticsAction
 									Finish(callback);
 								});
 							});
-							SitDownIfNeeded(delegate
-							{
-								Finish(callback);
-							});
 						}, 1f);
 					});
 				});
