@@ -20,6 +20,8 @@ public class LoadLevelButton : NoFocusButton
 
 	private AsyncOperation preloadOperation;
 
+	private string preloadedLevelName;
+
 	private bool clicked;
 
 	private AsyncOperation async;
@@ -40,6 +42,7 @@ public class LoadLevelButton : NoFocusButton
 		if (preloadOperation == null)
 		{
 			preloadOperation = SceneManager.LoadSceneAsync(LevelName);
+			preloadedLevelName = LevelName;
 			// The scene loads but does not activate until the fade completes.
 			preloadOperation.allowSceneActivation = false;
 			preloadOperation.priority = 1;
@@ -72,6 +75,14 @@ public class LoadLevelButton : NoFocusButton
 			ScreenFade.FadeOut(delegate
 			{
 				JustBeforeLoadLevel();
+				if (preloadedLevelName != LevelName)
+				{
+					string levelToLoad = LevelName;
+					preloadOperation.completed += delegate
+					{
+						SceneManager.LoadScene(levelToLoad);
+					};
+				}
 				preloadOperation.allowSceneActivation = true;
 			});
 		}
