@@ -130,6 +130,7 @@ public class Map3DItemMaterial : MonoBehaviour
         defaultEmission = Material.GetColor(emissionColorHash);
         // Emission starts black; the stored emission is only restored on destroy.
         Material.SetColor(emissionColorHash, Color.black);
+        this.changed = true;
     }
 
     void Update()
