@@ -71,7 +71,7 @@ public class Map3DLighting : MonoBehaviour
         // The minimum projector attenuation is the larger of the average ambient and one minus the
         // sun brightness, so a dim sun or bright ambient lifts it.
         var ambience = (AmbientColor.r + AmbientColor.g + AmbientColor.b) / 3 * EyeAdaptationFactor;
-        var sun = (SunLight.color.r + SunLight.color.g + SunLight.color.b) / 3 * EyeAdaptationFactor;
+        var sun = SunLight != null ? (SunLight.color.r + SunLight.color.g + SunLight.color.b) / 3 : 0f;
         var min = Mathf.Clamp01(Mathf.Max(ambience, 1f - sun));
 
         if (ProjectionMinHash == 0)
