@@ -285,6 +285,7 @@ public class MapCameraController : MonoBehaviour, IGraphicsQualityListener
         height = 0.0f;
 
         Vector2 sum = Vector2.zero;
+        int count = 1;
 
         // The camera is put back to its base pose first, because GetObjectOffset measures from the
         // current camera view.
@@ -331,9 +332,8 @@ public class MapCameraController : MonoBehaviour, IGraphicsQualityListener
                 sum += offset;
                 if (!usualDay)
                 {
-                    // Dividing by i+1 counts skipped pins too, so the centre is the average only
-                    // when no pin before i was skipped.
-                    center = sum / ((float) (i + 1));
+                    // Dividing by the number of pins included so far gives their average.
+                    center = sum / ((float) (++count));
                 }
                 Vector2 vec = offset - center;
                 width = Mathf.Max(width, Mathf.Abs(vec.x));
