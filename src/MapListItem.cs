@@ -67,9 +67,9 @@ public class MapListItem : ListUIItem
         selectionFactor = Mathf.Clamp(selectionFactor, 0f, 1f);
 
         float actualSize = Mathf.Clamp(size + selectionFactor, 0f, 1f);
-        // Multiplying every frame shrinks the height toward zero for sizes below 1; the restore
-        // below then resets it to the size-scaled item height.
-        Layout.minHeight *= actualSize;
+        // The height follows the size-scaled item height each frame; the restore below keeps it
+        // at that value.
+        Layout.minHeight = actualSize * itemHeight;
 
         // Restore mi height
         if (HasMiHeight && Layout.minHeight < actualSize * itemHeight && time > 1)
