@@ -236,7 +236,7 @@ public class MapPin : NoFocusButton, IPointerEnterHandler, IPointerExitHandler
 		// Eases the pin from the screen centre back to its map position as the factor drops.
 		RectTransform.anchoredPosition = Vector2.Lerp(b, centerPosition, Mathf.SmoothStep(0f, 1f, tutorialFactor));
 		float a = Mathf.SmoothStep(0f, 1f, tutorialFactor);
-		base.transform.localScale *= 1f + a;
+		base.transform.localScale = Vector3.one * (1f + a);
 	}
 
 	private void UpdateInfo()
