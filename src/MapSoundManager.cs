@@ -2,7 +2,7 @@ using UnityEngine;
 
 /// <summary>
 /// Map-layer audio reached through static entry points; every static call does nothing while no
-/// instance is alive, except OnCrimeInProgress.
+/// instance is alive.
 /// </summary>
 public class MapSoundManager : MonoBehaviour
 {
@@ -35,7 +35,7 @@ public class MapSoundManager : MonoBehaviour
 
 	public static void OnCrimeInProgress(Assignment call)
 	{
-		if (call is Crime)
+		if (!(instance == null) && call is Crime)
 		{
 			PlayCallSound(CrimeDatabase.GetInProgressSound(((Crime)call).CrimeType));
 		}
