@@ -215,7 +215,7 @@ public class MapTopPanel : MonoBehaviour
 	{
 		// The date is rebuilt only on the first call or after the language setting changes, since
 		// its text depends on localisation.
-		if (GameSettings.Current == null || !language.HasValue || !(language.Value == GameSettings.Current.Language))
+		if (GameSettings.Current != null && (!language.HasValue || !(language.Value == GameSettings.Current.Language)))
 		{
 			language = GameSettings.Current.Language;
 			Day.text = GameUtilities.DateToStringShort(GameManager.State.Date);
