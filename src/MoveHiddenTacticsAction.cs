@@ -77,6 +77,11 @@ public class MoveHiddenTacticsAction : TacticsAction
 		Cop.ActionStarted -= OnActionStarted;
 		Cop.ActionDone -= OnActionDone;
 		Cop.IsMovingHidden = false;
+		// With no points left the cop is already dimmed as done.
+		if (Cop.HasActionPoints)
+		{
+			Cop.SetColor(new Color(1f, 1f, 1f, 1f));
+		}
 		if (marker != null)
 		{
 			marker.RemovePermanentMarker(OverlayMarkers.MoveHidden);
