@@ -33,6 +33,7 @@ public class OldDispatchWindow : BaseWindow
 
     public override void Open()
     {
+        Sent = false;
         base.Open();
         // Send stays disabled until OnCardsChaged finds every slot filled.
         SendButton.interactable = false;
