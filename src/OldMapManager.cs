@@ -199,7 +199,7 @@ public class OldMapManager : MonoBehaviour
         AudioSource firstPartAudio = null;
         SoundVibration soundVibration = null;
 
-        while (fill < 1)
+        while (fill < 1 || !fadingOut)
         {
             // fill goes from 0 to 1 over RouteDuration seconds and drives both the route line and
             // every card's timer overlay.
@@ -229,7 +229,7 @@ public class OldMapManager : MonoBehaviour
             }
 
             // The white fade starts 1 s before the clip ends. If the route finishes first, the
-            // loop stops and the fade is never started.
+            // loop keeps running until the fade is started.
             if (!fadingOut && firstPartAudio != null && firstPartAudio.time >= firstPartAudio.clip.length - 1)
             {
                 fadingOut = true;
