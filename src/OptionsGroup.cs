@@ -5,6 +5,8 @@ public class OptionsGroup : SimpleFocusGroup
     [SerializeField]
     private Animator Animator;
 
+    private int showCount;
+
     /// <summary>
     /// Trigger hashes are computed once for all groups.
     /// </summary>
@@ -23,6 +25,7 @@ public class OptionsGroup : SimpleFocusGroup
     public void Show()
     {
         gameObject.SetActive(true);
+        showCount++;
         Animator.SetTrigger(ShowParam);
         IsActive = true;
     }
@@ -30,6 +33,7 @@ public class OptionsGroup : SimpleFocusGroup
     public void ShowFromLeft()
     {
         gameObject.SetActive(true);
+        showCount++;
         Animator.SetTrigger(ShowFromLeftParam);
         // Uses real time, so this still fires while the game is paused.
         this.InvokeActionRealtime(() => IsActive = true, 0.3f);
@@ -38,6 +42,7 @@ public class OptionsGroup : SimpleFocusGroup
     public void ShowFromRight()
     {
         gameObject.SetActive(true);
+        showCount++;
         Animator.SetTrigger(ShowFromRightParam);
         this.InvokeActionRealtime(() => IsActive = true, 0.3f);
     }
@@ -60,13 +65,15 @@ public class OptionsGroup : SimpleFocusGroup
         Animator.SetTrigger(HideToLeftParam);
         IsActive = false;
         // Deactivation waits 0.3 s so the slide-out animation can play.
-        this.InvokeActionRealtime(() => gameObject.SetActive(false), 0.3f);
+        int leftShowCount = showCount;
+        this.InvokeActionRealtime(() => { if (leftShowCount == showCount) gameObject.SetActive(false); }, 0.3f);
     }
     public void HideToRight()
     {
         Animator.SetTrigger(HideToRightParam);
         IsActive = false;
-        this.InvokeActionRealtime(() => gameObject.SetActive(false), 0.3f);
+        int rightShowCount = showCount;
+        this.InvokeActionRealtime(() => { if (rightShowCount == showCount) gameObject.SetActive(false); }, 0.3f);
     }
 
     private void Reset()
