@@ -126,9 +126,8 @@ public class PSIDE17 : PlatinumSideQuest
             remainGrenades--;
         }
 
-        // This is the live shift list, not a copy, so popping entries here also removes officers
-        // from the shift.
-        List<Employee> currentShiftCops = GameManager.State.Employees.CurrentShift;
+        // This is a copy of the shift list, so popping entries here leaves the shift itself intact.
+        List<Employee> currentShiftCops = new List<Employee>(GameManager.State.Employees.CurrentShift);
         while(remainGrenades > 0 && currentShiftCops.Count > 0)
         {
             // Each officer is drawn at random and gives grenades until the six are covered.

@@ -115,6 +115,27 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void TheGrenadeQuestTakesTheMissingGrenadesFromTheShiftsOfficersWhoStayOnShift()
+        {
+            SideQuestData data = SideQuestDatabase.Instance["PSIDE0017"];
+            TutorialSettings seen = NewGameOnTheMap(session, data.Day);
+            GameManager.State.Inventory.Items.RemoveAll(i => i == TacticsItems.StunGrenade);
+            GameManager.State.Inventory.Items.AddRange(new[] { TacticsItems.StunGrenade, TacticsItems.StunGrenade });
+            foreach (Employee cop in GameManager.State.Employees.CurrentShift.Take(2))
+            {
+                cop.Items.AddRange(new[] { TacticsItems.StunGrenade, TacticsItems.StunGrenade });
+            }
+            Employee[] shift = GameManager.State.Employees.CurrentShift.ToArray();
+            int Grenades() => GameManager.State.Inventory.GetItemCount(TacticsItems.StunGrenade) + shift.Sum(c => c.Items.Count(i => i == TacticsItems.StunGrenade));
+            int grenades = Grenades();
+
+            Dispatch<PSIDE17>(data, out _);
+            Assert.Equal(shift, GameManager.State.Employees.CurrentShift);
+            Assert.Equal(grenades - 6, Grenades());
+            BackToTheMainMenu(session, seen);
+        }
+
+        [Fact]
         public void EveryQuestIsOfferedOnADayOfTheGame()
         {
             int lastDay = GameParametersDatabase.Instance.NumDays - 1;
