@@ -157,6 +157,8 @@ public class PathVisualizer : MonoBehaviour
 
     public void HidePath()
     {
+        // Forgets the drawn cell, so the next ShowPathTo draws again, also for the same cell.
+        previousCell = null;
         actionPoints = 0;
         SelectedCell.SetActionPoints(0);
         // Deactivating this object hides the line; ShowPath turns it back on.
