@@ -34,8 +34,8 @@ public class PerkEarnedWindow : BaseWindowSingleton<PerkEarnedWindow>
                 TextDatabase.Localize("PerksEarnedMessage" + cop.Gender),
                 "<b>" + cop.Surname + "</b>",
                 "<b>" + name + "</b>");
-        // The chained lambda is overwritten on the very next line, so only the new callback is
-        // kept.
+        // If a callback is still pending, this perk is queued behind it and shown once that
+        // callback has run.
         if(this.callback != null)
         {
             var call = this.callback;
@@ -44,6 +44,7 @@ public class PerkEarnedWindow : BaseWindowSingleton<PerkEarnedWindow>
                 call();
                 Show(cop, index, callback);
             };
+            return;
         }
         this.callback = callback;
 
