@@ -66,8 +66,8 @@ internal class PossibleCover : IComparable<PossibleCover> {
     }
 
     public int CompareTo(PossibleCover other) {
-        // Sign of the difference, so close scores still order correctly. This throws if other is
+        // Compares the scores directly, so close scores still order correctly. This throws if other is
         // null.
-        return (int)Mathf.Sign(this.Score - other.Score);
+        return this.Score.CompareTo(other.Score);
     }
 }
