@@ -31,6 +31,8 @@ public class RainDrop : MonoBehaviour
 
 	private static int TintColorParam;
 
+	private Material trailMaterial;
+
 	public float Opacity
 	{
 		get
@@ -41,7 +43,8 @@ public class RainDrop : MonoBehaviour
 		{
 			opacity = value;
 			// The trail shows at half the head's alpha.
-			Trail.material.SetColor(TintColorParam, new Color(1f, 1f, 1f, opacity * 0.5f));
+			trailMaterial = Trail.material;
+			trailMaterial.SetColor(TintColorParam, new Color(1f, 1f, 1f, opacity * 0.5f));
 			Head.color = new Color(1f, 1f, 1f, opacity);
 		}
 	}
@@ -87,5 +90,13 @@ public class RainDrop : MonoBehaviour
 		// direction already carries the random speed, so this speed only acts as a 0–1 multiplier.
 		base.transform.position += currentDirection * speed * Time.deltaTime;
 		base.transform.rotation = Quaternion.LookRotation(currentDirection);
+	}
+
+	private void OnDestroy()
+	{
+		if (trailMaterial != null)
+		{
+			Object.Destroy(trailMaterial);
+		}
 	}
 }
