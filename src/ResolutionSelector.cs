@@ -35,15 +35,14 @@ public class ResolutionSelector : MonoBehaviour
     }
 
     /// <summary>
-    /// Selects the entry matching the current screen size, or the last entry if none matches; the
-    /// width and height arguments are not used in the search.
+    /// Selects the entry matching the given width and height, or the last entry if none matches.
     /// </summary>
     public void SetResolution(int width,int height)
     {
         for (int index = 0; index < resolutions.Length; index++)
         {
             var resolution = resolutions[index];
-            if (resolution.width == Screen.width && resolution.height == Screen.height)
+            if (resolution.width == width && resolution.height == height)
             {
                 List.CurrentIndex = index;
                 return;
