@@ -66,8 +66,7 @@ public class RouteHead : MonoBehaviour
 
 	public void Show(Vector3 position)
 	{
-		// Repeated Show calls do nothing while visible; Hide's delayed disable clears the flag
-		// again.
+		// Repeated Show calls do nothing while visible; Hide clears the flag.
 		if (isVisible)
 		{
 			return;
@@ -95,6 +94,7 @@ public class RouteHead : MonoBehaviour
 		// from there.
 		Root.localRotation = Quaternion.Euler(0f, 0f, 180f);
 		previousAngle = 180f;
+		CancelInvoke("DisableMethod");
 		isVisible = true;
 		base.gameObject.SetActive(value: true);
 		Animator.SetBool(IsVisibleHash, value: true);
