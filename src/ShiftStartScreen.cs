@@ -121,8 +121,8 @@ public class ShiftStartScreen : MonoBehaviour
         {
             Employee employee = GameManager.State.Employees.CurrentShift[i];
 
-            // Zero means no day-off request; SendHome may remove the officer from CurrentShift,
-            // which is why this loop indexes the live list.
+            // Zero means no day-off request; SendHome may remove the officer from CurrentShift, and
+            // the index then steps back so that the next officer is still asked.
             if (employee.DayOffReasonIndex == 0)
                 continue;
 
@@ -138,6 +138,9 @@ public class ShiftStartScreen : MonoBehaviour
             });
 
             yield return new WaitWhile(() => waiting);
+
+            if (!GameManager.State.Employees.CurrentShift.Contains(employee))
+                i--;
 
             // Wait for loyalty messages
             yield return ShowLoyaltyChanges();

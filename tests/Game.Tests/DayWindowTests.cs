@@ -356,6 +356,46 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void TwoOfficersNextToEachOtherAskForADayOffAndBothAreLetGo()
+        {
+            TutorialSettings seen = NewGame();
+            GameManager.InitializeNewDay(5);
+            ((System.Collections.IList)typeof(ShiftStartScreen).GetField("scheduledActions", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
+            PropertyInfo reason = typeof(Employee).GetProperty("DayOffReasonIndex");
+            var shift = GameManager.State.Employees.CurrentShift;
+            Assert.True(shift.Count >= 3);
+            foreach (Employee e in shift)
+            {
+                reason.SetValue(e, 0);
+            }
+            Employee first = shift[0], second = shift[1];
+            reason.SetValue(first, 1);
+            reason.SetValue(second, 1);
+
+            // The player lets the first go home; the next in the shift is asked too.
+            var asked = new System.Collections.Generic.List<Employee>();
+            PlayTheMorning(() =>
+            {
+                DayOffWindow window = Open<DayOffWindow>();
+                if (window == null)
+                {
+                    return false;
+                }
+                Employee cop = window.GetComponentInChildren<UnitInfoCard>(true).Employee;
+                if (!asked.Contains(cop))
+                {
+                    asked.Add(cop);
+                }
+                Press<DayOffWindow>("Content/AcceptButton");
+                return true;
+            });
+            Assert.Equal(new[] { first, second }, asked);
+            Assert.False(first.IsWorkingToday);
+            Assert.False(second.IsWorkingToday);
+            BackToTheMainMenu(session, seen);
+        }
+
+        [Fact]
         public void AUniqueCopAsksForADayOffAndTheStinkingCopOffersToGoHome()
         {
             // The stinking cop has worked two days in a row; the mornings come until a unique cop also asks for a day off.
