@@ -203,6 +203,7 @@ public class SoundEffectManager : MonoBehaviour
             if (!source.isPlaying)
             {
                 playingSources.Remove(source);
+                fadingSources.Remove(source);
                 source.clip = null;
                 source.loop = false;
                 poolSources.Add(source);
@@ -221,6 +222,7 @@ public class SoundEffectManager : MonoBehaviour
                 // Pooled 3D sources stay inactive until GetAudioSource3D reuses them.
                 source.gameObject.SetActive(false);
                 playingSources3D.Remove(source);
+                fadingSources.Remove(source);
                 source.clip = null;
                 source.loop = false;
                 poolSources3D.Add(source);
