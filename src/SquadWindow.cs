@@ -18,6 +18,8 @@ public class SquadWindow : BaseWindowSingleton<SquadWindow>
 
 	private List<Employee> cops = new List<Employee>();
 
+	private List<UnitInfoCard> cards = new List<UnitInfoCard>();
+
 	public override void Open()
 	{
 		base.Open();
@@ -53,6 +55,16 @@ public class SquadWindow : BaseWindowSingleton<SquadWindow>
 
 	private void InitializeCards()
 	{
+		for (int i = cops.Count - 1; i >= 0; i--)
+		{
+			if (cops[i].IsDead)
+			{
+				Destroy(cards[i].gameObject);
+				cards.RemoveAt(i);
+				cops.RemoveAt(i);
+			}
+		}
+
 		foreach (var cop in GameManager.State.Employees.Employees)
 		{
 			if (cop.IsDead)
@@ -81,5 +93,6 @@ public class SquadWindow : BaseWindowSingleton<SquadWindow>
 		card.Initialize(cop, null, null);
 
 		cops.Add(cop);
+		cards.Add(card);
 	}
 }
