@@ -128,7 +128,7 @@ public class SteamLeaderboardManager : ILeaderboardService
 		var target = this.GetLeaderboardHandle(leaderboard);
 
 		// Integer division: count 10 gives (10-1)/2 = 4, so the range is -4..4.
-		var handle1 = SteamUserStats.DownloadLeaderboardEntries(target, ELeaderboardDataRequest.k_ELeaderboardDataRequestGlobal, -((count - 1) / 2), (count - 1) / 2);
+		var handle1 = SteamUserStats.DownloadLeaderboardEntries(target, ELeaderboardDataRequest.k_ELeaderboardDataRequestGlobalAroundUser, -((count - 1) / 2), (count - 1) / 2);
 		this.leaderboardScoresDownloaded.Set(handle1, null);
 	}
 

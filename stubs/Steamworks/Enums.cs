@@ -10,6 +10,7 @@ namespace Steamworks
     public enum ELeaderboardDataRequest
     {
         k_ELeaderboardDataRequestGlobal,
+        k_ELeaderboardDataRequestGlobalAroundUser,
     }
 
     public enum ELeaderboardUploadScoreMethod
