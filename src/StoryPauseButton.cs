@@ -90,12 +90,15 @@ public class StoryPauseButton : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Runs for both values of pause and ignores isEnabled, so the overlay opens whenever the
-	/// application pauses or resumes.
+	/// Runs for both values of pause, so the overlay opens whenever the application pauses or
+	/// resumes while the button is enabled.
 	/// </summary>
 	private void OnApplicationPause(bool pause)
 	{
-		Pause();
+		if (isEnabled)
+		{
+			Pause();
+		}
 	}
 	
 	private bool IsPressed
