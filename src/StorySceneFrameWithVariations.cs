@@ -27,7 +27,7 @@ public class StorySceneFrameWithVariations
 	
 	public void ShowNextVariation(float time, float duration, StoryFrameEntryAnimations entryAnimation, StoryFrameAnimationTypes imageAnimation, Texture maskTexture, float multiplier, float fadeSpeed)
 	{
-		if (currnetVariationIndex >= 0)
+		if (currnetVariationIndex >= 0 && currnetVariationIndex < Variations.Count)
 		{
 			Variations[currnetVariationIndex].Hide(currnetVariationIndex < Variations.Count - 1, entryAnimation, fadeSpeed);
 		}
