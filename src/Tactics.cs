@@ -80,7 +80,7 @@ public class TacticsTutorial : MonoBehaviour
         
         // Step 9 forces the player phase to end once the selected unit is down to one action
         // point, at most once per run.
-        if (currentIndex == 9 && !endedTurn && battle.PhaseController.PlayerPhase.SelectedUnit.ActionPoints == 1)
+        if (currentIndex == 9 && !endedTurn && battle.PhaseController.PlayerPhase.SelectedUnit != null && battle.PhaseController.PlayerPhase.SelectedUnit.ActionPoints == 1)
         {
             endedTurn = true;
             battle.PhaseController.PlayerPhase.EndPhase();
