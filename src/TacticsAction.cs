@@ -241,6 +241,7 @@ public abstract class TacticsAction
     int x = (overrideX != null ? overrideX.Value : Cop.GridX);
     int y = (overrideY != null ? overrideY.Value : Cop.GridY);
     battle.Battleground.RegisterNoise(x, y, action.GetNoiseType(), action.GetNoiseRange());
+    RemainingCoolDownTurns = NumCoolDownTurns;
     Cop.EndExecutingAction(ActionPointCost);
     callback();
   }
@@ -259,6 +260,7 @@ public abstract class TacticsAction
     {
       battle.Battleground.RegisterNoise(Cop.GridX, Cop.GridY, NoiseTypes.Loud, NoiseTypesExtensions.GetNoiseRange(TacticsActions.Gun));
     }
+    RemainingCoolDownTurns = NumCoolDownTurns;
     Cop.EndExecutingAction(ActionPointCost);
     callback();
   }
