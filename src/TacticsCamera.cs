@@ -367,8 +367,8 @@ public class TacticsCamera : MonoBehaviour
 		if (battle.TacticsUI.CursorOnMap && Input.GetKey(MousePanningKey) && mouseDeltaPosition != Vector2.zero)
 		{
 			Vector3 vector2 = new Vector3(mouseDeltaPosition.x, 0f, mouseDeltaPosition.y);
-			// Dividing by the cosine of the pitch keeps a ground point under the dragged cursor.
-			vector2.z *= 1f / Mathf.Abs(Mathf.Cos(base.transform.eulerAngles.x * Mathf.Deg2Rad));
+			// Dividing by the sine of the pitch keeps a ground point under the dragged cursor.
+			vector2.z *= 1f / Mathf.Abs(Mathf.Sin(base.transform.eulerAngles.x * Mathf.Deg2Rad));
 			vector2 = Quaternion.Euler(new Vector3(0f, base.transform.eulerAngles.y, 0f)) * vector2;
 			vector2 = cachedTransform.InverseTransformDirection(vector2);
 			cachedTransform.Translate(vector2, Space.Self);
