@@ -75,6 +75,12 @@ public class TacticsClueScreen : BaseWindowSingleton<TacticsClueScreen>
                 Informants[i].gameObject.SetActive(false);
         }
 
+        if (map != null)
+        {
+            Destroy(map.gameObject);
+            map = null;
+        }
+
         // A failed map load is logged and the screen still opens without a map.
         try
         {
@@ -146,8 +152,9 @@ public class TacticsClueScreen : BaseWindowSingleton<TacticsClueScreen>
 
     private void OnInformantSelected(TacticsInformantCard card)
     {
-        // Assumes the map loaded; when it did not, this is null.
-        map.SetBlinking(card.Index);
+        // The map is null when it did not load.
+        if (map != null)
+            map.SetBlinking(card.Index);
     }
 
     /// <summary>
@@ -163,7 +170,8 @@ public class TacticsClueScreen : BaseWindowSingleton<TacticsClueScreen>
                 if (bought)
                 {
                     GameManager.State.Tactics.BuyClue(card.Index);
-                    map.Initialize(GameManager.State.Tactics);
+                    if (map != null)
+                        map.Initialize(GameManager.State.Tactics);
                     card.SetBought(true);
                     TacticsClueWindow.Instance.ShowTactics(data.Id, card.Index, null);
                 }
