@@ -37,7 +37,7 @@ public class TacticsFogOfWar : MonoBehaviour
     private bool[,] tempVisibilityMap;
     /// <summary>
     /// Starts signaled so the first StartUpdatingForCop does not block; it is reset while a
-    /// background pass runs and set again once the first unit is processed.
+    /// background pass runs and set again once the pass has copied its results.
     /// </summary>
     private ManualResetEvent waitEvent = new ManualResetEvent(true);
     private UnitCover tempCover;
@@ -149,14 +149,14 @@ public class TacticsFogOfWar : MonoBehaviour
             return;
         }
 
+        // Waits until any earlier background pass has signaled, so two passes never share the
+        // temporary map.
+        waitEvent.WaitOne();
         updatingUnit = cop;
         updateX = futureX;
         updateY = futureY;
         updateRange = cop.ViewDistance + additionalRange;
 
-        // Waits until any earlier background pass has signaled, so two passes never share the
-        // temporary map.
-        waitEvent.WaitOne();
         if (async)
         {
             waitEvent.Reset();
@@ -198,7 +198,7 @@ public class TacticsFogOfWar : MonoBehaviour
                 if (roomVisibility[roomId] != visibility)
                 {
                     roomVisibility[roomId] = visibility;
-                    FillRoom(roomId + 1, bounds, roomVisibility[roomId] ? Color.white : InvisibleAreaColor);
+                    FillRoom(roomId + 1, bounds, IsRoomVisible(roomId + 1) ? Color.white : InvisibleAreaColor);
                     changed = true;
                 }
             }
@@ -288,9 +288,7 @@ public class TacticsFogOfWar : MonoBehaviour
                 }
             }
 
-            // Signal after first run
             signal = true;
-            waitEvent.Set();
         }
 
         // Copy the temporary map into the visibility map
@@ -305,6 +303,9 @@ public class TacticsFogOfWar : MonoBehaviour
                 visibilityMap[x, y] = tempVisibilityMap[posTempX, posTempY];
             }
         }
+
+        // Signal after the results are copied
+        waitEvent.Set();
     }
 
     /// <summary>
