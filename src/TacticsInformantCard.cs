@@ -39,11 +39,11 @@ public class TacticsInformantCard : UIListItem
 
 
     /// <summary>
-    /// Always shows the checkbox, whatever value is passed.
+    /// Shows the checkbox when the informant is bought, hides it otherwise.
     /// </summary>
     public void SetBought(bool value)
     {
-        Checkbox.enabled = true;
+        Checkbox.enabled = value;
     }
 
     protected override void OnClick()
