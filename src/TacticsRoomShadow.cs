@@ -9,6 +9,8 @@ public class TacticsRoomShadow : MonoBehaviour
     [SerializeField]
     private Renderer Renderer;
 
+    private bool reportedVisible;
+
     void Reset()
     {
         Renderer = GetComponent<Renderer>();
@@ -23,6 +25,7 @@ public class TacticsRoomShadow : MonoBehaviour
             Renderer = GetComponent<Renderer>();
             TacticsRoomShadowManager.RegisterObject(Renderer);
             TacticsRoomShadowManager.OnObjectVisible(Renderer);
+            reportedVisible = true;
         }
         else
         {
@@ -32,11 +35,15 @@ public class TacticsRoomShadow : MonoBehaviour
 
     void OnBecameVisible()
     {
+        if (reportedVisible)
+            return;
         TacticsRoomShadowManager.OnObjectVisible(Renderer);
+        reportedVisible = true;
     }
 
     void OnBecameInvisible()
     {
         TacticsRoomShadowManager.OnObjectInvisible(Renderer);
+        reportedVisible = false;
     }
 }
