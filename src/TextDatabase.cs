@@ -84,12 +84,12 @@ public class TextDatabase : BaseDatabase<TextDatabase, TextData>
     /// </summary>
     public void ApplyLanguageChange(SystemLanguage language)
     {
-        currentLangugeIndex = GetLanguageIndex(language);
+        var languageIndex = GetLanguageIndex(language);
+        // The culture is chosen from the resolved language and applied before the index is
+        // changed, so a listed-but-unmapped language throws without altering the current state.
+        ChangeCulture(Languages[languageIndex]);
+        currentLangugeIndex = languageIndex;
         CurrentLanguage = Languages[currentLangugeIndex];
-        // The culture is chosen from the requested language, not the resolved one, so a
-        // listed-but-unmapped language or ChineseSimplified throws here after the index has
-        // already been changed.
-        ChangeCulture(language);
 
         var textLocalizers = FindObjectsOfType<UITextLocalizer>();
         for (int i = 0; i < textLocalizers.Length; ++i)

@@ -21,6 +21,9 @@ namespace Game.Tests
                 Assert.Equal(SystemLanguage.German, TextDatabase.Instance.CurrentLanguage);
                 Assert.Equal("New Game", TextDatabase.Localize("NewGame"));
                 Assert.Equal(string.Empty, TextDatabase.Localize("NewGame", false));
+                // A system language the game has no texts for falls back to the first one.
+                TextDatabase.Instance.ApplyLanguageChange(SystemLanguage.ChineseSimplified);
+                Assert.Equal(SystemLanguage.English, TextDatabase.Instance.CurrentLanguage);
             }
             finally
             {
