@@ -126,8 +126,14 @@ public class TextDissolveAnimation : MonoBehaviour
             // Avoid empty lines
             if (characterCount == 0 || visibleCharacterCount == 0)
             {
-                // Stops at the first empty line, so lines after it never animate.
-                break;
+                // Empty lines get empty lists so line indices stay aligned with later lines.
+                this.vertexStartIndices.Add(new List<int>());
+                this.positions.Add(new List<Vector3>());
+                this.velocities.Add(new List<Vector3>());
+                this.accelerations.Add(new List<Vector3>());
+                this.rotations.Add(new List<Vector3>());
+                this.aVelocities.Add(new List<Vector3>());
+                continue;
             }
 
             // Remember the max number of chars on a line
@@ -167,7 +173,7 @@ public class TextDissolveAnimation : MonoBehaviour
                 var vi = tmpCharInfo.vertexIndex;
                 // Glyphs whose four vertices would fall outside the captured mesh are left out of
                 // every list.
-                if(vi + 4 >= this.startVertices.Count)
+                if(vi + 4 > this.startVertices.Count)
                 {
                     continue;
                 }
