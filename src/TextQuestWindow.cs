@@ -131,6 +131,7 @@ public class TextQuestWindow : BaseWindowSingleton<TextQuestWindow>
 	private void Initailize(TextQuest quest)
 	{
 		currentPanel.Initailize(quest, OnOptionSelected);
+		atLeastOneCopIsLoyal = false;
 		foreach (UnitInfoCard card in cards)
 		{
 			card.gameObject.SetActive(value: false);
@@ -152,8 +153,7 @@ public class TextQuestWindow : BaseWindowSingleton<TextQuestWindow>
 			unitInfoCard2.Interactable = !employee.IsDead;
 			if (employee.Stats.IsLoyal)
 			{
-				// The flag is only ever set, never reset, so once any quest had a loyal officer it
-				// stays true for later quests in this window.
+				// The flag is reset for each quest, so it reflects only this quest's officers.
 				atLeastOneCopIsLoyal = true;
 			}
 		}
