@@ -97,6 +97,7 @@ public class TurboButton : MonoBehaviour, IPointerClickHandler, IPointerDownHand
 				{
 					isPressing = true;
 					timeSinceLastActivation = 0f;
+					currentDelay = InitialDelay;
 				}
 			}
 			else
