@@ -351,7 +351,7 @@ public class TutorialMessageWindow : BaseWindowSingleton<TutorialMessageWindow> 
 			if (secondArrowPosition.HasValue) {
 				// Second arrow is stretched horizontally by the distance from its head to the
 				// requested point, relative to the panel.
-				var secondPosition = (Vector3)secondArrowPosition.Value - (secondArrowHead.localPosition + MessagePanel.localPosition);
+				var secondPosition = (Vector3)secondArrowPosition.Value - ((Vector3)ArrowHeadPositions[secondIndex] + MessagePanel.localPosition);
 				var secondSize = ArrowHeadSizes[secondIndex];
 				var secondHeadPosition = ArrowHeadPositions[secondIndex];
 				secondSize.x += Mathf.Abs(secondPosition.x);
