@@ -244,7 +244,7 @@ public class UIGroupNavigation : MonoBehaviour
             selectedChildIndex = children.Count - 1;
         }
 
-        if (EventSystem.current.currentSelectedGameObject != children[selectedChildIndex].gameObject)
+        if (children[selectedChildIndex] == null || EventSystem.current.currentSelectedGameObject != children[selectedChildIndex].gameObject)
         {
             for (int i = 0; i < children.Count; i++)
             {
