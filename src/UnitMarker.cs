@@ -80,6 +80,12 @@ public class UnitMarker : MonoBehaviour
             gameObject.SetActive(true);
             currentIconTimer = MarkerMinDuration;
             currentMarker = marker;
+            ringFilled = ringFillNotches > 0;
+            if (ringFilled)
+            {
+                Ring.sprite = Rings[ringFillNotches - 1];
+            }
+            Animator.SetBool(RingFilledHash, ringFilled);
         }
         tempMarkers.Add(new KeyValuePair<OverlayMarkers, int>(marker, ringFillNotches));
     }
