@@ -176,7 +176,7 @@ public class UnitStats
 
         var wasLoyal = IsLoyal;
 
-        Happiness += change;
+        Happiness = Mathf.Clamp(happiness + change, 1, 10);
 
         CheckForLoyaltyChange(wasLoyal);
     }
@@ -247,7 +247,7 @@ public class UnitStats
         if (Professionalism > HighestProfessionalism)
         {
             if (getLevelUpPoints)
-                LevelUpPoints = (Professionalism/divideBy) - (HighestProfessionalism/divideBy);
+                LevelUpPoints += (Professionalism/divideBy) - (HighestProfessionalism/divideBy);
 
             HighestProfessionalism = Professionalism;
         }
