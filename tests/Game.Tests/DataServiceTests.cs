@@ -37,9 +37,17 @@ namespace Game.Tests
 
                 // The answers come over the network in real time; frames are paced to them.
                 bool answered = session.RunUntil(() => { System.Threading.Thread.Sleep(5); return connector.IsDone && connector.CurrentStatus == "Data Retrieved!"; }, 2000);
-                connector.webServiceUrl = setting;
                 Assert.True(answered, connector.CurrentStatus);
                 Assert.Equal("Data Retrieved!", connector.CurrentStatus);
+
+                // The button comes back to its label and takes the next press.
+                var label = button.GetComponentInChildren<TMPro.TextMeshProUGUI>();
+                Assert.True(session.RunUntil(() => label.text == "Update Data", 120), label.text);
+                StandIn.Pointer.Click(button.gameObject);
+                Assert.NotEqual("Data Retrieved!", connector.CurrentStatus);
+                answered = session.RunUntil(() => { System.Threading.Thread.Sleep(5); return connector.IsDone && connector.CurrentStatus == "Data Retrieved!"; }, 2000);
+                connector.webServiceUrl = setting;
+                Assert.True(answered, connector.CurrentStatus);
                 Assert.NotSame(vinyls, VinylDatabase.Instance.Items);
                 Assert.Equal(new[] { "Vinyl1", "Vinyl2", "Vinyl3" }, VinylDatabase.Instance.Items.Select(v => v.Id));
                 Assert.Equal(0.8f, VinylDatabase.Instance["Vinyl1"].Color.r, 2);
