@@ -19,6 +19,10 @@ public class InYourFaceMission22 : InYourFaceBase
 
     public override void OnMapUpdate(Action<bool> callback = null)
     {
+        if (Choices.Count > 0)
+        {
+            return;
+        }
         if (GetAvailableCops().Count == 0)
         {
             callback(false);
