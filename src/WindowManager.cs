@@ -126,7 +126,7 @@ public class WindowManager : MonoBehaviour
 		// closing re-enables exactly those.
 		foreach (Canvas canvas in FindObjectsOfType<Canvas>())
 		{
-			if (canvas != windowCanvas && !canvas.CompareTag("VisibleOnFullscreen"))
+			if (canvas != windowCanvas && canvas.enabled && !canvas.CompareTag("VisibleOnFullscreen"))
 			{
 				canvas.enabled = false;
 				disabledCanvases.Add(canvas);
@@ -136,8 +136,8 @@ public class WindowManager : MonoBehaviour
 
 	public static void OnFullScreenWindowClosed(BaseWindow window)
 	{
-		// Opening a second fullscreen window before closing the first would add its canvases
-		// again; the first close re-enables all of them.
+		// Opening a second fullscreen window before closing the first adds no canvas again; the
+		// first close re-enables all of them.
 		IsFullScreenWindowOpened = false;
 		foreach (Canvas canvas in disabledCanvases)
 			canvas.enabled = true;
