@@ -10,9 +10,8 @@ public class LocationData : BaseData
 
 	protected override void LoadFromJson(LitJson.JsonData data)
 	{
-		// The columns must be integers; the cast from long throws for a missing or non-integer
-		// value.
-		X = (long)data["positionx"];
-		Y = (long)data["positiony"];
+		// A fractional value is read as a double, a whole one as a long; a missing value throws.
+		X = data["positionx"].IsDouble ? (float)(double)data["positionx"] : (long)data["positionx"];
+		Y = data["positiony"].IsDouble ? (float)(double)data["positiony"] : (long)data["positiony"];
 	}
 }
