@@ -494,13 +494,13 @@ public class Map : MonoBehaviour
     }
     
     /// <summary>
-    /// Orders pins farthest first. Only the sign of the difference is used; equal distances give 0.
+    /// Orders pins farthest first; equal distances give 0.
     /// </summary>
     private int PinComparer(MapPin pin1, MapPin pin2)
     {
         float pin1CameraDistance = Vector3.Dot(pin1.transform.position - MapCamera.transform.position, cameraForward);
         float pin2CameraDistance = Vector3.Dot(pin2.transform.position - MapCamera.transform.position, cameraForward);
-        return (int)Mathf.Sign(pin2CameraDistance - pin1CameraDistance);
+        return pin2CameraDistance.CompareTo(pin1CameraDistance);
     }
 
     private void Awake()
