@@ -331,4 +331,9 @@ public class MapPin : NoFocusButton, IPointerEnterHandler, IPointerExitHandler
 			UnityEngine.Object.Destroy(base.gameObject, 1f);
 		}
 	}
+
+	private void OnDestroy()
+	{
+		UnityEngine.Object.Destroy(material);
+	}
 }
