@@ -154,6 +154,7 @@ public class Battle : UnityEngine.MonoBehaviour {
         }
         if (this.Battleground.Bombs.Count > 0 && this.Battleground.ActiveBombs == 0) {
             EndTheGame(true);
+            return;
         }
         if (this.Battleground.HostagesKilled > 0) {
             EndTheGame(false);
