@@ -26,27 +26,27 @@ public class GridRayCaster {
             var slope = direction.y / direction.x;
             // Each crossing of a W edge line moves one cell (1.4) in x, so y advances by
             // slope*1.4. Example: with slope 0.5, y moves 0.7 per step.
-            var hitYDelta = slope * 1.4f;
+            var hitYDelta = slope * CellData.CellSize;
 
             if (direction.x > 0) {
-                var hitX = cell1World.x + 0.7f;
-                var hitY = cell1World.y + slope * 0.7f;
+                var hitX = cell1World.x + CellData.CellSizeHalf;
+                var hitY = cell1World.y + slope * CellData.CellSizeHalf;
                 // Going +x, the first W edge crossed belongs to the next cell, x1+1. Going -x it
                 // is x1's own W edge.
                 AddHitW(x1 + 1, hitY);
                 for (int x = x1 + 2; x <= x2; x++) {
-                    hitX += 1.4f;
+                    hitX += CellData.CellSize;
                     hitY += hitYDelta;
 
                     AddHitW(x, hitY);
                 }
             }
             else {
-                var hitX = cell1World.x - 0.7f;
-                var hitY = cell1World.y - slope * 0.7f;
+                var hitX = cell1World.x - CellData.CellSizeHalf;
+                var hitY = cell1World.y - slope * CellData.CellSizeHalf;
                 AddHitW(x1, hitY);
                 for (int x = x1 - 1; x > x2; x--) {
-                    hitX -= 1.4f;
+                    hitX -= CellData.CellSize;
                     hitY -= hitYDelta;
 
                     AddHitW(x, hitY);
@@ -59,24 +59,24 @@ public class GridRayCaster {
             //Next do S direction crossings
             //
             var slope = direction.x / direction.y;
-            var hitXDelta = slope * 1.4f;
+            var hitXDelta = slope * CellData.CellSize;
 
             if (direction.y > 0) {
-                var hitX = cell1World.x + 0.7f;
-                var hitY = cell1World.x + slope * 0.7f;
+                var hitX = cell1World.x + CellData.CellSizeHalf;
+                var hitY = cell1World.x + slope * CellData.CellSizeHalf;
                 AddHitS(y1 + 1, hitY);
                 for (int y = y1 + 2; y <= y2; y++) {
-                    hitX += 1.4f;
+                    hitX += CellData.CellSize;
                     hitY += hitXDelta;
                     AddHitS(y, hitY);
                 }
             }
             else {
-                var hitX = cell1World.y - 0.7f;
-                var hitY = cell1World.x - slope * 0.7f;
+                var hitX = cell1World.y - CellData.CellSizeHalf;
+                var hitY = cell1World.x - slope * CellData.CellSizeHalf;
                 AddHitS(y1, hitY);
                 for (int y = y1 - 1; y > y2; y--) {
-                    hitX -= 1.4f;
+                    hitX -= CellData.CellSize;
                     hitY -= hitXDelta;
                     AddHitS(y, hitY);
                 }
@@ -87,7 +87,7 @@ public class GridRayCaster {
     private void AddHitW(int xIndex, float hitY) {
         // Converts a world coordinate to a fractional cell index. Hits outside the grid are
         // dropped.
-        var positionY = (hitY - 0.7f) / 1.4f;
+        var positionY = (hitY - CellData.CellSizeHalf) / CellData.CellSize;
         if (positionY < 0 || positionY > grid.gridSizeY - 1)
             return;
 
@@ -102,7 +102,7 @@ public class GridRayCaster {
     }
 
     private void AddHitS(int yIndex, float hitX) {
-        var positionX = (hitX - 0.7f) / 1.4f;
+        var positionX = (hitX - CellData.CellSizeHalf) / CellData.CellSize;
         if (positionX < 0 || positionX > grid.gridSizeX - 1)
             return;
 

@@ -282,7 +282,7 @@ public class BattleGrid : MonoBehaviour
             EdgeTypes edge = Edges[tempEdges[i].Y * gridSizeX * 2 + tempEdges[i].X * 2 + (int)tempEdges[i].Direction];
             if (edge == EdgeTypes.WindowOpen || edge == EdgeTypes.LowFence || edge == EdgeTypes.MidFence || edge == EdgeTypes.LowWall)
             {
-                cost += 1.4f;
+                cost += CellData.CellSize;
             }
         }
         return cost;
@@ -316,8 +316,8 @@ public class BattleGrid : MonoBehaviour
     /// </summary>
     public CellData GetCellByWorldCoords(Vector3 position)
     {
-        int x = Mathf.RoundToInt((position.x - 0.7f) / 1.4f);
-        int y = Mathf.RoundToInt((position.z - 0.7f) / 1.4f);
+        int x = Mathf.RoundToInt((position.x - CellData.CellSizeHalf) / CellData.CellSize);
+        int y = Mathf.RoundToInt((position.z - CellData.CellSizeHalf) / CellData.CellSize);
         CellData cell = GetCellBy2DCoords(x, y);
         return cell;
     }
@@ -416,10 +416,10 @@ public class BattleGrid : MonoBehaviour
     /// </summary>
     public EdgePosition GetEdgeByWorldCoords(Vector3 position)
     {
-        int x = Mathf.RoundToInt((position.x - 0.7f) / 1.4f);
-        int y = Mathf.RoundToInt((position.z - 0.7f) / 1.4f);
-        float offsetX = position.x - (x * 1.4f + 0.7f);
-        float offsetY = position.z - (y * 1.4f + 0.7f);
+        int x = Mathf.RoundToInt((position.x - CellData.CellSizeHalf) / CellData.CellSize);
+        int y = Mathf.RoundToInt((position.z - CellData.CellSizeHalf) / CellData.CellSize);
+        float offsetX = position.x - (x * CellData.CellSize + CellData.CellSizeHalf);
+        float offsetY = position.z - (y * CellData.CellSize + CellData.CellSizeHalf);
         EdgeDirection dir;
         if (Mathf.Abs(offsetX) > Mathf.Abs(offsetY))
         {
