@@ -28,7 +28,7 @@ public class PathFinder
 		CellData cellBy2DCoords2 = this.graph.GetCellBy2DCoords(goalX, goalY);
 		// An impassable goal is searched as an occupied target, so the path stops next to it.
 		this.Search(cellBy2DCoords, cellBy2DCoords2, int.MaxValue, !cellBy2DCoords2.IsPassable, path);
-		float num = (float)maxDistance * 1.4f;
+		float num = (float)maxDistance * CellData.CellSize;
 		float num2 = 0f;
 		int i = 1;
 		for (; i < path.Count; i++)
@@ -46,7 +46,7 @@ public class PathFinder
 			path.RemoveRange(i, path.Count - i);
 		}
 		// Converts the kept length back to cells; 2.8 / 1.4 gives 2.
-		return Mathf.CeilToInt(num2 / 1.4f);
+		return Mathf.CeilToInt(num2 / CellData.CellSize);
 	}
 
 	public float Search(int startX, int startY, int goalX, int goalY, int maxDistanceInCells, bool pathToOccupiedCell, List<CellData> path)
@@ -62,7 +62,7 @@ public class PathFinder
 	public float Search(CellData start, CellData goal, int maxDistanceInCells, bool pathToOccupiedCell, List<CellData> path)
 	{
 		path.Clear();
-		float num = (float)maxDistanceInCells * 1.4f;
+		float num = (float)maxDistanceInCells * CellData.CellSize;
 		// Early out when even the straight line exceeds the budget; the search could not succeed.
 		if (Vector2.Distance(start.PositionWorldSpace2D, goal.PositionWorldSpace2D) > num)
 		{
@@ -120,7 +120,7 @@ public class PathFinder
 	/// </summary>
 	public static int GetActionPoints(float pathLength, int maxMoveDistance)
 	{
-		return (!(pathLength > (float)maxMoveDistance * 1.4f + 0.001f)) ? 1 : 2;
+		return (!(pathLength > (float)maxMoveDistance * CellData.CellSize + 0.001f)) ? 1 : 2;
 	}
 
 	/// <summary>
