@@ -913,7 +913,7 @@ public class Battleground
         Vector3 position = CellData.GetCellWorldPos3D(x, y);
         // The hearing radius is 1.4 times the given range in world units; RegisterCopMovement
         // passes 1.5, giving 2.1.
-        float effectRange = range * 1.4f;
+        float effectRange = range * CellData.CellSize;
 
         foreach (Enemy enemy in this.Enemies)
         {

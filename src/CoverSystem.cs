@@ -103,7 +103,7 @@ public class CoverSystem {
                 if(!IsCellPossibleCover(unit, x, y)) { continue; }
                 // Allows path cost up to 1.4 times the range, presumably to accommodate diagonal
                 // steps. Example: range 4 accepts a cost of up to 5.6.
-                if(pathMap.CostMap[pathMapX, pathMapY] <= range * 1.4f) {
+                if(pathMap.CostMap[pathMapX, pathMapY] <= range * CellData.CellSize) {
                     cover = GetNewCover();
                     cover.Initialize(battleground, unit, cell, passive);
                     possibleCovers.Add(cover);

@@ -117,9 +117,9 @@ public class NeighborsCellsMask
             // Euclidean distance in world units. Example: a straight step is 1.4, a diagonal step
             // is sqrt(3.92) ≈ 1.98.
             var maxOf = Mathf.Abs(neighborOffsetX) * 
-                1.4f * 1.4f  
+                CellData.CellSize * CellData.CellSize  
                 + Mathf.Abs(neighborOffsetY) * 
-                1.4f * 1.4f;
+                CellData.CellSize * CellData.CellSize;
             
             this.Distance = Mathf.Pow(maxOf, 0.5f);
         }

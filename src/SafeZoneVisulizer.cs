@@ -27,7 +27,7 @@ public class SafeZoneVisulizer : MonoBehaviour
             // Rotated 90 degrees around X so the flat sprite lies on the ground; the offset places
             // cells relative to this object.
             GameObject newSafeZoneCell = Instantiate(SafeZoneCell, cell.PositionWorldSpace3D + transform.position, Quaternion.Euler(90, 0, 0));
-            newSafeZoneCell.transform.localScale = new Vector3(1.4f,1.4f,1.4f);
+            newSafeZoneCell.transform.localScale = new Vector3(CellData.CellSize,CellData.CellSize,CellData.CellSize);
             newSafeZoneCell.transform.SetParent(transform, true);
             newSafeZoneCell.SetActive(false);
             cells.Add(newSafeZoneCell);

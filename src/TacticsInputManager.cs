@@ -193,8 +193,8 @@ public class TacticsInputManager : MonoBehaviour
 
     private void Start()
     {
-        this.CellCursor.SetSize(1.4f);
-        this.SelectedCopCell.SetSize(1.4f);
+        this.CellCursor.SetSize(CellData.CellSize);
+        this.SelectedCopCell.SetSize(CellData.CellSize);
         InputManager.CurrentMapCategory = InputMapCategories.Tactics;
     }
 

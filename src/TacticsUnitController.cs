@@ -345,7 +345,7 @@ public class TacticsUnitController : MonoBehaviour
 
 		Climbing = false;
 		// Fixed distance added per climb.
-		DistanceMoved += 1.4f;
+		DistanceMoved += CellData.CellSize;
 		yield return null;
 	}
 

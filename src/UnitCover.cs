@@ -662,8 +662,8 @@ public struct CoverOpening
     public float DistanceToUnit(int x, int y)
     {
         // Each cell is taken as 1.4 m, so cells (0, 0) and (3, 4) are 5 cells or 7 m apart.
-        Vector2 cellPosFrom = new Vector2(x, y) * 1.4f;
-        Vector2 cellPosTo = new Vector2(X, Y) * 1.4f;
+        Vector2 cellPosFrom = new Vector2(x, y) * CellData.CellSize;
+        Vector2 cellPosTo = new Vector2(X, Y) * CellData.CellSize;
 
         float distInMeters = Vector2.Distance(cellPosFrom, cellPosTo);
         return distInMeters;
