@@ -72,7 +72,7 @@ public class SmartScrollHandle : MonoBehaviour, IBeginDragHandler, IEventSystemH
 		float orthographicSize = dragCamera.orthographicSize;
 		// Extra vertical margin when the screen is narrower than 16:9; it is zero at 16:9 or
 		// wider.
-		float num = orthographicSize * Mathf.Clamp01(1.7777778f - dragCamera.aspect) / 1.7777778f;
+		float num = orthographicSize * Mathf.Clamp01(designAspectRatio - dragCamera.aspect) / designAspectRatio;
 		float num2 = (mousePosition.y / (float)dragCamera.pixelHeight * 2f - 1f) * orthographicSize;
 		num2 -= dragOffset;
 		float y = Parent.position.y;
@@ -81,7 +81,7 @@ public class SmartScrollHandle : MonoBehaviour, IBeginDragHandler, IEventSystemH
 		float num3 = height - height2;
 		// Half the free track length in world units, found by scaling 1080 design pixels to the
 		// camera height.
-		float num4 = num3 / 1080f * (orthographicSize - num);
+		float num4 = num3 / designHeight * (orthographicSize - num);
 		num2 = Mathf.Clamp(num2, y - num4, y + num4);
 		Vector3 position = base.transform.position;
 		position.y = num2;
