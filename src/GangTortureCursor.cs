@@ -79,8 +79,8 @@ public class GangTortureCursor : MonoBehaviour
 			localPosition.y += axis2 * CursorSpeed * Time.unscaledDeltaTime;
 			// The bounds 910 and 490 are HalfWidth and HalfHeight minus CursorHalfSize, so the
 			// whole 100-unit cursor stays inside a 1920x1080 canvas.
-			localPosition.x = Mathf.Clamp(localPosition.x, -910f, 910f);
-			localPosition.y = Mathf.Clamp(localPosition.y, -490f, 490f);
+			localPosition.x = Mathf.Clamp(localPosition.x, -HalfWidth + CursorHalfSize, HalfWidth - CursorHalfSize);
+			localPosition.y = Mathf.Clamp(localPosition.y, -HalfHeight + CursorHalfSize, HalfHeight - CursorHalfSize);
 			base.transform.localPosition = localPosition;
 		}
 		else
