@@ -300,16 +300,16 @@ public class TacticsUnitList : MonoBehaviour
 			navigation4.selectOnRight = component3;
 			component4.navigation = navigation4;
 		}
-		if (CardsRoot.childCount <= 6)
+		if (CardsRoot.childCount <= MaxCardCount)
 		{
-			CardsLayoutGroup.spacing = new Vector2(10f, 0f);
+			CardsLayoutGroup.spacing = new Vector2(UsualCardSpacing, 0f);
 		}
 		else
 		{
 			// Negative spacing overlaps the cards so the row keeps the width of six cards. For 8
 			// children it is 10 - 2/7 * 134 = -28.29, and the width is 8*134 + 7*(-28.29) = 874 =
 			// 6*134 + 7*10.
-			float x = 10f - (float)(CardsRoot.childCount - 6) / (float)(CardsRoot.childCount - 1) * 134f;
+			float x = UsualCardSpacing - (float)(CardsRoot.childCount - MaxCardCount) / (float)(CardsRoot.childCount - 1) * CardWidth;
 			CardsLayoutGroup.spacing = new Vector2(x, 0f);
 		}
 	}
