@@ -63,7 +63,7 @@ public class TacticsInputManager : MonoBehaviour
     /// releasing it resets both values.
     /// </summary>
     private float timeSinceLastCellChange = 0.0f;
-    private float currentInputTime = 0.4f;
+    private float currentInputTime = maxInputTime;
 
     private const float minInputTime = 0.05f;
     private const float maxInputTime = 0.4f;
