@@ -22,7 +22,7 @@ public class TacticsCircusMission
 
 	private const int NumBarrels = 4;
 
-	private int remainingBarrels = 4;
+	private int remainingBarrels = NumBarrels;
 
 	private int stage = 1;
 
@@ -49,8 +49,8 @@ public class TacticsCircusMission
 		this.battle = battle;
 		battle.InputManager.SafeZoneVisualizer.ShouldBeVisible = false;
 		// The generator stays disabled until stage 1 is completed.
-		battle.Battleground.DisabledSwitches.Add("Generator");
-		remainingBarrels = 4;
+		battle.Battleground.DisabledSwitches.Add(GeneratorSwitchId);
+		remainingBarrels = NumBarrels;
 		battle.TacticsUI.TopPanel.SetMissionObjectives(new string[2]
 		{
 			string.Format(TextDatabase.Localize("TACTICS0007_OBJECTIVE1Multiple", true), remainingBarrels),
@@ -124,14 +124,14 @@ public class TacticsCircusMission
 			{
 				// Counts every used switch whose id contains "Barrel"; remaining is 4 minus that
 				// count, so 3 used leaves 1.
-				if (battle.Battleground.SwitchesUsed[j].Contains("Barrel"))
+				if (battle.Battleground.SwitchesUsed[j].Contains(BarrelSwitchId))
 				{
 					num2++;
 				}
 			}
-			if (4 - num2 != remainingBarrels)
+			if (NumBarrels - num2 != remainingBarrels)
 			{
-				remainingBarrels = 4 - num2;
+				remainingBarrels = NumBarrels - num2;
 				UpdatePart1Objective();
 				if (remainingBarrels <= 0)
 				{
@@ -140,7 +140,7 @@ public class TacticsCircusMission
 				}
 			}
 		}
-		if (!GeneratorSabotaged && battle.Battleground.SwitchesUsed.Contains("Generator"))
+		if (!GeneratorSabotaged && battle.Battleground.SwitchesUsed.Contains(GeneratorSwitchId))
 		{
 			GeneratorSabotaged = true;
 			ProceedToNextStage();
@@ -244,7 +244,7 @@ public class TacticsCircusMission
 						}, 2f);
 					}, 0f);
 				}, 0f);
-				battle.Battleground.DisabledSwitches.Remove("Generator");
+				battle.Battleground.DisabledSwitches.Remove(GeneratorSwitchId);
 				battle.TacticsUI.TopPanel.SetMissionObjectives(new string[1]
 				{
 					TextDatabase.Localize("TACTICS0007_OBJECTIVE3", true)
