@@ -12,7 +12,7 @@ using Random = UnityEngine.Random;
 public class EmployeeCollection
 {
     /// <summary>
-    /// Unused here; the day-off code below writes the literal 4 for the same reason id.
+    /// Generic day-off reason id that starts the Neptune chain.
     /// </summary>
     private const int NeptuneReasonId = 4;
 
@@ -360,21 +360,21 @@ public class EmployeeCollection
             // so it stays available for the forced draw.
             if (GameManager.State.Day >= GameParametersDatabase.Instance.NeptuneStartDay && !NeptuneDayOffReasonsActivated)
             {
-                reason = 4;
+                reason = NeptuneReasonId;
                 // Remove Neptune
-                GenericDayOffReasons.Remove(4);
+                GenericDayOffReasons.Remove(NeptuneReasonId);
             }
             else
             {
                 reason = GenericDayOffReasons.PopRandomItem();
                 // The redraw pops without checking the pool is still non-empty.
-                if (reason == 4)
+                if (reason == NeptuneReasonId)
                 {
                     reason = GenericDayOffReasons.PopRandomItem();
-                    GenericDayOffReasons.Add(4);
+                    GenericDayOffReasons.Add(NeptuneReasonId);
                 }
             }
-            if (reason == 4)
+            if (reason == NeptuneReasonId)
             {
                 Debug.Log("Neptune reasons activated.");
                 NeptuneDayOffReasonsActivated = true;
