@@ -34,7 +34,7 @@ public class Employee : Resource, System.IEquatable<Employee>, System.IComparabl
 		}
 		CanGetTired = true;
 		FatigueMultiplier = 1;
-		if (CharacterPreset == 11)
+		if (CharacterPreset == global::CharacterPreset.Strauss)
 		{
 			Stats.CopStinks = true;
 		}
@@ -385,8 +385,8 @@ public class Employee : Resource, System.IEquatable<Employee>, System.IComparabl
 			Stats.GetAlcoholicForSuspectEscape();
 			WatchedSuspectEscape = false;
 		}
-		// Preset 11 stinks again every day, as in the constructor.
-		if (CharacterPreset == 11)
+		// Strauss stinks again every day, as in the constructor.
+		if (CharacterPreset == global::CharacterPreset.Strauss)
 		{
 			Stats.CopStinks = true;
 		}

@@ -823,16 +823,16 @@ public class EmployeeCollection
 
     private void InitializeNewDayStinkingPreset()
     {
-        // Chooses a random non-preset-11 cop as the one who refuses to go with the preset-11 cop.
-        // This runs even when no preset-11 cop is present.
-        List<Employee> employees = CurrentShift.FindAll(c => c.CharacterPreset != 11);
+        // Chooses a random non-Strauss cop as the one who refuses to go with Strauss.
+        // This runs even when Strauss is not present.
+        List<Employee> employees = CurrentShift.FindAll(c => c.CharacterPreset != CharacterPreset.Strauss);
         if (employees != null && employees.Count > 0)
         {
             CopRefusesToGoWithSinkingId = employees.GetRandomItem().Id;
         }
 
-        Employee cop = CurrentShift.Find(c => c.CharacterPreset == 11);
-        // The preset-11 cop offers to go home only after 2 or more working days in a row, and
+        Employee cop = CurrentShift.Find(c => c.CharacterPreset == CharacterPreset.Strauss);
+        // Strauss offers to go home only after 2 or more working days in a row, and
         // never while reserved for the assault.
         if (cop == null || cop.WorkingDaysInARow < 2 || !cop.IsWorkingToday || cop.IsReservedForAssult)
         {
