@@ -48,7 +48,7 @@ public class ScreenBlurEffect : MonoBehaviour
     private void UpdateBlur()
     {
         // Blur is suppressed when FX quality is below 1; with no settings loaded it is allowed.
-        ScreenBlur.SetBool(IsBlurredHash, (isBlurred || OverrideBlurred) && (GameSettings.Current == null || GameSettings.Current.FXQuality >= 1));
+        ScreenBlur.SetBool(IsBlurredHash, (isBlurred || OverrideBlurred) && (GameSettings.Current == null || GameSettings.Current.FXQuality >= QualitySetting.Medium));
     }
 
     private void Reset()
