@@ -399,7 +399,7 @@ public class GameParametersDatabase : ScriptableObject, ISheetDataLoader
 		{
 			if (instance == null)
 			{
-				instance = DataAssetManager.LoadOrCreateDataAsset<GameParametersDatabase>("GameParametersDatabase");
+				instance = DataAssetManager.LoadOrCreateDataAsset<GameParametersDatabase>(AssetName);
 			}
 			return instance;
 		}

@@ -102,7 +102,7 @@ public class GangDatabase : BaseDatabase<GangDatabase, GangData>
 		{
 			if (instance == null)
 			{
-				instance = DataAssetManager.LoadOrCreateDataAsset<GangDatabase>("GangDatabase");
+				instance = DataAssetManager.LoadOrCreateDataAsset<GangDatabase>(AssetName);
 			}
 			return instance;
 		}

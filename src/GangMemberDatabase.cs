@@ -111,7 +111,7 @@ public class GangMemberDatabase : BaseDatabase<GangMemberDatabase, GangMemberDat
 		{
 			if (instance == null)
 			{
-				instance = DataAssetManager.LoadOrCreateDataAsset<GangMemberDatabase>("GangMemberDatabase");
+				instance = DataAssetManager.LoadOrCreateDataAsset<GangMemberDatabase>(AssetName);
 			}
 			return instance;
 		}

@@ -45,7 +45,7 @@ public class InYourFaceDatabase : BaseDatabase<InYourFaceDatabase, InYourFaceDat
 		{
 			if (instance == null)
 			{
-				instance = DataAssetManager.LoadOrCreateDataAsset<InYourFaceDatabase>("InYourFaceDatabase");
+				instance = DataAssetManager.LoadOrCreateDataAsset<InYourFaceDatabase>(AssetName);
 			}
 			return instance;
 		}

@@ -115,7 +115,7 @@ public class InvestigationDatabase : BaseDatabase<InvestigationDatabase, Investi
 		{
 			if (instance == null)
 			{
-				instance = DataAssetManager.LoadOrCreateDataAsset<InvestigationDatabase>("InvestigationDatabase");
+				instance = DataAssetManager.LoadOrCreateDataAsset<InvestigationDatabase>(AssetName);
 			}
 			return instance;
 		}

@@ -41,7 +41,7 @@ public class LocationDatabase : BaseDatabase<LocationDatabase, LocationData>
 		{
 			if (instance == null)
 			{
-				instance = DataAssetManager.LoadOrCreateDataAsset<LocationDatabase>("LocationDatabase");
+				instance = DataAssetManager.LoadOrCreateDataAsset<LocationDatabase>(AssetName);
 			}
 			return instance;
 		}

@@ -48,7 +48,7 @@ public class LootDatabase : BaseDatabase<LootDatabase, LootData>
 		{
 			if (instance == null)
 			{
-				instance = DataAssetManager.LoadOrCreateDataAsset<LootDatabase>("LootDatabase");
+				instance = DataAssetManager.LoadOrCreateDataAsset<LootDatabase>(AssetName);
 			}
 			return instance;
 		}

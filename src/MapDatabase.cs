@@ -29,7 +29,7 @@ public class MapDatabase : ScriptableObject
 		{
 			if (instance == null)
 			{
-				instance = DataAssetManager.LoadOrCreateDataAsset<MapDatabase>("MapDatabase");
+				instance = DataAssetManager.LoadOrCreateDataAsset<MapDatabase>(AssetName);
 			}
 			return instance;
 		}
