@@ -44,8 +44,8 @@ public class ArrestTacticsAction : CloseRangeTacticsAction {
     /// </summary>
     public override void SetTarget(TacticsObject target) {
         base.SetTarget(target);
-        Enemy a = (object)target as Enemy;
-        if ((UnityEngine.Object)a != (UnityEngine.Object)null) {
+        Enemy a = target as Enemy;
+        if (a != null) {
             Chance = this.Cop.GetArrestChance(a);
         }
     }

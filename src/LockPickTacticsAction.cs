@@ -18,7 +18,7 @@ public class LockPickTacticsAction : TacticsAction
 	{
 		get
 		{
-			return (UnityEngine.Object)target == (UnityEngine.Object)Cop;
+			return target == Cop;
 		}
 	}
 

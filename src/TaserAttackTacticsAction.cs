@@ -21,7 +21,7 @@ public class TaserAttackTacticsAction : TacticsAction
     base.SetTarget(target);
     Enemy enemy = target as Enemy;
     // A non-enemy target leaves the chance at zero, so there is nothing to roll against.
-    if ((UnityEngine.Object) enemy == (UnityEngine.Object) null)
+    if (enemy == null)
     {
       this.Chance = 0.0f;
     }

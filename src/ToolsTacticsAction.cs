@@ -25,7 +25,7 @@ public class ToolsTacticsAction : TacticsAction
     }
   }
 
-  public override bool IsActive => (UnityEngine.Object) this.Cop.CarryingUnit == (UnityEngine.Object) null;
+  public override bool IsActive => this.Cop.CarryingUnit == null;
 
   public ToolsTacticsAction(Cop cop, Battle battle)
     : base(cop, battle)

@@ -11,7 +11,7 @@ public class TriangulationTacticsAction : TacticsAction
   /// <summary>
   /// Self-targeted: the action is offered only when the cop selects themselves.
   /// </summary>
-  public override bool IsAvailable => (UnityEngine.Object) this.target == (UnityEngine.Object) this.Cop;
+  public override bool IsAvailable => this.target == this.Cop;
 
   /// <summary>
   /// Usable once per battle, because the flag lives on the battle and not on the cop.
@@ -56,7 +56,7 @@ public class TriangulationTacticsAction : TacticsAction
   /// </summary>
   private void ShowEnemy(int index, Action callback)
   {
-    Enemy hiddenEnemy = (Enemy) null;
+    Enemy hiddenEnemy = null;
     while (index < this.battle.PhaseController.EnemyPhase.UnitsCount)
     {
       Enemy unit = this.battle.PhaseController.EnemyPhase[index] as Enemy;
@@ -67,7 +67,7 @@ public class TriangulationTacticsAction : TacticsAction
       }
       ++index;
     }
-    if ((UnityEngine.Object) hiddenEnemy != (UnityEngine.Object) null)
+    if (hiddenEnemy != null)
     {
       this.outlines.Add(OutlineEffectManager.SetOutline(hiddenEnemy.gameObject, (GameObject) null, Enemy.OutlineColor, true));
       this.battle.CameraController.SetTarget(hiddenEnemy.transform, Vector2.zero, false, (Action) (() => this.ShowEnemy(index + 1, callback)), 0.0f);
