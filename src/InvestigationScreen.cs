@@ -102,7 +102,7 @@ public class InvestigationScreen : BaseWindowSingleton<InvestigationScreen>
       for (int index = 0; index < this.SequenceSlots.Length; ++index)
       {
         InvestigationFrameSlot sequenceSlot = this.SequenceSlots[index];
-        if (!((UnityEngine.Object) sequenceSlot == (UnityEngine.Object) null) && (UnityEngine.Object) sequenceSlot.Frame == (UnityEngine.Object) null)
+        if (!(sequenceSlot == null) && sequenceSlot.Frame == null)
         {
           InvestigationFrame frame = slot.ClearSlot();
           sequenceSlot.PutFrameOnThisSlot(frame);
@@ -203,7 +203,7 @@ public class InvestigationScreen : BaseWindowSingleton<InvestigationScreen>
     {
       InvestigationFrameSlot sequenceSlot = this.SequenceSlots[index];
       int num;
-      if ((UnityEngine.Object) sequenceSlot.Frame != (UnityEngine.Object) null)
+      if (sequenceSlot.Frame != null)
       {
         num = sequenceSlot.Frame.FrameId;
       }
@@ -255,7 +255,7 @@ public class InvestigationScreen : BaseWindowSingleton<InvestigationScreen>
     foreach (InvestigationFrameSlot sequenceSlot in this.SequenceSlots)
     {
       InvestigationFrame frame = sequenceSlot.ClearSlot();
-      if ((UnityEngine.Object) frame != (UnityEngine.Object) null)
+      if (frame != null)
       {
         ((Component) frame).gameObject.SetActive(false);
         this.framesPool.Add(frame);
@@ -309,7 +309,7 @@ public class InvestigationScreen : BaseWindowSingleton<InvestigationScreen>
         CoroutineScheduler.Invoke((System.Action) (() =>
         {
           ((Component) tutorial1).gameObject.SetActive(false);
-          UnityEngine.Object.Destroy((UnityEngine.Object) tutorial1);
+          UnityEngine.Object.Destroy(tutorial1);
           this.CluesList.SetTrigger("Show");
           CoroutineScheduler.Invoke((System.Action) (() =>
           {
