@@ -11,12 +11,12 @@ public class BuildVersionOverlay : MonoBehaviour
     {
       // The whole root is kept, so the overlay must sit under its own root object.
       GameObject gameObject = ((Component) this.transform.root).gameObject;
-      UnityEngine.Object.DontDestroyOnLoad((UnityEngine.Object) gameObject);
+      UnityEngine.Object.DontDestroyOnLoad(gameObject);
     }
     else
     {
       this.gameObject.SetActive(false);
-      UnityEngine.Object.Destroy((UnityEngine.Object) this.gameObject);
+      UnityEngine.Object.Destroy(this.gameObject);
     }
   }
 }

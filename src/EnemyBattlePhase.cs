@@ -235,7 +235,7 @@ public class EnemyBattlePhase : BattlePhase
         CellData cellBy2dCoords = this.battle.grid.GetCellBy2DCoords(spawnPoint.X, spawnPoint.Y);
         // A spawn point is skipped while its cell is occupied. Its remaining spawns carry over to
         // later turns.
-        if (!((UnityEngine.Object) this.battle.Battleground.GetObjectInCell(cellBy2dCoords.PositionX, cellBy2dCoords.PositionY) != (UnityEngine.Object) null))
+        if (!(this.battle.Battleground.GetObjectInCell(cellBy2dCoords.PositionX, cellBy2dCoords.PositionY) != null))
         {
           Enemy enemy = UnityEngine.Object.Instantiate<Enemy>(this.battle.EnemyPrefabs[this.battle.EnemyPrefabNames[spawnPoint.MeshIndex]] as Enemy);
           enemy.transform.position = CellData.GetCellWorldPos3D(spawnPoint.X, spawnPoint.Y);
