@@ -24,19 +24,19 @@ public class PathFinder
 	/// </summary>
 	public int SearchLimitedPath(int startX, int startY, int goalX, int goalY, int maxDistance, List<CellData> path)
 	{
-		CellData cellBy2DCoords = this.graph.GetCellBy2DCoords(startX, startY);
-		CellData cellBy2DCoords2 = this.graph.GetCellBy2DCoords(goalX, goalY);
+		CellData startCell = this.graph.GetCellBy2DCoords(startX, startY);
+		CellData goalCell = this.graph.GetCellBy2DCoords(goalX, goalY);
 		// An impassable goal is searched as an occupied target, so the path stops next to it.
-		this.Search(cellBy2DCoords, cellBy2DCoords2, int.MaxValue, !cellBy2DCoords2.IsPassable, path);
-		float num = (float)maxDistance * CellData.CellSize;
-		float num2 = 0f;
+		this.Search(startCell, goalCell, int.MaxValue, !goalCell.IsPassable, path);
+		float maxLength = (float)maxDistance * CellData.CellSize;
+		float keptLength = 0f;
 		int i = 1;
 		for (; i < path.Count; i++)
 		{
-			float num3 = Vector2.Distance(path[i].PositionWorldSpace2D, path[i - 1].PositionWorldSpace2D);
-			if (num2 + num3 <= num)
+			float stepLength = Vector2.Distance(path[i].PositionWorldSpace2D, path[i - 1].PositionWorldSpace2D);
+			if (keptLength + stepLength <= maxLength)
 			{
-				num2 += num3;
+				keptLength += stepLength;
 				continue;
 			}
 			break;
@@ -46,14 +46,14 @@ public class PathFinder
 			path.RemoveRange(i, path.Count - i);
 		}
 		// Converts the kept length back to cells; 2.8 / 1.4 gives 2.
-		return Mathf.CeilToInt(num2 / CellData.CellSize);
+		return Mathf.CeilToInt(keptLength / CellData.CellSize);
 	}
 
 	public float Search(int startX, int startY, int goalX, int goalY, int maxDistanceInCells, bool pathToOccupiedCell, List<CellData> path)
 	{
-		CellData cellBy2DCoords = this.graph.GetCellBy2DCoords(startX, startY);
-		CellData cellBy2DCoords2 = this.graph.GetCellBy2DCoords(goalX, goalY);
-		return this.Search(cellBy2DCoords, cellBy2DCoords2, maxDistanceInCells, pathToOccupiedCell, path);
+		CellData startCell = this.graph.GetCellBy2DCoords(startX, startY);
+		CellData goalCell = this.graph.GetCellBy2DCoords(goalX, goalY);
+		return this.Search(startCell, goalCell, maxDistanceInCells, pathToOccupiedCell, path);
 	}
 
 	/// <summary>
@@ -62,9 +62,9 @@ public class PathFinder
 	public float Search(CellData start, CellData goal, int maxDistanceInCells, bool pathToOccupiedCell, List<CellData> path)
 	{
 		path.Clear();
-		float num = (float)maxDistanceInCells * CellData.CellSize;
+		float maxDistance = (float)maxDistanceInCells * CellData.CellSize;
 		// Early out when even the straight line exceeds the budget; the search could not succeed.
-		if (Vector2.Distance(start.PositionWorldSpace2D, goal.PositionWorldSpace2D) > num)
+		if (Vector2.Distance(start.PositionWorldSpace2D, goal.PositionWorldSpace2D) > maxDistance)
 		{
 			return 0f;
 		}
@@ -74,33 +74,33 @@ public class PathFinder
 		this.frontier.Enqueue(start, 0f);
 		this.cameFrom[start] = start;
 		this.costSoFar[start] = 0f;
-		bool flag = false;
+		bool goalReached = false;
 		while (this.frontier.Count > 0)
 		{
-			CellData cellData = this.frontier.Dequeue();
-			if (cellData == goal)
+			CellData current = this.frontier.Dequeue();
+			if (current == goal)
 			{
-				flag = true;
+				goalReached = true;
 				break;
 			}
-			List<CellData> neighbors = this.graph.GetNeighbors(cellData);
+			List<CellData> neighbors = this.graph.GetNeighbors(current);
 			for (int i = 0; i < neighbors.Count; i++)
 			{
-				CellData cellData2 = neighbors[i];
-				this.CheckNode(goal, num, cellData, cellData2);
+				CellData neighbor = neighbors[i];
+				this.CheckNode(goal, maxDistance, current, neighbor);
 			}
 			// An occupied goal is not among the neighbours, so it is reached through an explicit
 			// connectivity check instead.
 			if (pathToOccupiedCell)
 			{
-				if (this.graph.AreConnected(cellData.PositionX, cellData.PositionY, goal.PositionX, goal.PositionY))
+				if (this.graph.AreConnected(current.PositionX, current.PositionY, goal.PositionX, goal.PositionY))
 				{
-					this.CheckNode(goal, num, cellData, goal);
+					this.CheckNode(goal, maxDistance, current, goal);
 				}
 			}
 		}
 		float result = 0f;
-		if (flag)
+		if (goalReached)
 		{
 			result = this.costSoFar[goal];
 			this.GetResultPath(start, goal, path);
@@ -129,14 +129,14 @@ public class PathFinder
 	/// </summary>
 	private void CheckNode(CellData goal, float maxDistance, CellData current, CellData next)
 	{
-		float num = this.costSoFar[current] + this.graph.Cost(current, next);
-		if (num <= maxDistance)
+		float newCost = this.costSoFar[current] + this.graph.Cost(current, next);
+		if (newCost <= maxDistance)
 		{
 			float value = float.MaxValue;
-			if (!this.costSoFar.TryGetValue(next, out value) || num < value)
+			if (!this.costSoFar.TryGetValue(next, out value) || newCost < value)
 			{
-				this.costSoFar[next] = num;
-				float priority = num + this.Heuristic(next, goal);
+				this.costSoFar[next] = newCost;
+				float priority = newCost + this.Heuristic(next, goal);
 				this.frontier.Enqueue(next, priority);
 				this.cameFrom[next] = current;
 			}
