@@ -44,14 +44,14 @@ public class SmoothPath
 		float edgeLength = 0.41005048f;
 		// The allowed corner angle starts at 90 degrees and grows by half of the previous step:
 		// 90, 135, 157.5, closing on 180.
-		float num = 90f;
-		float num2 = num;
+		float cornerAngle = 90f;
+		float angleStep = cornerAngle;
 		for (int j = 0; j < iterations; j++)
 		{
-			this.SmoothCorners(num, edgeLength);
+			this.SmoothCorners(cornerAngle, edgeLength);
 			edgeLength *= smoothCoef;
-			num2 *= 0.5f;
-			num += num2;
+			angleStep *= 0.5f;
+			cornerAngle += angleStep;
 		}
 		this.AddCellPointToCenterOfTheCurve();
 		this.CalculateDistance();
@@ -88,18 +88,18 @@ public class SmoothPath
 	{
 		for (int i = 1; i < this.nodes.Count - 1; i++)
 		{
-			Vector2 a = this.nodes[i - 1];
-			Vector2 a2 = this.nodes[i];
-			Vector2 b = this.nodes[i + 1];
-			Vector2 normalized = (a - a2).normalized;
-			Vector2 normalized2 = (b - a2).normalized;
+			Vector2 previous = this.nodes[i - 1];
+			Vector2 corner = this.nodes[i];
+			Vector2 next = this.nodes[i + 1];
+			Vector2 toPrevious = (previous - corner).normalized;
+			Vector2 toNext = (next - corner).normalized;
 			// The extra 1 degree lets exact right angles pass despite float error.
-			if (Vector2.Angle(normalized, normalized2) <= cornerAngle + 1f)
+			if (Vector2.Angle(toPrevious, toNext) <= cornerAngle + 1f)
 			{
-				Vector2 vector = a2 + normalized * edgeLength;
-				Vector2 vector2 = a2 + normalized2 * edgeLength;
-				this.nodes[i] = vector;
-				this.nodes.Insert(i + 1, vector2);
+				Vector2 cutStart = corner + toPrevious * edgeLength;
+				Vector2 cutEnd = corner + toNext * edgeLength;
+				this.nodes[i] = cutStart;
+				this.nodes.Insert(i + 1, cutEnd);
 				this.nodeCells.Insert(i + 1, this.nodeCells[i]);
 				// Skips the inserted point so it is not cut again within the same pass.
 				i++;
@@ -114,33 +114,33 @@ public class SmoothPath
 	/// </summary>
 	private void AddCellPointToCenterOfTheCurve()
 	{
-		int num = 0;
-		CellData cellData = this.nodeCells[0];
+		int runStart = 0;
+		CellData runCell = this.nodeCells[0];
 		for (int i = 1; i < this.nodes.Count; i++)
 		{
-			CellData cellData2 = this.nodeCells[i];
-			if (cellData2 == cellData)
+			CellData cell = this.nodeCells[i];
+			if (cell == runCell)
 			{
 				continue;
 			}
-			if (i > num + 1)
+			if (i > runStart + 1)
 			{
-				for (int j = num; j < i; j++)
+				for (int j = runStart; j < i; j++)
 				{
 					this.nodeCells[j] = null;
 				}
-				// For a run of 4 points from index 0: num2 3, num3 1, and the midpoint goes
+				// For a run of 4 points from index 0: runLastOffset 3, beforeMid 1, and the midpoint goes
 				// between points 1 and 2.
-				int num2 = i - 1 - num;
-				int num3 = num + num2 / 2;
-				int num4 = num3 + 1;
-				Vector2 item = (this.nodes[num3] + this.nodes[num4]) * 0.5f;
-				this.nodes.Insert(num4, item);
-				this.nodeCells.Insert(num4, cellData);
+				int runLastOffset = i - 1 - runStart;
+				int beforeMid = runStart + runLastOffset / 2;
+				int afterMid = beforeMid + 1;
+				Vector2 item = (this.nodes[beforeMid] + this.nodes[afterMid]) * 0.5f;
+				this.nodes.Insert(afterMid, item);
+				this.nodeCells.Insert(afterMid, runCell);
 				i++;
 			}
-			num = i;
-			cellData = cellData2;
+			runStart = i;
+			runCell = cell;
 		}
 	}
 
@@ -149,8 +149,8 @@ public class SmoothPath
 		this.Distance = 0f;
 		for (int i = 1; i < this.nodes.Count; i++)
 		{
-			float num = Vector2.Distance(this.nodes[i - 1], this.nodes[i]);
-			this.Distance += num;
+			float segmentLength = Vector2.Distance(this.nodes[i - 1], this.nodes[i]);
+			this.Distance += segmentLength;
 		}
 	}
 }
