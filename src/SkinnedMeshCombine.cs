@@ -17,77 +17,77 @@ public class SkinnedMeshCombine
 		// root space; it is restored at the end.
 		rootTransform.position = Vector3.zero;
 		rootTransform.rotation = Quaternion.identity;
-		List<Transform> list = new List<Transform>();
-		List<BoneWeight> list2 = new List<BoneWeight>();
-		List<CombineInstance> list3 = new List<CombineInstance>();
-		int num = 0;
+		List<Transform> combinedBones = new List<Transform>();
+		List<BoneWeight> combinedBoneWeights = new List<BoneWeight>();
+		List<CombineInstance> combineInstances = new List<CombineInstance>();
+		int totalSubMeshCount = 0;
 		foreach (SkinnedMeshRenderer skinnedMeshRenderer in smRenderers)
 		{
-			num += skinnedMeshRenderer.sharedMesh.subMeshCount;
+			totalSubMeshCount += skinnedMeshRenderer.sharedMesh.subMeshCount;
 		}
-		int[] array = new int[num];
-		int num2 = 0;
+		int[] vertexCounts = new int[totalSubMeshCount];
+		int boneOffset = 0;
 		for (int i = 0; i < smRenderers.Count; i++)
 		{
-			SkinnedMeshRenderer skinnedMeshRenderer2 = smRenderers[i];
-			BoneWeight[] boneWeights = skinnedMeshRenderer2.sharedMesh.boneWeights;
+			SkinnedMeshRenderer sourceRenderer = smRenderers[i];
+			BoneWeight[] boneWeights = sourceRenderer.sharedMesh.boneWeights;
 			foreach (BoneWeight boneWeight in boneWeights)
 			{
 				BoneWeight item = boneWeight;
 				// Bone indices are offset by the bones already appended, for example a second mesh
 				// after 20 bones maps its bone 0 to 20.
-				item.boneIndex0 += num2;
-				item.boneIndex1 += num2;
-				item.boneIndex2 += num2;
-				item.boneIndex3 += num2;
-				list2.Add(item);
+				item.boneIndex0 += boneOffset;
+				item.boneIndex1 += boneOffset;
+				item.boneIndex2 += boneOffset;
+				item.boneIndex3 += boneOffset;
+				combinedBoneWeights.Add(item);
 			}
-			num2 += skinnedMeshRenderer2.bones.Length;
-			Transform[] bones = skinnedMeshRenderer2.bones;
-			foreach (Transform item2 in bones)
+			boneOffset += sourceRenderer.bones.Length;
+			Transform[] bones = sourceRenderer.bones;
+			foreach (Transform bone in bones)
 			{
-				list.Add(item2);
+				combinedBones.Add(bone);
 			}
 			CombineInstance combineInstance = default(CombineInstance);
-			combineInstance.mesh = skinnedMeshRenderer2.sharedMesh;
+			combineInstance.mesh = sourceRenderer.sharedMesh;
 			// Indexed by renderer but sized by total submesh count; this array is never read
 			// afterwards.
-			array[i] = combineInstance.mesh.vertexCount;
-			combineInstance.transform = skinnedMeshRenderer2.transform.localToWorldMatrix;
-			list3.Add(combineInstance);
+			vertexCounts[i] = combineInstance.mesh.vertexCount;
+			combineInstance.transform = sourceRenderer.transform.localToWorldMatrix;
+			combineInstances.Add(combineInstance);
 		}
-		List<Matrix4x4> list4 = new List<Matrix4x4>();
-		for (int k = 0; k < list.Count; k++)
+		List<Matrix4x4> bindposes = new List<Matrix4x4>();
+		for (int k = 0; k < combinedBones.Count; k++)
 		{
-			if (list[k] == null)
+			if (combinedBones[k] == null)
 			{
 				// A missing bone gets an identity bind pose so the bone and bindpose arrays stay
 				// the same length.
-				list4.Add(Matrix4x4.identity);
+				bindposes.Add(Matrix4x4.identity);
 			}
 			else
 			{
-				list4.Add(list[k].worldToLocalMatrix * rootTransform.localToWorldMatrix);
+				bindposes.Add(combinedBones[k].worldToLocalMatrix * rootTransform.localToWorldMatrix);
 			}
 		}
 		GameObject gameObject = new GameObject("Combined Mesh");
 		gameObject.transform.SetParent(rootTransform, false);
-		SkinnedMeshRenderer skinnedMeshRenderer3 = gameObject.AddComponent<SkinnedMeshRenderer>();
-		skinnedMeshRenderer3.sharedMesh = new Mesh();
+		SkinnedMeshRenderer combinedRenderer = gameObject.AddComponent<SkinnedMeshRenderer>();
+		combinedRenderer.sharedMesh = new Mesh();
 		// Merged into one submesh with transforms applied, which is why only one material is
 		// assigned.
-		skinnedMeshRenderer3.sharedMesh.CombineMeshes(list3.ToArray(), true, true);
-		skinnedMeshRenderer3.sharedMaterial = smRenderers[0].sharedMaterial;
-		skinnedMeshRenderer3.bones = list.ToArray();
-		skinnedMeshRenderer3.sharedMesh.boneWeights = list2.ToArray();
-		skinnedMeshRenderer3.sharedMesh.bindposes = list4.ToArray();
-		skinnedMeshRenderer3.sharedMesh.RecalculateBounds();
+		combinedRenderer.sharedMesh.CombineMeshes(combineInstances.ToArray(), true, true);
+		combinedRenderer.sharedMaterial = smRenderers[0].sharedMaterial;
+		combinedRenderer.bones = combinedBones.ToArray();
+		combinedRenderer.sharedMesh.boneWeights = combinedBoneWeights.ToArray();
+		combinedRenderer.sharedMesh.bindposes = bindposes.ToArray();
+		combinedRenderer.sharedMesh.RecalculateBounds();
 		for (int m = 0; m < smRenderers.Count; m++)
 		{
 			UnityEngine.Object.DestroyImmediate(smRenderers[m].gameObject);
 		}
 		rootTransform.position = position;
 		rootTransform.rotation = rotation;
-		return skinnedMeshRenderer3;
+		return combinedRenderer;
 	}
 }
