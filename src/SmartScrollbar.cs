@@ -92,8 +92,8 @@ public class SmartScrollbar : MonoBehaviour
 	{
 		// Focus needs the window fully open as well as focused, so the bar does not flash during
 		// opening.
-		bool flag = (window == null || (window.HasFocus && window.CompletelyOpen)) && (uiGroup == null || uiGroup.HasFocus);
-		if (flag)
+		bool hasFocus = (window == null || (window.HasFocus && window.CompletelyOpen)) && (uiGroup == null || uiGroup.HasFocus);
+		if (hasFocus)
 		{
 			timeSinceFocus += Time.deltaTime;
 		}
@@ -111,44 +111,44 @@ public class SmartScrollbar : MonoBehaviour
 			timeSinceScroll = 0f;
 		}
 		UpdateScrollbar();
-		float num = Time.deltaTime * FadeSpeed;
+		float fadeStep = Time.deltaTime * FadeSpeed;
 		// Hovering or dragging the handle keeps the bar visible even without focus.
-		if (canScroll && ((flag && (timeSinceFocus < 1f || timeSinceScroll < 1f)) || ScrollHandle.MouseOver || ScrollHandle.IsDragging))
+		if (canScroll && ((hasFocus && (timeSinceFocus < 1f || timeSinceScroll < 1f)) || ScrollHandle.MouseOver || ScrollHandle.IsDragging))
 		{
-			BarGroup.alpha += num;
+			BarGroup.alpha += fadeStep;
 		}
 		else
 		{
-			BarGroup.alpha -= num;
+			BarGroup.alpha -= fadeStep;
 		}
 		// A position of 1 is the top, so the top arrow shows whenever the view is below it; the
 		// tiny margins absorb float drift.
-		if (flag && canScroll && scrollRect.verticalNormalizedPosition < 0.9999f)
+		if (hasFocus && canScroll && scrollRect.verticalNormalizedPosition < 0.9999f)
 		{
-			TopArrow.alpha += num;
+			TopArrow.alpha += fadeStep;
 		}
 		else
 		{
-			TopArrow.alpha -= num;
+			TopArrow.alpha -= fadeStep;
 		}
-		if (flag && canScroll && scrollRect.verticalNormalizedPosition > 0.0001f)
+		if (hasFocus && canScroll && scrollRect.verticalNormalizedPosition > 0.0001f)
 		{
-			BottomArrow.alpha += num;
+			BottomArrow.alpha += fadeStep;
 		}
 		else
 		{
-			BottomArrow.alpha -= num;
+			BottomArrow.alpha -= fadeStep;
 		}
 		lastScrollPos = scrollRect.verticalNormalizedPosition;
 	}
 
 	private void UpdateScrollbar()
 	{
-		float height = scrollRect.content.rect.height;
-		float height2 = scrollRect.viewport.rect.height;
+		float contentHeight = scrollRect.content.rect.height;
+		float viewportHeight = scrollRect.viewport.rect.height;
 		// Content that fits gives a full-height handle, no scrolling and no clicks caught by the
 		// bar.
-		if (height <= height2)
+		if (contentHeight <= viewportHeight)
 		{
 			SetHandle(1f, 0f);
 			canScroll = false;
@@ -157,7 +157,7 @@ public class SmartScrollbar : MonoBehaviour
 		else
 		{
 			canScroll = true;
-			float handleSize = height2 / height;
+			float handleSize = viewportHeight / contentHeight;
 			SetHandle(handleSize, scrollRect.verticalNormalizedPosition);
 			BarGroup.blocksRaycasts = true;
 		}
@@ -175,12 +175,12 @@ public class SmartScrollbar : MonoBehaviour
 			// Bar 200 high, handle size 0.25, position 0.5: handle is 50 high with 75 below and 75
 			// above it.
 			float height = RectTransform.rect.height;
-			float num = height * handleSize;
-			float num2 = height - num;
-			float num3 = num2 * handlePos;
-			float num4 = num2 - num3;
-			Handle.offsetMin = new Vector2(Handle.offsetMin.x, num3);
-			Handle.offsetMax = new Vector2(Handle.offsetMax.x, 0f - num4);
+			float handleHeight = height * handleSize;
+			float freeHeight = height - handleHeight;
+			float spaceBelow = freeHeight * handlePos;
+			float spaceAbove = freeHeight - spaceBelow;
+			Handle.offsetMin = new Vector2(Handle.offsetMin.x, spaceBelow);
+			Handle.offsetMax = new Vector2(Handle.offsetMax.x, 0f - spaceAbove);
 		}
 	}
 }
