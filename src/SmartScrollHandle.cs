@@ -36,11 +36,11 @@ public class SmartScrollHandle : MonoBehaviour, IBeginDragHandler, IEventSystemH
 		Vector3 mousePosition = Input.mousePosition;
 		// Converts the mouse height to world units of an orthographic camera centered on 0: the
 		// top pixel gives +orthographicSize.
-		float num = (mousePosition.y / (float)dragCamera.pixelHeight * 2f - 1f) * dragCamera.orthographicSize;
-		float y = base.transform.position.y;
+		float mouseY = (mousePosition.y / (float)dragCamera.pixelHeight * 2f - 1f) * dragCamera.orthographicSize;
+		float handleY = base.transform.position.y;
 		// Keeps the grab point on the handle so it does not jump to the cursor when the drag
 		// starts.
-		dragOffset = num - y;
+		dragOffset = mouseY - handleY;
 	}
 
 	void IDragHandler.OnDrag(PointerEventData eventData)
@@ -72,22 +72,22 @@ public class SmartScrollHandle : MonoBehaviour, IBeginDragHandler, IEventSystemH
 		float orthographicSize = dragCamera.orthographicSize;
 		// Extra vertical margin when the screen is narrower than 16:9; it is zero at 16:9 or
 		// wider.
-		float num = orthographicSize * Mathf.Clamp01(designAspectRatio - dragCamera.aspect) / designAspectRatio;
-		float num2 = (mousePosition.y / (float)dragCamera.pixelHeight * 2f - 1f) * orthographicSize;
-		num2 -= dragOffset;
-		float y = Parent.position.y;
-		float height = Parent.rect.height;
-		float height2 = RectTransform.rect.height;
-		float num3 = height - height2;
+		float aspectMargin = orthographicSize * Mathf.Clamp01(designAspectRatio - dragCamera.aspect) / designAspectRatio;
+		float handleY = (mousePosition.y / (float)dragCamera.pixelHeight * 2f - 1f) * orthographicSize;
+		handleY -= dragOffset;
+		float trackCenterY = Parent.position.y;
+		float trackHeight = Parent.rect.height;
+		float handleHeight = RectTransform.rect.height;
+		float freeHeight = trackHeight - handleHeight;
 		// Half the free track length in world units, found by scaling 1080 design pixels to the
 		// camera height.
-		float num4 = num3 / designHeight * (orthographicSize - num);
-		num2 = Mathf.Clamp(num2, y - num4, y + num4);
+		float halfTravel = freeHeight / designHeight * (orthographicSize - aspectMargin);
+		handleY = Mathf.Clamp(handleY, trackCenterY - halfTravel, trackCenterY + halfTravel);
 		Vector3 position = base.transform.position;
-		position.y = num2;
+		position.y = handleY;
 		base.transform.position = position;
-		// Maps the handle's offset from the track center, -num4..+num4, to a scroll position of
+		// Maps the handle's offset from the track center, -halfTravel..+halfTravel, to a scroll position of
 		// 0..1.
-		scroll.verticalNormalizedPosition = ((num2 - y) / num4 + 1f) * 0.5f;
+		scroll.verticalNormalizedPosition = ((handleY - trackCenterY) / halfTravel + 1f) * 0.5f;
 	}
 }
