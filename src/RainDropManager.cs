@@ -49,12 +49,12 @@ public class RainDropManager : MonoBehaviour
 
 	private void OnDrawGizmosSelected()
 	{
-		Vector3 vector = GetTangent();
+		Vector3 tangentDirection = GetTangent();
 		Gizmos.color = Color.yellow;
-		Gizmos.DrawLine(base.transform.position - vector * Length * 0.5f, base.transform.position + vector * Length * 0.5f);
-		Vector3 vector2 = GetDirection();
+		Gizmos.DrawLine(base.transform.position - tangentDirection * Length * 0.5f, base.transform.position + tangentDirection * Length * 0.5f);
+		Vector3 fallDirection = GetDirection();
 		Gizmos.color = Color.red;
-		Gizmos.DrawLine(base.transform.position, base.transform.position + vector2 * 10f);
+		Gizmos.DrawLine(base.transform.position, base.transform.position + fallDirection * 10f);
 	}
 
 	private void Start()
@@ -113,35 +113,32 @@ public class RainDropManager : MonoBehaviour
 		Vector3 direction = this.direction * Random.Range(SpeedMin, SpeedMax);
 		float size = Random.Range(SizeMin, SizeMax);
 		float life = Random.Range(LifeMin, LifeMax);
-		RainDrop component = Object.Instantiate(DropTemplate.gameObject).GetComponent<RainDrop>();
-		component.gameObject.SetActive(true);
-		component.transform.SetParent(base.transform);
-		component.transform.localScale = new Vector3(1f, 1f, 1f);
-		component.Initialize(position, size, direction, life);
-		drops.Add(component);
+		RainDrop drop = Object.Instantiate(DropTemplate.gameObject).GetComponent<RainDrop>();
+		drop.gameObject.SetActive(true);
+		drop.transform.SetParent(base.transform);
+		drop.transform.localScale = new Vector3(1f, 1f, 1f);
+		drop.Initialize(position, size, direction, life);
+		drops.Add(drop);
 	}
 
 	private Vector3 GetDirection()
 	{
-		Vector3 vector = new Vector3(0f, -1f, 0f);
-		return base.transform.TransformDirection(vector);
+		return base.transform.TransformDirection(Vector3.down);
 	}
 
 	private Vector3 GetTangent()
 	{
-		Vector3 vector = new Vector3(1f, 0f, 0f);
-		return base.transform.TransformDirection(vector);
+		return base.transform.TransformDirection(Vector3.right);
 	}
 
 	private Vector3 GetRandomPosition()
 	{
-		int num = 1;
-		float num2 = Random.Range(-1f, 1f) * (float)num;
-		Vector3 vector = tangent * num2;
+		float acrossFactor = Random.Range(-1f, 1f);
+		Vector3 acrossOffset = tangent * acrossFactor;
 		// Spawn points spread down the fall direction up to Length, so drops do not all start on a
 		// single line.
-		float num3 = Random.Range(0f, 1f) * Length * (float)num;
-		Vector3 vector2 = direction * num3;
-		return base.transform.position + vector + vector2;
+		float fallDistance = Random.Range(0f, 1f) * Length;
+		Vector3 fallOffset = direction * fallDistance;
+		return base.transform.position + acrossOffset + fallOffset;
 	}
 }
