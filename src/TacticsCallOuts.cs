@@ -19,9 +19,9 @@ public class TacticsCallOuts
 		}
 		GenderTypes gender = cop.EmployeeData.Gender;
 		// Male voices have 3 variants and female voices 5; Random.Range with an int maximum
-		// excludes it, hence num + 1.
-		int num = (gender != GenderTypes.Female) ? 3 : 5;
-		AudioSource audioSource = SoundEffectManager.PlaySound("EnemySpotted " + gender + " " + Random.Range(1, num + 1), false, true);
+		// excludes it, hence variantCount + 1.
+		int variantCount = (gender != GenderTypes.Female) ? 3 : 5;
+		AudioSource audioSource = SoundEffectManager.PlaySound("EnemySpotted " + gender + " " + Random.Range(1, variantCount + 1), false, true);
 		TacticsCallOuts.PlayRadioEffect(audioSource);
 	}
 
@@ -37,8 +37,8 @@ public class TacticsCallOuts
 			return;
 		}
 		GenderTypes gender = cop.EmployeeData.Gender;
-		int num = (gender != GenderTypes.Female) ? 3 : 5;
-		AudioSource audioSource = SoundEffectManager.PlaySound("Confirmation " + gender + " " + Random.Range(1, num + 1), false, true);
+		int variantCount = (gender != GenderTypes.Female) ? 3 : 5;
+		AudioSource audioSource = SoundEffectManager.PlaySound("Confirmation " + gender + " " + Random.Range(1, variantCount + 1), false, true);
 		TacticsCallOuts.PlayRadioEffect(audioSource);
 	}
 
@@ -53,8 +53,8 @@ public class TacticsCallOuts
 			return;
 		}
 		GenderTypes gender = cop.EmployeeData.Gender;
-		int num = (gender != GenderTypes.Female) ? 3 : 3;
-		AudioSource audioSource = SoundEffectManager.PlaySound("Refuse " + gender + " " + Random.Range(1, num + 1), false, true);
+		int variantCount = (gender != GenderTypes.Female) ? 3 : 3;
+		AudioSource audioSource = SoundEffectManager.PlaySound("Refuse " + gender + " " + Random.Range(1, variantCount + 1), false, true);
 		TacticsCallOuts.PlayRadioEffect(audioSource);
 	}
 
@@ -65,8 +65,8 @@ public class TacticsCallOuts
 			return;
 		}
 		GenderTypes gender = cop.EmployeeData.Gender;
-		int num = (gender != GenderTypes.Female) ? 5 : 5;
-		AudioSource audioSource = SoundEffectManager.PlaySound("Postpone " + gender + " " + Random.Range(1, num + 1), false, true);
+		int variantCount = (gender != GenderTypes.Female) ? 5 : 5;
+		AudioSource audioSource = SoundEffectManager.PlaySound("Postpone " + gender + " " + Random.Range(1, variantCount + 1), false, true);
 		TacticsCallOuts.PlayRadioEffect(audioSource);
 	}
 
@@ -81,8 +81,8 @@ public class TacticsCallOuts
 			return;
 		}
 		GenderTypes gender = cop.EmployeeData.Gender;
-		int num = (gender != GenderTypes.Female) ? 5 : 5;
-		AudioSource audioSource = SoundEffectManager.PlaySound("HeavyLosses " + gender + " " + Random.Range(1, num + 1), false, true);
+		int variantCount = (gender != GenderTypes.Female) ? 5 : 5;
+		AudioSource audioSource = SoundEffectManager.PlaySound("HeavyLosses " + gender + " " + Random.Range(1, variantCount + 1), false, true);
 		TacticsCallOuts.PlayRadioEffect(audioSource);
 	}
 
@@ -97,8 +97,8 @@ public class TacticsCallOuts
 			return;
 		}
 		GenderTypes gender = cop.EmployeeData.Gender;
-		int num = (gender != GenderTypes.Female) ? 1 : 4;
-		AudioSource audioSource = SoundEffectManager.PlaySound("CopEvacuated " + gender + " " + Random.Range(1, num + 1), false, true);
+		int variantCount = (gender != GenderTypes.Female) ? 1 : 4;
+		AudioSource audioSource = SoundEffectManager.PlaySound("CopEvacuated " + gender + " " + Random.Range(1, variantCount + 1), false, true);
 		TacticsCallOuts.PlayRadioEffect(audioSource);
 	}
 
@@ -113,8 +113,8 @@ public class TacticsCallOuts
 			return;
 		}
 		GenderTypes gender = cop.EmployeeData.Gender;
-		int num = (gender != GenderTypes.Female) ? 1 : 5;
-		AudioSource audioSource = SoundEffectManager.PlaySound("TrapBombSpotted " + gender + " " + Random.Range(1, num + 1), false, true);
+		int variantCount = (gender != GenderTypes.Female) ? 1 : 5;
+		AudioSource audioSource = SoundEffectManager.PlaySound("TrapBombSpotted " + gender + " " + Random.Range(1, variantCount + 1), false, true);
 		TacticsCallOuts.PlayRadioEffect(audioSource);
 	}
 
@@ -125,8 +125,8 @@ public class TacticsCallOuts
 			return;
 		}
 		GenderTypes gender = cop.EmployeeData.Gender;
-		int num = (gender != GenderTypes.Female) ? 1 : 4;
-		AudioSource audioSource = SoundEffectManager.PlaySound("AlarmState " + gender + " " + Random.Range(1, num + 1), false, true);
+		int variantCount = (gender != GenderTypes.Female) ? 1 : 4;
+		AudioSource audioSource = SoundEffectManager.PlaySound("AlarmState " + gender + " " + Random.Range(1, variantCount + 1), false, true);
 		TacticsCallOuts.PlayRadioEffect(audioSource);
 	}
 
@@ -137,8 +137,8 @@ public class TacticsCallOuts
 			return;
 		}
 		GenderTypes gender = cop.EmployeeData.Gender;
-		int num = (gender != GenderTypes.Female) ? 1 : 4;
-		AudioSource audioSource = SoundEffectManager.PlaySound("Triangulation " + gender + " " + Random.Range(1, num + 1), false, true);
+		int variantCount = (gender != GenderTypes.Female) ? 1 : 4;
+		AudioSource audioSource = SoundEffectManager.PlaySound("Triangulation " + gender + " " + Random.Range(1, variantCount + 1), false, true);
 		TacticsCallOuts.PlayRadioEffect(audioSource);
 	}
 
@@ -149,8 +149,8 @@ public class TacticsCallOuts
 			return;
 		}
 		GenderTypes gender = cop.EmployeeData.Gender;
-		int num = (gender != GenderTypes.Female) ? 4 : 5;
-		AudioSource audioSource = SoundEffectManager.PlaySound("Freeze " + gender + " " + Random.Range(1, num + 1), false, true);
+		int variantCount = (gender != GenderTypes.Female) ? 4 : 5;
+		AudioSource audioSource = SoundEffectManager.PlaySound("Freeze " + gender + " " + Random.Range(1, variantCount + 1), false, true);
 		TacticsCallOuts.PlayRadioEffect(audioSource);
 	}
 
@@ -161,8 +161,8 @@ public class TacticsCallOuts
 			return;
 		}
 		GenderTypes gender = cop.EmployeeData.Gender;
-		int num = (gender != GenderTypes.Female) ? 4 : 4;
-		AudioSource audioSource = SoundEffectManager.PlaySound("OrderToSurrender " + gender + " " + Random.Range(1, num + 1), false, true);
+		int variantCount = (gender != GenderTypes.Female) ? 4 : 4;
+		AudioSource audioSource = SoundEffectManager.PlaySound("OrderToSurrender " + gender + " " + Random.Range(1, variantCount + 1), false, true);
 		TacticsCallOuts.PlayRadioEffect(audioSource);
 	}
 
@@ -173,8 +173,8 @@ public class TacticsCallOuts
 			return;
 		}
 		GenderTypes gender = cop.EmployeeData.Gender;
-		int num = (gender != GenderTypes.Female) ? 5 : 5;
-		AudioSource audioSource = SoundEffectManager.PlaySound("Interrogate " + gender + " " + Random.Range(1, num + 1), false, true);
+		int variantCount = (gender != GenderTypes.Female) ? 5 : 5;
+		AudioSource audioSource = SoundEffectManager.PlaySound("Interrogate " + gender + " " + Random.Range(1, variantCount + 1), false, true);
 		TacticsCallOuts.PlayRadioEffect(audioSource);
 	}
 
