@@ -244,16 +244,16 @@ public class TacticsUnitList : MonoBehaviour
 	private void Initialize()
 	{
 		// The sniper card shows by default when no tactics id is set, and always in test mode.
-		bool flag = true;
+		bool showSniper = true;
 		if (GameManager.State.Tactics.Id != null)
 		{
-			flag = GameManager.State.Tactics.HasSniper;
+			showSniper = GameManager.State.Tactics.HasSniper;
 		}
 		if (battle.IsTestMode)
 		{
-			flag = true;
+			showSniper = true;
 		}
-		SniperCard.gameObject.SetActive(flag);
+		SniperCard.gameObject.SetActive(showSniper);
 		SniperCard.Initialize(battle, delegate
 		{
 			sniperSelected = true;
@@ -278,27 +278,27 @@ public class TacticsUnitList : MonoBehaviour
 			{
 				continue;
 			}
-			Button component = tacticsUnitCard.GetComponent<Button>();
-			Button component2 = CardsRoot.GetChild(1).GetComponent<Button>();
-			Navigation navigation = component.navigation;
-			navigation.selectOnLeft = component2;
-			component.navigation = navigation;
-			Navigation navigation2 = component2.navigation;
-			navigation2.selectOnRight = component;
-			component2.navigation = navigation2;
+			Button cardButton = tacticsUnitCard.GetComponent<Button>();
+			Button previousButton = CardsRoot.GetChild(1).GetComponent<Button>();
+			Navigation cardNavigation = cardButton.navigation;
+			cardNavigation.selectOnLeft = previousButton;
+			cardButton.navigation = cardNavigation;
+			Navigation previousNavigation = previousButton.navigation;
+			previousNavigation.selectOnRight = cardButton;
+			previousButton.navigation = previousNavigation;
 		}
 		if (cards.Count > 1)
 		{
 			SniperCard.transform.SetAsFirstSibling();
-			Button component3 = SniperCard.GetComponent<Button>();
-			Button component4 = cards[cards.Count - 1].GetComponent<Button>();
-			Navigation navigation3 = component3.navigation;
-			navigation3.selectOnLeft = component4;
-			component3.navigation = navigation3;
-			Navigation navigation4 = component3.navigation;
-			navigation4.selectOnLeft = cards[cards.Count - 2].GetComponent<Button>();
-			navigation4.selectOnRight = component3;
-			component4.navigation = navigation4;
+			Button sniperButton = SniperCard.GetComponent<Button>();
+			Button lastCardButton = cards[cards.Count - 1].GetComponent<Button>();
+			Navigation sniperNavigation = sniperButton.navigation;
+			sniperNavigation.selectOnLeft = lastCardButton;
+			sniperButton.navigation = sniperNavigation;
+			Navigation lastCardNavigation = sniperButton.navigation;
+			lastCardNavigation.selectOnLeft = cards[cards.Count - 2].GetComponent<Button>();
+			lastCardNavigation.selectOnRight = sniperButton;
+			lastCardButton.navigation = lastCardNavigation;
 		}
 		if (CardsRoot.childCount <= MaxCardCount)
 		{
