@@ -44,8 +44,8 @@ public class AnimatedGrid : MonoBehaviour
 	public void AddItem(UnitInfoCard item)
 	{
 		cards.Add(item);
-		RectTransform component = item.GetComponent<RectTransform>();
-		component.sizeDelta = CellSize;
+		RectTransform cardRect = item.GetComponent<RectTransform>();
+		cardRect.sizeDelta = CellSize;
 		item.transform.SetParent(RectTransform, worldPositionStays: false);
 		SetInitialPosition(cards.Count - 1);
 		// Height fits the rows needed for the last index; with 3 per row, index 4 gives 2 rows.
@@ -168,7 +168,7 @@ public class AnimatedGrid : MonoBehaviour
 
 	private int CalculateFinalPositions()
 	{
-		int num = 0;
+		int selectedCount = 0;
 		for (int i = 0; i < cards.Count; i++)
 		{
 			if (finalPositions.Count <= i)
@@ -178,15 +178,15 @@ public class AnimatedGrid : MonoBehaviour
 			UnitInfoCard unitInfoCard = cards[i];
 			if (unitInfoCard.CardIsSelected)
 			{
-				finalPositions[i] = GetPositionForIndex(num);
-				num++;
+				finalPositions[i] = GetPositionForIndex(selectedCount);
+				selectedCount++;
 			}
 			else
 			{
 				finalPositions[i] = initialPositions[i];
 			}
 		}
-		return num;
+		return selectedCount;
 	}
 
 	/// <summary>
@@ -194,18 +194,18 @@ public class AnimatedGrid : MonoBehaviour
 	/// </summary>
 	private Vector2 GetPositionForIndex(int index)
 	{
-		int num = index / itemsInARow;
-		int num2 = index % itemsInARow;
+		int row = index / itemsInARow;
+		int column = index % itemsInARow;
 		Vector2 result = topLeft;
-		result.x += (float)num2 * (CellSize.x + Spacing.x);
-		result.y -= (float)num * (CellSize.y + Spacing.y);
+		result.x += (float)column * (CellSize.x + Spacing.x);
+		result.y -= (float)row * (CellSize.y + Spacing.y);
 		return result;
 	}
 
 	private float GetSize(int lastIndex)
 	{
-		int num = lastIndex / itemsInARow;
-		return (float)(num + 1) * CellSize.y + (float)num * Spacing.y;
+		int lastRow = lastIndex / itemsInARow;
+		return (float)(lastRow + 1) * CellSize.y + (float)lastRow * Spacing.y;
 	}
 
 	/// <summary>
@@ -218,7 +218,7 @@ public class AnimatedGrid : MonoBehaviour
 		{
 			initialized = true;
 			// Example: width 1240 with 590 cells and 30 spacing fits 2 per row.
-			for (float num = RectTransform.rect.width; num >= CellSize.x; num -= CellSize.x + Spacing.x)
+			for (float remainingWidth = RectTransform.rect.width; remainingWidth >= CellSize.x; remainingWidth -= CellSize.x + Spacing.x)
 			{
 				itemsInARow++;
 			}

@@ -163,11 +163,11 @@ public class TradeAnimatedGrid : MonoBehaviour {
     /// 1, row 1: (295+620, -101-232) = (915, -333).
     /// </summary>
     private Vector2 GetPositionForIndex(int index) {
-        int num = index / itemsInARow;
-        int num2 = index % itemsInARow;
+        int row = index / itemsInARow;
+        int column = index % itemsInARow;
         Vector2 result = topLeft;
-        result.x += (float)num2 * (CellSize.x + Spacing.x);
-        result.y -= (float)num * (CellSize.y + Spacing.y);
+        result.x += (float)column * (CellSize.x + Spacing.x);
+        result.y -= (float)row * (CellSize.y + Spacing.y);
         return result;
     }
 
@@ -176,8 +176,8 @@ public class TradeAnimatedGrid : MonoBehaviour {
     /// 30 = 434.
     /// </summary>
     private float GetSize(int lastIndex) {
-        int num = lastIndex / itemsInARow;
-        return (float)(num + 1) * CellSize.y + (float)num * Spacing.y;
+        int lastRow = lastIndex / itemsInARow;
+        return (float)(lastRow + 1) * CellSize.y + (float)lastRow * Spacing.y;
     }
 
     /// <summary>
@@ -194,7 +194,7 @@ public class TradeAnimatedGrid : MonoBehaviour {
     private void Initialize() {
         if (!initialized) {
             initialized = true;
-            for (float num = Width; num >= CellSize.x; num -= CellSize.x + Spacing.x) {
+            for (float remainingWidth = Width; remainingWidth >= CellSize.x; remainingWidth -= CellSize.x + Spacing.x) {
                 itemsInARow++;
             }
             // Cards are positioned by centre, so the first slot is half a cell in from the
