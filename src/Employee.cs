@@ -404,11 +404,11 @@ public class Employee : Resource, System.IEquatable<Employee>, System.IComparabl
 		}
 		if (CanWearVariousUniform && CharacterPreset == 8)
 		{
-			int num = UnityEngine.Random.Range(1, 9);
+			int roll = UnityEngine.Random.Range(1, 9);
 			// Random.Range(1, 9) yields 1..8; values at or above the current index shift up by
 			// one, so the new uniform always differs from the current one. Example: current 3,
 			// roll 3 gives 4, roll 2 stays 2; results span 1..9 excluding the current index.
-			UniformIndex = ((num >= UniformIndex) ? (num + 1) : num);
+			UniformIndex = ((roll >= UniformIndex) ? (roll + 1) : roll);
 		}
 	}
 
@@ -452,14 +452,14 @@ public class Employee : Resource, System.IEquatable<Employee>, System.IComparabl
 		}
 		Stats.GetAlcoholicForComingToWorkTired();
 		// No day-off request is ever raised on day 1.
-		bool flag = GameManager.State.Day != 1 && UnityEngine.Random.Range(0f, 100f) <= Stats.Laziness.GetDayOffChance();
+		bool asksForDayOff = GameManager.State.Day != 1 && UnityEngine.Random.Range(0f, 100f) <= Stats.Laziness.GetDayOffChance();
 		// Once the configured day is reached and generic reasons are not yet activated, every
 		// non-unique officer who shows up asks for a day off.
 		if (GameManager.State.Day >= GameParametersDatabase.Instance.NeptuneStartDay && !GameManager.State.Employees.NeptuneDayOffReasonsActivated && !HasUniqueCharacterPreset)
 		{
-			flag = true;
+			asksForDayOff = true;
 		}
-		if (flag)
+		if (asksForDayOff)
 		{
 			if (HasUniqueCharacterPreset)
 			{
@@ -711,44 +711,44 @@ public class Employee : Resource, System.IEquatable<Employee>, System.IComparabl
 
 	private void CheckForAccident(Assignment call)
 	{
-		float num = 0f;
+		float accidentChance = 0f;
 		if (Stats.IsTired)
 		{
 			if (call is FriendAssignment && (call as FriendAssignment).Service == FriendServices.Energy)
 			{
-				num += GameParametersDatabase.Instance.CarAccidentChanceWhenTiredForEnergyAssignment;
+				accidentChance += GameParametersDatabase.Instance.CarAccidentChanceWhenTiredForEnergyAssignment;
 			}
 			else
 			{
-				num += GameParametersDatabase.Instance.CarAccidentChanceWhenNoEnergy;
+				accidentChance += GameParametersDatabase.Instance.CarAccidentChanceWhenNoEnergy;
 			}
 		}
 		if (Stats.IsDrunk)
 		{
-			num += GameParametersDatabase.Instance.CarAccidentChanceWhenDrunk;
+			accidentChance += GameParametersDatabase.Instance.CarAccidentChanceWhenDrunk;
 		}
 		if (GameManager.State.Employees.IsUsingBadTires)
 		{
 			// The multiplier scales only the tired and drunk chances already summed; a sober,
 			// rested officer stays at zero even on bad tires.
-			num *= GameParametersDatabase.Instance.CarAccidentChanceMultiplierBadTires;
+			accidentChance *= GameParametersDatabase.Instance.CarAccidentChanceMultiplierBadTires;
 		}
 		// Protected officers get a zero chance, which the Epsilon-based roll turns into a
 		// guaranteed miss.
 		if (CannotBeFiredOrKilled || IsMissionEmployee(Id))
 		{
-			num = 0f;
+			accidentChance = 0f;
 		}
 		// Starting the roll at float.Epsilon means a total chance of 0 can never succeed, since
 		// the roll is never below zero.
-		bool flag = UnityEngine.Random.Range(float.Epsilon, 100f) < num;
-		if (flag)
+		bool hadAccident = UnityEngine.Random.Range(float.Epsilon, 100f) < accidentChance;
+		if (hadAccident)
 		{
 			// Each earlier accident moves to the next death-chance entry; NumAccidents past the
 			// table end reuses the last entry, so the table must hold at least one value.
 			int index = Mathf.Clamp(NumAccidents, 0, GameParametersDatabase.Instance.CarAccidentDeathChance.Length - 1);
-			float num2 = GameParametersDatabase.Instance.CarAccidentDeathChance[index];
-			if (UnityEngine.Random.Range(0f, 100f) < num2)
+			float deathChance = GameParametersDatabase.Instance.CarAccidentDeathChance[index];
+			if (UnityEngine.Random.Range(0f, 100f) < deathChance)
 			{
 				Kill();
 			}
