@@ -138,25 +138,25 @@ public class Jack
 	/// </summary>
 	private void DoFryPayments()
 	{
-		int num = GameParametersDatabase.Instance.FirstFryPaymentDay;
-		while (num < GameManager.State.Day)
+		int paymentDay = GameParametersDatabase.Instance.FirstFryPaymentDay;
+		while (paymentDay < GameManager.State.Day)
 		{
-			num += 7;
+			paymentDay += 7;
 		}
-		int num2 = num - GameManager.State.Day;
-		if (num2 > 2)
+		int daysLeft = paymentDay - GameManager.State.Day;
+		if (daysLeft > 2)
 		{
 			return;
 		}
 		// The check is always true once the early return has been passed. Warnings are shown for
 		// 2, 1 and 0 days left.
-		if (num2 <= 2)
+		if (daysLeft <= 2)
 		{
-			this.DoFryWarningMessage(num2);
+			this.DoFryWarningMessage(daysLeft);
 		}
 		// On the payment day, the loan offer is scheduled at data time 10 and the payment prompt
 		// at 20 (raw). The offer can only appear before the prompt if 10 converts to less than 20.
-		if (num2 == 0)
+		if (daysLeft == 0)
 		{
 			this.DoMoneylenderOffer();
 			DayManager.ScheduleAction(20f, delegate()
@@ -232,11 +232,11 @@ public class Jack
 
 	private void DoMoneylenderCameForDebt()
 	{
-		int num = GameParametersDatabase.Instance.FirstFryPaymentDay;
-		// flag is true on every weekly payment day counted from FirstFryPaymentDay. On such a day
+		int firstPaymentDay = GameParametersDatabase.Instance.FirstFryPaymentDay;
+		// isPaymentDay is true on every weekly payment day counted from FirstFryPaymentDay. On such a day
 		// collection is skipped unless a collection is already pending.
-		bool flag = GameManager.State.Day - num >= 0 && (GameManager.State.Day - num) % 7 == 0;
-		if (flag && !this.waitForReturnDebt)
+		bool isPaymentDay = GameManager.State.Day - firstPaymentDay >= 0 && (GameManager.State.Day - firstPaymentDay) % 7 == 0;
+		if (isPaymentDay && !this.waitForReturnDebt)
 		{
 			return;
 		}
