@@ -213,19 +213,19 @@ public class Merchant
 			return 0;
 		}
 		MerchantData merchantData = this.items[index];
-		float num = 1f;
+		float eventMultiplier = 1f;
 		if (this.manager.EventIndex > 0)
 		{
 			// EventIndex is 1-based, while EventMultipliers is 0-based.
-			num = merchantData.EventMultipliers[this.manager.EventIndex - 1];
+			eventMultiplier = merchantData.EventMultipliers[this.manager.EventIndex - 1];
 		}
-		float num2 = 1f;
+		float extraMultiplier = 1f;
 		if (this.itemExtraMultiplier.ContainsKey(index))
 		{
-			num2 = this.itemExtraMultiplier[index];
+			extraMultiplier = this.itemExtraMultiplier[index];
 		}
 		float merchantMultiplier = this.GetMerchantMultiplier(index);
-		return Mathf.RoundToInt((float)merchantData.BuyPrice * num * num2 * merchantMultiplier);
+		return Mathf.RoundToInt((float)merchantData.BuyPrice * eventMultiplier * extraMultiplier * merchantMultiplier);
 	}
 
 	/// <summary>
@@ -238,13 +238,13 @@ public class Merchant
 			return 0;
 		}
 		MerchantData merchantData = this.items[index];
-		float num = 1f;
+		float eventMultiplier = 1f;
 		if (this.manager.EventIndex > 0)
 		{
-			num = merchantData.EventMultipliers[this.manager.EventIndex - 1];
+			eventMultiplier = merchantData.EventMultipliers[this.manager.EventIndex - 1];
 		}
 		float merchantMultiplier = this.GetMerchantMultiplier(index);
-		return Mathf.RoundToInt((float)merchantData.SellPrice * num * merchantMultiplier);
+		return Mathf.RoundToInt((float)merchantData.SellPrice * eventMultiplier * merchantMultiplier);
 	}
 
 	public void SetItemExtraMultiplier(TacticsItems item, float multiplier)
@@ -289,28 +289,28 @@ public class Merchant
 			for (int i = 0; i < randomItems.Count; i++)
 			{
 				MerchantData merchantData = randomItems[i];
-				int item;
+				int itemIndex;
 				if (!string.IsNullOrEmpty(merchantData.LootId))
 				{
-					item = this.GetLootIndex(merchantData.LootId);
+					itemIndex = this.GetLootIndex(merchantData.LootId);
 				}
 				else
 				{
-					item = this.GetItemIndex(merchantData.Item);
+					itemIndex = this.GetItemIndex(merchantData.Item);
 				}
-				this.EventRemovedItems.Add(item);
+				this.EventRemovedItems.Add(itemIndex);
 			}
 		}
 		for (int j = 0; j < this.EventRemovedItems.Count; j++)
 		{
-			int num = this.EventRemovedItems[j];
+			int itemIndex = this.EventRemovedItems[j];
 			// Only tactics items are marked unavailable in the shift shop. Loot entries just have
 			// their stock zeroed.
-			if (this.Items[num].Item != TacticsItems.None)
+			if (this.Items[itemIndex].Item != TacticsItems.None)
 			{
-				GameManager.State.Inventory.SetUnavailableInShiftShop(this.Items[num].Item, true);
+				GameManager.State.Inventory.SetUnavailableInShiftShop(this.Items[itemIndex].Item, true);
 			}
-			this.ItemsAmount[num] = 0;
+			this.ItemsAmount[itemIndex] = 0;
 		}
 	}
 

@@ -125,14 +125,14 @@ public class MerchantOne : Merchant
 		{
 			return 1f;
 		}
-		float num = 1f;
+		float multiplier = 1f;
 		string lootId = base.Items[itemIndex].LootId;
 		if (!string.IsNullOrEmpty(lootId) && this.DrugLoots.Contains(lootId))
 		{
-			num += 0.01f * (float)this.DrugPriceRise;
+			multiplier += 0.01f * (float)this.DrugPriceRise;
 		}
-		num += 0.01f * (float)this.LootPriceRise;
-		return num;
+		multiplier += 0.01f * (float)this.LootPriceRise;
+		return multiplier;
 	}
 
 	public override void CheckForSpecialConditions(string callType)

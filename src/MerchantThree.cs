@@ -45,17 +45,17 @@ public class MerchantThree : Merchant
 		{
 			return 1f;
 		}
-		float num = 1f;
-		num += 0.01f * (float)this.EverydayRising;
-		return num;
+		float multiplier = 1f;
+		multiplier += 0.01f * (float)this.EverydayRising;
+		return multiplier;
 	}
 
 	public override void ConcludeTheDay()
 	{
 		// Every seventh day, stock goes back to Supply and the rise resets. On other days the rise
 		// grows by 5–10 percentage points.
-		bool flag = GameManager.State.Day % 7 == 0;
-		if (flag)
+		bool isRestockDay = GameManager.State.Day % 7 == 0;
+		if (isRestockDay)
 		{
 			for (int i = 0; i < base.ItemsAmount.Count; i++)
 			{
@@ -74,18 +74,18 @@ public class MerchantThree : Merchant
 		closedText = string.Empty;
 		// Closed on weekends, during the break from 11:00 to before 13:00, and from 17:00 on, in
 		// data time.
-		float num = GameUtilities.GameTimeToDataTime(GameManager.State.HoursPassed);
+		float dataTime = GameUtilities.GameTimeToDataTime(GameManager.State.HoursPassed);
 		if (GameManager.State.IsWeekends)
 		{
 			closedText = this.WeekendsText;
 			return true;
 		}
-		if (num >= 11f && num < 13f)
+		if (dataTime >= 11f && dataTime < 13f)
 		{
 			closedText = this.BreakText;
 			return true;
 		}
-		if (num >= 17f)
+		if (dataTime >= 17f)
 		{
 			closedText = this.EndWorkingDayTex;
 			return true;

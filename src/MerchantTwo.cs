@@ -20,24 +20,24 @@ public class MerchantTwo : Merchant
 		{
 			return 1f;
 		}
-		float num = 1f;
+		float multiplier = 1f;
 		if (GameManager.State.IsWeekends)
 		{
-			num += 0.01f * (float)this.PriceRise;
+			multiplier += 0.01f * (float)this.PriceRise;
 		}
 		else if (GameUtilities.GameTimeToDataTime(GameManager.State.HoursPassed) >= 17f)
 		{
-			num += 0.01f * (float)this.PriceRise;
+			multiplier += 0.01f * (float)this.PriceRise;
 		}
-		return num;
+		return multiplier;
 	}
 
 	public override void ConcludeTheDay()
 	{
 		// Day % 7 of 5 or 6 gives a rise of 20–30, and other days give 10–15. Stock is rerolled to
 		// 0–15 each day.
-		bool flag = GameManager.State.Day % 7 > 4;
-		if (flag)
+		bool isHighRiseDay = GameManager.State.Day % 7 > 4;
+		if (isHighRiseDay)
 		{
 			this.PriceRise = UnityEngine.Random.Range(20, 31);
 		}
