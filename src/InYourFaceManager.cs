@@ -124,23 +124,23 @@ public class InYourFaceManager
 		}
 		if (!this.OpenedMissions.Contains("IYF0007"))
 		{
-			int num = GameManager.State.Employees.Employees.FindAll((Employee cop) => cop.Injured).Count;
-			if (num >= 3)
+			int injuredCount = GameManager.State.Employees.Employees.FindAll((Employee cop) => cop.Injured).Count;
+			if (injuredCount >= 3)
 			{
 				this.ScheduleNewMission(InYourFaceDatabase.Instance["IYF0007"], GameManager.State.HoursPassed + 2f);
 			}
 		}
 		if (!this.OpenedMissions.Contains("IYF0019"))
 		{
-			int num2 = 0;
+			int beerCount = 0;
 			foreach (string b in GameManager.State.Loot)
 			{
 				if (b == "LOOT_BEER")
 				{
-					num2++;
+					beerCount++;
 				}
 			}
-			if (num2 >= 3)
+			if (beerCount >= 3)
 			{
 				this.ScheduleNewMission(InYourFaceDatabase.Instance["IYF0019"], GameManager.State.HoursPassed + 1f);
 			}
@@ -252,12 +252,12 @@ public class InYourFaceManager
 	public void ScheduleNewMission(InYourFaceData data, float overrideTime = -1f)
 	{
 		InYourFaceBase mission = this.CreateMission(data);
-		float num = InYourFaceManager.GetMissionTime(data);
+		float missionTime = InYourFaceManager.GetMissionTime(data);
 		if (overrideTime != -1f)
 		{
-			num = overrideTime;
+			missionTime = overrideTime;
 		}
-		DayManager.ScheduleAction(num, delegate()
+		DayManager.ScheduleAction(missionTime, delegate()
 		{
 			mission.OnMapUpdate(delegate(bool success)
 			{
@@ -415,18 +415,18 @@ public class InYourFaceManager
 
 	private static float GetMissionTime(InYourFaceData data)
 	{
-		float num = 0f;
+		float missionTime = 0f;
 		// A data time of 0 means no fixed time: a random hour between 1 and one hour before the
 		// day ends.
 		if (data.Time != 0f)
 		{
-			num = Mathf.Clamp(GameUtilities.DataTimeToGameTime(data.Time) + UnityEngine.Random.Range(0f, 1f), 0f, GameManager.State.DayLengthInHours - 1f);
+			missionTime = Mathf.Clamp(GameUtilities.DataTimeToGameTime(data.Time) + UnityEngine.Random.Range(0f, 1f), 0f, GameManager.State.DayLengthInHours - 1f);
 		}
 		else
 		{
-			num = UnityEngine.Random.Range(1f, GameManager.State.DayLengthInHours - 1f);
+			missionTime = UnityEngine.Random.Range(1f, GameManager.State.DayLengthInHours - 1f);
 		}
-		return num;
+		return missionTime;
 	}
 
 	private List<InYourFaceBase> missionsToTryToInitializeTemp = new List<InYourFaceBase>();
