@@ -50,17 +50,17 @@ public class MapWeightedGraph : IWeightedGraph
 		for (int j = 0; j < connections.Length; j++)
 		{
 			RouteConnection routeConnection = connections[j];
-			GraphNode graphNode2 = nodes[routeConnection.NodeIndex1];
-			GraphNode graphNode3 = nodes[routeConnection.NodeIndex2];
-			List<GraphNode> defaultNeighbors = GetDefaultNeighbors(graphNode2);
-			if (!defaultNeighbors.Contains(graphNode3))
+			GraphNode node1 = nodes[routeConnection.NodeIndex1];
+			GraphNode node2 = nodes[routeConnection.NodeIndex2];
+			List<GraphNode> node1Neighbors = GetDefaultNeighbors(node1);
+			if (!node1Neighbors.Contains(node2))
 			{
-				defaultNeighbors.Add(graphNode3);
+				node1Neighbors.Add(node2);
 			}
-			List<GraphNode> defaultNeighbors2 = GetDefaultNeighbors(graphNode3);
-			if (!defaultNeighbors2.Contains(graphNode2))
+			List<GraphNode> node2Neighbors = GetDefaultNeighbors(node2);
+			if (!node2Neighbors.Contains(node1))
 			{
-				defaultNeighbors2.Add(graphNode2);
+				node2Neighbors.Add(node1);
 			}
 		}
 	}
@@ -72,27 +72,27 @@ public class MapWeightedGraph : IWeightedGraph
 		search.Search(this, startNode, nearGoalNode);
 		results.PathIndices.Clear();
 		results.Length = 0f;
-		GraphNode graphNode = nearGoalNode;
-		GraphNode graphNode2 = null;
+		GraphNode current = nearGoalNode;
+		GraphNode entryNode = null;
 		// Walks cameFrom back from the goal to the start, so PathIndices ends up start-first and
 		// holds the start but not the temporary goal node.
 		do
 		{
-			GraphNode graphNode3 = search.cameFrom[graphNode];
-			if (graphNode2 == null)
+			GraphNode previous = search.cameFrom[current];
+			if (entryNode == null)
 			{
 				// The first predecessor is the road node the route enters the goal segment from.
-				graphNode2 = graphNode3;
+				entryNode = previous;
 			}
-			results.PathIndices.Insert(0, graphNode3.Index);
-			results.Length += Vector3.Distance(graphNode.Position, graphNode3.Position);
-			graphNode = graphNode3;
+			results.PathIndices.Insert(0, previous.Index);
+			results.Length += Vector3.Distance(current.Position, previous.Position);
+			current = previous;
 		}
-		while (graphNode != startNode);
+		while (current != startNode);
 		results.NearGoalPos = nearGoalNode.Position;
 		// LastEdgeFill is measured from the entry node, e.g. t = 0.3 entering from the second end
 		// gives 0.7.
-		if (graphNode2 == nearGoalNeighbour1)
+		if (entryNode == nearGoalNeighbour1)
 		{
 			results.LastEdgeOtherNodeIndex = nearGoalNeighbour2.Index;
 			results.LastEdgeFill = fillTowardsNeighbor2;
@@ -118,21 +118,21 @@ public class MapWeightedGraph : IWeightedGraph
 	/// </summary>
 	private void GenerateNewNodeNearGoal(Vector3 goal)
 	{
-		float num = float.MaxValue;
+		float nearestDistance = float.MaxValue;
 		fillTowardsNeighbor2 = 0f;
 		for (int i = 0; i < connections.Length; i++)
 		{
-			GraphNode graphNode = nodes[connections[i].NodeIndex1];
-			GraphNode graphNode2 = nodes[connections[i].NodeIndex2];
+			GraphNode node1 = nodes[connections[i].NodeIndex1];
+			GraphNode node2 = nodes[connections[i].NodeIndex2];
 			float t = 0f;
-			Vector3 nearestPointToLine = MathExtensions.GetNearestPointToLine(graphNode.Position, graphNode2.Position, goal, out t);
-			float num2 = Vector3.Distance(nearestPointToLine, goal);
-			if (num2 < num)
+			Vector3 nearestPointToLine = MathExtensions.GetNearestPointToLine(node1.Position, node2.Position, goal, out t);
+			float distance = Vector3.Distance(nearestPointToLine, goal);
+			if (distance < nearestDistance)
 			{
-				num = num2;
+				nearestDistance = distance;
 				fillTowardsNeighbor2 = t;
-				nearGoalNeighbour1 = graphNode;
-				nearGoalNeighbour2 = graphNode2;
+				nearGoalNeighbour1 = node1;
+				nearGoalNeighbour2 = node2;
 				nearGoalNode.Position = nearestPointToLine;
 			}
 		}
