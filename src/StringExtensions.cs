@@ -2,15 +2,15 @@ public static class StringExtensions
 {
 	public static int NumOfChar(this string text, char c)
 	{
-		int num = 0;
+		int count = 0;
 		for (int i = 0; i < text.Length; i++)
 		{
 			if (text[i] == c)
 			{
-				num++;
+				count++;
 			}
 		}
-		return num;
+		return count;
 	}
 
 	/// <summary>
@@ -18,19 +18,19 @@ public static class StringExtensions
 	/// </summary>
 	public static int NumOfString(this string text, string str)
 	{
-		int num = 0;
+		int count = 0;
 		int i = 0;
 		while (i < text.Length)
 		{
-			int num2 = text.IndexOf(str, i);
-			if (num2 == -1)
+			int matchIndex = text.IndexOf(str, i);
+			if (matchIndex == -1)
 			{
 				break;
 			}
-			num++;
+			count++;
 			// An empty str would leave i unchanged and loop forever, so str must be non-empty.
-			i = num2 + str.Length;
+			i = matchIndex + str.Length;
 		}
-		return num;
+		return count;
 	}
 }
