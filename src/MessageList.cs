@@ -184,10 +184,10 @@ public class MessageList : SimpleFocusGroup
 	{
 		for (int i = 0; i < ListRoot.childCount; i++)
 		{
-			MessageListItem component = ListRoot.GetChild(i).GetComponent<MessageListItem>();
-			if (component != null)
+			MessageListItem messageItem = ListRoot.GetChild(i).GetComponent<MessageListItem>();
+			if (messageItem != null)
 			{
-				component.PlayNotify();
+				messageItem.PlayNotify();
 			}
 		}
 	}
@@ -298,13 +298,13 @@ public class MessageList : SimpleFocusGroup
 		// Each card is 140 units tall. With height 700 and 7 cards, the total is 980, the overflow
 		// per card is 40, and the scale is (700 − 40) / 980 ≈ 0.67. When the cards fit, the scale
 		// clamps to 1.
-		float num = 140f * (float)childCount;
-		float num2 = (!(num - height > 0f)) ? 0f : ((num - height) / (float)childCount);
-		float sizeScale = Mathf.Clamp((height - num2) / num, 0f, 1f);
+		float totalHeight = 140f * (float)childCount;
+		float overflowPerCard = (!(totalHeight - height > 0f)) ? 0f : ((totalHeight - height) / (float)childCount);
+		float sizeScale = Mathf.Clamp((height - overflowPerCard) / totalHeight, 0f, 1f);
 		for (int i = 0; i < childCount; i++)
 		{
-			MapListItem component = ListRoot.GetChild(i).GetComponent<MapListItem>();
-			component.SetListElementSize(sizeScale);
+			MapListItem listItem = ListRoot.GetChild(i).GetComponent<MapListItem>();
+			listItem.SetListElementSize(sizeScale);
 		}
 	}
 
