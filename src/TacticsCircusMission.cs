@@ -79,18 +79,18 @@ public class TacticsCircusMission
 		}
 		if (stage == 3)
 		{
-			int num = 0;
+			int unitsInSafeZone = 0;
 			for (int i = 0; i < battle.PhaseController.PlayerPhase.UnitsCount; i++)
 			{
 				TacticsUnit tacticsUnit = battle.PhaseController.PlayerPhase[i];
 				if (tacticsUnit.IsInSafeZone)
 				{
-					num++;
+					unitsInSafeZone++;
 				}
 			}
 			// Winning early needs every unit in the zone, dead ones included, since units are not
 			// filtered by IsDead.
-			if (num == battle.PhaseController.PlayerPhase.UnitsCount)
+			if (unitsInSafeZone == battle.PhaseController.PlayerPhase.UnitsCount)
 			{
 				KillTheRestOfEnemies();
 				battle.WinTheGame();
@@ -101,7 +101,7 @@ public class TacticsCircusMission
 			if (battle.PhaseController.TurnsLeft == 0)
 			{
 				KillAllCopsOutsideSafeZone();
-				if (num == 0)
+				if (unitsInSafeZone == 0)
 				{
 					battle.LoseTheGame();
 				}
@@ -119,19 +119,19 @@ public class TacticsCircusMission
 		}
 		if (!AllBarrelsSabotaged)
 		{
-			int num2 = 0;
+			int sabotagedBarrels = 0;
 			for (int j = 0; j < battle.Battleground.SwitchesUsed.Count; j++)
 			{
 				// Counts every used switch whose id contains "Barrel"; remaining is 4 minus that
 				// count, so 3 used leaves 1.
 				if (battle.Battleground.SwitchesUsed[j].Contains(BarrelSwitchId))
 				{
-					num2++;
+					sabotagedBarrels++;
 				}
 			}
-			if (NumBarrels - num2 != remainingBarrels)
+			if (NumBarrels - sabotagedBarrels != remainingBarrels)
 			{
-				remainingBarrels = NumBarrels - num2;
+				remainingBarrels = NumBarrels - sabotagedBarrels;
 				UpdatePart1Objective();
 				if (remainingBarrels <= 0)
 				{
