@@ -253,13 +253,13 @@ public class DayEndShopWindow : BaseWindowSingleton<DayEndShopWindow>
 	/// </summary>
 	private int CompareCops(Employee e1, Employee e2)
 	{
-		int num = e1.Stats.Professionalism;
-		num += e1.Stats.CharacteristicsSum * GameParametersDatabase.Instance.LevelUpProfessionalism;
-		num += e1.Items.Count * 25;
-		int num2 = e2.Stats.Professionalism;
-		num2 += e2.Stats.CharacteristicsSum * GameParametersDatabase.Instance.LevelUpProfessionalism;
-		num2 += e2.Items.Count * 25;
-		return num2 - num;
+		int score1 = e1.Stats.Professionalism;
+		score1 += e1.Stats.CharacteristicsSum * GameParametersDatabase.Instance.LevelUpProfessionalism;
+		score1 += e1.Items.Count * 25;
+		int score2 = e2.Stats.Professionalism;
+		score2 += e2.Stats.CharacteristicsSum * GameParametersDatabase.Instance.LevelUpProfessionalism;
+		score2 += e2.Items.Count * 25;
+		return score2 - score1;
 	}
 
 	/// <summary>
