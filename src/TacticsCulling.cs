@@ -76,15 +76,15 @@ public class TacticsCulling : MonoBehaviour
 		{
 			return;
 		}
-		BoundingSphere[] array = new BoundingSphere[Objects.Count];
+		BoundingSphere[] spheres = new BoundingSphere[Objects.Count];
 		for (int i = 0; i < Objects.Count; i++)
 		{
-			array[i] = new BoundingSphere(Objects[i].Position, Objects[i].Radius);
+			spheres[i] = new BoundingSphere(Objects[i].Position, Objects[i].Radius);
 		}
 		group = new CullingGroup();
 		group.targetCamera = Camera;
-		group.SetBoundingSpheres(array);
-		group.SetBoundingSphereCount(array.Length);
+		group.SetBoundingSpheres(spheres);
+		group.SetBoundingSphereCount(spheres.Length);
 		group.onStateChanged = CullingChanged;
 	}
 
@@ -133,10 +133,10 @@ public class TacticsCulling : MonoBehaviour
 				ObjectCulling objectCulling = new ObjectCulling();
 				objectCulling.Target = gameObject;
 				objectCulling.Target.GetComponentsInChildren(objectCulling.Renderers);
-				Vector3 vector = gameObject.transform.position + Offset;
+				Vector3 center = gameObject.transform.position + Offset;
 				// Sphere centres are placed on the ground plane, unlike GenerateNormalBounds.
-				vector.y = 0f;
-				objectCulling.Position = vector;
+				center.y = 0f;
+				objectCulling.Position = center;
 				objectCulling.Radius = Radius;
 				objectCulling.Cloth = gameObject.GetComponentInChildren<Cloth>();
 				Objects.Add(objectCulling);
