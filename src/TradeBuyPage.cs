@@ -34,26 +34,26 @@ public class TradeBuyPage : TradeWindowPage {
     /// </summary>
     public IEnumerator Show(Merchant merchant) {
         Title.text = TextDatabase.Localize("Purchase") + ": " + merchant.Name;
-        List<TacticsItems> list = new List<TacticsItems>();
-        List<string> list2 = new List<string>();
+        List<TacticsItems> stockedItems = new List<TacticsItems>();
+        List<string> stockedLoots = new List<string>();
         foreach (MerchantData item in merchant.Items) {
             if (!string.IsNullOrEmpty(item.LootId)) {
                 if (merchant.GetLootAmount(item.LootId) > 0) {
-                    list2.Add(item.LootId);
+                    stockedLoots.Add(item.LootId);
                 }
             } else if (merchant.GetItemAmount(item.Item) > 0) {
-                list.Add(item.Item);
+                stockedItems.Add(item.Item);
             }
         }
-        list2 = Enumerable.Reverse(list2).ToList();
-        foreach (string lootId in list2) {
+        stockedLoots = Enumerable.Reverse(stockedLoots).ToList();
+        foreach (string lootId in stockedLoots) {
             TradeBuyItem itemInstance = GetItemInstance();
             itemInstance.Initialize(lootId, 0);
             itemInstance.EnableForBuying(merchant, OnItemBought);
             Grid.AddItem(itemInstance);
         }
-        list = Enumerable.Reverse(list).ToList();
-        foreach (TacticsItems tacticsItems in list) {
+        stockedItems = Enumerable.Reverse(stockedItems).ToList();
+        foreach (TacticsItems tacticsItems in stockedItems) {
             TradeBuyItem itemInstance2 = GetItemInstance();
             itemInstance2.Initialize(tacticsItems, 0);
             itemInstance2.EnableForBuying(merchant, OnItemBought);
@@ -116,9 +116,9 @@ public class TradeBuyPage : TradeWindowPage {
     /// only recompacts when this card sold out.
     /// </summary>
     private void OnItemBought(TradeItem item) {
-        foreach (TradeBuyItem item2 in items) {
-            if (item2.IsVisible) {
-                item2.CheckMoney();
+        foreach (TradeBuyItem card in items) {
+            if (card.IsVisible) {
+                card.CheckMoney();
             }
         }
         if (!item.IsVisible) {
