@@ -20,14 +20,14 @@ public class HealthBar : MonoBehaviour
 
 	public void ChangeHealth(int newValue)
 	{
-		int num = newValue - healthPoints;
-		if (num > 0)
+		int change = newValue - healthPoints;
+		if (change > 0)
 		{
-			AddHealthPoints(num);
+			AddHealthPoints(change);
 		}
 		else
 		{
-			SubstractHealthPoints(num);
+			SubstractHealthPoints(change);
 		}
 	}
 
@@ -46,9 +46,9 @@ public class HealthBar : MonoBehaviour
 		healthPoints += change;
 		// Pips from the new count upward are hidden. For example, going from 5 to 3 hides indices
 		// 4 and 3.
-		for (int num = Bars.Count - 1; num >= healthPoints; num--)
+		for (int i = Bars.Count - 1; i >= healthPoints; i--)
 		{
-			Bars[num].GetComponent<Image>().enabled = false;
+			Bars[i].GetComponent<Image>().enabled = false;
 		}
 	}
 }
