@@ -24,10 +24,10 @@ public class InputFieldTabNavigation : MonoBehaviour
 		GameObject currentSelectedGameObject = system.currentSelectedGameObject;
 		if (!(currentSelectedGameObject == null))
 		{
-			InputField component = currentSelectedGameObject.GetComponent<InputField>();
-			if (!(component == null))
+			InputField inputField = currentSelectedGameObject.GetComponent<InputField>();
+			if (!(inputField == null))
 			{
-				component.text = component.text.Trim();
+				inputField.text = inputField.text.Trim();
 				// Navigation comes from the Selectable's explicit or automatic down and up links.
 				Selectable selectable = system.currentSelectedGameObject.GetComponent<Selectable>().FindSelectableOnDown();
 				if (selectable == null)
@@ -36,12 +36,12 @@ public class InputFieldTabNavigation : MonoBehaviour
 				}
 				if (selectable != null)
 				{
-					InputField component2 = selectable.GetComponent<InputField>();
-					if (component2 != null)
+					InputField targetField = selectable.GetComponent<InputField>();
+					if (targetField != null)
 					{
 						// A simulated click makes the target field start editing, not just become
 						// highlighted.
-						component2.OnPointerClick(new PointerEventData(system));
+						targetField.OnPointerClick(new PointerEventData(system));
 					}
 					system.SetSelectedGameObject(selectable.gameObject, new BaseEventData(system));
 				}
