@@ -202,20 +202,19 @@ public class InvestigationScreen : BaseWindowSingleton<InvestigationScreen>
     for (int index = 0; index < this.SequenceSlots.Length; ++index)
     {
       InvestigationFrameSlot sequenceSlot = this.SequenceSlots[index];
-      int num;
+      int frameId;
       if (sequenceSlot.Frame != null)
       {
-        num = sequenceSlot.Frame.FrameId;
+        frameId = sequenceSlot.Frame.FrameId;
       }
       else
       {
-        num = 0;
+        frameId = 0;
       }
-      int frameId1 = num;
-      if (suspect.Sequence[index] != frameId1)
+      if (suspect.Sequence[index] != frameId)
       {
         this.changedSlotIndices.Add(index);
-        suspect.Sequence[index] = frameId1;
+        suspect.Sequence[index] = frameId;
       }
     }
     // The popup appears only on the frame that changed the sequence, so a completed but untouched
