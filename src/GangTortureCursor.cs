@@ -57,9 +57,9 @@ public class GangTortureCursor : MonoBehaviour
 	{
 		// The cursor is shown and updated only while a gamepad is in use and the owning window is
 		// focused and fully open.
-		bool flag = InputManager.UsingGamepad && Window.HasFocus && Window.CompletelyOpen;
-		Cursor.SetBool(IsVisibleHash, flag);
-		if (flag)
+		bool cursorActive = InputManager.UsingGamepad && Window.HasFocus && Window.CompletelyOpen;
+		Cursor.SetBool(IsVisibleHash, cursorActive);
+		if (cursorActive)
 		{
 			MoveCursor();
 			CheckObjectsUnderCursor();
@@ -123,10 +123,10 @@ public class GangTortureCursor : MonoBehaviour
 		if (currentButton != null && button == null)
 		{
 			currentButton.OnPointerExit(pointerData);
-			TortureButton component = currentButton.GetComponent<TortureButton>();
-			if (component != null)
+			TortureButton tortureButton = currentButton.GetComponent<TortureButton>();
+			if (tortureButton != null)
 			{
-				component.Deselect();
+				tortureButton.Deselect();
 			}
 		}
 		Cursor.SetBool(IsActiveHash, isActive);
