@@ -41,12 +41,12 @@ public class FinalDayTomorrowShiftScreen : BaseWindowSingleton<FinalDayTomorrowS
 		OverlayCardList.Instance.FilterCards(delegate(Resource r)
 		{
 			Employee employee = r as Employee;
-			bool flag = employee != null && !employee.IsDead && !employee.IsFired && !employee.Injured && employee.Stats.IsLoyal && copsCount < 16;
-			if (flag)
+			bool accepted = employee != null && !employee.IsDead && !employee.IsFired && !employee.Injured && employee.Stats.IsLoyal && copsCount < 16;
+			if (accepted)
 			{
 				copsCount++;
 			}
-			return flag;
+			return accepted;
 		}, delegate
 		{
 			return true;
@@ -102,11 +102,11 @@ public class FinalDayTomorrowShiftScreen : BaseWindowSingleton<FinalDayTomorrowS
 		{
 			// Walks backwards, so the most recently filled slot, the highest index, is emptied
 			// first.
-			for (int num = Slots.Length - 1; num >= 0; num--)
+			for (int i = Slots.Length - 1; i >= 0; i--)
 			{
-				if (Slots[num].Card != null)
+				if (Slots[i].Card != null)
 				{
-					RemoveResource(Slots[num].Card);
+					RemoveResource(Slots[i].Card);
 					break;
 				}
 			}
