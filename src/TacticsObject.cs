@@ -164,19 +164,19 @@ public class TacticsObject : MonoBehaviour
 	private void Update()
 	{
 		OnUpdate();
-		float num = alpha;
+		float newAlpha = alpha;
 		if (IsVisible && !Disappeared)
 		{
 			// Fades at two units per second, so a full fade takes half a second.
-			num = Mathf.Clamp01(alpha + Time.deltaTime * 2f);
+			newAlpha = Mathf.Clamp01(alpha + Time.deltaTime * 2f);
 		}
 		else
 		{
-			num = Mathf.Clamp01(alpha - Time.deltaTime * 2f);
+			newAlpha = Mathf.Clamp01(alpha - Time.deltaTime * 2f);
 		}
-		if (num != alpha)
+		if (newAlpha != alpha)
 		{
-			alpha = num;
+			alpha = newAlpha;
 			SetColor(new Color(1f, 1f, 1f, alpha));
 		}
 		if (Disappeared && alpha <= 0f)
