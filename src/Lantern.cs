@@ -42,18 +42,18 @@ public class Lantern : MonoBehaviour
 	{
 		// Random start offsets in Start keep lanterns from swaying in step.
 		noisePos += Time.deltaTime * WindFrequency;
-		Vector2 zero = Vector2.zero;
+		Vector2 wind = Vector2.zero;
 		for (int i = 0; i < Octaves; i++)
 		{
-			float num = i + 1;
+			float frequency = i + 1;
 			// Each octave doubles or triples the frequency and cuts amplitude to 1/n; the noise is
 			// remapped to about -1..1.
-			zero.x += (1f - 2f * Mathf.PerlinNoise(noisePos * num, 0f)) / num;
-			zero.y += (1f - 2f * Mathf.PerlinNoise(0f, (noisePos + 0.5f) * num)) / num;
+			wind.x += (1f - 2f * Mathf.PerlinNoise(noisePos * frequency, 0f)) / frequency;
+			wind.y += (1f - 2f * Mathf.PerlinNoise(0f, (noisePos + 0.5f) * frequency)) / frequency;
 		}
-		zero *= WindForce;
-		Vector2 vector = zero - currentPos * GravityForce;
-		angularVelocity += vector * Time.deltaTime;
+		wind *= WindForce;
+		Vector2 angularAcceleration = wind - currentPos * GravityForce;
+		angularVelocity += angularAcceleration * Time.deltaTime;
 		// Damping is both per frame and time based, so sway decay depends on frame rate.
 		angularVelocity *= (1f - Time.deltaTime) * Damping;
 		currentPos += angularVelocity * Time.deltaTime;
