@@ -39,14 +39,14 @@ public class InvestigationCollection
     public int NumWorkingCases
     {
         get { 
-            int num = 0;
+            int workingCount = 0;
             for (int i = 0; i < Items.Count; i++) {
                 if (Items[i].CanBeWorkedOn)
                 {
-                    num++;
+                    workingCount++;
                 }
             }
-            return num;
+            return workingCount;
         }
     }
 
