@@ -36,22 +36,22 @@ internal class GraphicsFitter : MonoBehaviour
 		if (!(Graphic == null) && !(Graphic.sprite == null) && !(Container == null) && !(RectTransform == null))
 		{
 			// sizeDelta matches the container's real size only when its anchors do not stretch.
-			float num = Container.sizeDelta.x / Container.sizeDelta.y;
-			float num2 = Graphic.preferredWidth / Graphic.preferredHeight;
+			float containerAspect = Container.sizeDelta.x / Container.sizeDelta.y;
+			float imageAspect = Graphic.preferredWidth / Graphic.preferredHeight;
 			// A wider container fixes width and overflows height: container 200x100 with a 1:1
 			// image gives 200x200.
-			if (num > num2)
+			if (containerAspect > imageAspect)
 			{
-				float x = Container.sizeDelta.x;
-				float y = x / num2;
+				float width = Container.sizeDelta.x;
+				float overflowHeight = width / imageAspect;
 				RectTransform.anchoredPosition = Vector2.zero;
-				RectTransform.sizeDelta = new Vector2(x, y);
+				RectTransform.sizeDelta = new Vector2(width, overflowHeight);
 				return;
 			}
-			float y2 = Container.sizeDelta.y;
-			float x2 = y2 * num2;
+			float height = Container.sizeDelta.y;
+			float overflowWidth = height * imageAspect;
 			RectTransform.anchoredPosition = Vector2.zero;
-			RectTransform.sizeDelta = new Vector2(x2, y2);
+			RectTransform.sizeDelta = new Vector2(overflowWidth, height);
 		}
 	}
 }
