@@ -262,11 +262,11 @@ public abstract class CardList : SimpleFocusGroup
 		}
 		// Example: width 1000, padding 270, 5 active cards gives 730 / 720 ≈ 1.01 scale; the clamp
 		// caps it at about 1.075 when few cards fit easily.
-		float num = RectTransform.rect.width - RightPadding;
+		float availableWidth = RectTransform.rect.width - RightPadding;
 		List<ResourceCard> activeCars = cards.FindAll((ResourceCard c) => c.gameObject.activeSelf);
 		int count = activeCars.Count;
-		float num2 = 144f * (float)count;
-		float size = Mathf.Clamp(num / num2, 0f, 1.07462692f);
+		float cardsWidth = 144f * (float)count;
+		float size = Mathf.Clamp(availableWidth / cardsWidth, 0f, 1.07462692f);
 		for (int i = 0; i < count; i++)
 		{
 			ResourceCard resourceCard = activeCars[i];
