@@ -215,8 +215,7 @@ public static class GameAssetBundleManager {
 
       UnityEngine.AssetBundle bundle = LoadAssetBundle(category);
       GameObject prefab = bundle.LoadAsset(path) as GameObject;
-      T component = prefab.GetComponent<T>();
-      return component;
+      return prefab.GetComponent<T>();
    }
    
    /// <summary>
