@@ -379,12 +379,12 @@ public class GameParametersDatabase : ScriptableObject, ISheetDataLoader
 			return UnityEngine.Random.Range(CompetitionCarterMin6, CompetitionCarterMax6 + 1);
 		case 7:
 		{
-			int num = UnityEngine.Random.Range(CompetitionCarterMin7, CompetitionCarterMax7 + 1);
+			int rivalScore = UnityEngine.Random.Range(CompetitionCarterMin7, CompetitionCarterMax7 + 1);
 			// On the last day, if the roll would not put the rival ahead, the rival instead scores
 			// the gap plus 1 to 5, e.g. a difference of -6 gives 7 to 11.
-			if (num + tabsDifference > 0)
+			if (rivalScore + tabsDifference > 0)
 			{
-				return num;
+				return rivalScore;
 			}
 			return Mathf.Abs(tabsDifference) + UnityEngine.Random.Range(1, 6);
 		}
