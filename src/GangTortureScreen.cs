@@ -330,8 +330,8 @@ public class GangTortureScreen : BaseWindowSingleton<GangTortureScreen>
 			t += Time.deltaTime / duration;
 			// The first sine tapers the amplitude from 0 up to 15 and back to 0 over 0.7 seconds,
 			// while the second makes the rapid wobble.
-			float num = Mathf.Sin(t * Mathf.PI) * Mathf.Sin(t * frequency) * amplitude;
-			StatsTransform.localPosition = startPos + new Vector3(0f, num, 0f);
+			float offsetY = Mathf.Sin(t * Mathf.PI) * Mathf.Sin(t * frequency) * amplitude;
+			StatsTransform.localPosition = startPos + new Vector3(0f, offsetY, 0f);
 			yield return null;
 		}
 		StatsTransform.localPosition = new Vector3(StatsTransform.localPosition.x, statsYPosition, StatsTransform.localPosition.z);
