@@ -61,12 +61,12 @@ public class Hostage : TacticsObject
 		{
 			return false;
 		}
-		bool flag = battle.Battleground.IsObjectVisible(this);
-		if (IsVisible == flag)
+		bool visibleNow = battle.Battleground.IsObjectVisible(this);
+		if (IsVisible == visibleNow)
 		{
 			return false;
 		}
-		IsVisible = flag;
+		IsVisible = visibleNow;
 		if (IsVisible)
 		{
 			// The outline blinks only on the transition from hidden to visible.
