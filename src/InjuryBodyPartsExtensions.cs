@@ -57,23 +57,23 @@ public static class InjuryBodyPartsExtensions
 	{
 		// Enemies at the "PoliceStation" tactics bleed out in half the turns, for example a torso
 		// wound takes 3 turns instead of 6.
-		bool flag = isEnemy && GameManager.State.Tactics.Id == "PoliceStation";
+		bool bleedsFaster = isEnemy && GameManager.State.Tactics.Id == "PoliceStation";
 		switch (bodyPart)
 		{
 		case InjuryBodyParts.Hand:
-			if (flag)
+			if (bleedsFaster)
 			{
 				return 4;
 			}
 			return 8;
 		case InjuryBodyParts.Leg:
-			if (flag)
+			if (bleedsFaster)
 			{
 				return 4;
 			}
 			return 8;
 		case InjuryBodyParts.Torso:
-			if (flag)
+			if (bleedsFaster)
 			{
 				return 3;
 			}
