@@ -107,14 +107,14 @@ public class MapUIManager : MonoBehaviour
 			{
 				// anyWindowWasOpen holds last frame's window state, so the panel waits one extra
 				// frame after the last window closes.
-				bool flag = GameManager.State.ShiftFinished && !DayManager.Instance.HasPendingCalls && !WindowManager.AnyWindowOpen && !anyWindowWasOpen && global::MessageList.Instance.NumScheduledMessages == 0;
+				bool showEndTheDay = GameManager.State.ShiftFinished && !DayManager.Instance.HasPendingCalls && !WindowManager.AnyWindowOpen && !anyWindowWasOpen && global::MessageList.Instance.NumScheduledMessages == 0;
 				// On day 1 the panel does not wait for ShiftFinished, only for calls, windows and
 				// scheduled messages.
 				if (GameManager.State.Day == 1)
 				{
-					flag = !DayManager.Instance.HasPendingCalls && !WindowManager.AnyWindowOpen && !anyWindowWasOpen && global::MessageList.Instance.NumScheduledMessages == 0;
+					showEndTheDay = !DayManager.Instance.HasPendingCalls && !WindowManager.AnyWindowOpen && !anyWindowWasOpen && global::MessageList.Instance.NumScheduledMessages == 0;
 				}
-				if (flag)
+				if (showEndTheDay)
 				{
 					MapCardList.Instance.IsVisible = false;
 					CallList.IsVisible = false;
