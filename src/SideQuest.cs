@@ -202,11 +202,11 @@ public class SideQuest : TimedAssignment
         // pass.
         if (metCharacteristics&&metItemReguirement && MetSpecialRequirements())
         {
-            int num;
-            result = GetSuccessResult(cops, data.SuccessResults, out num);
+            int resultNum;
+            result = GetSuccessResult(cops, data.SuccessResults, out resultNum);
             isSuccessfull = true;
 
-            ResultText = GetResultText(isSuccessfull, cops, num);
+            ResultText = GetResultText(isSuccessfull, cops, resultNum);
         }
         else
         {
