@@ -49,12 +49,12 @@ public class GamepadScrolling : MonoBehaviour
 		// Axis values under 0.2 in magnitude are treated as stick noise.
 		if (!(Mathf.Abs(axis) < 0.2f))
 		{
-			float y = Scroll.content.rect.height - Scroll.viewport.rect.height;
+			float overflowHeight = Scroll.content.rect.height - Scroll.viewport.rect.height;
 			// Converts pixels per second into normalized units: 300 px/s over 600 px of overflow
 			// gives 0.5 per second. Content no taller than the viewport makes this divide by zero
 			// or a negative.
-			float num = PixelsPerSecond / y;
-			axis *= Time.deltaTime * num;
+			float normalizedSpeed = PixelsPerSecond / overflowHeight;
+			axis *= Time.deltaTime * normalizedSpeed;
 			Scroll.verticalNormalizedPosition = Mathf.Clamp01(Scroll.verticalNormalizedPosition + axis);
 		}
 	}
