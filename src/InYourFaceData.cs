@@ -60,8 +60,8 @@ public class InYourFaceData : BaseData
 
 		// At most 5 choices are read. Loading stops after the first choice where both answers are
 		// End, and that choice is kept.
-		int num = 5;
-		for (int i = 1; i <= num; i++)
+		int maxChoices = 5;
+		for (int i = 1; i <= maxChoices; i++)
 		{
 			InYourFaceData.IYFChoice iYFChoice = new InYourFaceData.IYFChoice();
 			iYFChoice.LoadFromJson(data, i);
