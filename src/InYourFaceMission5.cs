@@ -37,10 +37,10 @@ public class InYourFaceMission5 : InYourFaceBase
 		{
 			// One hour after acceptance there is a 25% chance of trouble, which costs the current
 			// shift 4 happiness each. Otherwise there is a reward.
-			bool flag = UnityEngine.Random.value < 0.25f;
+			bool troubleHappens = UnityEngine.Random.value < 0.25f;
 			List<Employee> availableCops = GetAvailableCops();
 			// With no available cop, the reward branch runs even if the roll failed.
-			if (flag && availableCops.Count > 0)
+			if (troubleHappens && availableCops.Count > 0)
 			{
 				Employee currentCop = availableCops.GetRandomItem();
 				Message = TextDatabase.Localize(base.Id + "_YES1_1");
