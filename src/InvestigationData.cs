@@ -43,8 +43,8 @@ public class InvestigationData : CallData
 	{
 		base.LoadFromJson(data);
 		data.TryGetValue("type", out CodeId);
-		data.TryGetValue("num_suspects", out int num);
-		for (int i = 1; i <= num; i++)
+		data.TryGetValue("num_suspects", out int suspectCount);
+		for (int i = 1; i <= suspectCount; i++)
 		{
 			InvestigationData.InvestigationSuspectData investigationSuspectData = new InvestigationData.InvestigationSuspectData();
 			investigationSuspectData.LoadFromJson(data, i);
