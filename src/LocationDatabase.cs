@@ -20,8 +20,8 @@ public class LocationDatabase : BaseDatabase<LocationDatabase, LocationData>
 	/// </summary>
 	public static Sprite GetRandomSnowOverlay()
 	{
-		int num = UnityEngine.Random.Range(0, Instance.SnowOverlays.Length);
-		return Instance.SnowOverlays[num];
+		int overlayIndex = UnityEngine.Random.Range(0, Instance.SnowOverlays.Length);
+		return Instance.SnowOverlays[overlayIndex];
 	}
 
 	public static Sprite GetLocationImage(string id, bool isDay, int variation = 1)
