@@ -34,8 +34,8 @@ public static class SoundUtility
 		// Null or empty arrays play nothing.
 		if (clips == null || clips.Length == 0f) return;
 		// The int Range excludes the max, so the index is always 0..Length-1.
-		int num = UnityEngine.Random.Range(0, clips.Length);
-		AudioClip clip = clips[num];
+		int clipIndex = UnityEngine.Random.Range(0, clips.Length);
+		AudioClip clip = clips[clipIndex];
 		source.clip = clip;
 		source.pitch = UnityEngine.Random.Range(0.9f, 1.1f);
 		source.volume = UnityEngine.Random.Range(0.85f, 1.15f);
