@@ -120,8 +120,8 @@ public class TacticsSnow : MonoBehaviour
 
 	private void LateUpdate()
 	{
-		float num = Camera.orthographicSize / defaultCameraSize;
-		Root.localScale = new Vector3(num, num, num);
+		float scale = Camera.orthographicSize / defaultCameraSize;
+		Root.localScale = new Vector3(scale, scale, scale);
 	}
 
 	private void OnValidate()
