@@ -13,10 +13,10 @@ public class UltraWideCanvasFix : MonoBehaviour
 
 	private void Start()
 	{
-		float num = (float)Screen.width / (float)Screen.height;
+		float aspectRatio = (float)Screen.width / (float)Screen.height;
 		// Above about 16:9 plus a small margin the canvas scales by height, otherwise by width;
 		// checked only once at start.
-		if (num > 1.7877778f)
+		if (aspectRatio > 1.7877778f)
 		{
 			CanvasScaler.matchWidthOrHeight = 1f;
 		}
