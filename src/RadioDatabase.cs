@@ -77,51 +77,51 @@ public class RadioData : BaseData
         DayChance = new int[39];
 
         data.TryGetValue("day1", out DayChance[0]);
-        int value1 = 0;
-        if (data.TryGetValue("day2-5", out value1))
+        int days2To5Chance = 0;
+        if (data.TryGetValue("day2-5", out days2To5Chance))
         {
             for (int i = 2; i <= 5; i++)
             {
-                DayChance[i - 1] = value1;
+                DayChance[i - 1] = days2To5Chance;
             }
         }
         // Day 8 has its own column, which is why the day7-12 range skips index 7 below.
         data.TryGetValue("day6", out DayChance[5]);
         data.TryGetValue("day8", out DayChance[7]);
-        int value2 = 0;
-        if (data.TryGetValue("day7-12", out value2))
+        int days7To12Chance = 0;
+        if (data.TryGetValue("day7-12", out days7To12Chance))
         {
             for (int i = 7; i <= 12; i++)
             {
                 // Keeps day 8 from being overwritten by the range value whatever order the columns
                 // are read in.
                 if (i == 8) continue;
-                DayChance[i - 1] = value2;
+                DayChance[i - 1] = days7To12Chance;
             }
         }
-        int value3 = 0;
-        if (data.TryGetValue("day13-18", out value3))
+        int days13To18Chance = 0;
+        if (data.TryGetValue("day13-18", out days13To18Chance))
         {
             for (int i = 13; i <= 18; i++)
             {
-                DayChance[i - 1] = value3;
+                DayChance[i - 1] = days13To18Chance;
             }
         }
         data.TryGetValue("day19", out DayChance[18]);
-        int value4 = 0;
-        if (data.TryGetValue("day20-24", out value4))
+        int days20To24Chance = 0;
+        if (data.TryGetValue("day20-24", out days20To24Chance))
         {
             for (int i = 20; i <= 24; i++)
             {
-                DayChance[i - 1] = value4;
+                DayChance[i - 1] = days20To24Chance;
             }
         }
-        int value5 = 0;
-        if (data.TryGetValue("day25-29", out value5))
+        int days25To29Chance = 0;
+        if (data.TryGetValue("day25-29", out days25To29Chance))
         {
             for (int i = 25; i <= 29; i++)
             {
-                DayChance[i - 1] = value5;
+                DayChance[i - 1] = days25To29Chance;
             }
         }
         data.TryGetValue("day31", out DayChance[30]);
