@@ -32,9 +32,9 @@ public class BattleFieldEffectsManager : MonoBehaviour
         BloodDrop template = isLarge ? instance.BloodLargeTemplate : instance.BloodSmallTemplate;
         // Lifted 0.005 above the cell and given a random yaw so pools do not z-fight with the
         // floor or look identical.
-        var instance2 = Instantiate(template, pos + new Vector3(0, 0.005f, 0), Quaternion.Euler(0, Random.Range(-180, 180), 0));
+        var bloodDrop = Instantiate(template, pos + new Vector3(0, 0.005f, 0), Quaternion.Euler(0, Random.Range(-180, 180), 0));
 
-        instance2.Initilize(GetBloodScale(bloodlossTurnsTillDeath));
+        bloodDrop.Initilize(GetBloodScale(bloodlossTurnsTillDeath));
     }
 
     public static void AddFootPrint(Vector3 position, Quaternion rotation, bool isLeft)
