@@ -58,10 +58,10 @@ public class BlendToPreferredHeight : MonoBehaviour
 			}
 			// The target height is read every frame, so a target that changes size while blending
 			// is followed.
-			float y = elementToBlendTo.GetComponent<RectTransform>().sizeDelta.y + ExtraHeight;
+			float targetHeight = elementToBlendTo.GetComponent<RectTransform>().sizeDelta.y + ExtraHeight;
 			// With start 100, target 300 and time at half of BlendDuration, the height is 200.
-			float y2 = Mathf.Lerp(startHeight, y, time / BlendDuration);
-			RectTransform.SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, y2);
+			float height = Mathf.Lerp(startHeight, targetHeight, time / BlendDuration);
+			RectTransform.SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, height);
 		}
 	}
 }
