@@ -729,8 +729,8 @@ public class CrimesManager
 		// shrink interval a bit (10%)
 		float remove = (finalGapEnd - finalGapStart) * 0.1f;
 
-		float time2 = UnityEngine.Random.Range(finalGapStart + remove, finalGapEnd - remove);
-		var call = new Crime(data, time2);
+		float crimeTime = UnityEngine.Random.Range(finalGapStart + remove, finalGapEnd - remove);
+		var call = new Crime(data, crimeTime);
 		crimes.Add(call);
 		crimes.Sort((c1, c2) => c1.Time.CompareTo(c2.Time));
 	}
