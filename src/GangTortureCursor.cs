@@ -72,11 +72,11 @@ public class GangTortureCursor : MonoBehaviour
 		if (InputManager.UsingGamepad)
 		{
 			Vector3 localPosition = base.transform.localPosition;
-			float axis = InputManager.GetAxis(InputActions.Horizontal);
-			float axis2 = InputManager.GetAxis(InputActions.Vertical);
+			float axisX = InputManager.GetAxis(InputActions.Horizontal);
+			float axisY = InputManager.GetAxis(InputActions.Vertical);
 			// Unscaled time keeps the cursor moving while the game is paused or time-scaled.
-			localPosition.x += axis * CursorSpeed * Time.unscaledDeltaTime;
-			localPosition.y += axis2 * CursorSpeed * Time.unscaledDeltaTime;
+			localPosition.x += axisX * CursorSpeed * Time.unscaledDeltaTime;
+			localPosition.y += axisY * CursorSpeed * Time.unscaledDeltaTime;
 			// The bounds 910 and 490 are HalfWidth and HalfHeight minus CursorHalfSize, so the
 			// whole 100-unit cursor stays inside a 1920x1080 canvas.
 			localPosition.x = Mathf.Clamp(localPosition.x, -HalfWidth + CursorHalfSize, HalfWidth - CursorHalfSize);
