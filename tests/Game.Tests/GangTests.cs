@@ -54,7 +54,7 @@ namespace Game.Tests
                     return screen.GetComponentsInChildren<GangInterrogationButton>().Length == 0;
                 }, 600), session.Log.ToString().Substring(logStart));
             }
-            // The tie is led away and the prologue goes on with its next scenes, up to the letter (issue 15 plays the letter on).
+            // The tie is led away and the prologue goes on with its next scenes, up to the letter (the story scene tests play the letter on).
             Assert.True(session.RunUntil(() => GenericStoryScene<LetterToChildren>.IsVisible, 6000), session.Log.ToString().Substring(logStart));
             Assert.True(screen.CompletelyClosed);
             string log = session.Log.ToString().Substring(logStart);
