@@ -37,7 +37,7 @@ public class AssaultObjectiveAssignment : Assignment
 
     /// <summary>
     /// For TIEASSAULT in daytime, execution lasts until night starts, e.g. night at 20 and the
-    /// clock at 17 gives three game hours, but never more than the normal call duration.
+    /// clock at 17 gives three game hours, but never less than the normal call duration.
     /// </summary>
     protected override void OnOfficersArrivedAtLocation()
     {
