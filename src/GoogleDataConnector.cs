@@ -175,11 +175,7 @@ public class GoogleDataConnector : ScriptableObject
         if (!www.isDone)
         {
             CurrentStatus = "Max wait time reached, connection aborted for: "+sheetName;
-            numNeededItems --;
-            loader.HadError();
-            if( numNeededItems == 0 )
-                FlushData();
-            CallDoneCallback();
+            OnSheetFailed( loader );
             Debug.Log( CurrentStatus );
 
             return;
@@ -188,11 +184,7 @@ public class GoogleDataConnector : ScriptableObject
         if( !string.IsNullOrEmpty(www.error) )
         {
             CurrentStatus = www.error +": "+ sheetName;
-            numNeededItems --;
-            loader.HadError();
-            if( numNeededItems == 0 )
-                FlushData();
-            CallDoneCallback();
+            OnSheetFailed( loader );
             Debug.LogError( CurrentStatus );
 
             return;
@@ -207,11 +199,7 @@ public class GoogleDataConnector : ScriptableObject
         if( downloadedString == "\"Incorrect Password.\"" )
         {
             CurrentStatus = "Connection error: Incorrect Password.";
-            numNeededItems --;
-            loader.HadError();
-            if( numNeededItems == 0 )
-                FlushData();
-            CallDoneCallback();
+            OnSheetFailed( loader );
             Debug.LogError( CurrentStatus );
 
             return;
@@ -225,11 +213,7 @@ public class GoogleDataConnector : ScriptableObject
         catch
         {
             CurrentStatus = "Data error: could not parse retrieved data as json for sheet: "+ sheetName;
-            numNeededItems --;
-            loader.HadError();
-            if( numNeededItems == 0 )
-                FlushData();
-            CallDoneCallback();
+            OnSheetFailed( loader );
             Debug.LogError( CurrentStatus );
             return;
         }
@@ -248,6 +232,18 @@ public class GoogleDataConnector : ScriptableObject
             FlushData();
         }
 
+        CallDoneCallback();
+    }
+
+    /// <summary>
+    /// A failed sheet still counts as answered; the last answer flushes what the others loaded.
+    /// </summary>
+    private void OnSheetFailed( ISheetDataLoader loader )
+    {
+        numNeededItems --;
+        loader.HadError();
+        if( numNeededItems == 0 )
+            FlushData();
         CallDoneCallback();
     }
 
