@@ -64,16 +64,23 @@ public class OptionsGroup : SimpleFocusGroup
     {
         Animator.SetTrigger(HideToLeftParam);
         IsActive = false;
-        // Deactivation waits 0.3 s so the slide-out animation can play.
-        int leftShowCount = showCount;
-        this.InvokeActionRealtime(() => { if (leftShowCount == showCount) gameObject.SetActive(false); }, 0.3f);
+        DeactivateAfterSlideOut();
     }
     public void HideToRight()
     {
         Animator.SetTrigger(HideToRightParam);
         IsActive = false;
-        int rightShowCount = showCount;
-        this.InvokeActionRealtime(() => { if (rightShowCount == showCount) gameObject.SetActive(false); }, 0.3f);
+        DeactivateAfterSlideOut();
+    }
+
+    /// <summary>
+    /// Deactivation waits 0.3 s so the slide-out animation can play; a show in between keeps the
+    /// group active.
+    /// </summary>
+    private void DeactivateAfterSlideOut()
+    {
+        int hiddenAtShowCount = showCount;
+        this.InvokeActionRealtime(() => { if (hiddenAtShowCount == showCount) gameObject.SetActive(false); }, 0.3f);
     }
 
     private void Reset()
