@@ -18,8 +18,6 @@ public class SquadWindow : BaseWindowSingleton<SquadWindow>
 
 	private List<Employee> cops = new List<Employee>();
 
-	private List<UnitInfoCard> cards = new List<UnitInfoCard>();
-
 	public override void Open()
 	{
 		base.Open();
@@ -55,13 +53,12 @@ public class SquadWindow : BaseWindowSingleton<SquadWindow>
 
 	private void InitializeCards()
 	{
-		for (int i = cops.Count - 1; i >= 0; i--)
+		foreach (UnitInfoCard card in CardsRoot.GetComponentsInChildren<UnitInfoCard>())
 		{
-			if (cops[i].IsDead)
+			if (card.Employee.IsDead)
 			{
-				Destroy(cards[i].gameObject);
-				cards.RemoveAt(i);
-				cops.RemoveAt(i);
+				Destroy(card.gameObject);
+				cops.Remove(card.Employee);
 			}
 		}
 
@@ -93,6 +90,5 @@ public class SquadWindow : BaseWindowSingleton<SquadWindow>
 		card.Initialize(cop, null, null);
 
 		cops.Add(cop);
-		cards.Add(card);
 	}
 }
