@@ -13,7 +13,7 @@ public class AssaultMapScreen : BaseWindowSingleton<AssaultMapScreen>
 
     Action closeCallback;
     AssaultBlueprint blueprint;
-    AssaultBlueprint blueprintPrefab;
+    string blueprintAssaultId;
 
     public void Show(Action closeCallback)
     {
@@ -25,16 +25,15 @@ public class AssaultMapScreen : BaseWindowSingleton<AssaultMapScreen>
 
         Title.text = assault.Title;
 
-        // Blueprint is reused while the active assault keeps the same layout.
-        var prefab = AssaultDatabase.GetBlueprint(assault.Id);
-        if (blueprint == null || blueprintPrefab != prefab)
+        // Blueprint is instantiated once per assault id and reused while the id stays the same.
+        if (blueprint == null || blueprintAssaultId != assault.Id)
         {
             if (blueprint != null)
             {
                 Destroy(blueprint.gameObject);
             }
-            blueprint = Instantiate<AssaultBlueprint>(prefab);
-            blueprintPrefab = prefab;
+            blueprint = Instantiate<AssaultBlueprint>(AssaultDatabase.GetBlueprint(assault.Id));
+            blueprintAssaultId = assault.Id;
             blueprint.transform.SetParent(BlueprintRoot, false);
         }
 
