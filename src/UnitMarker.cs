@@ -80,11 +80,7 @@ public class UnitMarker : MonoBehaviour
             gameObject.SetActive(true);
             currentIconTimer = MarkerMinDuration;
             currentMarker = marker;
-            ringFilled = ringFillNotches > 0;
-            if (ringFilled)
-            {
-                Ring.sprite = Rings[ringFillNotches - 1];
-            }
+            SetRing(ringFillNotches);
             Animator.SetBool(RingFilledHash, ringFilled);
         }
         tempMarkers.Add(new KeyValuePair<OverlayMarkers, int>(marker, ringFillNotches));
@@ -177,13 +173,7 @@ public class UnitMarker : MonoBehaviour
     private void SwitchTo(OverlayMarkers marker, int ringFillNotches)
     {
         switching = true;
-        ringFilled = ringFillNotches > 0;
-        if (ringFilled)
-        {
-            // Ring sprites are indexed by notches minus one, so 1 notch uses Rings[0]; notches
-            // must not exceed the array length.
-            Ring.sprite = Rings[ringFillNotches - 1];
-        }
+        SetRing(ringFillNotches);
         currentIconTimer = MarkerMinDuration;
         currentMarker = marker;
         iconToSwitchTo = TacticsDatabase.Instance.Markers[(int)marker];
@@ -191,6 +181,17 @@ public class UnitMarker : MonoBehaviour
         // The ring is cleared here and restored mid-animation by OnSwitchIconAnimation, so the old
         // ring never shows over the new icon.
         Animator.SetBool(RingFilledHash, false);
+    }
+
+    private void SetRing(int ringFillNotches)
+    {
+        ringFilled = ringFillNotches > 0;
+        if (ringFilled)
+        {
+            // Ring sprites are indexed by notches minus one, so 1 notch uses Rings[0]; notches
+            // must not exceed the array length.
+            Ring.sprite = Rings[ringFillNotches - 1];
+        }
     }
 
     public void Hide()
