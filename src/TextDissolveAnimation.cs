@@ -123,22 +123,6 @@ public class TextDissolveAnimation : MonoBehaviour
             var characterCount = Text.textInfo.lineInfo[lineNumber].characterCount;
             var visibleCharacterCount = Text.textInfo.lineInfo[lineNumber].visibleCharacterCount;
 
-            // Avoid empty lines
-            if (characterCount == 0 || visibleCharacterCount == 0)
-            {
-                // Empty lines get empty lists so line indices stay aligned with later lines.
-                this.vertexStartIndices.Add(new List<int>());
-                this.positions.Add(new List<Vector3>());
-                this.velocities.Add(new List<Vector3>());
-                this.accelerations.Add(new List<Vector3>());
-                this.rotations.Add(new List<Vector3>());
-                this.aVelocities.Add(new List<Vector3>());
-                continue;
-            }
-
-            // Remember the max number of chars on a line
-            this.maxCharsInLine = Mathf.Max(this.maxCharsInLine, visibleCharacterCount);
-
             // Create the lists with their capacity set up
             this.vertexStartIndices.Add(new List<int>(visibleCharacterCount));
             this.positions.Add(new List<Vector3>(visibleCharacterCount));
@@ -146,6 +130,16 @@ public class TextDissolveAnimation : MonoBehaviour
             this.accelerations.Add(new List<Vector3>(visibleCharacterCount));
             this.rotations.Add(new List<Vector3>(visibleCharacterCount));
             this.aVelocities.Add(new List<Vector3>(visibleCharacterCount));
+
+            // Avoid empty lines; they keep their empty lists so line indices stay aligned with
+            // later lines.
+            if (characterCount == 0 || visibleCharacterCount == 0)
+            {
+                continue;
+            }
+
+            // Remember the max number of chars on a line
+            this.maxCharsInLine = Mathf.Max(this.maxCharsInLine, visibleCharacterCount);
 
             // Get the index of the first character
             var charIndex = Text.textInfo.lineInfo[lineNumber].firstCharacterIndex;
