@@ -115,17 +115,16 @@ public class BaseWindow : PriorityFocusGroup
 
     public void Close(Action callback)
     {
-        // This check comes before the inactive check, so a window that is not completely open
-        // never runs the callback.
-        if (!CompletelyOpen)
-        {
-            Debug.LogWarning("Trying to close a window that hasn't been opened completely yet: " + name);
-            return;
-        }
-
+        // A window that is already closed runs the callback at once.
         if (gameObject == null || !gameObject.activeSelf)
         {
             callback();
+            return;
+        }
+
+        if (!CompletelyOpen)
+        {
+            Debug.LogWarning("Trying to close a window that hasn't been opened completely yet: " + name);
             return;
         }
 

@@ -361,8 +361,8 @@ public class BattleStartData {
             }
         }
 
-        // The n-th door edge that lacks data takes the settings of the n-th door collected before
-        // the resize, so both passes must walk edges in the same index order.
+        // The n-th door edge, if it lacks data, takes the settings of the n-th door collected
+        // before the resize, so both passes must walk edges in the same index order.
         int doorDataIndex = 0;
         for(int i = 0; i < grid.Edges.Length; i++) {
             DoorData data = DoorDataForEdge(i);
@@ -376,8 +376,8 @@ public class BattleStartData {
                         Direction = doorToCopy.Direction,
                         OpensFromBehind = doorToCopy.OpensFromBehind
                     });
-                    doorDataIndex++;
                 }
+                doorDataIndex++;
             } else {
                 if(data != null) {
                     DoorData.Remove(data);
@@ -407,8 +407,8 @@ public class BattleStartData {
                         IsGenerated = windowToCopy.IsGenerated,
                         MeshIndex = windowToCopy.MeshIndex
                     });
-                    windowDataIndex++;
                 }
+                windowDataIndex++;
             } else {
                 if(data != null) {
                     WindowData.Remove(data);

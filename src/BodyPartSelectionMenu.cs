@@ -173,6 +173,8 @@ public class BodyPartSelectionMenu : PriorityFocusGroup
             }
 
             var executionCallback = this.executionCallback;
+            this.executionCallback = null;
+            cancelCallback = null;
 
             if (fakeExecution)
             {
@@ -183,8 +185,6 @@ public class BodyPartSelectionMenu : PriorityFocusGroup
                 selectedItem.Action.Execute(executionCallback);
             }
 
-            this.executionCallback = null;
-            cancelCallback = null;
             return;
         }
 

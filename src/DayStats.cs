@@ -74,7 +74,7 @@ public class DayStats
     {
         // calculate tabs earned
         int tabsEarned = 0;
-        // Relies on DayStatTypes values running from 0 up to NumTypes without gaps.
+        // Relies on DayStatTypes values running from 0 up to NumStats without gaps.
         for (int i = 0; i < (int)DayStatTypes.NumStats; i++)
         {
             tabsEarned += GetTabs((DayStatTypes)i);

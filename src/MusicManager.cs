@@ -69,8 +69,13 @@ public class MusicManager : MonoBehaviour
         if (!GameManager.GameInitialized) { return; }
 
         StopAllCoroutines();
-        // A tuning coroutine stopped here never clears its flag, which would keep Update from starting the next track.
+        // A tuning coroutine stopped here clears neither its flag, which would keep Update from starting the next track, nor its noise.
         playingNextTrack = false;
+        if (radioNoise != null)
+        {
+            SoundEffectManager.FadeOut(radioNoise);
+            radioNoise = null;
+        }
 
         todayMusic = RadioDatabase.Instance.GetTodayMusic(GameManager.State.Day);
 

@@ -27,8 +27,9 @@ public class OldMapCardList : SimpleFocusGroup
 
     public void PutBack(OldResourceCard card, bool withAnimation)
     {
-        // Must be called only for cards not already in Cards, or the card is listed twice.
-        Cards.Add(card);
+        // A card taken to a slot or dragged away stays in Cards, so it is listed only once.
+        if (!Cards.Contains(card))
+            Cards.Add(card);
         card.OnAddedToList();
 
         if (withAnimation)

@@ -334,6 +334,8 @@ public class OldResourceCard : ListUIItem, IBeginDragHandler, IDragHandler, IEnd
         // or its list, or else to its old parent.
         if (transform.parent == transform.root)
         {
+            // Before PutCard, which marks the card as on its slot again.
+            OnAddedToList();
             var slot = StartingParent.GetComponent<OldResourceSlot>();
             if (slot != null && slot.ResourceType == ResourceType)
             {
@@ -351,8 +353,6 @@ public class OldResourceCard : ListUIItem, IBeginDragHandler, IDragHandler, IEnd
                     transform.SetParent(StartingParent, false);
                 }
             }
-
-            OnAddedToList();
         }
 
         transform.localRotation = Quaternion.identity;

@@ -57,8 +57,9 @@ public class TacticsTrap : TacticsObject
     {
         IsActive = false;
         IsVisible = true;
+        // The object may be inactive, and a coroutine starts only on an active one.
+        gameObject.SetActive(true);
         StartCoroutine(ShowBlinkingOutline(OutlineColor));
         battleground.Grid.cells[battleground.Grid.GetCellIndex(GridX, GridY)].Content = CellContent.None;
-        gameObject.SetActive(true);
     }
 }

@@ -730,9 +730,11 @@ public abstract class TacticsUnit : TacticsObject {
             CarryingUnit.AnimationLibrary.SetBeingCarried(false);
             AnimationLibrary.SetCarryingBody(false,
                 actionCallback: () => {
-                    CarryingUnit.AnimationLibrary.WaitForStateWithoutTag("putdown", () => {
-                        CarryingUnit.transform.position = CellData.GetCellWorldPos3D(x, y);
-                        battle.Battleground.AddObject(CarryingUnit);
+                    // The end callback may clear CarryingUnit before the put-down state ends.
+                    TacticsUnit putDownUnit = CarryingUnit;
+                    putDownUnit.AnimationLibrary.WaitForStateWithoutTag("putdown", () => {
+                        putDownUnit.transform.position = CellData.GetCellWorldPos3D(x, y);
+                        battle.Battleground.AddObject(putDownUnit);
                     });
                 },
                 endCallback: () => {

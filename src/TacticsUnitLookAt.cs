@@ -193,14 +193,13 @@ public class TacticsUnitLookAt : MonoBehaviour
 
 		if (turningFinished)
 		{
-			// The callback is cleared before it runs, so a LookAt started inside it keeps its own
-			// callback.
+			// The callback and the flag are cleared before it runs, so a LookAt started inside it
+			// keeps its own callback and goes on.
 			var callback = lookAtTargetCallback;
 			lookAtTargetCallback = null;
+			doingLookAt = false;
 			if (callback != null)
 				callback();
-
-			doingLookAt = false;
 		}
 	}
 

@@ -118,11 +118,9 @@ public class VinylCoverWindow : BaseWindowSingleton<VinylCoverWindow>
 
     public void CoverSelected()
     {
-        if (coverIsSelected) return;
+        // While the carousel is still moving, the choice is ignored.
+        if (coverIsSelected || CoverList.DoingAnimation) return;
         coverIsSelected = true;
-        // If the carousel is still moving, the cover is marked selected but the vinyl is never
-        // shown and the callback never runs.
-        if (CoverList.DoingAnimation) return;
         Cover1.ShowVinyl(() =>
         {
             // base.Close is used because this window's Close refuses to close once a cover is

@@ -54,6 +54,10 @@ namespace Game.Tests
                 Assert.True(StandIn.Pointer.Click("AffairsScreen(Clone)/Content/CloseButton"));
                 Assert.True(Play(session, () => !WindowManager.AnyWindowOpen, 600), session.Log.ToString());
             }
+            // Who waits on the closed hub's close goes on at once.
+            bool closed = false;
+            AffairsScreen.Instance.Close(() => closed = true);
+            Assert.True(closed);
             BackToTheMainMenu(session, seen);
         }
 
@@ -256,6 +260,8 @@ namespace Game.Tests
                 StandIn.Pointer.Click("Content/NextButton");
                 return list.DoingAnimation;
             }, 600), session.Log.ToString());
+            // Submit while the covers slide picks nothing; the cover shown after the slide is picked.
+            Player.Program.Call("press Submit");
             Assert.True(Play(session, () => !list.DoingAnimation, 600), session.Log.ToString());
             Player.Program.Call("VinylCoverWindow.CoverSelected");
             string music = VinylDatabase.Instance.Items[2].Id;

@@ -137,7 +137,7 @@ namespace Game.Tests
             NewGameAt(32, "ShiftEnd");
             Assert.True(Screens.Play(session, () => Screens.Open<TomorrowShiftSelectWindow>() != null && WindowManager.TopMostWindow is TomorrowShiftSelectWindow, 6000), session.Log.ToString());
             Player.Program.Call("TomorrowShiftSelectWindow.EndDay");
-            bool spirits = false;
+            bool spirits = false, takenBack = false, listedOnce = false;
             Assert.True(Screens.Play(session, () => (spirits |= SpiritsGame.IsVisible) && Screens.SceneName == "DayStart" && GameManager.State.Day == 33, 30000, () =>
             {
                 // The call comes in; its window takes a card for each slot, and Send lights up once all are filled.
@@ -153,6 +153,15 @@ namespace Game.Tests
                 }
                 else if (window != null && window.CompletelyOpen)
                 {
+                    if (!takenBack)
+                    {
+                        // A card clicked into its slot and clicked again goes back to the list, where it is listed once.
+                        OldResourceCard first = OldMapCardList.Instance.Cards[0];
+                        StandIn.Pointer.Click(first.gameObject);
+                        StandIn.Pointer.Click(first.gameObject);
+                        takenBack = true;
+                        listedOnce = !first.IsOnCardSlot && OldMapCardList.Instance.Cards.Count(c => c == first) == 1;
+                    }
                     foreach (OldResourceCard card in OldMapCardList.Instance.Cards.Where(c => !c.IsOnCardSlot).ToArray())
                     {
                         StandIn.Pointer.Click(card.gameObject);
@@ -160,6 +169,7 @@ namespace Game.Tests
                 }
             }), session.Log.ToString());
             Assert.DoesNotContain("Could not load story scene", session.Log.ToString().Substring(logStart));
+            Assert.True(listedOnce);
         }
     }
 }
